@@ -1,0 +1,26 @@
+using UnityEngine;
+
+using torretroLib;
+
+using GameScene.Param;
+using torretroLib.UI;
+
+namespace GameScene.Controller
+{
+	public class GameController : CController
+	{
+		/// <summary>
+		/// The last instance to wake is stored as the static reference.
+		/// </summary>
+		public static GameController action;
+		private void Awake()
+		{
+			action = this;
+		}
+
+		void Start()
+		{
+			Init();
+		}
+	}
+}

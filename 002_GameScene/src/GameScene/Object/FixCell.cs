@@ -1,0 +1,14 @@
+using System;
+using UnityEngine;
+using Models;
+
+namespace GameScene.Object
+{
+    /// <summary>
+    /// All behaviour is inherited from FixCore; this type adds none.
+    /// </summary>
+    public class FixCell : FixCore
+    {
+        public FixCell() { }
+    }
+}

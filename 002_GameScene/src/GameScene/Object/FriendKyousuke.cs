@@ -1,0 +1,194 @@
+using System.Collections;
+using GameScene.Manager;
+using UnityEngine;
+
+namespace GameScene.Object
+{
+    /// <summary>
+    /// Friend piece that, when hit while a spirit piece is on the board, removes one random spirit
+    /// piece. It walks two cells per turn.
+    /// </summary>
+    public class FriendKyousuke : Gimmick
+    {
+        private bool attack;
+        private bool checkmilk;
+        
+        public override void InitProcessInside(Vector2 pos, PieceDataManager.PieceDataStruct data)
+        {
+            Container.isFriend = true;
+            bossChild.Init(this, true);
+            bossChild.SetHp(Hp, 5.0f, 0.1f);
+        }
+
+        public override void SkillDamage()
+        {
+            Damage();
+        }
+
+        public override void SkillDamage(int num)
+        {
+            Damage();
+        }
+
+        public override void PowerDamage(PieceManager.PieceState powerState)
+        {
+            Damage();
+        }
+
+        public override void GimmickDamage(Piece gim = null)
+        {
+            Damage();
+        }
+
+        public override void Damage(int matchX, int matchY)
+        {
+            Damage();
+        }
+        public override void BeginOfTurn()
+        {
+            checkmilk = false;
+        }
+
+        public override void EndOfTurn()
+        {
+            Container.runCortian(MakiMove);
+        }
+
+        private void Damage()
+        {
+            Hp--;
+            PlaySound(0, 0);
+            bossChild.Damage(Hp, false);
+            
+            // Without any spirit piece on the board, no attack starts. The hit still costs Hp.
+            if (!checkGomi())
+            {
+                return;
+            }
+            
+            if (attack)
+            {
+                return;
+            }
+            attack = true;
+            // 今のままだと、ダメージ後に時間差で攻撃する。
+            BossAnimation();
+        }
+        /// <summary>
+        /// 幽霊をランダムで削除する
+        /// </summary>
+        private void Skill0(int num)
+        {
+            // The 81-cell 9 by 9 layout: x = i / 9 and y = i % 9.
+            int[] milkCases = new int[81];
+            int cnt = 0;
+            Piece milk = PieceManager.PieceMap[0];
+            int x = 0;
+            int y = 0;
+            for (int i = 0; i < 81; i++)
+            {
+                milk = PieceManager.PieceMap[i];
+                // There is no null check here, so all 81 cells must hold a piece.
+                if (milk.state == PieceManager.PieceState.spirit)
+                {
+                    milkCases[cnt] = i;
+                    cnt++;
+                }
+            }
+            if (cnt > 0)
+            {
+                int milknum =Random.Range(0, cnt);
+                int getRank2 = milkCases[milknum];
+                milk = PieceManager.PieceMap[getRank2];
+                x = getRank2 / 9;
+                y = getRank2 % 9;
+                milk.SkillDelete();
+                PlaySound(0, 1);
+                PieceManager.action.InstantiateParticle(new Vector2(x, y), 15, -5f, null);
+            }
+        }
+        private bool checkGomi()
+        {
+            Piece milk = PieceManager.PieceMap[0];
+            for (int i = 0; i < 81; i++)
+            {
+                milk = PieceManager.PieceMap[i];
+                if (milk.state == PieceManager.PieceState.spirit)
+                {
+                    checkmilk = true;
+                    return true;
+                }
+            }
+            return false;
+        }
+        /// <summary>
+        /// 移動アニメーション
+        /// </summary>
+        IEnumerator MakiMove()
+        {
+            Situation = PieceManager.PieceSituation.Moving;
+            int i = 0;
+            // Two steps per turn, unlike the single step of the other friend pieces. Each step
+            // still waits 0.42 seconds.
+            while (i < 2)
+            {
+                Vector3 nextPos = PieceManager.getAroundNoGimmickSpaceRandomly(LastPos);
+                if (nextPos != PieceManager.nilVector3)
+                {
+                    PieceManager.gimSwapTime = 0.1f;
+                    var gim = PieceManager.PieceMap[(int) nextPos.x * Grid.Width + (int) nextPos.y];
+                    if (!gim || (gim && gim.drop))
+                    {
+                        PieceManager.SwapGimmickPiece(Container, Position, nextPos, 0.4f);
+                    }
+                    else
+                    {
+                        continue;
+                    }
+                    
+                    i++;
+                    yield return new WaitForSeconds(0.42f);
+                }
+                else
+                {
+                    break;
+                }
+            }
+            if (Situation == PieceManager.PieceSituation.Moving)
+            {
+                Situation = PieceManager.PieceSituation.Ready;
+            }
+        }
+
+        private void DamageIdleReturn()
+        {
+            bossChild.Damage(Hp, false);
+        }
+
+        private void BossAnimation()
+        {
+            Situation = PieceManager.PieceSituation.Action;
+            bossChild.ChildTrigger();
+        }
+        /// <summary>
+        /// 実際ダメージ処理
+        /// </summary>
+        /// <param name="param"></param>
+        public override void AnimCallFunc(int param)
+        {
+            // Animation event 8003 removes the spirit and then clears the attack lock.
+            if (param == 8003)
+            {
+                PieceManager.action.InstantiateParticle(Position, 74, -40f, null);
+
+                Skill0(1);
+                if (Situation == PieceManager.PieceSituation.Action)
+                {
+                    Situation = PieceManager.PieceSituation.Ready;
+                }
+                attack = false;
+            }
+        }
+        
+    }
+}
