@@ -67,7 +67,7 @@ public class AdjustManager : MonoBehaviour {
 	/// With revenue set, price is recorded in yen on the event before it is sent; otherwise only
 	/// the event is counted.
 	/// </summary>
-	public static void trackAdjustEvent(com.adjust.sdk.AdjustEvent name, bool revenue, int price) {
+	public static void trackAdjustEvent(com.adjust.sdk.AdjustEvent name, bool revenue = false, int price = 0) {
 		if (revenue) {
 			// setRevenue is given an int price here, so fractional amounts cannot be passed in.
 			name.setRevenue (price, "JPY");

@@ -201,6 +201,6 @@ public class GachaSelectWindow : MonoBehaviour
             PlayerPrefs.Save();
         }
 
-        torretroLib.SingletonMonoBehaviour<multi.SceneLoadManager>.Instance.LoadNextScene(multi.SceneState.Gacha);
+        torretroLib.SingletonMonoBehaviour<multi.SceneLoadManager>.Instance.LoadNextScene(SceneState.Gacha);
     }
 }

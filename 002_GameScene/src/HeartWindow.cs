@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using SimpleJSON;
 using multi;
+using utage;
 
 public class HeartWindow : Window
 {

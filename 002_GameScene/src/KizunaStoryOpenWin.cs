@@ -17,7 +17,7 @@ using UnityEngine.UI;
         public int CharaID;
 
         [SerializeField]
-        protected StoryDownloadWin storyDownloadWin;
+        protected utage.StoryDownloadWin storyDownloadWin;
 
         [System.NonSerialized]
         public bool isOpened = true;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using utage;
 
 /// <summary>
 /// Alert shown for an excessive purchase; closing it also closes the crystal shop window.

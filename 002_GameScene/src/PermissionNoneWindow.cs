@@ -1,4 +1,5 @@
 using UnityEngine;
+using utage;
 
 /// <summary>
 /// Window shown when purchase is not permitted; closing it also closes the crystal shop window.

@@ -1,4 +1,5 @@
 using UnityEngine;
+using utage;
 
 /// <summary>
 /// Confirmation before swapping crystals for hearts or evidence.

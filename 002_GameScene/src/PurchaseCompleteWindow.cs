@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
+using utage;
 
 public class PurchaseCompleteWindow : Window {
 

@@ -7,6 +7,7 @@ using torretroLib;
 using LitJson;
 using multi;
 using SimpleJSON;
+using utage;
 
 /// <summary>
 /// Runs the shop buttons, opens each shop window after shopAPI answers, and drives both crystal

@@ -23,7 +23,7 @@ namespace Gacha
         /// <summary>
         /// ダウンロード確認ウィンドウ
         /// </summary>
-        public StoryDownloadWin storyDownloadWin;
+        public utage.StoryDownloadWin storyDownloadWin;
 
         /// <summary>
         /// キズナ取ったキャラが何人かいるか

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using torretroLib;
-using DLManager;
+using DLFileType = multi.DLManager.DLFileType;
 using UnityEngine;
 
 namespace multi
@@ -97,7 +97,7 @@ namespace multi
                 Debug.Log("MasterTable_filePath : " + filePath);
 
                 // ファイルの絶対パスを調べる
-                var manifestCoroutine = DLManager.DLManager.Instance.LoadCacheOrDownLoad(filePath, type);
+                var manifestCoroutine = DLManager.Instance.LoadCacheOrDownLoad(filePath, type);
 
                 // callback を null と指定しているため、コールチンの終了を待つ。
                 yield return i_mono.StartCoroutine(manifestCoroutine);
@@ -112,7 +112,7 @@ namespace multi
             {
                 Debug.Log("isLocal : " + filePath);
                 // CSVファイルから読み込む
-                text = torretroLib.SingletonMonoBehaviour<DLManager.DLManager>.Instance.LoadCSV(filePath);
+                text = torretroLib.SingletonMonoBehaviour<DLManager>.Instance.LoadCSV(filePath);
             }
 
 

@@ -1,5 +1,4 @@
 using torretroLib;
-using DLManager;
 using UnityEngine;
 using UnityEngine.UI;
 

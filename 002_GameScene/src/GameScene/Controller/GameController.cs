@@ -3,7 +3,6 @@ using UnityEngine;
 using torretroLib;
 
 using GameScene.Param;
-using torretroLib.UI;
 
 namespace GameScene.Controller
 {

@@ -13,6 +13,7 @@ using DataManager;
 using Game;
 using Donuts.UIModalWindows;
 using UnityEngine.Networking;
+using FlatBuffers = Google.FlatBuffers;
 
 
 

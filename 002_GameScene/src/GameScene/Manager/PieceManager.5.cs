@@ -7,11 +7,7 @@ namespace GameScene.Manager
 
 	public partial class PieceManager : Grid
 	{
-		public static PieceManager action;
-		AudioClip[] tenkiSE;
-		string[] tenkiPieceAudio;
 
-		public static Piece[] PieceMap { get; set; }
 		/// <summary>
 		/// Hits between 4 and 9 ready pieces (int Random.Range excludes its maximum), in the random
 		/// order from RandomManager. It stops early if the board runs out of ready pieces.

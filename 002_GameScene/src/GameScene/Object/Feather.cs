@@ -32,7 +32,7 @@ namespace GameScene.Object
 			getDamage ();
 		}
 
-		public override void GimmickDamage (Gimmick.Piece gim = null)
+		public override void GimmickDamage (Piece gim = null)
 		{
 			getDamage ();
 		}

@@ -50,7 +50,7 @@ namespace GameScene.Object
 		/// Only a bossfire piece pulls the flame toward itself. kyuuu then stops the pending Delete
 		/// coroutine from turning this cell into a new piece.
 		/// </summary>
-		public override void GimmickDamage (Gimmick.Piece gim = null)
+		public override void GimmickDamage (Piece gim = null)
 		{
 			if (gim.State != PieceManager.PieceState.bossfire) {
 				return;

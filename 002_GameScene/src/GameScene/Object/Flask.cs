@@ -28,7 +28,7 @@ namespace GameScene.Object
 			PlaySound (0, 0);
 		}
 
-		public override void GimmickDamage (Gimmick.Piece gim = null)
+		public override void GimmickDamage (Piece gim = null)
 		{
 			// Only the piece state stored in Tg[0] affects the flask.
 			if ((int)gim.State != Tg [0]) {

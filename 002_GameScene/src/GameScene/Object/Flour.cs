@@ -7,7 +7,7 @@ namespace GameScene.Object
 {
 	public class Flour : Gimmick
 	{
-		Gimmick.Piece tree = null;
+		Piece tree = null;
 
 		public override void InitProcessInside (Vector2 pos, GameScene.Manager.PieceDataManager.PieceDataStruct data)
 		{
@@ -18,7 +18,7 @@ namespace GameScene.Object
 			DamageProcess ();
 		}
 
-		public override void GimmickDamage (Gimmick.Piece gim = null)
+		public override void GimmickDamage (Piece gim = null)
 		{
 			DamageProcess ();
 		}
@@ -55,7 +55,7 @@ namespace GameScene.Object
 		{
 			// Scans ids 0 to 80, a 9x9 board.
 			for (int id = 0; id < 81; id++) {
-				Gimmick.Piece target = PieceManager.PieceMap [id];
+				Piece target = PieceManager.PieceMap [id];
 				if (target) {
 					if (target.state == PieceManager.PieceState.bowl) {
 						PlaySound (0, 1);

@@ -22,7 +22,7 @@ namespace GameScene.Object
 			DynaCount(Hp);
 		}
 
-		public override void GimmickDamage (Gimmick.Piece gim = null)
+		public override void GimmickDamage (Piece gim = null)
 		{
 			DamageProcess ();
 		}
@@ -66,7 +66,7 @@ namespace GameScene.Object
 
 		private void SummonEvi()
 		{
-			List<Gimmick.Piece> myList = PieceManager.GetRandomPiece ( PieceManager.PieceState.normal, 1);
+			List<Piece> myList = PieceManager.GetRandomPiece ( PieceManager.PieceState.normal, 1);
 			for (int i = 0; i < myList.Count; i++) {
 				if(myList[i]){
 					PieceManager.action.InstantiateParticle ( myList[i].Position, Pa [0], -5);

@@ -31,7 +31,7 @@ namespace GameScene.Object
 			Damage ();
 		}
 
-		public override void GimmickDamage (Gimmick.Piece gim = null)
+		public override void GimmickDamage (Piece gim = null)
 		{
 			Damage ();
 		}
@@ -69,7 +69,7 @@ namespace GameScene.Object
 
 		private void Skill0()
 		{
-			List<Gimmick.Piece> myList = PieceManager.GetRandomPiece ( PieceManager.PieceState.normal, 1);
+			List<Piece> myList = PieceManager.GetRandomPiece ( PieceManager.PieceState.normal, 1);
 			for (int i = 0; i < myList.Count; i++) {
 				if(myList[i]){
 					
@@ -105,7 +105,7 @@ namespace GameScene.Object
 					PieceManager.gimSwapTime = 0.1f;
 
 					// The map index is x * Grid.Width + y.
-					Gimmick.Piece gim = PieceManager.PieceMap [(int)nextPos.x * Grid.Width + (int)nextPos.y];
+					Piece gim = PieceManager.PieceMap [(int)nextPos.x * Grid.Width + (int)nextPos.y];
 					// Only an empty cell or a droppable piece is swapped. Any other cell picks a
 					// new random position. This retries with no limit for as long as the search
 					// returns non-nil.

@@ -10,7 +10,7 @@ namespace GameScene.Object
 		{
 		}
 
-		public override void GimmickDamage (Gimmick.Piece gim = null)
+		public override void GimmickDamage (Piece gim = null)
 		{
 			if ((int)gim.State == Tg [0]) {
 				Damage ();

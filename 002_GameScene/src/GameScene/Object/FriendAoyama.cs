@@ -29,7 +29,7 @@ namespace GameScene.Object
 			Damage ();
 		}
 
-		public override void GimmickDamage (Gimmick.Piece gim = null)
+		public override void GimmickDamage (Piece gim = null)
 		{
 			Damage ();
 		}

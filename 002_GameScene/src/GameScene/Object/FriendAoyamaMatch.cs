@@ -36,7 +36,7 @@ namespace GameScene.Object
 			Damage ();
 		}
 
-		public override void GimmickDamage (Gimmick.Piece gim = null)
+		public override void GimmickDamage (Piece gim = null)
 		{
 			Damage ();
 		}
@@ -88,7 +88,7 @@ namespace GameScene.Object
 
 					// The map index is x * Grid.Width + y. A cell that is not swappable picks a
 					// new random position.
-					Gimmick.Piece gim = PieceManager.PieceMap [(int)nextPos.x * Grid.Width + (int)nextPos.y];
+					Piece gim = PieceManager.PieceMap [(int)nextPos.x * Grid.Width + (int)nextPos.y];
 					if (!gim || (gim && gim.drop)) {
 						PieceManager.SwapGimmickPiece (this.Container, Position, nextPos, 0.4f, 0f, false);
 					} else {

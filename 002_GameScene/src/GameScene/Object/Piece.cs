@@ -1114,11 +1114,13 @@ namespace GameScene.Object
         /// 基本的な段階で使用する
         /// </summary>
         /// <param name="special"></param>
-        public void Destory(bool special = false, bool gimmick = false, bool power = false, bool noAction = false)
+        /// <param name="rainbow">combo partner: the caller fires the combo, so it goes quietly like noAction</param>
+        /// <param name="explosion">the same, for the bomb of a rainbow-bomb combo</param>
+        public void Destory(bool special = false, bool gimmick = false, bool power = false, bool noAction = false, bool rainbow = false, bool explosion = false)
         {
             if (theOne != null)
             {
-                theOne.Destory(special, gimmick, power,noAction);
+                theOne.Destory(special, gimmick, power,noAction || rainbow || explosion);
             }
         }
 
@@ -1579,7 +1581,7 @@ namespace GameScene.Object
         }
 
         //set dataのコルーチン数決めるための待機時間（状態と画像の設定に一桁ずつ)
-        public void WaitAndCallBack(float time,int num)
+        public void WaitAndCallBack(float time,int num = 0)
         {
             if (gameObject.activeSelf && pieceActive)
             {

@@ -358,7 +358,7 @@ namespace GameScene.Object
         /// A clipNum past the end falls back to "dummy"; a name of "-" means play nothing. The
         /// source key is the class name followed by sourceNum, e.g. a class name plus 1.
         /// </summary>
-        public void PlaySound(int sourceNum, int clipNum)
+        public void PlaySound(int sourceNum = 0, int clipNum = 0)
         {
             string audioName2 = "dummy";
             if (audioName.Length > clipNum)

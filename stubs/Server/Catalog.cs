@@ -1,0 +1,173 @@
+// Stand-in server data: a small catalogue made here (characters, cards, maps, stages, gacha, stories, shop).
+using System.Collections.Generic;
+
+namespace Server
+{
+    public class CharacterDef { public int Id; public string SystemName, Name; }
+
+    public class CardDef
+    {
+        public int Id, CharacterId, Rarity, Affiliation;
+        public string SystemName, Name;
+        public string SubName, SubEffect; public int SubValue, SubRecast;
+        public string LeaderName, LeaderEffect; public int LeaderValue;
+        public int ScenarioLevel = 5, VoiceLevel = 10;
+    }
+
+    /// <summary>A stage: its place on the map and what its .stg file holds.</summary>
+    public class StageDef
+    {
+        public int Id, MapId, No, CostHeart = 1, ContinueCrystal = 5, RestartTurn = 5, Checkpoint;
+        public int Moves = 20, Time, TargetScore, PieceLimit = 5, TargetId = 1, TargetCount = 10, Weather = -1;
+        /// <summary>Catalogue state and type of the target (the icon); -1 means a normal piece's (0, id-1).</summary>
+        public int TargetState = -1, TargetType = -1;
+        /// <summary>Cells other than a random piece: {index (column*9+row), piece, move gimmick, fix gimmick}.</summary>
+        public int[][] Cells = new int[0][];
+        public string GimmickIds = "";
+        public int[] Stars = { 1000, 3000, 6000 };
+        public string DropCard = "";
+    }
+
+    public class MapDef
+    {
+        public int Id, Type = 1, CharacterId = 1, EventId;
+        public string Bgm = "norinori3", Background = "map_bg_1";
+        public List<StageDef> Stages = new List<StageDef>();
+        /// <summary>Block i opens the stages after the i-th checkpoint: (stars needed, crystals to skip).</summary>
+        public int[][] Blocks = new int[0][];
+    }
+
+    public class GachaDef { public int Id, Type = 1, Price1, Price10, Tab = 1; public string FileName, Detail; public int[] Cards; }
+    public class ShopDef { public int Id, Goods, Count, Price; }
+    public class StoryDef { public int Id, ScenarioId, No, Cost; public string StartFile; }
+    public class ScenarioDef { public int Id, CharacterId, Kind; public string Title, FileName; }
+
+    public static class Catalog
+    {
+        public static readonly CharacterDef[] Characters =
+        {
+            new CharacterDef { Id = 1, SystemName = "hero1", Name = "朝倉" },
+            new CharacterDef { Id = 2, SystemName = "hero2", Name = "日向" },
+            new CharacterDef { Id = 3, SystemName = "hero3", Name = "夕凪" },
+        };
+
+        public static readonly CardDef[] Cards =
+        {
+            new CardDef { Id = 1, CharacterId = 1, Rarity = 1, Affiliation = 1, SystemName = "hero1_n1", Name = "朝倉 [通常]",
+                SubName = "縦一列消し", SubEffect = "DesignationDeleteColumn", SubValue = 1, SubRecast = 8,
+                LeaderName = "スコアアップ", LeaderEffect = "AttributeScoreUp", LeaderValue = 10 },
+            new CardDef { Id = 2, CharacterId = 2, Rarity = 1, Affiliation = 2, SystemName = "hero2_n1", Name = "日向 [通常]",
+                SubName = "横一列消し", SubEffect = "DesignationDeleteRow", SubValue = 1, SubRecast = 8,
+                LeaderName = "エビアップ", LeaderEffect = "AttributeEviUp", LeaderValue = 10 },
+            new CardDef { Id = 3, CharacterId = 3, Rarity = 1, Affiliation = 3, SystemName = "hero3_n1", Name = "夕凪 [通常]",
+                SubName = "ピース消し", SubEffect = "DesignationDelete", SubValue = 1, SubRecast = 6,
+                LeaderName = "ターンアップ", LeaderEffect = "AttributeTurnUp", LeaderValue = 2 },
+            new CardDef { Id = 4, CharacterId = 1, Rarity = 2, Affiliation = 1, SystemName = "hero1_r1", Name = "朝倉 [休日]",
+                SubName = "ランダム縦消し", SubEffect = "RandomDeleteV", SubValue = 2, SubRecast = 10,
+                LeaderName = "スコアアップ", LeaderEffect = "AttributeScoreUp", LeaderValue = 20 },
+            new CardDef { Id = 5, CharacterId = 2, Rarity = 2, Affiliation = 2, SystemName = "hero2_r1", Name = "日向 [休日]",
+                SubName = "ランダム斜め消し", SubEffect = "RandomDeleteX", SubValue = 2, SubRecast = 10,
+                LeaderName = "クリアエビアップ", LeaderEffect = "ClearEviUp", LeaderValue = 20 },
+            new CardDef { Id = 6, CharacterId = 3, Rarity = 3, Affiliation = 3, SystemName = "hero3_sr1", Name = "夕凪 [祭]",
+                SubName = "全消し", SubEffect = "AllDelete", SubValue = 1, SubRecast = 15,
+                LeaderName = "タイムアップ", LeaderEffect = "AttributeTimeUp", LeaderValue = 5 },
+        };
+
+        /// <summary>Map 1: the main map (two checkpoints). Map 2: an event map with a ranking.</summary>
+        public static readonly MapDef[] Maps = BuildMaps();
+
+        static MapDef[] BuildMaps()
+        {
+            var m1 = new MapDef { Id = 1, Type = 1, CharacterId = 1, Blocks = new[] { new[] { 3, 10 }, new[] { 6, 20 } } };
+            m1.Stages.Add(new StageDef { Id = 101, No = 1, Moves = 20, TargetId = 1, TargetCount = 10, PieceLimit = 4, DropCard = "hero1_n1" });
+            m1.Stages.Add(new StageDef { Id = 102, No = 2, Moves = 20, TargetId = 2, TargetCount = 15 });
+            m1.Stages.Add(new StageDef { Id = 103, No = 3, Moves = 18, TargetScore = 3000, TargetId = 0, Checkpoint = 1 });
+            m1.Stages.Add(new StageDef { Id = 104, No = 4, Moves = 0, Time = 60, TargetId = 3, TargetCount = 20, DropCard = "hero2_n1" });
+            m1.Stages.Add(new StageDef { Id = 105, No = 5, Moves = 0, Time = 45, TargetId = 0, TargetCount = 0, Weather = 5 });
+            // Stage 106: clouds (moving gimmick 60) along the top row and boards (fix gimmick 160) in the middle.
+            var cells = new List<int[]>();
+            for (int c = 2; c <= 6; c++) cells.Add(new[] { c * 9, -1, 60, -2 });
+            for (int c = 3; c <= 5; c++) for (int r = 3; r <= 5; r++) cells.Add(new[] { c * 9 + r, 0, -1, 160 });
+            m1.Stages.Add(new StageDef { Id = 106, No = 6, Moves = 25, TargetId = 60, TargetState = 19, TargetType = -1, TargetCount = 5,
+                Checkpoint = 1, Cells = cells.ToArray(), GimmickIds = "60" });
+            m1.Stages.Add(new StageDef { Id = 107, No = 7, Moves = 25, TargetScore = 8000, TargetId = 0, Stars = new[] { 3000, 8000, 12000 } });
+            var m2 = new MapDef { Id = 2, Type = 2, CharacterId = 2, EventId = 1, Bgm = "norinori3", Background = "map_bg_2" };
+            m2.Stages.Add(new StageDef { Id = 201, No = 1, Moves = 15, TargetId = 1, TargetCount = 8 });
+            m2.Stages.Add(new StageDef { Id = 202, No = 2, Moves = 15, TargetScore = 2500, TargetId = 0, Weather = 6 });
+            // Stage 203: super pieces (id 200, scripted by SPInfo.json) in the corners, an ice floor in the centre.
+            m2.Stages.Add(new StageDef { Id = 203, No = 3, Moves = 0, Time = 30, TargetId = 5, TargetCount = 10, DropCard = "hero3_n1",
+                Cells = new[] { new[] { 0, -1, 200, -2 }, new[] { 8, -1, 200, -2 }, new[] { 72, -1, 200, -2 }, new[] { 80, -1, 200, -2 }, new[] { 40, 0, -1, 150 } } });
+            foreach (var m in new[] { m1, m2 }) foreach (var s in m.Stages) s.MapId = m.Id;
+            return new[] { m1, m2 };
+        }
+
+        /// <summary>Event achievements: {id, points, bonus type (3 crystal, 1 card), count, card id}.</summary>
+        public static readonly int[][] Achieves = { new[] { 1, 100, 3, 5, 0 }, new[] { 2, 500, 1, 1, 3 } };
+
+        public static MapDef Map(int id) { foreach (var m in Maps) if (m.Id == id) return m; return null; }
+
+        /// <summary>A guerrilla stage: on no map; clearing stage GuerrillaAfter offers it.</summary>
+        public static readonly StageDef Guerrilla = new StageDef { Id = 901, MapId = 1, No = 1, Moves = 10, TargetScore = 2000, TargetId = 0, Weather = 7 };
+        public const int GuerrillaAfter = 102;
+
+        public static StageDef Stage(int id)
+        {
+            foreach (var m in Maps) foreach (var s in m.Stages) if (s.Id == id) return s;
+            return id == Guerrilla.Id ? Guerrilla : null;
+        }
+
+        public static CardDef Card(int id) { foreach (var c in Cards) if (c.Id == id) return c; return null; }
+        public static CardDef CardBySystemName(string n) { foreach (var c in Cards) if (c.SystemName == n) return c; return null; }
+
+        /// <summary>Gacha 2 is the tutorial draw (free); gacha 1 costs crystals.</summary>
+        public static readonly GachaDef[] Gachas =
+        {
+            new GachaDef { Id = 1, Price1 = 5, Price10 = 50, FileName = "gacha_banner_1", Detail = "gacha_1.html", Cards = new[] { 1, 2, 3, 4, 5, 6 } },
+            new GachaDef { Id = 2, Price1 = 0, Price10 = 0, Tab = 2, FileName = "gacha_banner_2", Detail = "gacha_2.html", Cards = new[] { 4, 5, 6 } },
+        };
+
+        /// <summary>Goods: 1 heart, 2 evi (both bought with crystals), 3 crystal (real money, price in yen).</summary>
+        public static readonly ShopDef[] Shop =
+        {
+            new ShopDef { Id = 1, Goods = 1, Count = 1, Price = 5 },
+            new ShopDef { Id = 2, Goods = 1, Count = 5, Price = 20 },
+            new ShopDef { Id = 3, Goods = 2, Count = 100, Price = 5 },
+            new ShopDef { Id = 4, Goods = 2, Count = 600, Price = 25 },
+            new ShopDef { Id = 5, Goods = 3, Count = 10, Price = 120 },
+            new ShopDef { Id = 6, Goods = 3, Count = 50, Price = 480 },
+        };
+
+        /// <summary>Per character: a main scenario (kind 0) and a bond scenario (kind 1), three episodes each.</summary>
+        public static readonly List<ScenarioDef> Scenarios = new List<ScenarioDef>();
+        public static readonly List<StoryDef> Stories = new List<StoryDef>();
+
+        static Catalog()
+        {
+            foreach (var c in Characters)
+                for (int kind = 0; kind < 2; kind++)
+                {
+                    var sc = new ScenarioDef { Id = c.Id * 10 + kind + 1, CharacterId = c.Id, Kind = kind,
+                        Title = c.Name + (kind == 0 ? "の日常" : "との絆"), FileName = "scenario_banner_" + (c.Id * 10 + kind + 1) };
+                    Scenarios.Add(sc);
+                    for (int no = 1; no <= 3; no++)
+                        Stories.Add(new StoryDef { Id = sc.Id * 10 + no, ScenarioId = sc.Id, No = no, Cost = no == 1 ? 0 : 10,
+                            StartFile = "story_" + (sc.Id * 10 + no) });
+                }
+        }
+
+        public static ScenarioDef Scenario(int id) { foreach (var s in Scenarios) if (s.Id == id) return s; return null; }
+        public static StoryDef Story(int id) { foreach (var s in Stories) if (s.Id == id) return s; return null; }
+
+        /// <summary>Asset files of the start-up download table: name, type.</summary>
+        public static readonly string[][] AssetFiles =
+        {
+            new[] { "dl_bg", "Load" }, new[] { "aoyama_chara", "Load" }, new[] { "kaname_chara", "Load" },
+            new[] { "load_last_chara", "Load" }, new[] { "tutorial_list", "puzzle_tutorial" },
+            new[] { "hero1_n1_icons", "card_icons" }, new[] { "hero2_n1_icons", "card_icons" }, new[] { "hero3_n1_icons", "card_icons" },
+            new[] { "hero1_r1_icons", "card_icons" }, new[] { "hero2_r1_icons", "card_icons" }, new[] { "hero3_sr1_icons", "card_icons" },
+            new[] { "hero1_n1_card", "Card" }, new[] { "home_bg_1", "background" }, new[] { "1_home_bg_mini", "background" },
+            new[] { "hero1_n1", "Live2d" }, new[] { "hero2_n1", "Live2d" }, new[] { "hero3_n1", "Live2d" }, new[] { "hero3_sr1", "Live2d" },
+            new[] { "gacha_banner_1", "gacha" }, new[] { "gacha_banner_2", "gacha" }, new[] { "event_banner_1", "banner" },
+        };
+    }
+}

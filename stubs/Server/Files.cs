@@ -1,0 +1,201 @@
+// Stand-in file servers: version manifest, CSV master tables, map data, stage files, puzzle files, gacha pages, assets.
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
+using Google.FlatBuffers;
+
+namespace Server
+{
+    public partial class GameServer
+    {
+        /// <summary>The file a GET names, by its file name (the folders before it vary by build); null is a 404.</summary>
+        byte[] GetFile(string host, string path, string name, out string type)
+        {
+            type = "text/plain; charset=utf-8";
+            Match m;
+            if (name.StartsWith("Manifest_") && name.EndsWith(".txt"))
+                // API base, storage base, update table "name-era", scenario list "name-era"; LF only.
+                return Text(BaseUrl + "api.example/index.php/game/\n" + BaseUrl + "storage.example/\nupdateFileTable-1\nscenarioList-1");
+            if (name.EndsWith("_manifest.txt")) return Text("1");
+            if (name.EndsWith(".csv")) { var csv = Csv(Regex.Replace(name.Substring(0, name.Length - 4), "-[0-9]+$", "")); return csv == null ? null : Text(csv); }
+            if ((m = Regex.Match(name, @"^map_data_([0-9]+)\.json$")).Success)
+            {
+                var map = Catalog.Map(int.Parse(m.Groups[1].Value));
+                type = "application/json";
+                return map == null ? null : Text(MapData(map).ToJsonString(JsonOut));
+            }
+            if ((m = Regex.Match(name, @"^stage([0-9]+)\.stg$")).Success)
+            {
+                var stage = Catalog.Stage(int.Parse(m.Groups[1].Value));
+                type = "application/octet-stream";
+                return stage == null ? null : StageFile(stage);
+            }
+            // "kind#app version or all#file version": the piece catalogue and the super-piece scripts (no hot-fix assembly).
+            if (name == "puzVer.txt") return Text("inf#all#1\nspi#all#1\n");
+            if (Regex.IsMatch(name, @"^pieceinfow.*\.ssk$")) { type = "application/octet-stream"; return PieceCatalog.Ssk(); }
+            if (name == "SPInfo.json" || Regex.IsMatch(name, @"^SPIinfo.*\.json$")) return Resource("SPInfo.json");
+            if (path.Contains("gacha_data/")) { type = "text/html; charset=utf-8"; return Gacha(name); }
+            if (host == "assets-cdn.example")
+            {
+                // A bundle holds one asset's raw bytes: text assets get their text, art and audio a blank body.
+                type = "application/octet-stream";
+                string file = Regex.Replace(Path.GetFileNameWithoutExtension(name), "_[0-9]+$", "");
+                if (file == "tutorial_list") return Text("60,gimmick_tutorial_cloud,\n200,gimmick_tutorial_super,");
+                var card = Catalog.CardBySystemName(file);
+                if (card != null) return Text(Live2dJson(card));
+                return Encoding.UTF8.GetBytes("placeholder:" + file);
+            }
+            return null;
+        }
+
+        /// <summary>The character file a card's Live2D model starts from (Live2dController.SetLive2d reads every key).</summary>
+        static string Live2dJson(CardDef c)
+        {
+            string chara = Catalog.Characters[c.CharacterId - 1].SystemName;
+            Func<string, JsonObject> group = f => new JsonObject { [f] = new JsonArray(new JsonObject { ["file"] = f, ["sound"] = f, ["script"] = "" }) };
+            return new JsonObject
+            {
+                ["modelName"] = c.SystemName, ["textures"] = c.SystemName, ["idle"] = "idle", ["charaName"] = chara, ["skill"] = "skill",
+                ["pose"] = "", ["idleMotion"] = 0, ["kanjiName"] = Catalog.Characters[c.CharacterId - 1].Name,
+                ["motions"] = new JsonObject { ["game"] = group("result"), ["home"] = group("tap") },
+            }.ToJsonString(JsonOut);
+        }
+
+        static byte[] Text(string s) { return Encoding.UTF8.GetBytes(s); }
+
+        static byte[] Resource(string name)
+        {
+            using (var s = typeof(GameServer).Assembly.GetManifestResourceStream(name))
+            using (var ms = new MemoryStream()) { s.CopyTo(ms); return ms.ToArray(); }
+        }
+
+        static byte[] Gacha(string name)
+        {
+            var g = Catalog.Gachas.FirstOrDefault(x => x.Detail == name) ?? Catalog.Gachas[0];
+            var cards = string.Join("", g.Cards.Select(id => "<li>" + Catalog.Card(id).Name + " (★" + Catalog.Card(id).Rarity + ")</li>"));
+            return Text("<html><head><meta charset=\"utf-8\"><title>ガチャ詳細</title></head><body><h1>ガチャ " + g.Id + "</h1><p>1回 " + g.Price1 +
+                " / 10回 " + g.Price10 + " クリスタル</p><ul>" + cards + "</ul></body></html>");
+        }
+
+        /// <summary>MasterTable CSVs: a header of property names, then comma-split rows.</summary>
+        static string Csv(string table)
+        {
+            var sb = new StringBuilder();
+            switch (table)
+            {
+                case "updateFileTable":
+                    sb.Append("FileName,Path,Version,Type,DeleteFlag\n");
+                    foreach (var f in Catalog.AssetFiles) sb.Append(f[0] + "," + f[1] + "/" + f[0] + "_1," + 1 + "," + f[1] + ",0\n");
+                    break;
+                case "scenarioList":
+                    sb.Append("ID,Path\n");
+                    foreach (var s in Catalog.Stories) sb.Append(s.Id + ",scenario/" + s.StartFile + "\n");
+                    break;
+                case "backgroundTable":
+                    sb.Append("Id,Morning_file,Evening_file,Night_file,Midnight_file,Jpn_name,Mini_name,Sample_name\n");
+                    sb.Append("1,home_bg_1,home_bg_1,home_bg_1,home_bg_1,街角,1_home_bg_mini,home_bg_1\n");
+                    sb.Append("2,home_bg_2_m,home_bg_2_e,home_bg_2_n,home_bg_2_mn,海辺,2_home_bg_mini,home_bg_2_m\n");
+                    break;
+                case "stockDataTable":
+                    // One row per FileMoveWatcher list, in its order.
+                    sb.Append("FileName,StockCount\nlive2d_texture,30\nCard,40\nskill_icon,50\ncard_icons,50\ndialogue_character,60\n");
+                    break;
+                default: return null;
+            }
+            return sb.ToString();
+        }
+
+        /// <summary>The master layout read by MapCreator (MapAPIClass shape); progress comes from mapAPI.</summary>
+        static JsonObject MapData(MapDef map)
+        {
+            var stages = new JsonArray();
+            for (int i = 0; i < map.Stages.Count; i++)
+            {
+                var s = map.Stages[i];
+                var target = new JsonArray();
+                if (s.TargetId > 0) target.Add(new JsonObject { ["id"] = s.TargetId, ["value"] = s.TargetCount });
+                stages.Add(new JsonObject
+                {
+                    ["id"] = s.Id, ["posX"] = (i % 2 == 0 ? -150 : 150), ["posY"] = 200 + 300 * i, ["no"] = s.No,
+                    ["type"] = s.Moves > 0 ? 1 : 2, ["limit"] = s.Moves > 0 ? s.Moves : s.Time, ["costHeart"] = s.CostHeart,
+                    ["isClear"] = 0, ["isConversation"] = 0, ["continue_crystal"] = s.ContinueCrystal, ["isRestart"] = 1,
+                    ["restart_turn"] = s.RestartTurn, ["hiScore"] = 0, ["star"] = 0, ["dropCard"] = s.DropCard, ["target"] = target,
+                    ["is_bonus"] = 0, ["boss_name"] = "", ["next_check_point"] = s.Checkpoint, ["target_message"] = "",
+                    ["stage_gimic_id"] = s.GimmickIds, ["main_gimic_id"] = 0, ["idx"] = i,
+                });
+            }
+            var blocks = new JsonArray();
+            for (int i = 0; i < map.Blocks.Length; i++)
+                blocks.Add(new JsonObject { ["id"] = i + 1, ["posX"] = 0, ["posY"] = 1000 * (i + 1), ["star"] = map.Blocks[i][0],
+                    ["crystal"] = map.Blocks[i][1], ["isRelease"] = 0, ["isConversation"] = 0, ["conversationFile"] = "", ["bgm"] = map.Bgm, ["isEndroll"] = 0 });
+            var events = new JsonArray();
+            if (map.EventId != 0)
+                events.Add(new JsonObject { ["id"] = map.EventId, ["eventImage"] = "event_point_" + map.EventId, ["eventPoint"] = 0, ["costEventPoint"] = 0,
+                    ["event_dialogue"] = "event_" + map.EventId + "_in", ["event_group_id"] = map.EventId, ["event_group_map_in"] = 0,
+                    ["default_bg"] = "event_bg_" + map.EventId, ["default_bgm"] = map.Bgm,
+                    ["achieve"] = Arr(Catalog.Achieves.Select(AchieveJson)) });
+            return new JsonObject
+            {
+                ["map"] = new JsonObject { ["map_type"] = map.Type, ["bgm"] = map.Bgm, ["background"] = map.Background, ["stage_count"] = 3,
+                    ["character_id"] = map.CharacterId, ["is_long_bg"] = 1, ["isRanking"] = map.EventId != 0 ? 1 : 0, ["isAchieve"] = map.EventId != 0 ? 1 : 0,
+                    ["stage"] = stages, ["block"] = blocks },
+                ["eventList"] = events, ["status"] = 0,
+            };
+        }
+
+        static JsonNode AchieveJson(int[] a)
+        {
+            var card = Catalog.Card(a[4]);
+            return new JsonObject { ["id"] = a[0], ["achieve_from"] = a[1], ["bonus_name"] = card != null ? card.Name : "クリスタル",
+                ["bonus_desc"] = a[1] + "pt達成", ["bonus_type"] = a[2], ["card_icon_name"] = card != null ? card.SystemName + "_icons" : "", ["bonus_count"] = a[3] };
+        }
+
+        /// <summary>
+        /// A stage as a FlatBuffer, root table gameStageData (13 int/vector slots; /tmp/brief/stage-layout.md):
+        /// 0 MoveCount, 1 TimeCount, 2 TargetScore, 3 StarScore[], 4 ExpRate[], 5 Target[], 6 PieceDrop[], 7 PieceMap[],
+        /// 8 Tenkis[], 9 ContinueNum, 10 PieceLimit, 11 DynaCount, 12 GimmickTutorial[].
+        /// </summary>
+        static byte[] StageFile(StageDef s)
+        {
+            var b = new FlatBufferBuilder(1024);
+            Func<int[], int> table = vals =>
+            {
+                b.StartTable(vals.Length);
+                for (int i = 0; i < vals.Length; i++) b.AddInt(i, vals[i], 0);
+                return b.EndTable();
+            };
+            Func<int[], bool, int> vector = (items, offsets) =>
+            {
+                b.StartVector(4, items.Length, 4);
+                for (int i = items.Length - 1; i >= 0; i--) { if (offsets) b.AddOffset(items[i]); else b.AddInt(items[i]); }
+                return b.EndVector().Value;
+            };
+            // Board: 81 cells, column-major; a plain cell is (piece 0 = random, move gimmick -1, fix gimmick -2).
+            var cells = Enumerable.Range(0, 81).Select(i => table((s.Cells.FirstOrDefault(c => c[0] == i) ?? new[] { i, 0, -1, -2 }).Skip(1).ToArray())).ToArray();
+            int map = vector(cells, true);
+            int drops = vector(Enumerable.Range(1, s.PieceLimit).Select(id => table(new[] { id, 0, id - 1, 20 })).ToArray(), true);
+            int targets = vector(s.TargetId > 0 ? new[] { table(new[] { s.TargetId, Math.Max(0, s.TargetState), s.TargetState < 0 ? s.TargetId - 1 : s.TargetType, s.TargetCount }) } : new int[0], true);
+            int tenkis = vector(s.Weather >= 0 ? new[] { table(new[] { 0, 20 }), table(new[] { s.Weather, 30 }) } : new int[0], true);
+            int stars = vector(s.Stars, false);
+            int exps = vector(new[] { 100, 120, 150 }, false);
+            b.StartTable(13);
+            b.AddInt(0, s.Moves, 0);
+            b.AddInt(1, s.Time, 0);
+            b.AddInt(2, s.TargetScore, 0);
+            b.AddOffset(3, stars, 0);
+            b.AddOffset(4, exps, 0);
+            b.AddOffset(5, targets, 0);
+            b.AddOffset(6, drops, 0);
+            b.AddOffset(7, map, 0);
+            b.AddOffset(8, tenkis, 0);
+            b.AddInt(9, 5, 0);
+            b.AddInt(10, s.PieceLimit, 0);
+            b.AddInt(11, -2, 0);
+            b.Finish(b.EndTable());
+            return b.SizedByteArray();
+        }
+    }
+}

@@ -1,0 +1,147 @@
+// Stand-in for UnityEngine.EventSystems (event data, handler interfaces, EventTrigger) plus PointerDriver, the Player's pointer.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.Events;
+
+namespace UnityEngine.EventSystems
+{
+    public interface IEventSystemHandler { }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
+    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
+    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+
+    public class BaseEventData
+    {
+        public GameObject selectedObject;
+        public bool used { get; private set; }
+        public void Use() { used = true; }
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+        public InputButton button;
+        public Vector2 position, pressPosition, delta;
+        public GameObject pointerPress, pointerDrag;
+        public bool dragging;
+        public int clickCount;
+    }
+
+    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected, Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel }
+
+    public abstract class UIBehaviour : MonoBehaviour
+    {
+        public virtual bool IsActive() { return isActiveAndEnabled; }
+    }
+
+    /// <summary>Calls its entries' callbacks for the pointer events it receives.</summary>
+    public class EventTrigger : MonoBehaviour, IPointerClickHandler, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
+    {
+        [Serializable] public class TriggerEvent : UnityEvent<BaseEventData> { }
+        [Serializable]
+        public class Entry
+        {
+            public EventTriggerType eventID = EventTriggerType.PointerClick;
+            public TriggerEvent callback = new TriggerEvent();
+        }
+
+        public List<Entry> triggers = new List<Entry>();
+
+        internal override Component CloneComponent()
+        {
+            var c = (EventTrigger)base.CloneComponent();
+            if (triggers != null) c.triggers = triggers.Select(e => new Entry { eventID = e.eventID, callback = (TriggerEvent)e.callback.Copy() }).ToList();
+            return c;
+        }
+
+        void Execute(EventTriggerType id, BaseEventData data)
+        {
+            if (triggers == null) return;
+            foreach (Entry e in triggers.ToArray()) if (e.eventID == id && e.callback != null) e.callback.Invoke(data);
+        }
+        public virtual void OnPointerClick(PointerEventData eventData) { Execute(EventTriggerType.PointerClick, eventData); }
+        public virtual void OnPointerDown(PointerEventData eventData) { Execute(EventTriggerType.PointerDown, eventData); }
+        public virtual void OnPointerUp(PointerEventData eventData) { Execute(EventTriggerType.PointerUp, eventData); }
+        public virtual void OnPointerEnter(PointerEventData eventData) { Execute(EventTriggerType.PointerEnter, eventData); }
+        public virtual void OnPointerExit(PointerEventData eventData) { Execute(EventTriggerType.PointerExit, eventData); }
+        public virtual void OnBeginDrag(PointerEventData eventData) { Execute(EventTriggerType.BeginDrag, eventData); }
+        public virtual void OnDrag(PointerEventData eventData) { Execute(EventTriggerType.Drag, eventData); }
+        public virtual void OnEndDrag(PointerEventData eventData) { Execute(EventTriggerType.EndDrag, eventData); }
+    }
+
+    /// <summary>The Player's pointer: sends pointer events to an object (bubbling up to the nearest parent that handles them, as Unity does) and moves Input's pointer.</summary>
+    public static class PointerDriver
+    {
+        /// <summary>Sends the event to the active handlers of the first object, from target up its parents, that has any; returns that object.</summary>
+        static GameObject Send<T>(GameObject target, Action<T> call) where T : class
+        {
+            for (Transform t = target ? target.transform : null; t != null; t = t.parent)
+            {
+                var handlers = t.gameObject.GetComponents<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled).ToArray();
+                if (handlers.Length == 0) continue;
+                foreach (T h in handlers) call(h);
+                return t.gameObject;
+            }
+            return null;
+        }
+
+        static Vector2 ScreenPoint(GameObject target)
+        {
+            Vector3 p = target.transform.position;
+            return Camera.main ? (Vector2)Camera.main.WorldToScreenPoint(p) : (Vector2)p;
+        }
+
+        /// <summary>Whether a pointer could reach the object: active, its canvas's GraphicRaycaster (if any) enabled, and no CanvasGroup above it blocking raycasts.</summary>
+        public static bool Reachable(GameObject target)
+        {
+            if (!target || !target.activeInHierarchy) return false;
+            var raycasters = target.GetComponentsInParent<UI.GraphicRaycaster>();
+            if (raycasters.Length > 0 && !raycasters[0].enabled) return false;
+            return target.GetComponentsInParent<CanvasGroup>().All(g => !g.enabled || g.blocksRaycasts);
+        }
+
+        /// <summary>Pointer down, up and click on the object (a Button's onClick, a Toggle's flip, EventTrigger entries, handler interfaces); false if the pointer cannot reach it.</summary>
+        public static bool Tap(GameObject target)
+        {
+            if (!Reachable(target)) return false;
+            Vector2 pos = ScreenPoint(target);
+            var data = new PointerEventData { position = pos, pressPosition = pos, clickCount = 1 };
+            data.pointerPress = Send<IPointerDownHandler>(target, h => h.OnPointerDown(data));
+            Send<IPointerUpHandler>(target, h => h.OnPointerUp(data));
+            Send<IPointerClickHandler>(target, h => h.OnPointerClick(data));
+            return true;
+        }
+
+        /// <summary>Presses at from, moves to to in steps (one frame each), releases; through Input and the handlers of target (null or unreachable: Input only).</summary>
+        public static void Drag(GameObject target, Vector2 from, Vector2 to, int steps)
+        {
+            if (!Reachable(target)) target = null;
+            var data = new PointerEventData { position = from, pressPosition = from };
+            Input.SetPointer(from, true);
+            data.pointerPress = Send<IPointerDownHandler>(target, h => h.OnPointerDown(data));
+            EngineLoop.Frame();
+            data.dragging = true;
+            data.pointerDrag = Send<IBeginDragHandler>(target, h => h.OnBeginDrag(data));
+            for (int i = 1; i <= Math.Max(1, steps); i++)
+            {
+                Vector2 pos = Vector2.Lerp(from, to, i / (float)Math.Max(1, steps));
+                data.delta = pos - data.position;
+                data.position = pos;
+                Input.SetPointer(pos, true);
+                Send<IDragHandler>(target, h => h.OnDrag(data));
+                EngineLoop.Frame();
+            }
+            Input.SetPointer(to, false);
+            Send<IPointerUpHandler>(target, h => h.OnPointerUp(data));
+            data.dragging = false;
+            Send<IEndDragHandler>(target, h => h.OnEndDrag(data));
+            EngineLoop.Frame();
+        }
+    }
+}
