@@ -2,9 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using multi;
-using gs2;
-using gs2.Core;
-using gs2.Unity;
 
 public class CacheDeleteCtrl : MonoBehaviour
 {

@@ -1,9 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using gs2;
-using gs2.Core;
-using gs2.Unity;
 
 public class FinishWindowCtrl : MonoBehaviour
 {

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using torretroLib;
 using UnityEngine.SceneManagement;
 using UnityEngine.Events;
-using gui;
 using multi;
 using LitJson;
 using SimpleJSON;

@@ -5,8 +5,6 @@ using torretroLib;
 using DG.Tweening;
 using LitJson;
 using multi;
-using multi.Cue;
-using multi.UI;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Networking;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using torretroLib;
 using DG.Tweening;
 using multi;
-using fenritia.ias;
 using SimpleJSON;
 using UnityEngine;
 using UnityEngine.UI;

@@ -883,7 +883,7 @@ public class GameClearProcess : MonoBehaviour {
 				FadeInPuzzleMask ();
 			};
 
-			yield return StartCoroutine (dm.GetComponent<Dialogue.mDialogueManager> ().StartDialogue (GameScene.Manager.StageManager.dialogueFileB));
+			yield return StartCoroutine (dm.GetComponent<Dialogue.mDialogueManager> ().StartDialogue (GameScene.Manager.StageManager.dialogueFileB, true));
 		}
 	}
 		

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Events;
-using ui;
 using multi;
 using LitJson;
 using UnityEngine.UI;

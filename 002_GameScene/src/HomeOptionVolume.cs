@@ -1,5 +1,4 @@
 using UnityEngine;
-using ui;
 using multi;
 using UnityEngine.UI;
 using SimpleJSON;

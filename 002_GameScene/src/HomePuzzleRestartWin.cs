@@ -7,8 +7,6 @@ using SimpleJSON;
 using torretroLib;
 using UnityEngine.UI;
 using multi;
-using prev;
-using DatabaseUtility;
 using UniRx;
 using System;
 using UnityEngine.SocialPlatforms.Impl;

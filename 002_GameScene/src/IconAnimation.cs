@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using torretroLib;
 using multi;
-using MapCreator;
+using static MapCreator;
 using DG.Tweening;
 
 
@@ -60,7 +60,7 @@ public class IconAnimation : MonoBehaviour
 	{
 
 		var stageData = SceneDataManager.Instance.StageData;
-		var mapCreator = GetComponent<MapCreator.MapCreator>();
+		var mapCreator = GetComponent<MapCreator>();
 
 		// Both branches end by invoking the completion callback, so callers can wait on it either
 		// way.
@@ -146,7 +146,7 @@ public class IconAnimation : MonoBehaviour
 	//ステージデータと現在地を比較して
 	//クリアステージであった場合
 	//表示位置をクリアステージにする
-	public bool setPreClearStage(StageDataManager stageData, MapCreator.MapCreator mapCreator)
+	public bool setPreClearStage(StageDataManager stageData, MapCreator mapCreator)
 	{
 		MapStage[] stages = mapCreator.Map.Stages;
 		// A stageID of 0 means there is no stage to compare against, so the view is left as it is.

@@ -160,7 +160,7 @@ public class MapPartyRecommend : MonoBehaviour {
 
 	void partyListAPIFinish(JSONNode  data){
 
-		if (!SceneDataManager.Instance.checkError.APIErrorCheck (data, nextScene:SceneState.PartySelect)) {
+		if (!SceneDataManager.Instance.checkError.APIErrorCheck (data, nowScene:SceneState.PartySelect)) {
 			isTap = false;
 			return;
 		}

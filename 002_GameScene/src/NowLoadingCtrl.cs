@@ -1,6 +1,5 @@
 using torretroLib;
 using DG.Tweening;
-using UI;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.SceneManagement;

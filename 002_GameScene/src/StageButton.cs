@@ -1,7 +1,6 @@
 using LitJson;
 using UnityEngine;
 using torretroLib;
-using MapCreator;
 using UnityEngine.UI;
 
 

@@ -1,7 +1,6 @@
 using System.Collections;
 using torretroLib;
 using multi;
-using UI;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -10,6 +10,9 @@ public class WindowCtrl : MonoBehaviour
 {
     public Animator mAnimator;   // ウィンドウの開いたりする操作パネル
 
+    /// <summary>WindowsManager.CtrlDic での一括購入まわりのウィンドウの id</summary>
+    public enum WindowId { story = 2, bulkbuy = 14, bulkbuy_confirm = 15 }
+
     #region プロパティ
     /// <summary>
     /// Subclasses override id. Windows that do not override it register under -1.

@@ -61,21 +61,19 @@ namespace Player
                     case "scene": Console.Write(Describe()); break;
                     case "frames": EngineLoop.RunFrames(int.Parse(words[1])); break;
                     case "wait": EngineLoop.RunSeconds(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); break;
-                    case "tap": PointerDriver.Tap(Find(words[1])); EngineLoop.Frame(); break;
+                    case "tap": if (!PointerDriver.Tap(Find(words[1]))) Console.WriteLine("not reachable: " + words[1]); EngineLoop.Frame(); break;
                     case "drag":
                         {
                             string[] rest = (words[1] + " " + (words.Length > 2 ? words[2] : "")).Split(' ', StringSplitOptions.RemoveEmptyEntries);
                             GameObject target = rest[0].Contains(",") && !rest[0].Contains("/") ? null : Find(rest[0]);
-                            Vector2 from = target != null ? (Vector2)target.transform.position : Point(rest[0]);
+                            Vector2 from = target == null ? Point(rest[0]) : Camera.main != null ? (Vector2)Camera.main.WorldToScreenPoint(target.transform.position) : (Vector2)target.transform.position;
                             PointerDriver.Drag(target, from, Point(rest[1]), 5);
                             EngineLoop.Frame();
                             break;
                         }
                     case "type":
                         {
-                            InputField field = Find(words[1]).GetComponent<InputField>();
-                            field.text = words.Length > 2 ? words[2] : "";
-                            field.onEndEdit.Invoke(field.text);
+                            if (!Find(words[1]).GetComponent<InputField>().Type(words.Length > 2 ? words[2] : "")) Console.WriteLine("read-only: " + words[1]);
                             EngineLoop.Frame();
                             break;
                         }

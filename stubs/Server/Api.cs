@@ -1,6 +1,7 @@
 // Stand-in game API: each handler reads the form's uid/did and params JSON and answers from the player's state.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -100,7 +101,7 @@ namespace Server
         static JsonObject Ok(JsonObject o = null) { o = o ?? new JsonObject(); o["status"] = 0; return o; }
         static JsonObject Err(int status) { return new JsonObject { ["status"] = status }; }
         static JsonArray Arr(IEnumerable<JsonNode> items) { var a = new JsonArray(); foreach (var i in items) a.Add(i); return a; }
-        static string Stamp(DateTime t) { return t.ToString("yyyy-MM-dd HH:mm:ss"); }
+        static string Stamp(DateTime t) { return t.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture); }
 
         static int I(JsonNode n, string k, int d = 0)
         {
@@ -296,7 +297,7 @@ namespace Server
             rows.Add(("900001", "ライバルA", 5000, "hero2_n1", false));
             rows.Add(("900002", "ライバルB", 1200, "hero3_n1", false));
             rows = rows.OrderByDescending(r => r.pt).ToList();
-            Func<int, JsonNode> row = i => new JsonObject { ["rank"] = i + 1, ["uid"] = int.Parse(rows[i].uid), ["playerName"] = rows[i].name,
+            Func<int, JsonNode> row = i => new JsonObject { ["rank"] = i + 1, ["uid"] = int.TryParse(rows[i].uid, out int n) ? n : 0, ["playerName"] = rows[i].name,
                 ["icon"] = 1, ["eventPoint"] = rows[i].pt.ToString(), ["systemName"] = rows[i].sys, ["isMy"] = rows[i].me ? 1 : 0 };
             int mine = rows.FindIndex(r => r.me);
             return Ok(new JsonObject

@@ -15,11 +15,17 @@ namespace Server
             {
                 ["map_id"] = m.Id, ["is_open"] = 3, ["map_type"] = m.Type == 1 ? 2 : 4, ["sort_order"] = i + 1,
                 ["banner_name"] = m.Type == 1 ? "" : "event_banner_" + m.EventId, ["is_new"] = m.Type == 1 ? 0 : 1, ["update_json"] = "",
+            }).Append(new JsonObject   // an area not open yet: is_open 0 (its button does nothing)
+            {
+                ["map_id"] = Catalog.Maps.Length + 1, ["is_open"] = 0, ["map_type"] = 4, ["sort_order"] = Catalog.Maps.Length + 1,
+                ["banner_name"] = "", ["is_new"] = 0, ["update_json"] = "",
             })) });
         }
 
         /// <summary>The player's progress on a map; the layout itself is map_data_&lt;id&gt;.json.</summary>
-        static JsonObject MapState(PlayerState p, int mapId)
+        int storeVersion = 100;
+
+        JsonObject MapState(PlayerState p, int mapId)
         {
             var map = Catalog.Map(mapId);
             if (map == null) return Err(BadValue);
@@ -29,7 +35,7 @@ namespace Server
                 return (JsonNode)new JsonObject { ["id"] = s.Id, ["isClear"] = pr.Clear, ["hiScore"] = pr.HiScore, ["star"] = pr.Star, ["is_bonus"] = 0 };
             }));
             var blocks = Arr(map.Blocks.Select((b, i) => (JsonNode)new JsonObject { ["id"] = i + 1, ["isRelease"] = p.Blocks.Contains(mapId + "-" + (i + 1)) ? 1 : 0 }));
-            var o = new JsonObject { ["map"] = new JsonObject { ["id"] = mapId, ["stage"] = stages, ["block"] = blocks }, ["version"] = new JsonObject { ["version_no"] = 110 } };
+            var o = new JsonObject { ["map"] = new JsonObject { ["id"] = mapId, ["stage"] = stages, ["block"] = blocks }, ["version"] = new JsonObject { ["version_no"] = storeVersion } };
             o["eventList"] = map.EventId == 0 ? new JsonArray() : new JsonArray(new JsonObject { ["id"] = map.EventId,
                 ["event_group_map_in"] = p.EventsSeen.Add(map.EventId) ? 0 : 1,
                 ["eventPoint"] = p.EventPoint, ["costEventPoint"] = p.CostEventPoint });

@@ -17,8 +17,13 @@ namespace Server
             type = "text/plain; charset=utf-8";
             Match m;
             if (name.StartsWith("Manifest_") && name.EndsWith(".txt"))
+            {
+                // The app version asked for here is the one mapAPI reports as the store's ("1.1.0" -> 110: no update prompt).
+                int v;
+                if (int.TryParse(name.Substring(9, name.Length - 13).Replace(".", ""), out v)) storeVersion = v;
                 // API base, storage base, update table "name-era", scenario list "name-era"; LF only.
                 return Text(BaseUrl + "api.example/index.php/game/\n" + BaseUrl + "storage.example/\nupdateFileTable-1\nscenarioList-1");
+            }
             if (name.EndsWith("_manifest.txt")) return Text("1");
             if (name.EndsWith(".csv")) { var csv = Csv(Regex.Replace(name.Substring(0, name.Length - 4), "-[0-9]+$", "")); return csv == null ? null : Text(csv); }
             if ((m = Regex.Match(name, @"^map_data_([0-9]+)\.json$")).Success)
@@ -27,6 +32,7 @@ namespace Server
                 type = "application/json";
                 return map == null ? null : Text(MapData(map).ToJsonString(JsonOut));
             }
+            if (name == "stgstagetest.stg") name = "stage101.stg";   // GameManager's test-stage path
             if ((m = Regex.Match(name, @"^stage([0-9]+)\.stg$")).Success)
             {
                 var stage = Catalog.Stage(int.Parse(m.Groups[1].Value));
@@ -43,6 +49,7 @@ namespace Server
                 // A bundle holds one asset's raw bytes: text assets get their text, art and audio a blank body.
                 type = "application/octet-stream";
                 string file = Regex.Replace(Path.GetFileNameWithoutExtension(name), "_[0-9]+$", "");
+                if (!path.Contains("/")) return null;   // the platform folder itself (a name missing from the file table)
                 if (file == "tutorial_list") return Text("60,gimmick_tutorial_cloud,\n200,gimmick_tutorial_super,");
                 var card = Catalog.CardBySystemName(file);
                 if (card != null) return Text(Live2dJson(card));
@@ -66,7 +73,7 @@ namespace Server
 
         static byte[] Text(string s) { return Encoding.UTF8.GetBytes(s); }
 
-        static byte[] Resource(string name)
+        internal static byte[] Resource(string name)
         {
             using (var s = typeof(GameServer).Assembly.GetManifestResourceStream(name))
             using (var ms = new MemoryStream()) { s.CopyTo(ms); return ms.ToArray(); }
@@ -91,8 +98,9 @@ namespace Server
                     foreach (var f in Catalog.AssetFiles) sb.Append(f[0] + "," + f[1] + "/" + f[0] + "_1," + 1 + "," + f[1] + ",0\n");
                     break;
                 case "scenarioList":
+                    // Keyed by scenario id (ScenarioButton reads NovelData.scenarioPath[scenario id] as the scenario title).
                     sb.Append("ID,Path\n");
-                    foreach (var s in Catalog.Stories) sb.Append(s.Id + ",scenario/" + s.StartFile + "\n");
+                    foreach (var s in Catalog.Scenarios) sb.Append(s.Id + ",scenario_" + s.Id + "\n");
                     break;
                 case "backgroundTable":
                     sb.Append("Id,Morning_file,Evening_file,Night_file,Midnight_file,Jpn_name,Mini_name,Sample_name\n");

@@ -34,14 +34,19 @@ namespace Server
 
         public void Start()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            Port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            BaseUrl = "http://127.0.0.1:" + Port + "/";
-            listener = new HttpListener();
-            listener.Prefixes.Add(BaseUrl);
-            listener.Start();
+            for (int attempt = 0; ; attempt++)
+            {
+                // A free port from the system; another process may take it before the listener does, so try again.
+                var probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                Port = ((IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+                BaseUrl = "http://127.0.0.1:" + Port + "/";
+                listener = new HttpListener();
+                listener.Prefixes.Add(BaseUrl);
+                try { listener.Start(); break; }
+                catch (HttpListenerException) { if (attempt == 4) throw; }
+            }
             Task.Run(Loop);
         }
 

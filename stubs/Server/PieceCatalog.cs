@@ -1,6 +1,5 @@
 // Stand-in piece catalogue file (pieceinfow*.ssk): Data/pieceInfo.json written as the marshalled record PieceInfoDataSchema reads.
 using System;
-using System.IO;
 using System.Text;
 using System.Text.Json.Nodes;
 
@@ -17,7 +16,7 @@ namespace Server
 
         public static byte[] Ssk()
         {
-            var list = JsonNode.Parse(Encoding.UTF8.GetString(GameServerResource("pieceInfo.json")))["pieceInfo"].AsArray();
+            var list = JsonNode.Parse(Encoding.UTF8.GetString(GameServer.Resource("pieceInfo.json")))["pieceInfo"].AsArray();
             var data = new byte[32 + Entries * EntrySize];
             long idSum = 0, typeSum = 0, stateSum = 0;
             for (int i = 0; i < Entries; i++)
@@ -47,12 +46,6 @@ namespace Server
             }
             for (int i = 0; i < 8; i++) Put(data, 4 * i, check[i]);
             return data;
-        }
-
-        static byte[] GameServerResource(string name)
-        {
-            using (var s = typeof(PieceCatalog).Assembly.GetManifestResourceStream(name))
-            using (var ms = new MemoryStream()) { s.CopyTo(ms); return ms.ToArray(); }
         }
 
         static int Int(JsonNode n, string k) { var v = n?[k]; return v == null ? -2 : (int)v; }

@@ -314,6 +314,7 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive) { return owner.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return owner.GetComponentsInChildren<T>(includeInactive); }
+        public void GetComponentsInChildren<T>(List<T> results) { results.Clear(); results.AddRange(owner.GetComponentsInChildren<T>()); }
         public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
         public T[] GetComponentsInParent<T>() { return owner.GetComponentsInParent<T>(); }
         public bool CompareTag(string tag) { return owner.CompareTag(tag); }
@@ -355,7 +356,7 @@ namespace UnityEngine
             c.CloneReset();
             return c;
         }
-        internal virtual void CloneReset() { }
+        internal virtual void CloneReset() { Events.UnityEventBase.CopyFields(this); }
 
         internal void Enliven()
         {
@@ -379,7 +380,7 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal override void CloneReset() { typeof(MonoBehaviour).GetField("coroutines", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(this, new List<Coroutine>()); }
+        internal override void CloneReset() { base.CloneReset(); typeof(MonoBehaviour).GetField("coroutines", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(this, new List<Coroutine>()); }
 
         public bool useGUILayout { get; set; }
 

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System.Collections;
 using DG.Tweening;
 using System;
-using AssetBundles.Scripts.Managers;
 
 namespace Dialogue{
 /// <summary>

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using System.Collections;
 using torretroLib;
 using multi;
-using gui;
 
 namespace Gacha
 {

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using DataManager;
-using gui;
 using multi;
 using SimpleJSON;
 using UnityEngine;

@@ -130,7 +130,7 @@ namespace GameScene
                     Piece piece = PieceManager.PieceMap[i];
                     if (piece == null) continue;
                     if (piece.situation == PieceManager.PieceSituation.Ready
-                        && piece.Type == PieceManager.PieceClass.Piece)
+                        && piece.pieceClass == PieceManager.PieceClass.UsualPiece)
                     {
                         piece.Destory();
                         PieceManager.action.InstantiateParticle(new Vector2(i / 9, i % 9), Pa[0], -5f, null);

@@ -159,7 +159,7 @@ namespace LoadAsset
         /// <summary>
         /// アセットバンドルファイルを削除する
         /// </summary>
-        public static void Unload(string keyName, bool allObjects)
+        public static void Unload(string keyName, bool allObjects = false)
         {
         	if(keyName == null) return;
         	

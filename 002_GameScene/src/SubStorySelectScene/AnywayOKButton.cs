@@ -1,7 +1,6 @@
 using System;
 using torretroLib;
 using DG.Tweening;
-using FlatBuffers;
 using LitJson;
 using multi;
 using UnityEngine;

@@ -12,7 +12,7 @@ namespace SubStorySelectScene
         private Text eviText;
 
         public WindowAnimation win;
-        public override WindowId id { get { return WindowId.bulkbuy_confirm; } }
+        public override int id { get { return (int)WindowId.bulkbuy_confirm; } }
 
         private int AllEviCost;
 

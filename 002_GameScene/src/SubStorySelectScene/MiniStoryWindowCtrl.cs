@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Text;
 using torretroLib;
+using multi;
 
 namespace SubStorySelectScene {
     public class MiniStoryWindowCtrl : WindowCtrl {

@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using System.Collections;
 using torretroLib;
+using multi;
 
 namespace SubStorySelectScene {
     public class ProfileWindowCtrl : WindowCtrl {

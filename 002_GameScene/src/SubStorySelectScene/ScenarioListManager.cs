@@ -3,6 +3,7 @@ using SimpleJSON;
 using System.Collections;
 using System.Collections.Generic;
 using torretroLib;
+using multi;
 
 namespace SubStorySelectScene {
     public class ScenarioListManager : MonoBehaviour {

@@ -6,7 +6,6 @@ using multi;
 using SimpleJSON;
 using LoadAsset;
 using System.Collections;
-using RecipeScene;
 
 namespace SubStorySelectScene
 {

@@ -1,5 +1,4 @@
 using multi;
-using multi.Common;
 using System;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,4 +1,4 @@
-using MemberScreen;
+using static TeamSelect.MemberScreen;
 using multi;
 using System;
 using UniRx;

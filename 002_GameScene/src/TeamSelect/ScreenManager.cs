@@ -27,7 +27,8 @@ namespace TeamSelect
 			homeCharaSet,
 			cardAll,
 			cardSelect,
-			favorite
+			favorite,
+			normal
 		}
 
 		/// <summary>

@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 using SimpleJSON;
-using AssetBank;
 using LoadAsset;
 using DG.Tweening;
 

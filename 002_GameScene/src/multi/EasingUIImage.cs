@@ -60,7 +60,7 @@ namespace multi
 			});
 		}
 
-		protected UniRx.IObservable<AssetBundle> DLImage(string name)
+		protected IObservable<AssetBundle> DLImage(string name)
 		{
 			return ObservableWWW.GetWWW(string.Empty, null, null).Timeout(TimeSpan.FromSeconds(3.0)).Select(delegate(WWW www)
 			{

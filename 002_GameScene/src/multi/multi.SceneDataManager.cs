@@ -2,7 +2,6 @@ using System;
 using torretroLib;
 using DataManager;
 using DG.Tweening;
-using UI;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.SceneManagement;

@@ -8,7 +8,6 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         internal string state;
-        public float length;
         public float normalizedTime;
         public bool IsName(string name) { return state != null && (name == state || name.EndsWith("." + state)); }
     }
@@ -19,7 +18,6 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         public RuntimeAnimatorController runtimeAnimatorController;
-        public float speed = 1f;
         public string state = "";
         public string lastTrigger;
         float stateStart;
@@ -50,18 +48,11 @@ namespace UnityEngine
             stateStart = Time.time - normalizedTime * StateLength;
         }
         public void SetTrigger(string name) { lastTrigger = name; parameters[name] = true; }
-        public void ResetTrigger(string name) { parameters.Remove(name); }
         public void SetBool(string name, bool value) { parameters[name] = value; }
-        public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }
-        public void SetInteger(string name, int value) { parameters[name] = value; }
-        public int GetInteger(string name) { return parameters.TryGetValue(name, out object v) && v is int i ? i : 0; }
-        public void SetFloat(string name, float value) { parameters[name] = value; }
-        public float GetFloat(string name) { return parameters.TryGetValue(name, out object v) && v is float f ? f : 0f; }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            float length = StateLength;
-            return new AnimatorStateInfo { state = state, length = length, normalizedTime = (Time.time - stateStart) * speed / length };
+            return new AnimatorStateInfo { state = state, normalizedTime = (Time.time - stateStart) / StateLength };
         }
         public AnimatorTransitionInfo GetAnimatorTransitionInfo(int layerIndex) { return new AnimatorTransitionInfo(); }
         public bool IsInTransition(int layerIndex) { return false; }
@@ -85,7 +76,6 @@ namespace UnityEngine
         }
 
         public void AddClip(AnimationClip clip, string newName) { clips[newName] = clip; }
-        public bool Play() { return Play(clip ? clip.name : ""); }
         public bool Play(string animation)
         {
             AnimationClip c = clips.TryGetValue(animation, out AnimationClip named) ? named : clip && clip.name == animation ? clip : null;
@@ -95,6 +85,5 @@ namespace UnityEngine
         }
         public void Stop() { endTime = -1f; }
         public bool isPlaying { get { return Time.time < endTime; } }
-        public bool IsPlaying(string name) { return isPlaying && playing == name; }
     }
 }

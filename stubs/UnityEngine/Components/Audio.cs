@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's AudioSource and UnityEngine.Audio's mixer (headless: nothing sounds; they keep the clip, volume and play time).
+// Stand-in for UnityEngine's AudioSource and UnityEngine.Audio's mixer (headless: nothing sounds; they keep the clip and volume, and whether a clip is still playing).
 using System.Collections.Generic;
 using UnityEngine.Audio;
 
@@ -8,34 +8,24 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1f, pitch = 1f;
-        public bool loop, mute, playOnAwake = true;
+        public float volume = 1f;
+        public bool loop, playOnAwake = true;
         public AudioMixerGroup outputAudioMixerGroup;
-        float startTime, pausedAt = -1f;
-        bool started;
-
-        float Length { get { return clip ? clip.length : 0f; } }
-        public bool isPlaying { get { return started && pausedAt < 0f && (loop || Time.time - startTime < Length); } }
-        public float time
-        {
-            get { float t = (pausedAt >= 0f ? pausedAt : Time.time) - startTime; return !started ? 0f : loop && Length > 0f ? t % Length : Mathf.Min(t, Length); }
-            set { startTime = (pausedAt >= 0f ? pausedAt : Time.time) - value; }
-        }
-
-        public void Play() { started = true; pausedAt = -1f; startTime = Time.time; }
-        public void Stop() { started = false; pausedAt = -1f; }
-        public void Pause() { if (isPlaying) pausedAt = Time.time; }
-        public void UnPause() { if (started && pausedAt >= 0f) { startTime += Time.time - pausedAt; pausedAt = -1f; } }
-        public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { lastOneShot = clip; }
         /// <summary>The last clip given to PlayOneShot.</summary>
         public AudioClip lastOneShot;
+        float startTime;
+        bool started;
+
+        public bool isPlaying { get { return started && (loop || Time.time - startTime < (clip ? clip.length : 0f)); } }
+        public void Play() { started = true; startTime = Time.time; }
+        public void Stop() { started = false; }
+        public void PlayOneShot(AudioClip clip) { lastOneShot = clip; }
     }
 }
 
 namespace UnityEngine.Audio
 {
-    /// <summary>Keeps exposed parameter values by name.</summary>
+    /// <summary>Keeps exposed parameter values by name (0 dB until set).</summary>
     public class AudioMixer : Object
     {
         readonly Dictionary<string, float> values = new Dictionary<string, float>();
@@ -43,5 +33,5 @@ namespace UnityEngine.Audio
         public bool GetFloat(string name, out float value) { values.TryGetValue(name, out value); return true; }
     }
 
-    public class AudioMixerGroup : Object { public AudioMixer audioMixer; }
+    public class AudioMixerGroup : Object { }
 }

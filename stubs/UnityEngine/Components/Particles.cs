@@ -4,11 +4,10 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public bool loop;
-        public float duration = 1f;
         float startTime;
         bool started;
 
-        public bool isPlaying { get { return started && (loop || Time.time - startTime < duration); } }
+        public bool isPlaying { get { return started && (loop || Time.time - startTime < 1f); } }
         public void Play() { started = true; startTime = Time.time; }
         public void Stop() { started = false; }
         public void Clear() { }

@@ -5,10 +5,8 @@ namespace UnityEngine
 {
     public abstract class Collider2D : Behaviour
     {
-        public Vector2 offset;
         /// <summary>Whether the world point lies inside this collider.</summary>
         internal abstract bool Contains(Vector2 point);
-        internal Vector2 Center { get { return transform.TransformPoint(offset); } }
     }
 
     public class BoxCollider2D : Collider2D
@@ -17,19 +15,8 @@ namespace UnityEngine
         internal override bool Contains(Vector2 p)
         {
             Vector3 s = transform.lossyScale;
-            Vector2 d = p - Center;
+            Vector2 d = p - (Vector2)transform.position;
             return Mathf.Abs(d.x) <= Mathf.Abs(size.x * s.x) / 2f && Mathf.Abs(d.y) <= Mathf.Abs(size.y * s.y) / 2f;
-        }
-    }
-
-    public class CircleCollider2D : Collider2D
-    {
-        public float radius = 0.5f;
-        internal override bool Contains(Vector2 p)
-        {
-            Vector3 s = transform.lossyScale;
-            float r = radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y));
-            return (p - Center).sqrMagnitude <= r * r;
         }
     }
 
@@ -53,9 +40,7 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider;
-        public Vector3 point;
         public float distance;
-        public Transform transform { get { return collider ? collider.transform : null; } }
     }
 
     public static class Physics
@@ -80,7 +65,7 @@ namespace UnityEngine
                     far = Mathf.Min(far, Mathf.Max(t1, t2));
                     miss = near > far;
                 }
-                if (!miss && near < hit.distance) hit = new RaycastHit { collider = c, distance = near, point = ray.origin + ray.direction * near };
+                if (!miss && near < hit.distance) hit = new RaycastHit { collider = c, distance = near };
             }
             return hit.collider != null;
         }

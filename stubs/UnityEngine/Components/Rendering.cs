@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Camera, Canvas, CanvasGroup and renderers (headless: they keep their settings; the camera maps screen to world).
+// Stand-in for UnityEngine's Camera, CanvasGroup and renderers (headless: they keep their settings; the camera maps screen to world).
 using System.Linq;
 
 namespace UnityEngine
@@ -8,8 +8,15 @@ namespace UnityEngine
     {
         public float orthographicSize = 5f, nearClipPlane = 0.3f;
 
-        /// <summary>The first active camera tagged "MainCamera".</summary>
-        public static Camera main { get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera")); } }
+        /// <summary>The first active camera tagged "MainCamera"; when none is tagged (the scene tables set no tags), the first active camera.</summary>
+        public static Camera main
+        {
+            get
+            {
+                Camera[] cameras = FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray();
+                return cameras.FirstOrDefault(c => c.CompareTag("MainCamera")) ?? cameras.FirstOrDefault();
+            }
+        }
 
         float UnitsPerPixel { get { return 2f * orthographicSize / Screen.height; } }
         public Vector3 ScreenToWorldPoint(Vector3 p)
@@ -25,15 +32,6 @@ namespace UnityEngine
         public Ray ScreenPointToRay(Vector3 p) { return new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, nearClipPlane)), transform.forward); }
     }
 
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-
-    public class Canvas : Behaviour
-    {
-        public RenderMode renderMode;
-        public Camera worldCamera;
-        public int sortingOrder;
-    }
-
     public class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
@@ -42,9 +40,11 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
+        Material instance;
         public bool enabled = true;
-        public Material material;
         public int sortingOrder;
+        /// <summary>The renderer's own material, made on first use as Unity does.</summary>
+        public Material material { get { return instance ?? (instance = new Material((Shader)null)); } set { instance = value; } }
     }
 
     public class SpriteRenderer : Renderer

@@ -10,17 +10,14 @@ namespace UnityEngine.EventSystems
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
 
     public class BaseEventData
     {
+        /// <summary>The object the press selected (the one that took the pointer down).</summary>
         public GameObject selectedObject;
-        public bool used { get; private set; }
-        public void Use() { used = true; }
     }
 
     public class PointerEventData : BaseEventData
@@ -28,9 +25,7 @@ namespace UnityEngine.EventSystems
         public enum InputButton { Left = 0, Right = 1, Middle = 2 }
         public InputButton button;
         public Vector2 position, pressPosition, delta;
-        public GameObject pointerPress, pointerDrag;
         public bool dragging;
-        public int clickCount;
     }
 
     public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected, Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel }
@@ -41,7 +36,7 @@ namespace UnityEngine.EventSystems
     }
 
     /// <summary>Calls its entries' callbacks for the pointer events it receives.</summary>
-    public class EventTrigger : MonoBehaviour, IPointerClickHandler, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
+    public class EventTrigger : MonoBehaviour, IPointerClickHandler, IPointerDownHandler, IPointerUpHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
         [Serializable] public class TriggerEvent : UnityEvent<BaseEventData> { }
         [Serializable]
@@ -68,8 +63,6 @@ namespace UnityEngine.EventSystems
         public virtual void OnPointerClick(PointerEventData eventData) { Execute(EventTriggerType.PointerClick, eventData); }
         public virtual void OnPointerDown(PointerEventData eventData) { Execute(EventTriggerType.PointerDown, eventData); }
         public virtual void OnPointerUp(PointerEventData eventData) { Execute(EventTriggerType.PointerUp, eventData); }
-        public virtual void OnPointerEnter(PointerEventData eventData) { Execute(EventTriggerType.PointerEnter, eventData); }
-        public virtual void OnPointerExit(PointerEventData eventData) { Execute(EventTriggerType.PointerExit, eventData); }
         public virtual void OnBeginDrag(PointerEventData eventData) { Execute(EventTriggerType.BeginDrag, eventData); }
         public virtual void OnDrag(PointerEventData eventData) { Execute(EventTriggerType.Drag, eventData); }
         public virtual void OnEndDrag(PointerEventData eventData) { Execute(EventTriggerType.EndDrag, eventData); }
@@ -111,8 +104,8 @@ namespace UnityEngine.EventSystems
         {
             if (!Reachable(target)) return false;
             Vector2 pos = ScreenPoint(target);
-            var data = new PointerEventData { position = pos, pressPosition = pos, clickCount = 1 };
-            data.pointerPress = Send<IPointerDownHandler>(target, h => h.OnPointerDown(data));
+            var data = new PointerEventData { position = pos, pressPosition = pos, selectedObject = target };
+            data.selectedObject = Send<IPointerDownHandler>(target, h => h.OnPointerDown(data)) ?? target;
             Send<IPointerUpHandler>(target, h => h.OnPointerUp(data));
             Send<IPointerClickHandler>(target, h => h.OnPointerClick(data));
             return true;
@@ -122,12 +115,12 @@ namespace UnityEngine.EventSystems
         public static void Drag(GameObject target, Vector2 from, Vector2 to, int steps)
         {
             if (!Reachable(target)) target = null;
-            var data = new PointerEventData { position = from, pressPosition = from };
+            var data = new PointerEventData { position = from, pressPosition = from, selectedObject = target };
             Input.SetPointer(from, true);
-            data.pointerPress = Send<IPointerDownHandler>(target, h => h.OnPointerDown(data));
+            data.selectedObject = Send<IPointerDownHandler>(target, h => h.OnPointerDown(data)) ?? target;
             EngineLoop.Frame();
             data.dragging = true;
-            data.pointerDrag = Send<IBeginDragHandler>(target, h => h.OnBeginDrag(data));
+            Send<IBeginDragHandler>(target, h => h.OnBeginDrag(data));
             for (int i = 1; i <= Math.Max(1, steps); i++)
             {
                 Vector2 pos = Vector2.Lerp(from, to, i / (float)Math.Max(1, steps));

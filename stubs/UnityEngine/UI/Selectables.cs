@@ -10,19 +10,12 @@ namespace UnityEngine.UI
     public struct ColorBlock
     {
         public Color normalColor, highlightedColor, pressedColor, disabledColor;
-        public float colorMultiplier, fadeDuration;
-        public static ColorBlock defaultColorBlock
-        {
-            get { return new ColorBlock { normalColor = Color.white, highlightedColor = new Color(0.96f, 0.96f, 0.96f), pressedColor = new Color(0.78f, 0.78f, 0.78f), disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f), colorMultiplier = 1f, fadeDuration = 0.1f }; }
-        }
     }
 
     public class Selectable : UIBehaviour
     {
         public bool interactable = true;
-        public ColorBlock colors = ColorBlock.defaultColorBlock;
-        public Graphic targetGraphic;
-        public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
+        public ColorBlock colors = new ColorBlock { normalColor = Color.white, highlightedColor = new Color(0.96f, 0.96f, 0.96f), pressedColor = new Color(0.78f, 0.78f, 0.78f), disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f) };
 
         /// <summary>Interactable, and no CanvasGroup above it turns interaction off.</summary>
         public virtual bool IsInteractable()
@@ -52,32 +45,9 @@ namespace UnityEngine.UI
         }
     }
 
-    public class ToggleGroup : UIBehaviour
-    {
-        public bool allowSwitchOff;
-    }
-
     public class Toggle : Selectable, IPointerClickHandler
     {
-        [Serializable] public class ToggleEvent : UnityEvent<bool> { }
-        public ToggleEvent onValueChanged = new ToggleEvent();
-        public ToggleGroup group;
-        bool on;
-
-        /// <summary>Setting it raises onValueChanged when it changes; turning it on turns the group's other toggles off.</summary>
-        public bool isOn
-        {
-            get { return on; }
-            set
-            {
-                if (on == value) return;
-                if (!value && group && !group.allowSwitchOff && IsActive()) return;
-                on = value;
-                if (on && group)
-                    foreach (Toggle t in FindObjectsOfType<Toggle>()) if (t != this && t.group == group && t.on) { t.on = false; t.onValueChanged.Invoke(false); }
-                onValueChanged.Invoke(on);
-            }
-        }
+        public bool isOn;
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
@@ -87,72 +57,41 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        [Serializable] public class SliderEvent : UnityEvent<float> { }
-        public SliderEvent onValueChanged = new SliderEvent();
         public float minValue, maxValue = 1f;
-        public bool wholeNumbers;
         float current;
-
-        public float value
-        {
-            get { return current; }
-            set
-            {
-                float v = Mathf.Clamp(value, minValue, maxValue);
-                if (wholeNumbers) v = Mathf.Round(v);
-                if (v == current) return;
-                current = v;
-                onValueChanged.Invoke(v);
-            }
-        }
+        public float value { get { return current; } set { current = Mathf.Clamp(value, minValue, maxValue); } }
     }
 
     public class Scrollbar : Selectable
     {
-        [Serializable] public class ScrollEvent : UnityEvent<float> { }
-        public ScrollEvent onValueChanged = new ScrollEvent();
         float current;
-        public float value
-        {
-            get { return current; }
-            set { float v = Mathf.Clamp01(value); if (v == current) return; current = v; onValueChanged.Invoke(v); }
-        }
+        public float value { get { return current; } set { current = Mathf.Clamp01(value); } }
     }
 
     public class InputField : Selectable
     {
         public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
-        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         public SubmitEvent onEndEdit = new SubmitEvent();
-        public OnChangeEvent onValueChanged = new OnChangeEvent();
         public ContentType contentType;
-        public int characterLimit;
         public bool readOnly;
         public Text textComponent;
         string current = "";
 
-        /// <summary>Setting it cuts it to characterLimit, shows it in textComponent and raises onValueChanged.</summary>
+        /// <summary>Setting it also shows it in textComponent.</summary>
         public string text
         {
             get { return current; }
-            set
-            {
-                string v = value ?? "";
-                if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
-                if (v == current) return;
-                current = v;
-                if (textComponent) textComponent.text = v;
-                onValueChanged.Invoke(v);
-            }
+            set { current = value ?? ""; if (textComponent) textComponent.text = current; }
         }
 
-        /// <summary>What the Player's "type" command does: set the text, then end the edit (nothing when read-only or not interactable).</summary>
-        public void Type(string value)
+        /// <summary>The user types the text and ends the edit (onEndEdit); false, and nothing happens, when read-only or not interactable.</summary>
+        public bool Type(string value)
         {
-            if (readOnly || !IsActive() || !IsInteractable()) return;
+            if (readOnly || !IsActive() || !IsInteractable()) return false;
             text = value;
             onEndEdit.Invoke(text);
+            return true;
         }
     }
 
@@ -163,18 +102,8 @@ namespace UnityEngine.UI
         {
             public string text;
             public Sprite image;
-            public OptionData() { }
             public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
         }
-        [Serializable] public class DropdownEvent : UnityEvent<int> { }
-        public DropdownEvent onValueChanged = new DropdownEvent();
         public List<OptionData> options = new List<OptionData>();
-        int current;
-
-        public int value
-        {
-            get { return current; }
-            set { int v = Math.Max(0, Math.Min(value, options.Count - 1)); if (v == current) return; current = v; onValueChanged.Invoke(v); }
-        }
     }
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameScene.Param;
 
 namespace GameScene.Controller
 {

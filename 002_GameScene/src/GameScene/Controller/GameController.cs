@@ -2,7 +2,6 @@ using UnityEngine;
 
 using torretroLib;
 
-using GameScene.Param;
 
 namespace GameScene.Controller
 {

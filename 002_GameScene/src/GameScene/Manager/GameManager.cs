@@ -5,13 +5,10 @@ using LitJson;
 using SimpleJSON;
 using System;
 using DG.Tweening;
-using flabel;
 using UnityEngine.UI;
 using GameScene.Object;
 using multi;
 using DataManager;
-using Game;
-using Donuts.UIModalWindows;
 using UnityEngine.Networking;
 using FlatBuffers = Google.FlatBuffers;
 
@@ -544,7 +541,7 @@ namespace GameScene.Manager
                     FlatBuffers.ByteBuffer bBuffer = new FlatBuffers.ByteBuffer(www.bytes);
                     if (bBuffer != null)
                     {
-                        Debug.Log("bBuffer : " + bBuffer.Data.GetValue(0));
+                        Debug.Log("bBuffer : " + bBuffer.Get(0));
                     }
                     else
                     {
@@ -840,7 +837,7 @@ namespace GameScene.Manager
                 for (int i = 0; i < PieceManager.PieceMap.Length; i++)
                 {
                     Piece pp = PieceManager.PieceMap[i];
-                    if (pp && pp.pieceClass == PieceManager.PieceClass.normal)
+                    if (pp && pp.pieceClass == PieceManager.PieceClass.UsualPiece)
                     {
                         pp.RuleCheck();
                     }

@@ -5,9 +5,6 @@ using UnityEngine.SocialPlatforms;
 using System.Collections.Generic;
 using System;
 using System.IO;
-using Common;
-using Game;
-using GameCore;
 using UnityEngine.EventSystems;
 using System.Diagnostics;
 

@@ -5,7 +5,6 @@ using GameScene.Object;
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
-using game.scene;
 using torretroLib;
 using multi;
 
@@ -781,7 +780,7 @@ namespace GameScene.Manager
 			} 
 		}
 
-		public void GenerateMarco (Vector3 localPos, Quaternion localRot, int type, int count)
+		public void GenerateMarco (Vector3 localPos, Quaternion localRot, int type, int count = 1)
 		{
 			// Type 0 spawns Black instead of Donuts while any mushiba piece is on the board.
 			if (type == 0) {
@@ -958,7 +957,7 @@ namespace GameScene.Manager
 
             //レインボーと他のもの
             if (first_piece.powerType == PowerType.rainbow &&
-                second_piece.powerType == PowerType.mahtPower)
+                second_piece.powerType == PowerType.none)
             {
                 PieceType type = second_piece.Type;
                 if (second_piece_count > 2)
@@ -971,7 +970,7 @@ namespace GameScene.Manager
                 // piece's colour.
                 PowerProcess(PowerType.rainbow, second_piece.LastPos, type);
             }
-            else if (first_piece.powerType == PowerType.mahtPower &&
+            else if (first_piece.powerType == PowerType.none &&
                     second_piece.powerType == PowerType.rainbow)
             {
                 PieceType type = first_piece.Type;

@@ -3,10 +3,8 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using System.IO;
-using GameScene.Puzzle;
 using GameScene.Utility;
 using GameScene.Object;
-using GameScene.Gimmick;
 using multi;
 using torretroLib;
 
@@ -130,7 +128,7 @@ namespace GameScene.Manager
 			// place and counted instead.
 			foreach (var piece in pieceList)
 			{
-				if(piece.powerType == PowerType.None && piece.State != PieceState.sle)
+				if(piece.powerType == PowerType.none && piece.State != PieceState.sle)
 				{
 					groupPieceList.Add(piece);
 				}
@@ -219,7 +217,7 @@ namespace GameScene.Manager
 
 		}
 
-		public static void SwapGimmickPiece(Piece gim, Vector2 pos, Vector2 nextPos, float swapspeed, float z, bool nocheck = false)
+		public static void SwapGimmickPiece(Piece gim, Vector2 pos, Vector2 nextPos, float swapspeed = 0.4f, float z = 0f, bool nocheck = false)
 		{
 			if (!checkArea(pos))
 			{
@@ -846,7 +844,7 @@ namespace GameScene.Manager
 			foreach (var p in pieceList) {
 
 				// workList holds non-rainbow power pieces that are already in the match.
-				if (p.powerType != PowerType.None && p.powerType != PowerType.rainbow) {
+				if (p.powerType != PowerType.none && p.powerType != PowerType.rainbow) {
 					workList.Add (p);
 				}
 			}

@@ -96,7 +96,7 @@ namespace GameScene.Manager
             // The cell index is x * width + y, so the map is stored column by column with y as the
             // inner step. For example, (2, 3) on a 9-wide board is 21. checkArea must come first
             // so the index is never out of range.
-            if (checkArea(x, y) && PieceMap[x * width + y] != null && PieceMap[x * width + y].pieceClass == PieceClass.Piece)
+            if (checkArea(x, y) && PieceMap[x * width + y] != null && PieceMap[x * width + y].pieceClass == PieceClass.UsualPiece)
             {
                 return true;
             }
@@ -107,7 +107,7 @@ namespace GameScene.Manager
         {
             int x = (int)vec.x;
             int y = (int)vec.y;
-            if (checkArea(x, y) && PieceMap[x * width + y] != null && PieceMap[x * width + y].pieceClass == PieceClass.Piece)
+            if (checkArea(x, y) && PieceMap[x * width + y] != null && PieceMap[x * width + y].pieceClass == PieceClass.UsualPiece)
             {
                 return true;
             }
@@ -539,7 +539,7 @@ namespace GameScene.Manager
             {
                 for (int x = 0; x < Grid.width; ++x)
                 {
-                    if (PieceMap[x * width + y] != null && PieceMap[x * width + y].powerType != PowerPieceType.none)
+                    if (PieceMap[x * width + y] != null && PieceMap[x * width + y].powerType != PowerType.none)
                     {
                         Vector3 vec = new Vector3(x, y);
                         ppLists.Add(vec);
@@ -938,7 +938,7 @@ namespace GameScene.Manager
             if (g)
             {
                 // With onlyUsual set, a non-plain cell is left alone and the method returns null.
-                if (!onlyUsual || (g.pieceClass == PieceClass.Piece && g.powerType == PowerPieceType.none))
+                if (!onlyUsual || (g.pieceClass == PieceClass.UsualPiece && g.powerType == PowerType.none))
                 {
                     g.ChooseClass((Vector2)g.Position, PieceDataManager.GetPieceData((int)SummonType));
                     return g;

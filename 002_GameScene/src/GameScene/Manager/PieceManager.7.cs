@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using GameScene.Object;
-using GameCore;
-using GameScene.Board;
 using DG.Tweening;
-using Common;
 
 namespace GameScene.Manager{
 	public partial class PieceManager : Grid {
@@ -250,6 +247,7 @@ namespace GameScene.Manager{
 			little_bear = 262,
 			scissors = 273,
 			goshugi = 270,
+			treasureBox,//-treasure box (the delete skills list it; no piece has it yet)
 		}
 
 		public enum PowerType {
@@ -632,7 +630,7 @@ namespace GameScene.Manager{
 		/// newState. The square spans numMas-1 cells each way; with numMas = 2 that is a 3x3 block,
 		/// giving 8 neighbours, since the centre is skipped.
 		/// </summary>
-		public bool GetNearMaseXPieceChange( Vector3 LastPos, PieceState state, int count, int numMas, PieceState newState, int particle )
+		public bool GetNearMaseXPieceChange( Vector3 LastPos, PieceState state, int count, int numMas, PieceState newState, int particle = 0 )
 		{
 			bool newChange = false;
 			int x = (int)LastPos.x;

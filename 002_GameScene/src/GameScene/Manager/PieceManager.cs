@@ -8,15 +8,9 @@ using GameScene.Utility;
 using System.Collections;
 
 
-using RM.Quantum;
-using MessageLib;
-using CommonLogic;
 using UnityEngine.SceneManagement;
-using I2.Loc;
 
-using torretroStudy;
 using torretroLib;
-using scenario;
 using multi;
 
 namespace GameScene.Manager

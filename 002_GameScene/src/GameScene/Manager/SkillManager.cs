@@ -776,7 +776,7 @@ namespace GameScene.Manager {
             while (count < num) {
                 x = UnityEngine.Random.Range(0, width);
                 y = UnityEngine.Random.Range(0, height);
-                if (PieceManager.PieceMap[x * width + y] == null || PieceManager.PieceMap[x * width + y].powerType != PieceManager.PowerType.normal)
+                if (PieceManager.PieceMap[x * width + y] == null || PieceManager.PieceMap[x * width + y].powerType != PieceManager.PowerType.none)
                     continue;
                 if (UnityEngine.Random.Range(0, 2) == 1) {
                     PieceManager.PieceMap[x * width + y].powerType = PieceManager.PowerType.arrowVertical;
@@ -800,7 +800,7 @@ namespace GameScene.Manager {
                 x = UnityEngine.Random.Range(0, width);
                 y = UnityEngine.Random.Range(0, height);
 
-                if (PieceManager.PieceMap[x * width + y] == null || PieceManager.PieceMap[x * width + y].powerType != PieceManager.PowerType.normal)
+                if (PieceManager.PieceMap[x * width + y] == null || PieceManager.PieceMap[x * width + y].powerType != PieceManager.PowerType.none)
                     continue;
                 PieceManager.PieceMap[x * width + y].powerType = PieceManager.PowerType.initiatingBomb;
 
@@ -821,7 +821,7 @@ namespace GameScene.Manager {
                 x = UnityEngine.Random.Range(0, width);
                 y = UnityEngine.Random.Range(0, height);
 
-                if (PieceManager.PieceMap[x * width + y] == null || PieceManager.PieceMap[x * width + y].powerType != PieceManager.PowerType.normal)
+                if (PieceManager.PieceMap[x * width + y] == null || PieceManager.PieceMap[x * width + y].powerType != PieceManager.PowerType.none)
                     continue;
 
                 PieceManager.PieceMap[x * width + y].powerType = PieceManager.PowerType.rainbow;
@@ -843,7 +843,7 @@ namespace GameScene.Manager {
             for (int i = 0; i < width; i++) {
                 for (int j = 0; j < height; j++) {
                     if (PieceManager.PieceMap[i * width + j] == null) continue;
-                    else if (PieceManager.PieceMap[i * width + j].powerType != PieceManager.PowerType.normal) continue;
+                    else if (PieceManager.PieceMap[i * width + j].powerType != PieceManager.PowerType.none) continue;
                     else typecount[(int)PieceManager.PieceMap[i * width + j].Type]++;
                 }
             }
@@ -859,7 +859,7 @@ namespace GameScene.Manager {
                 if (num >= width) continue;
                 for (int j = 0; j < height; j++) {
                     if (PieceManager.PieceMap[num * width + j] == null) continue;
-                    else if (PieceManager.PieceMap[num * width + j].powerType != PieceManager.PowerType.normal) continue;
+                    else if (PieceManager.PieceMap[num * width + j].powerType != PieceManager.PowerType.none) continue;
                     else {
                         max = 0;
                         for (int k = 0; k < 6; k++) {
@@ -1501,7 +1501,7 @@ namespace GameScene.Manager {
                     i--;
                     break;
                 }
-                if (piece[i].powerType != PieceManager.PowerType.normal) {
+                if (piece[i].powerType != PieceManager.PowerType.none) {
                     i--;
                     break;
                 }

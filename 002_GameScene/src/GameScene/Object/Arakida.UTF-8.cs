@@ -130,7 +130,7 @@ namespace GameScene.Object
 				{
 					Piece piece = PieceManager.PieceMap[x * width + y];
 					// Only ready, non-power tiles that are not already asleep can be put to sleep.
-					if (piece.State != PieceManager.PieceState.sle && piece.situation == PieceManager.PieceSituation.Ready && piece.powerType == Kind.No)
+					if (piece.State != PieceManager.PieceState.sle && piece.situation == PieceManager.PieceSituation.Ready && piece.powerType == PieceManager.PowerType.none)
 					{
 						piece.ChangeState(PieceManager.PieceState.sle, piece.Type, 1);
 						PieceManager.action.InstantiateParticle(new Vector2((float)x, (float)y), this.Pa[0], -5f, null);

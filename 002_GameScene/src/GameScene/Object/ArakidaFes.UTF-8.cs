@@ -147,7 +147,7 @@ namespace GameScene.Object
 							{
 								// The map is indexed column by column, x * Grid.Width + y.
 								Piece piece = PieceManager.PieceMap[(baseX + i) * Grid.Width + baseY + j];
-								piece.ChooseClass(piece.Position, PieceDataManager.GetPieceData(PieceManager.PieceState.a_wataame), false, false);
+								piece.ChooseClass(piece.Position, PieceDataManager.GetPieceData((int)PieceManager.SummonType.wataame1), false, false);
 							}
 						}
 					}

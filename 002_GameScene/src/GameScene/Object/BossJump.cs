@@ -1,7 +1,6 @@
 namespace GameScene.Object {
 	using UnityEngine;
 	using GameScene.Manager;
-	using GameScene.Effect;
 	using System.Collections;
 	//ボスの体力に関することすべてを行う
 	public class BossJump : MonoBehaviour {
@@ -26,7 +25,7 @@ namespace GameScene.Object {
 		void animationCallFunWithIntParam(int param) {
 			piece.theOne.AnimCallFunc(param);
 		}
-		public void Init(Gimmick boss = null, bool dynaNum = true) {
+		public void Init(PieceCore boss = null, bool dynaNum = true) {
 			if (dynaNum) {
 				// The HP number is a child particle 185, drawn at a fixed offset from the boss.
 				GameObject obj = PieceManager.action.InstantiateParticle(new Vector3(0.23f, 0.28f), 185, -3, transform);

@@ -2,9 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using GameScene.Manager;
-using GameScene.Battle;
-using SerializeData;
-using Common;
 
 namespace GameScene.Object
 {
@@ -55,7 +52,7 @@ namespace GameScene.Object
 			this.bossChild.Damage(this.Hp, true);
 			// The piece pulls are spread over time in a coroutine, so the hit effects above play
 			// at once and are not held up by them.
-			this.Container.runCortian(new FuncTest(this.SelectAndMovePiece));
+			this.Container.runCortian(new Piece.FuncTest(this.SelectAndMovePiece));
 		}
 
 		private IEnumerator SelectAndMovePiece()
@@ -65,7 +62,7 @@ namespace GameScene.Object
 			// 0.1 seconds apart; a limit of zero or less pulls nothing.
 			while (count < this.Container.limit)
 			{
-				List<Piece> piece = PieceManager.GetRandomPiece((PieceManager.PieceState)this.Tg[0], 1, false, Piece.PieceSearchRange.ALL_BOARD);
+				List<Piece> piece = PieceManager.GetRandomPiece((PieceManager.PieceState)this.Tg[0], 1, false, Grid.Height);
 				for (int j = 0; j < piece.Count; j++)
 				{
 					if (piece[j])

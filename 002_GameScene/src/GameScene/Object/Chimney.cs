@@ -1,8 +1,5 @@
 using UnityEngine;
 using GameScene.Manager;
-using GameScene.Battle;
-using SerializeData;
-using Common;
 
 namespace GameScene.Object
 {

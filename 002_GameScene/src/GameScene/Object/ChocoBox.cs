@@ -1,5 +1,4 @@
 using DG.Tweening;
-using GameScene.Battle;
 using GameScene.Manager;
 using System.Collections;
 using UnityEngine;

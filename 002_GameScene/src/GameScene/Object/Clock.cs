@@ -1,4 +1,3 @@
-using GameScene.Battle;
 using GameScene.Manager;
 using UnityEngine;
 

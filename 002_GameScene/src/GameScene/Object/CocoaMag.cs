@@ -1,6 +1,5 @@
 using UnityEngine;
 using GameScene.Manager;
-using SerializeData;
 
 namespace GameScene.Object
 {

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using GameScene.Manager;
-using SerializeData;
 
 namespace GameScene.Object
 {
@@ -89,7 +88,7 @@ namespace GameScene.Object
 		private void Skill0()
 		{
 			bool flag = false;
-			List<Piece> list = PieceManager.GetRandomPiece(this.COCOA_NASHI, 1, false, Piece.PieceSearchRange.ALL_BOARD);
+			List<Piece> list = PieceManager.GetRandomPiece(this.COCOA_NASHI, 1, false, Grid.Height);
 			for (int i = 0; i < list.Count; i++)
 			{
 				if (list[i])
@@ -109,7 +108,7 @@ namespace GameScene.Object
 
 		private bool CheckMag()
 		{
-			List<Piece> list = PieceManager.GetRandomPiece(this.COCOA_NASHI, 1, false, Piece.PieceSearchRange.ALL_BOARD);
+			List<Piece> list = PieceManager.GetRandomPiece(this.COCOA_NASHI, 1, false, Grid.Height);
 			if (list.Count > 0)
 			{
 				return true;

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using GameScene.Manager;
-using SerializeData;
 
 namespace GameScene.Object
 {
@@ -83,7 +82,7 @@ namespace GameScene.Object
 		private void Skill0()
 		{
 			bool flag = false;
-			List<Piece> list = PieceManager.GetRandomPiece(PieceManager.PieceState.miss_dish, 1, false, Piece.PieceSearchRange.ALL_BOARD);
+			List<Piece> list = PieceManager.GetRandomPiece(PieceManager.PieceState.miss_dish, 1, false, Grid.Height);
 			for (int i = 0; i < list.Count; i++)
 			{
 				if (list[i])
@@ -103,7 +102,7 @@ namespace GameScene.Object
 
 		private bool CheckDish()
 		{
-			List<Piece> list = PieceManager.GetRandomPiece(PieceManager.PieceState.miss_dish, 1, false, Piece.PieceSearchRange.ALL_BOARD);
+			List<Piece> list = PieceManager.GetRandomPiece(PieceManager.PieceState.miss_dish, 1, false, Grid.Height);
 			int num = 0;
 			// This loop always returns on its first pass; it only tests that the list is not
 			// empty.

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using GameScene.Manager;
-using SerializeData;
 
 namespace GameScene.Object
 {
@@ -163,7 +162,7 @@ namespace GameScene.Object
 			this.PlaySound(1, 3);
 			// The GetRandomPiece call asks for two normal pieces, with its third argument set to
 			// true.
-			List<Piece> list = PieceManager.GetRandomPiece(PieceManager.PieceState.normal, 2, true, Piece.PieceSearchRange.ALL_BOARD);
+			List<Piece> list = PieceManager.GetRandomPiece(PieceManager.PieceState.normal, 2, true, Grid.Height);
 			for (int i = 0; i < list.Count; i++)
 			{
 				if (list[i])

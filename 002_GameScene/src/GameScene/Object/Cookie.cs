@@ -1,7 +1,5 @@
 using UnityEngine;
-using GameScene.Battle;
 using GameScene.Manager;
-using SerializeData;
 
 namespace GameScene.Object
 {

@@ -2,7 +2,6 @@ namespace GameScene.Object {
 	using UnityEngine;
 	using GameScene.Manager;
 	using GameScene.Utility;
-	using GameScene.Effect;
 	//混乱時に出る空石版
 	public class Crack : Gimmick {
 

@@ -90,7 +90,7 @@ namespace GameScene.Object
 		{
 			PlaySound (1, 1);
 			PieceManager.action.InstantiateParticle (Position, Pa [1], -5);
-			var noCare = PieceManager.action.PowerProcess (PieceManager.PowerType.initiatingBomb, LastPos, this.Type, false);
+			PieceManager.action.PowerProcess (PieceManager.PowerType.initiatingBomb, LastPos, this.Type, false);
 			GameObject num = PieceManager.action.numberSkill;
 			// One particle is placed on each of the first four children of numberSkill, so that
 			// object needs at least four children.

@@ -143,9 +143,9 @@ namespace GameScene.Object
 				{
 					Piece piece = PieceManager.PieceMap[(int)posi_new.x*Witdh+(int)posi_new.y];
 					if (piece) {
-						piece.ChooseClass(piece.Position,GameScene.Manager.PieceDataManager.GetPieceData((int)PieceManager.PieceState.gimmick_window),false,false);
+						piece.ChooseClass(piece.Position,GameScene.Manager.PieceDataManager.GetPieceData((int)PieceManager.SummonType.frozen_water),false,false);
 					} else {
-						PieceManager.action.PieceInstantiate((int)posi_new.x, (int)posi_new.y,null,(int)PieceManager.PieceState.gimmick_window);
+						PieceManager.action.PieceInstantiate((int)posi_new.x, (int)posi_new.y,null,(int)PieceManager.SummonType.frozen_water);
 					}
 					dicision_random = true;
 				}

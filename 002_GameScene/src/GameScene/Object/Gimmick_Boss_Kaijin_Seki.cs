@@ -3,7 +3,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Extension;
 using GameScene.Manager;
 using UnityEngine;
 using Random = UnityEngine.Random;
@@ -630,7 +629,7 @@ namespace GameScene.Object
                 var piece = PieceManager.PieceMap[updatePosX * sizeX + updatePosY];
                 // Pieces with a State above rainbowPiece are handled as gimmicks and receive
                 // gimmick damage; lower states are destroyed outright.
-                if (gim && (int) gim.State > (int)PieceManager.PieceState.rainbowPiece)
+                if (gim && (int) gim.State > (int)PieceManager.PieceState.rainbow)
                 {
                     PieceManager.action.InstantiateParticle(new Vector2(gim.Position.x, gim.Position.y), 24);
                     gim.GimmickDamage();

@@ -131,7 +131,7 @@ namespace GameScene.Object{
 			// Looks at the cell the boss left, not where it is now, so PosBeforeMove must be
 			// stored before the move.
 			Piece checkPiece = PieceManager.PieceMap [(int)PosBeforeMove.x * Grid.Width + (int)PosBeforeMove.y];
-			if(checkPiece && checkPiece.pieceClass == Piece.PieceClass.Disappear){
+			if(checkPiece && checkPiece.pieceClass == PieceManager.PieceClass.UsualPiece){
 				int randomNum = UnityEngine.Random.Range (0,2);
 				PieceManager.SummonType random = PieceManager.SummonType.bones_1;
 				if(randomNum == 0){

@@ -143,7 +143,7 @@ namespace GameScene.Object{
 				if(rndPiece.situation != PieceManager.PieceSituation.Ready){
 					continue;
 				}
-				if(rndPiece.pieceClass != Piece.PieceClass.Disappear){
+				if(rndPiece.pieceClass != PieceManager.PieceClass.UsualPiece){
 					continue;
 				}
 

@@ -133,7 +133,7 @@ namespace GameScene.Object{
 				int RandomY= randomNum[i] / 9;
 
 				Piece rndPiece = PieceManager.PieceMap [randomNum [i]];
-				if (!rndPiece || (rndPiece && rndPiece.pieceClass != Piece.PieceClass.Disappear)) {
+				if (!rndPiece || (rndPiece && rndPiece.pieceClass != PieceManager.PieceClass.UsualPiece)) {
 					continue;
 				}
 				if (rndPiece.situation != PieceManager.PieceSituation.Ready) {

@@ -134,7 +134,7 @@ namespace GameScene.Object{
 				PieceManager.gimSwapTime = 0.1f;
 				yield return new WaitForSeconds (PieceManager.gimSwapTime);
 				Piece gim = PieceManager.PieceMap [(int)nextPos.x * Grid.Width + (int)nextPos.y];
-				if (!gim || (gim && gim.pieceClass == Piece.PieceClass.Disappear) ) {
+				if (!gim || (gim && gim.pieceClass == PieceManager.PieceClass.UsualPiece) ) {
 					Situation = PieceManager.PieceSituation.Moving;
 					yield return new WaitForSeconds (0.2f);
 					// Rechecked after the wait because another instance may have been blocked

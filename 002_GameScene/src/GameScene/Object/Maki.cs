@@ -152,7 +152,7 @@ namespace GameScene.Object
 
                 Piece p = PieceManager.PieceMap[randomNumber[i]];
 
-                if (p && p.situation == PieceManager.PieceSituation.Ready && p.State == PieceManager.PieceState.block)
+                if (p && p.situation == PieceManager.PieceSituation.Ready && p.State == PieceManager.PieceState.normal)
                 {
                     // The particle is placed at (randomX, randomY), not at p's cell; randomX is a
                     // roll from 0 to 99 made in MakiMove.

@@ -154,7 +154,7 @@ namespace GameScene.Object
 
                 Piece p = PieceManager.PieceMap[randomNumber[i]];
 
-                if (p && p.situation == PieceManager.PieceSituation.Ready && p.pieceClass==Piece.Class.Blank)
+                if (p && p.situation == PieceManager.PieceSituation.Ready && p.pieceClass==PieceManager.PieceClass.UsualPiece)
                 {
                     // Range(0, 101) gives 0 to 100: 0–45 keep cloud_1, and 46–100 give cloud_2;
                     // both later branches pick cloud_2.

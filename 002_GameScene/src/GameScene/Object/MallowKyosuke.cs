@@ -121,7 +121,7 @@ namespace GameScene.Object
                 if (nextPos != GameScene.Manager.PieceManager.nilVector3) {
                     GameScene.Manager.PieceManager.gimSwapTime = 0.1f;
                     // PieceMap is indexed row-major as x * Width + y.
-                    Piece next = GameScene.Manager.PieceManager.PieceMap [(int)nextPos.x * this.Grid.Width + (int)nextPos.y];
+                    Piece next = GameScene.Manager.PieceManager.PieceMap [(int)nextPos.x * Grid.Width + (int)nextPos.y];
                     if (!next || (next && next.drop)) {
                         GameScene.Manager.PieceManager.SwapGimmickPiece (this.Container, this.Position, nextPos, 0.4f, 0.0f, false);
                     } else {

@@ -196,7 +196,7 @@ namespace GameScene.Object
                     continue;
                 }
                 var p = PieceManager.PieceMap[random[i]];
-                if (p && p.pieceClass == PieceClass.normal &&p.situation == PieceManager.PieceSituation.Ready)
+                if (p && p.pieceClass == PieceManager.PieceClass.UsualPiece &&p.situation == PieceManager.PieceSituation.Ready)
                 {
                     p.ChooseClass(Position, PieceDataManager.GetPieceData((int)PieceSpecial.magma));
                     PieceManager.action.InstantiateParticle(p.Position, 9, -5f); // AirBomb

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using GameScene.Manager;
-using GameScene.View;
 using UnityEngine;
 
 namespace GameScene.Object
@@ -358,7 +357,7 @@ namespace GameScene.Object
                 Piece gim = PieceManager.PieceMap[(int) pos.x * Witdh + (int) pos.y];
                 // A cell can be walked through if it is empty, holds a normal piece, or holds
                 // cloud; any other gimmick blocks the path.
-                if (!gim || gim.pieceClass == Piece.PieceClass.Normal ||
+                if (!gim || gim.pieceClass == PieceManager.PieceClass.UsualPiece ||
                     gim.state == PieceManager.PieceState.cloud)
                 {
                     if (isNeedSearch(nowPos, direction))

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using GameScene.Manager;
-using GameScene.View;
 using UnityEngine;
 
 namespace GameScene.Object

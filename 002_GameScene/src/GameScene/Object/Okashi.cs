@@ -1,6 +1,5 @@
 using System;
 using GameScene.Manager;
-using GameScene.View;
 using UnityEngine;
 using Object = System.Object;
 using Random = UnityEngine.Random;

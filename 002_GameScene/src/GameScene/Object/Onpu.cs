@@ -1,6 +1,5 @@
 using System;
 using GameScene.Manager;
-using GameScene.View;
 using UnityEngine;
 
 namespace GameScene.Object

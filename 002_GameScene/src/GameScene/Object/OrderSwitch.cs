@@ -1,5 +1,4 @@
 using GameScene.Manager;
-using GameScene.View;
 using UnityEngine;
 
 namespace GameScene.Object

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using DG.Tweening;
 using GameScene.Manager;
 using GameScene.Utility;
-using GameScene.View;
-using GameScene.View.UI;
 using UnityEngine;
 
 namespace GameScene.Object
@@ -133,7 +131,7 @@ namespace GameScene.Object
 				Piece gim = PieceManager.PieceMap[ran[i]];
 
 				if (gim && gim.situation == PieceManager.PieceSituation.Ready &&
-				    gim.pieceClass == Piece.PieceClass.Normal)
+				    gim.pieceClass == PieceManager.PieceClass.UsualPiece)
 				{
 					PieceManager.action.InstantiateParticle(gim.Position,Pa[0]);
 					gim.ChooseClass(Position, PieceDataManager.GetPieceData(67));

@@ -1,6 +1,5 @@
 using GameScene.Manager;
 using GameScene.Utility;
-using GameScene.View;
 using UnityEngine;
 
 namespace GameScene.Object

@@ -1,6 +1,4 @@
 using GameScene.Manager;
-using GameScene.View;
-using GameScene.View.UI;
 using UnityEngine;
 
 namespace GameScene.Object

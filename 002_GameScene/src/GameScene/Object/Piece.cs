@@ -810,7 +810,7 @@ namespace GameScene.Object
 
         }
 
-        public bool CheckFixGimmick(int plusNum)
+        public bool CheckFixGimmick(int plusNum = 0)
         {
             int px = (int)Position.x;
             float posx = (int)Position.x;

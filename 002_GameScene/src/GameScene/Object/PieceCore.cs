@@ -6,7 +6,6 @@ using GameScene;
 using GameScene.Utility;
 using GameScene.Manager;
 using static GameScene.Manager.PieceManager;
-using GameScene.Inventory;
 
 namespace GameScene.Object
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using GameScene.Manager;
-using GameScene.Mode.Multi.Enemy;
 
 using Random = UnityEngine.Random;
 

@@ -149,7 +149,7 @@ namespace GameScene.Object
                 Piece freeSpace = PieceManager.PieceMap[numbers[i]];
                 if (freeSpace && freeSpace.situation == PieceManager.PieceSituation.Ready)
                 {
-                    if (freeSpace.pieceClass == Piece.PieceClasses.pieceNormal)
+                    if (freeSpace.pieceClass == PieceManager.PieceClass.UsualPiece)
                     {
                         PieceManager.action.InstantiateParticle(freeSpace.Position, 9, -5, null);
                         // Converts only the first Ready normal piece found in the shuffled order,
@@ -173,7 +173,7 @@ namespace GameScene.Object
                 Piece freeSpace = PieceManager.PieceMap[numbers[i]];
                 if (freeSpace && freeSpace.situation == PieceManager.PieceSituation.Ready)
                 {
-                    if (freeSpace.pieceClass == Piece.PieceClasses.pieceNormal)
+                    if (freeSpace.pieceClass == PieceManager.PieceClass.UsualPiece)
                     {
                         PieceManager.action.InstantiateParticle(freeSpace.Position, 9, -5, null);
                         freeSpace.ChooseClass(Position, PieceDataManager.GetPieceData(101), false, false);
@@ -196,7 +196,7 @@ namespace GameScene.Object
                 Piece freeSpace = PieceManager.PieceMap[numbers[i]];
                 if (freeSpace && freeSpace.situation == PieceManager.PieceSituation.Ready)
                 {
-                    if (freeSpace.pieceClass == Piece.PieceClasses.pieceNormal)
+                    if (freeSpace.pieceClass == PieceManager.PieceClass.UsualPiece)
                     {
                         PieceManager.action.InstantiateParticle(freeSpace.Position, 9, -5, null);
                         freeSpace.ChooseClass(Position, PieceDataManager.GetPieceData(108), false, false);

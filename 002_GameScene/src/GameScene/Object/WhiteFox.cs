@@ -67,7 +67,7 @@ namespace GameScene.Object
             if (turncount >= 4)
             {
                 dead = true;
-                Container.ChooseClass(Position, PieceDataManager.GetPieceData((int)PieceManager.PieceType.youngAoyama), false, false);
+                Container.ChooseClass(Position, PieceDataManager.GetPieceData((int)PieceManager.SummonType.aoyama_macchi), false, false);
             }
             else
             {
@@ -120,13 +120,13 @@ namespace GameScene.Object
         private void Skill0()
         {
             int count = UnityEngine.Random.Range(1, 4);
-            List<Piece> pieceList = PieceManager.GetRandomPiece(PieceManager.PieceState.normal, count, true, (int)PieceManager.PowerType.snow);
+            List<Piece> pieceList = PieceManager.GetRandomPiece(PieceManager.PieceState.normal, count, true, 6);
             for (int i = 0; i < pieceList.Count; i++)
             {
                 if (pieceList[i])
                 {
                     PieceManager.action.InstantiateParticle(pieceList[i].Position, 74, -5, null);
-                    pieceList[i].ChooseClass(Vector2.zero, PieceDataManager.GetPieceData((int)PieceManager.PieceType.snow), false, false);
+                    pieceList[i].ChooseClass(Vector2.zero, PieceDataManager.GetPieceData((int)PieceManager.SummonType.snow_3), false, false);
                 }
             }
         }

@@ -3,7 +3,6 @@ namespace GameScene.Object {
 	using GameScene.Manager;
 	using GameScene.Utility;
 	using System.Collections;
-	using GameScene.Effect;
 	//魔女
 	public class Witch : Gimmick {
 		/// <summary>
@@ -134,7 +133,7 @@ namespace GameScene.Object {
 					yield return new WaitForSeconds(PieceManager.gimSwapTime);
 					// The piece is checked again after the wait, because it may have been
 					// destroyed or changed in the meantime.
-					if (piece && piece.pieceClass == PieceManager.PieceClass.common) {
+					if (piece && piece.pieceClass == PieceManager.PieceClass.UsualPiece) {
 						piece.Destory(false, false, false, true);
 						PieceManager.action.InstantiateParticle(nextPos, 100, -5);
 						PieceManager.SwapGimmickPiece(Container, Position, nextPos, 0.01f);

@@ -2,7 +2,6 @@ namespace GameScene.Object {
 	using UnityEngine;
 	using GameScene.Manager;
 	using GameScene.Utility;
-	using GameScene.Effect;
 
 	public class XmasBall : Gimmick {
 

@@ -1,7 +1,6 @@
 namespace GameScene.Object {
 	using UnityEngine;
 	using GameScene.Manager;
-	using GameScene.Effect;
 
 	public class XmasTree : Gimmick {
 		/// <summary>

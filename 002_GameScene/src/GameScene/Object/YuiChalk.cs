@@ -2,7 +2,6 @@ namespace GameScene.Object {
 	using UnityEngine;
 	using System.Collections;
 	using GameScene.Manager;
-	using GameScene.Effect;
 	//結衣
 	public class YuiChalk : Gimmick {
 

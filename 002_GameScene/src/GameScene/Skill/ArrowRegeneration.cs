@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using GameScene.Inventory;
 using GameScene.Manager;
 
 namespace GameScene.Skill

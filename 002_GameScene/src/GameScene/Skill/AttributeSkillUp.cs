@@ -1,5 +1,4 @@
 using GameScene.Manager;
-using GameScene.UI;
 using UnityEngine;
 
 namespace GameScene.Skill

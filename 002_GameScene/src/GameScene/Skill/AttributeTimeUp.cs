@@ -17,7 +17,7 @@ namespace GameScene.Skill
             // the skill.
             UpValue = Mathf.FloorToInt(EffectValue / 100f * NumOfAttribute(Attribute));
 
-            if ((StageManager.CurStageType != StageManager.StageType.score &&
+            if ((StageManager.CurStageType != StageManager.StageType.time &&
                  StageManager.CurStageType != StageManager.StageType.evi) || UpValue == 0)
             {
                 BeginEffect = false;

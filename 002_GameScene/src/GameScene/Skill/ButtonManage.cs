@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using GameScene.Manager;
 using GameScene.Utility;
-using GameScene.Inventory;
-using GameScene.Memory;
 
 namespace GameScene.Skill
 {

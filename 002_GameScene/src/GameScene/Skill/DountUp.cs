@@ -1,7 +1,6 @@
 using UnityEngine;
 using GameScene.Manager;
 using GameScene.Object;
-using GameScene.UI;
 
 namespace GameScene.Skill
 {

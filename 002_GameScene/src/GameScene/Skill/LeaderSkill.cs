@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using GameScene.Utility;
 using GameScene.Manager;
 using GameScene.Object;
-using GameScene.Inventory;
 
 namespace GameScene.Skill
 {

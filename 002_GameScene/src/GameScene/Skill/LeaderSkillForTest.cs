@@ -32,7 +32,7 @@ namespace GameScene.Skill
                 PieceManager.action.InstantiateParticle(new Vector2(-4.9f, 7.5f), PARTICLE.GET, -5f);
             }
 
-            if (StageManager.CurStageType == StageManager.StageType.score)
+            if (StageManager.CurStageType == StageManager.StageType.time)
             {
                 GameManager.action.MoveCount = num;
                 AudioManager.PlaySoundEffect(AudioManager.GameSe.recovery);

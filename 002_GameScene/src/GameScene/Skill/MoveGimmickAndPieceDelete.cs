@@ -1,5 +1,6 @@
 using UnityEngine;
 using GameScene.Manager;
+using GameScene.Object;
 using Random = UnityEngine.Random;
 
 namespace GameScene.Skill

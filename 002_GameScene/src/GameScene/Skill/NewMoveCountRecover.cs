@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
-using SoundManager;
 using GameScene.Manager;
-using GameScene.Data;
 using GameScene.Object;
 
 namespace GameScene.Skill{

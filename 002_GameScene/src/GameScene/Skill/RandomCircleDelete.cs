@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using SoundManager;
 using GameScene.Manager;
-using GameScene.Data;
 using GameScene.Object;
 
 namespace GameScene.Skill{

@@ -1,5 +1,6 @@
 using UnityEngine;
 using GameScene.Manager;
+using GameScene.Object;
 
 namespace GameScene.Skill{
 	/// <summary>

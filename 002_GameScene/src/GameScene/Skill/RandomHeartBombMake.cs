@@ -23,7 +23,7 @@ namespace GameScene.Skill{
 		public override void AfterAnimation(){
 			SkillAnimationmanager.GetComponent<ScreenMaskManager> ().PieceDown ();
 			for(int i = 0;i < x;i ++){
-				Piece piece = PieceManager.action.PieceInstantiate (xs[i] / Grid.height, xs[i] % Grid.height, null, PieceManager.PieceType.HeartBomb);
+				Piece piece = PieceManager.action.PieceInstantiate (xs[i] / Grid.height, xs[i] % Grid.height, null, (int)PieceManager.SummonType.heart_bomb);
 				// Gives about a 36% chance for each new piece to also get bomb power. A null
 				// result is skipped.
 				if(UnityEngine.Random.Range(0,100) < 36 && (piece != null)){

@@ -1,6 +1,5 @@
 using GameScene.Manager;
 using UnityEngine;
-using GameScene.UI;
 
 namespace GameScene.Skill
 {

@@ -1,7 +1,5 @@
 using UnityEngine;
-using SoundManager;
 using GameScene.Manager;
-using GameScene.Data;
 using GameScene.Object;
 
 namespace GameScene.Skill{

@@ -1,9 +1,7 @@
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
-using SoundManager;
 using GameScene.Manager;
-using GameScene.Data;
 using GameScene.Object;
 
 namespace GameScene.Skill{

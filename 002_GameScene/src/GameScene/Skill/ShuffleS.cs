@@ -67,7 +67,7 @@ namespace GameScene.Skill
 
 				// Reads from the snapshot t, not the live board, so earlier writes do not change
 				// later picks.
-				PieceManager.PieceMap[type[i]].ChangeState(t[num1],PieceManager.PieceState.normal);
+				PieceManager.PieceMap[type[i]].ChangeState(PieceManager.PieceState.normal,t[num1]);
 				PieceManager.PieceMap[type[i]].StartChangeAnimation();
 				
 

@@ -69,7 +69,7 @@ namespace GameScene.Skill
             {
                 // Type is drawn from 0 to PieceLimit - 1, so a piece may keep its old type.
                 int num = UnityEngine.Random.Range(0, StageManager.PieceLimit);
-                PieceManager.PieceMap[xs[i]].ChangeState((PieceManager.PieceType)num,PieceManager.PieceState.normal);
+                PieceManager.PieceMap[xs[i]].ChangeState(PieceManager.PieceState.normal,(PieceManager.PieceType)num);
             }
 			// Rules are checked only after every change, so matches see the final board.
 			for (int j = 0;j < n;j++){

@@ -68,10 +68,9 @@ namespace GameScene.Skill
             PieceManager.PieceState s1 = PieceManager.PieceMap[xs[0]].State;
             PieceManager.PieceType t1 = PieceManager.PieceMap[xs[0]].Type;
 			PieceManager.PowerType p1 = PieceManager.PieceMap[xs[0]].powerType;
-            // Both calls pass normal as the third argument.
-            PieceManager.PieceMap[xs[0]].ChangeState(PieceManager.PieceMap[xs[1]].State,PieceManager.PieceMap[xs[1]].Type,PieceManager.PieceState.normal);
+            PieceManager.PieceMap[xs[0]].ChangeState(PieceManager.PieceMap[xs[1]].State,PieceManager.PieceMap[xs[1]].Type);
 			PieceManager.PieceMap[xs[0]].powerType = PieceManager.PieceMap[xs[1]].powerType;
-			PieceManager.PieceMap[xs[1]].ChangeState(s1,t1,PieceManager.PieceState.normal);
+			PieceManager.PieceMap[xs[1]].ChangeState(s1,t1);
 			PieceManager.PieceMap[xs[1]].powerType =p1;
 			// Rules are checked after both pieces change, so a match sees the finished swap.
 			for (int i = 0;i < 2;i++){

@@ -216,7 +216,7 @@ namespace GameScene.Skill
 				Object.Piece targetL = Manager.PieceManager.PieceMap[ChangePiece[i]];
 				if (targetL)
 				{
-					targetL.ChooseClass(targetL.Position, Manager.PieceDataManager.GetPieceData((int)Manager.PieceManager.SummonType.heart));
+					targetL.ChooseClass(targetL.Position, Manager.PieceDataManager.GetPieceData((int)Manager.PieceManager.SummonType.heart_bomb));
 					// Random.Range(0, 20) gives 0 to 19, and values 0 to 5 pass, so the chance is
 					// 30%.
 					if (Random.Range(0, 20) < 6)
