@@ -136,24 +136,24 @@ public class PrologueManager : MonoBehaviour {
 
 
 			GameObject dialo = Instantiate(DialogueSet);
-			yield return StartCoroutine(dialo.GetComponent<mDialogueManager>().StartDialogue(sheetName, false));
+			yield return StartCoroutine(dialo.GetComponent<mDialogueManager>().StartDialogue(sheetName));
 			// Each dialogue object is destroyed before the next is made. The last one is left for
 			// the scene change to remove.
 			DestroyImmediate(dialo);
 
 			sheetName = "main0_1a1";
 			GameObject dialo1 = Instantiate(DialogueSet);
-			yield return StartCoroutine(dialo1.GetComponent<mDialogueManager>().StartDialogue(sheetName, false));
+			yield return StartCoroutine(dialo1.GetComponent<mDialogueManager>().StartDialogue(sheetName));
 			DestroyImmediate(dialo1);
 
 			sheetName = "main0_1b";
 			GameObject dialo2 = Instantiate(DialogueSet);
-			yield return StartCoroutine(dialo2.GetComponent<mDialogueManager>().StartDialogue(sheetName, false));
+			yield return StartCoroutine(dialo2.GetComponent<mDialogueManager>().StartDialogue(sheetName));
 			DestroyImmediate(dialo2);
 
 			sheetName = "main0_1b1";
 			GameObject dialo3 = Instantiate(DialogueSet);
-			yield return StartCoroutine(dialo3.GetComponent<mDialogueManager>().StartDialogue(sheetName, false));
+			yield return StartCoroutine(dialo3.GetComponent<mDialogueManager>().StartDialogue(sheetName));
 
 			SceneLoadManager.Instance.LoadNextScene(SceneState.Home);
 		}

@@ -33,7 +33,7 @@ namespace Player
                     if (!Run(line)) break;
                 }
             }
-            finally { server.Stop(); }
+            finally { PlayerPrefs.Save(); server.Stop(); }
             return 0;
         }
 
@@ -61,7 +61,18 @@ namespace Player
                     case "scene": Console.Write(Describe()); break;
                     case "frames": EngineLoop.RunFrames(int.Parse(words[1])); break;
                     case "wait": EngineLoop.RunSeconds(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); break;
-                    case "tap": if (!PointerDriver.Tap(Find(words[1]))) Console.WriteLine("not reachable: " + words[1]); EngineLoop.Frame(); break;
+                    case "tap":
+                        {
+                            // A tap presses the screen (Input) and reaches the object under it (EventSystems).
+                            GameObject target = words[1].Contains(",") && !words[1].Contains("/") ? null : Find(words[1]);
+                            Vector3 at = target == null ? (Vector3)Point(words[1]) : Camera.main != null ? Camera.main.WorldToScreenPoint(target.transform.position) : target.transform.position;
+                            Input.SetPointer(at, true);
+                            EngineLoop.Frame();
+                            if (target != null && !PointerDriver.Tap(target)) Console.WriteLine("not reachable: " + words[1]);
+                            Input.SetPointer(at, false);
+                            EngineLoop.Frame();
+                            break;
+                        }
                     case "drag":
                         {
                             string[] rest = (words[1] + " " + (words.Length > 2 ? words[2] : "")).Split(' ', StringSplitOptions.RemoveEmptyEntries);

@@ -172,7 +172,7 @@ namespace Dialogue
 			yield return StartCoroutine(DialogueDestroyCo(false));
 		}
 
-		public IEnumerator StartDialogue(string dialogueName, bool isPuzzle, bool isTutorial = false, bool daialy = false)
+		public IEnumerator StartDialogue(string dialogueName, bool isPuzzle = false, bool isTutorial = false, bool daialy = false)
 		{
 			// Tutorial dialogues read local resources instead of downloaded ones.
 			mDialogueHelper.isLocalResource = isTutorial;
