@@ -231,7 +231,7 @@ public class BlockWindow : MonoBehaviour {
 		//会話Prefabをロード
 		GameObject DialoguePrefab = Instantiate (Resources.Load<GameObject> ("DialogueSet"));
 		// The scene key is built as "check" + map ID + "_" + block ID, for example check3_12.
-		yield return StartCoroutine (DialoguePrefab.GetComponent<Dialogue.mDialogueManager> ().StartDialogue ("check" + mapID + "_" + blockID, false));
+		yield return StartCoroutine (DialoguePrefab.GetComponent<Dialogue.mDialogueManager> ().StartDialogue ("check" + mapID + "_" + blockID));
 
 		Destroy (DialoguePrefab);
 		DialoguePrefab = null;

@@ -138,7 +138,7 @@ public class Tutorial_PartySelect : MonoBehaviour
 			// The curtain only lifts when the dialogue reports it is done. If DialogueSet fails to
 			// load, the curtain stays black until Phase2 fades it to 0.75.
 			dialogue.DialogueFinish += () => {Curtain.DOFade(0f, 1f);};
-			yield return StartCoroutine(dialogue.GetComponent<Dialogue.mDialogueManager>().StartDialogue("tutorial6", false));
+			yield return StartCoroutine(dialogue.GetComponent<Dialogue.mDialogueManager>().StartDialogue("tutorial6"));
 		}
 
 		yield return oneWait;

@@ -44,6 +44,7 @@ namespace Player
             Console.WriteLine("[player] server " + serverUrl + ", data " + Settings.DataFolder);
             foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "scenes"), "*.txt").OrderBy(f => f)) SceneTable.Load(file);
             SceneManager.BuildScenes = SceneTable.Scenes.ToList();
+            SceneTable.BuildResident();
             SceneManager.Load(firstScene);
             EngineLoop.Frame();
         }
@@ -119,6 +120,26 @@ namespace Player
         {
             var text = new StringBuilder("scene " + SceneManager.GetActiveScene().name + "\n");
             foreach (GameObject root in EngineLoop.RootObjects()) Describe(root.transform, 1, text);
+            if (GameScene.Manager.PieceManager.action != null) text.Append(Board());
+            return text.ToString();
+        }
+
+        /// <summary>The puzzle board, top row first: each cell's catalogue id, with the power it holds (h/v arrow, b bomb, r rainbow); . is empty.</summary>
+        public static string Board()
+        {
+            var text = new StringBuilder("board\n");
+            for (int y = 8; y >= 0; y--)
+            {
+                for (int x = 0; x < 9; x++)
+                {
+                    GameScene.Object.Piece p = GameScene.Manager.PieceManager.PieceMap[x * 9 + y];
+                    string power = p == null ? "" : p.powerType switch { GameScene.Manager.PieceManager.PowerType.arrowHorizontal => "h",
+                        GameScene.Manager.PieceManager.PowerType.arrowVertical => "v", GameScene.Manager.PieceManager.PowerType.initiatingBomb => "b",
+                        GameScene.Manager.PieceManager.PowerType.rainbow => "r", _ => "" };
+                    text.Append((p == null ? "." : p.id + power).PadLeft(4));
+                }
+                text.Append('\n');
+            }
             return text.ToString();
         }
 

@@ -137,10 +137,13 @@ namespace Server
             };
         }
 
-        static JsonObject Skill(int id, string name, string effect, int value, int recast, int type)
+        static JsonObject Skill(int id, string name, string effect, int value, int recast, int type, string gimmicks = null)
         {
-            return new JsonObject { ["id"] = id, ["name"] = name, ["desc"] = name + " (" + value + ")", ["level"] = 1, ["effect"] = effect,
+            var o = new JsonObject { ["id"] = id, ["name"] = name, ["desc"] = name + " (" + value + ")", ["level"] = 1, ["effect"] = effect,
                 ["type"] = type, ["value"] = value, ["recast"] = recast, ["icon"] = effect + "_icon" };
+            // Sub skills: the stage gimmicks (stage_gimic_id) the skill copes with; "0" copes with any stage.
+            if (gimmicks != null) o["gimic_id"] = gimmicks;
+            return o;
         }
 
         /// <summary>A card as the game reads it; "id" and "uuid" are both the card's unique number.</summary>
@@ -149,11 +152,11 @@ namespace Server
             var d = c.Def;
             return new JsonObject
             {
-                ["uuid"] = c.Uuid, ["id"] = c.Uuid, ["createdTime"] = Stamp(c.Created), ["affiliation"] = d.Affiliation,
+                ["uuid"] = c.Uuid, ["id"] = c.Uuid, ["createdTime"] = Stamp(c.Created).Replace('-', '/'), ["affiliation"] = d.Affiliation,
                 ["name"] = d.Name, ["systemName"] = d.SystemName, ["characterId"] = d.CharacterId, ["storyStatus"] = 1,
                 ["rarity"] = d.Rarity, ["level"] = c.Level, ["levelMax"] = 20 + 10 * d.Rarity, ["exp"] = c.Exp,
                 ["expNext"] = c.Level * 100, ["expStart"] = (c.Level - 1) * 100, ["overlapCount"] = c.OverlapCount,
-                ["subSkill"] = Skill(d.Id, d.SubName, d.SubEffect, d.SubValue, d.SubRecast, 1),
+                ["subSkill"] = Skill(d.Id, d.SubName, d.SubEffect, d.SubValue, d.SubRecast, 1, d.Rarity >= 3 ? "60" : "0"),
                 ["leaderSkill"] = Skill(d.Id, d.LeaderName, d.LeaderEffect, d.LeaderValue, 0, 2),
                 ["skill_wave_file"] = d.SystemName + "_skill", ["sub_voice"] = d.SystemName + "_sub",
                 ["card_scenario_level"] = d.ScenarioLevel, ["card_scenario_title"] = "kizuna_" + d.SystemName,

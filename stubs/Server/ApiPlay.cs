@@ -159,7 +159,7 @@ namespace Server
                     had.Exp = Math.Max(had.Exp, (had.Level - 1) * 100);
                 }
                 result.Add(new JsonObject { ["id"] = card.Uuid, ["uuid"] = card.Uuid, ["rarity"] = def.Rarity, ["systemName"] = def.SystemName,
-                    ["linesFile"] = def.SystemName + "_gacha_lines", ["waveFile"] = def.SystemName + "_gacha_voice", ["isOverlap"] = had != null ? 1 : 0 });
+                    ["linesFile"] = def.SystemName, ["waveFile"] = def.SystemName + "_gacha_voice", ["isOverlap"] = had != null ? 1 : 0 });
             }
             return Ok(new JsonObject { ["player"] = PlayerJson(p), ["result"] = result, ["levelUp"] = levelUp,
                 ["cardList"] = Arr(p.Cards.Select(c => (JsonNode)CardJson(c))) });

@@ -37,7 +37,7 @@ namespace Server
         public int[][] Blocks = new int[0][];
     }
 
-    public class GachaDef { public int Id, Type = 1, Price1, Price10, Tab = 1; public string FileName, Detail; public int[] Cards; }
+    public class GachaDef { public int Id, Type = 2, Price1, Price10, Tab = 1; public string FileName, Detail; public int[] Cards; }
     public class ShopDef { public int Id, Goods, Count, Price; }
     public class StoryDef { public int Id, ScenarioId, No, Cost; public string StartFile; }
     public class ScenarioDef { public int Id, CharacterId, Kind; public string Title, FileName; }
@@ -168,6 +168,14 @@ namespace Server
             new[] { "hero1_n1_card", "Card" }, new[] { "home_bg_1", "background" }, new[] { "1_home_bg_mini", "background" },
             new[] { "hero1_n1", "Live2d" }, new[] { "hero2_n1", "Live2d" }, new[] { "hero3_n1", "Live2d" }, new[] { "hero3_sr1", "Live2d" },
             new[] { "gacha_banner_1", "gacha" }, new[] { "gacha_banner_2", "gacha" }, new[] { "event_banner_1", "banner" },
+            new[] { "hero2_n1_card", "Card" }, new[] { "hero3_n1_card", "Card" }, new[] { "hero1_r1_card", "Card" }, new[] { "hero2_r1_card", "Card" }, new[] { "hero3_sr1_card", "Card" },
+            new[] { "DesignationDeleteColumn_icon", "skill_icon" }, new[] { "DesignationDeleteRow_icon", "skill_icon" }, new[] { "DesignationDelete_icon", "skill_icon" },
+            new[] { "RandomDeleteV_icon", "skill_icon" }, new[] { "RandomDeleteX_icon", "skill_icon" }, new[] { "AllDelete_icon", "skill_icon" }, new[] { "AttributeScoreUp_icon", "skill_icon" },
+            new[] { "AttributeEviUp_icon", "skill_icon" }, new[] { "AttributeTurnUp_icon", "skill_icon" }, new[] { "ClearEviUp_icon", "skill_icon" }, new[] { "AttributeTimeUp_icon", "skill_icon" },
+            // One card's Live2D model (Live2dController.modelJsonRead): moc prefab, texture, atlas layout, motions, voices.
+            new[] { "moc_hero1_n1_prefab", "Live2d" }, new[] { "tex_hero1_n1", "Live2d" }, new[] { "hero1_n1_layout", "Live2d" },
+            new[] { "hero1_n1_idle", "Live2d" }, new[] { "hero1_n1_result", "Live2d" }, new[] { "hero1_skill", "Live2d" }, new[] { "hero1_result", "Live2d" },
+            new[] { "main0_1a", "dialogue_script" }, new[] { "main0_1a1", "dialogue_script" }, new[] { "main0_1b", "dialogue_script" }, new[] { "main0_1b1", "dialogue_script" },
         };
     }
 }

@@ -40,7 +40,7 @@ namespace Server
                 return stage == null ? null : StageFile(stage);
             }
             // "kind#app version or all#file version": the piece catalogue and the super-piece scripts (no hot-fix assembly).
-            if (name == "puzVer.txt") return Text("inf#all#1\nspi#all#1\n");
+            if (name == "puzVer.txt") return Text("inf#all#2\nspi#all#2\n");   // newer than the app's built-in "1"
             if (Regex.IsMatch(name, @"^pieceinfow.*\.ssk$")) { type = "application/octet-stream"; return PieceCatalog.Ssk(); }
             if (name == "SPInfo.json" || Regex.IsMatch(name, @"^SPIinfo.*\.json$")) return Resource("SPInfo.json");
             if (path.Contains("gacha_data/")) { type = "text/html; charset=utf-8"; return Gacha(name); }
@@ -51,6 +51,11 @@ namespace Server
                 string file = Regex.Replace(Path.GetFileNameWithoutExtension(name), "_[0-9]+$", "");
                 if (!path.Contains("/")) return null;   // the platform folder itself (a name missing from the file table)
                 if (file == "tutorial_list") return Text("60,gimmick_tutorial_cloud,\n200,gimmick_tutorial_super,");
+                if (path.StartsWith("Android/dialogue_script/")) return Text(Dialogue(file));
+                // A model's atlas layout, and its motions in the text motion format (the Cubism 2 stand-in reads "$fps" and tracks).
+                if (path.StartsWith("Android/Live2d/") && file.EndsWith("_layout"))
+                    return Text("{\"width\":512,\"height\":512,\"frames\":[{\"srcWidth\":256,\"srcHeight\":256,\"x\":0,\"y\":0,\"trimX\":0,\"trimY\":0}]}");
+                if (path.StartsWith("Android/Live2d/") && Regex.IsMatch(file, "_n1_(idle|result)$")) return Text("$fps=30\nPARAM_ANGLE_X=0,15,30,15,0\n");
                 var card = Catalog.CardBySystemName(file);
                 if (card != null) return Text(Live2dJson(card));
                 return Encoding.UTF8.GetBytes("placeholder:" + file);
@@ -69,6 +74,14 @@ namespace Server
                 ["pose"] = "", ["idleMotion"] = 0, ["kanjiName"] = Catalog.Characters[c.CharacterId - 1].Name,
                 ["motions"] = new JsonObject { ["game"] = group("result"), ["home"] = group("tap") },
             }.ToJsonString(JsonOut);
+        }
+
+        /// <summary>A dialogue script (mainStory): one line, shown on one tap.</summary>
+        static string Dialogue(string file)
+        {
+            var line = new JsonObject { ["order"] = 1, ["position"] = "左", ["type"] = "吹き出し", ["templateName"] = "normal", ["animation"] = "",
+                ["wait"] = 0, ["text"] = file + "：はじまりの日。", ["talker"] = "？？？" };
+            return new JsonObject { ["param"] = new JsonArray(line) }.ToJsonString(JsonOut);
         }
 
         static byte[] Text(string s) { return Encoding.UTF8.GetBytes(s); }

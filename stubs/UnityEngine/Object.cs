@@ -71,7 +71,7 @@ namespace UnityEngine
             var map = new Dictionary<Object, Object>();
             GameObject clone = sourceObject.CloneTree(map);
             clone.name = sourceObject.name + "(Clone)";
-            foreach (var pair in map) if (pair.Value is Component c) RemapFields(c, map);
+            foreach (var pair in map) if (pair.Value is Component c) { RemapFields(c, map); c.Remap(map); }
             if (parent != null) clone.transform.SetParent(parent, worldStays);
             if (place.HasValue) { clone.transform.position = place.Value.Item1; clone.transform.rotation = place.Value.Item2; }
             clone.Activate();
@@ -86,6 +86,7 @@ namespace UnityEngine
                 {
                     object v = f.GetValue(target);
                     if (v is Object o) { if (map.TryGetValue(o, out Object n)) f.SetValue(target, n); }
+                    else if (v is Events.UnityEventBase ev) ev.Remap(map);
                     else if (v is Array a && typeof(Object).IsAssignableFrom(a.GetType().GetElementType()))
                     {
                         Array copy = (Array)a.Clone();
@@ -305,6 +306,8 @@ namespace UnityEngine
         public string tag { get { return owner.tag; } set { owner.tag = value; } }
 
         internal virtual Component CloneComponent() { return (Component)MemberwiseClone(); }
+        /// <summary>Points references held below the fields (as in an EventTrigger's entries) at the clone's objects.</summary>
+        internal virtual void Remap(Dictionary<Object, Object> map) { }
 
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
         public Component GetComponent(Type type) { return owner.GetComponent(type); }
@@ -380,7 +383,17 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal override void CloneReset() { base.CloneReset(); typeof(MonoBehaviour).GetField("coroutines", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(this, new List<Coroutine>()); }
+        internal override void CloneReset()
+        {
+            base.CloneReset();
+            typeof(MonoBehaviour).GetField("coroutines", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(this, new List<Coroutine>());
+            // As in Unity, a script's fields that are not serialized start from their initial values, not the original's (no shared lists).
+            object fresh = null;
+            for (Type t = GetType(); t.Assembly != typeof(MonoBehaviour).Assembly; t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!f.IsInitOnly && (f.IsDefined(typeof(NonSerializedAttribute)) || !f.IsPublic && !f.IsDefined(typeof(SerializeField))))
+                        f.SetValue(this, f.GetValue(fresh ??= Activator.CreateInstance(GetType(), true)));
+        }
 
         public bool useGUILayout { get; set; }
 

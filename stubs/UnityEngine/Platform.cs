@@ -26,8 +26,9 @@ namespace UnityEngine
 
         static string FindResources()
         {
-            for (string dir = AppContext.BaseDirectory; dir != null; dir = Path.GetDirectoryName(dir))
-                if (Directory.Exists(Path.Combine(dir, "002_GameScene"))) return Path.Combine(dir, "002_GameScene", "Resources");
+            foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+                for (string dir = start; dir != null; dir = Path.GetDirectoryName(dir))
+                    if (Directory.Exists(Path.Combine(dir, "002_GameScene"))) return Path.Combine(dir, "002_GameScene", "Resources");
             return Path.GetFullPath("002_GameScene/Resources");
         }
     }

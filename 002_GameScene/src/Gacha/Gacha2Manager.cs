@@ -104,6 +104,7 @@ namespace Gacha
         {
             currentCharacterName = Gacha2PartyManager.GetCardFromId(r.ID).SystemName;
             Gacha2Dictionaries.RareLevel level = (Gacha2Dictionaries.RareLevel)r.Rarity;
+            Debug.Log("Gacha2Manager: " + currentCharacterName + " " + level + (r.IsOverlap == 1 ? " (overlap)" : " (new)"));
             tama.sprite = Gacha2LoadManager.GetGachaTama(TamaName(r.Rarity));
             flash.sprite = Resources.Load<Sprite>(Gacha2Dictionaries.Particlepath(level));
             se.PlayOneShot(Gacha2LoadManager.GetSystemSE("gacha_flash"));
@@ -178,6 +179,8 @@ namespace Gacha
                 }
                 else
                 {
+                    // 読めなかったものも記録し、同じファイルを何度も読みに行かない
+                    table[file] = null;
                     Debug.LogWarning("Gacha2Manager: Fail to Load: " + file);
                 }
             }

@@ -28,7 +28,7 @@ namespace TeamSelect
 			cardAll,
 			cardSelect,
 			favorite,
-			normal
+			normal = homeCharaSet
 		}
 
 		/// <summary>

@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using LitJson;
@@ -92,6 +93,20 @@ namespace Title
             {
                 return;
             }
+            StartCoroutine(prepareDownLoad());
+        }
+
+        /// <summary>
+        /// 通常ログイン:ファイル表と保管リストを用意してからダウンロードへ(チュートリアル中はその続きから)
+        /// </summary>
+        private IEnumerator prepareDownLoad()
+        {
+            yield return StartCoroutine(DLManager.Instance.LoadManifest());
+            yield return StartCoroutine(DLManager.Instance.StartDLProcess());
+            StockDataTable stockFileList = new StockDataTable();
+            yield return StartCoroutine(stockFileList.Load(this));
+            FileMoveWatcher.SetStockProcess(stockFileList.All.ConvertAll(st => st.StockCount).ToArray());
+            FileMoveWatcher.Init(NotUsuallogin);
             if (SceneDataManager.Instance.PlayerData.isTutorial == 0)
             {
                 SceneLoadManager.Instance.tutorialProgress = 3;
@@ -109,6 +124,7 @@ namespace Title
         public void finishFirstLoginSet()
         {
             isFirstLogin = true;
+            FileMoveWatcher.Init(NotUsuallogin);
             SceneLoadManager.Instance.tutorialProgress = 3;
             SceneLoadManager.Instance.LoadTutorial();
         }

@@ -54,6 +54,7 @@ namespace UnityEngine.EventSystems
             if (triggers != null) c.triggers = triggers.Select(e => new Entry { eventID = e.eventID, callback = (TriggerEvent)e.callback.Copy() }).ToList();
             return c;
         }
+        internal override void Remap(Dictionary<UnityEngine.Object, UnityEngine.Object> map) { foreach (Entry e in triggers) e.callback.Remap(map); }
 
         void Execute(EventTriggerType id, BaseEventData data)
         {

@@ -62,10 +62,16 @@ namespace UnityEngine.UI
         public float value { get { return current; } set { current = Mathf.Clamp(value, minValue, maxValue); } }
     }
 
-    public class Scrollbar : Selectable
+    public class Scrollbar : Selectable, IDragHandler
     {
         float current;
         public float value { get { return current; } set { current = Mathf.Clamp01(value); } }
+
+        /// <summary>Dragging along the bar moves the value by the distance over the bar's width (screen units, as on an overlay canvas).</summary>
+        public virtual void OnDrag(PointerEventData eventData)
+        {
+            if (IsActive() && IsInteractable()) value += eventData.delta.x / ((RectTransform)transform).rect.width;
+        }
     }
 
     public class InputField : Selectable

@@ -815,9 +815,10 @@ namespace GameScene.Manager
 
             AudioManager.PlaySoundEffect(AudioManager.GameSe.balloon_break, 1f);
 
-            // The timer coroutine is started for move and evi stage types. It spends moves only
-            // while playing, then handles running out.
-            if ((StageManager.CurStageType == StageManager.StageType.move) || (StageManager.CurStageType == StageManager.StageType.evi))
+            // The timer coroutine is started for time and evi stage types (a move stage spends its
+            // moves on swaps, as Continue shows). It spends seconds only while playing, then
+            // handles running out.
+            if ((StageManager.CurStageType == StageManager.StageType.time) || (StageManager.CurStageType == StageManager.StageType.evi))
                 StartTimer();
             GameStartFlag = true;
             SetState(GameState.Playing);

@@ -1,0 +1,325 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using GameScene;
+using GameScene.Manager;
+using GameScene.Object;
+using multi;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Program = Player.Program;
+
+namespace Game.Tests
+{
+    /// <summary>Jobs 12-19 (the puzzle), as the Player runs them: the debug stage straight from the Player (--scene puzzle_debug,
+    /// stage 101 unless a test picks another), swaps dragged through Input, against the stand-in server; then the rules they rest on.</summary>
+    public class PuzzleTests : EngineTest, IDisposable
+    {
+        readonly Server.GameServer server = new Server.GameServer();
+        readonly List<string> log = new List<string>();
+        readonly Action<LogType, string> sink = Debug.Sink;
+
+        static string Here([System.Runtime.CompilerServices.CallerFilePath] string file = "") { return file; }
+
+        public PuzzleTests()
+        {
+            Settings.ResourcesFolder = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(Here()), "../../002_GameScene/Resources"));
+            // The game keeps the catalogue versions across scenes, as one app run; a test is a fresh app run (no cached catalogue).
+            foreach (string f in new[] { "infoVer", "spiVer", "dllVer" })
+                typeof(PieceFactroy).GetField(f, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, "1");
+            server.Start();
+            Debug.Sink = (type, text) => { lock (log) log.Add(text); sink?.Invoke(type, text); };
+        }
+
+        public void Dispose() { Debug.Sink = sink; server.Stop(); }
+
+        bool Logged(string text) { lock (log) return log.Any(l => l.Contains(text)); }
+
+        static bool Until(Func<bool> done, float seconds)
+        {
+            for (int i = 0; i < seconds * 30 && !done(); i++) EngineLoop.Frame();
+            return done();
+        }
+
+        static string SavePath { get { return Application.temporaryCachePath + "/test.csda"; } }
+        static GameManager Game { get { return GameManager.action; } }
+
+        /// <summary>Boots the debug stage (the table's data, or another stage id set before GameManager starts) and waits until it can be played.</summary>
+        void Play(int stage = 0)
+        {
+            Program.Boot(server.BaseUrl, "puzzle_debug");
+            if (stage != 0) SceneDataManager.Instance.StageData.DebugStageNum = SceneDataManager.Instance.StageData.stageID = stage;
+            Assert.True(Until(() => GridManager.mapCreate && GameManager.GameStartFlag && GameManager.curState == GameState.Playing, 60), "the stage never became playable");
+        }
+
+        static int Kind(int x, int y)
+        {
+            Piece p = x < 0 || y < 0 || x > 8 || y > 8 ? null : PieceManager.PieceMap[x * 9 + y];
+            return p && p.pieceClass == PieceManager.PieceClass.UsualPiece && p.move && p.powerType == PieceManager.PowerType.none ? (int)p.Type : -1;
+        }
+
+        static bool Line(int[,] g, int x, int y)
+        {
+            int t = g[x, y], h = 1, v = 1;
+            if (t < 0) return false;
+            for (int i = x - 1; i >= 0 && g[i, y] == t; i--) h++;
+            for (int i = x + 1; i < 9 && g[i, y] == t; i++) h++;
+            for (int j = y - 1; j >= 0 && g[x, j] == t; j--) v++;
+            for (int j = y + 1; j < 9 && g[x, j] == t; j++) v++;
+            return h >= 3 || v >= 3;
+        }
+
+        /// <summary>The first adjacent swap of plain pieces that lines up three (matching) or that doesn't.</summary>
+        static (int x, int y, int x2, int y2) Swap(bool matching)
+        {
+            var g = new int[9, 9];
+            for (int x = 0; x < 9; x++) for (int y = 0; y < 9; y++) g[x, y] = Kind(x, y);
+            for (int x = 0; x < 9; x++)
+                for (int y = 0; y < 9; y++)
+                    foreach (var (x2, y2) in new[] { (x + 1, y), (x, y + 1) })
+                    {
+                        if (x2 > 8 || y2 > 8 || g[x, y] < 0 || g[x2, y2] < 0 || g[x, y] == g[x2, y2]) continue;
+                        (g[x, y], g[x2, y2]) = (g[x2, y2], g[x, y]);
+                        bool lines = Line(g, x, y) || Line(g, x2, y2);
+                        (g[x, y], g[x2, y2]) = (g[x2, y2], g[x, y]);
+                        if (lines == matching) return (x, y, x2, y2);
+                    }
+            throw new InvalidOperationException("no such swap on the board");
+        }
+
+        static string Screen(int x, int y)
+        {
+            Vector3 s = Camera.main.WorldToScreenPoint(GridManager.create.GetPieceParent.TransformPoint(new Vector3(x, y, 0)));
+            return FormattableString.Invariant($"{s.x},{s.y}");
+        }
+
+        /// <summary>Drags a piece onto another cell with the Player's drag command, then lets the turn play out.</summary>
+        static void Drag((int x, int y, int x2, int y2) m)
+        {
+            Program.Run("drag " + Screen(m.x, m.y) + " " + Screen(m.x2, m.y2));
+            Until(() => GameManager.curState == GameState.Playing && PieceManager.PieceMap.All(p => p && p.situation == PieceManager.PieceSituation.Ready)
+                || GameManager.curState == GameState.Win || GameManager.curState == GameState.Lose, 40);
+        }
+
+        static string Board() { return Program.Board(); }
+
+        /// <summary>Job 12: the catalogue comes from the version file and pieceinfow<ver>.ssk (checksum checked), cached for the next start.</summary>
+        [Fact]
+        public void PieceCatalogueLoadsFromTheServerAndIsCached()
+        {
+            Play();
+            Assert.True(PieceFactroy.loadComplete && PieceInfoDataSchema.instance.aru);
+            Assert.Equal("arrow_h_red", PieceDataManager.GetPieceData(7).SystemName);
+            Assert.Equal((int)PieceManager.PieceState.arrowHorizontal, PieceDataManager.GetPieceData(7).State);
+            Assert.True(File.Exists(Application.temporaryCachePath + "/pieceinfow.ssk"));
+            Assert.Contains("inf#all#2", File.ReadAllText(Application.temporaryCachePath + "/puzVer.txt"));
+        }
+
+        /// <summary>Job 13: the stage's board, a matching swap (a move spent, score, refill), one that swaps back and a diagonal drag.</summary>
+        [Fact]
+        public void DraggingPiecesSwapsMatchesAndRefillsTheBoard()
+        {
+            Play();
+            Assert.Equal(20, Game.MoveCount);
+            Assert.Equal(81, PieceManager.PieceMap.Count(p => p && p.id >= 1 && p.id <= 4));
+            Assert.Contains("board", Program.Describe());
+
+            string before = Board();
+            Drag((0, 0, 1, 1));
+            Assert.Equal(before, Board());
+            Drag(Swap(false));
+            Assert.Equal(before, Board());
+            Assert.Equal(20, Game.MoveCount);
+
+            Drag(Swap(true));
+            Assert.Equal(19, Game.MoveCount);
+            Assert.True(Game.PuzzleScore >= 180, "score " + Game.PuzzleScore);
+            Assert.NotEqual(before, Board());
+            Assert.Equal(81, PieceManager.PieceMap.Count(p => p && p.situation == PieceManager.PieceSituation.Ready));
+        }
+
+        /// <summary>Job 16: swaps until the targets are met; the clear plays the leftover moves and sends puzzleResultAPI (stars, crystals, first clear).</summary>
+        [Fact]
+        public void MeetingTheTargetsClearsTheStageOnTheServer()
+        {
+            Play();
+            for (int i = 0; i < 20 && !Game.ClearFlag; i++) Drag(Swap(true));
+            Assert.True(Game.ClearFlag, "targets left: " + Game.TargetScores[0].disappearVal);
+            Assert.True(Until(() => server.Player("puzzle-player").Progress(101).Clear == 1, 120), "no puzzleResultAPI");
+            Assert.Equal(GameState.Win, GameManager.curState);
+            Assert.True(server.Player("puzzle-player").Crystal > 60);
+            Assert.False(File.Exists(SavePath));
+        }
+
+        /// <summary>Job 17: the last move spent loses; continue buys moves with crystals (puzzleContinueAPI); losing again and quitting goes to the map.</summary>
+        [Fact]
+        public void RunningOutOfMovesLosesThenContinuesOrQuits()
+        {
+            Play();
+            Game.MoveCount = 1 - Game.MoveCount;
+            Drag(Swap(true));
+            Assert.True(Until(() => Program.Find("Puzzle/GameOver/ContinueWindow").activeInHierarchy, 10));
+            Assert.Equal(GameState.Lose, GameManager.curState);
+
+            Program.Run("tap Puzzle/GameOver/ContinueWindow/Yes");
+            Assert.True(Until(() => GameManager.curState == GameState.Playing, 5));
+            Assert.Equal(5, Game.MoveCount);
+            Assert.Equal(55, server.Player("puzzle-player").Crystal);
+
+            Game.MoveCount = 1 - Game.MoveCount;
+            Drag(Swap(true));
+            Assert.True(Until(() => Program.Find("Puzzle/GameOver/ContinueWindow").activeInHierarchy, 10));
+            Program.Run("tap Puzzle/GameOver/ContinueWindow/No");
+            Program.Run("tap Puzzle/GameOver/RetryWindow/Quit");
+            Assert.True(Until(() => SceneManager.GetActiveScene().name == "Map", 10));
+            Assert.False(File.Exists(SavePath));
+        }
+
+        /// <summary>Job 19: each move saves test.csda; a new start resumes its stage, board and moves from it.</summary>
+        [Fact]
+        public void AStartedStageResumesFromItsSave()
+        {
+            Play();
+            Drag(Swap(true));
+            Assert.True(File.Exists(SavePath));
+            string board = Board();
+            int moves = Game.MoveCount, score = Game.PuzzleScore;
+
+            EngineLoop.Reset();
+            Play(105);
+            Assert.Equal(101, SceneDataManager.Instance.StageData.stageID);
+            Assert.Equal(board, Board());
+            Assert.Equal(moves, Game.MoveCount);
+            Assert.Equal(score, Game.PuzzleScore);
+        }
+        /// <summary>Job 14: a hint wobbles a possible swap after 5 s idle; W reshuffles; the three hidden scrollbars switch auto-play on, which plays moves.</summary>
+        [Fact]
+        public void IdleHintsReshuffleAndAutoPlay()
+        {
+            Play();
+            Program.Run("wait 6");
+            Assert.True(UnityEngine.Object.FindObjectsOfType<Piece>().Count(p => p.transform.rotation.eulerAngles.z != 0) >= 3, "no hint");
+
+            string before = Board();
+            Input.PressKey(KeyCode.W);
+            Assert.True(Until(() => Logged("Shuffle") && GameManager.curState == GameState.Playing, 10));
+            Assert.NotEqual(before, Board());
+            Swap(true);
+
+            foreach (string bar in new[] { "scroll1", "scroll2", "scroll3" })
+            {
+                Vector3 at = Camera.main.WorldToScreenPoint(Program.Find("Puzzle/Auto/" + bar).transform.position);
+                Program.Run(FormattableString.Invariant($"drag Puzzle/Auto/{bar} {at.x + 80},{at.y}"));
+            }
+            Assert.True(StageDataManager.isAutomaticPlay);
+            Assert.True(Until(() => Game.MoveCount <= 17, 30), "auto-play made no moves");
+        }
+
+        /// <summary>Job 15 (and the time limit of job 13): stage 105 is a time stage with no target (an evi stage) and sunny weather:
+        /// the clock runs down and the weather fires at the end of a turn.</summary>
+        [Fact]
+        public void ATimeStageRunsItsClockAndItsWeather()
+        {
+            Play(105);
+            Assert.Equal(StageManager.StageType.evi, StageManager.CurStageType);
+            int clock = Game.MoveCount;
+            Program.Run("wait 3");
+            Assert.InRange(Game.MoveCount, clock - 4, clock - 2);
+            for (int i = 0; i < 10 && !Logged("tenki :sun"); i++) Drag(Swap(true));
+            Assert.True(Logged("tenki :sun"), "the weather never fired");
+        }
+
+        /// <summary>Job 18: the pause menu stops play and resumes it; retry from it starts the stage again for its hearts (puzzleStartAPI).</summary>
+        [Fact]
+        public void ThePauseMenuResumesAndRetries()
+        {
+            Play();
+            Program.Run("tap Puzzle/PauseButton");
+            Assert.Equal(GameState.Pause, GameManager.curState);
+            Assert.True(Program.Find("Puzzle/Pause/pauseWinAnim").activeInHierarchy);
+            Program.Run("tap Puzzle/Pause/pauseWinAnim/Resume");
+            Assert.Equal(GameState.Playing, GameManager.curState);
+
+            Program.Run("tap Puzzle/PauseButton");
+            Program.Run("tap Puzzle/Pause/pauseWinAnim/Retry");
+            Program.Run("tap Puzzle/Pause/retryWinAnim/OK");
+            Assert.True(Until(() => SceneManager.GetActiveScene().name == "Puzzle", 10));
+            Assert.Equal(9, server.Player("puzzle-player").Heart);
+            Assert.True(Until(() => GridManager.mapCreate && GameManager.curState == GameState.Playing, 60));
+            Assert.Equal(20, Game.MoveCount);
+        }
+
+        /// <summary>Match finding: the lines RuleChecker gathers for a swap reach three only for a swap that lines up three.</summary>
+        [Fact]
+        public void ASwapMatchesWhenItsRowOrColumnReachesThree()
+        {
+            Play();
+            foreach (bool matching in new[] { true, false })
+            {
+                var m = Swap(matching);
+                Piece pp = PieceManager.PieceMap[m.x * 9 + m.y], ss = PieceManager.PieceMap[m.x2 * 9 + m.y2];
+                int a = GameScene.Utility.Util.ListPlus(pp.GetCollumn(ss.Position, pp.Type), pp.GetRaw(ss.Position, pp.Type), pp).Count;
+                int b = GameScene.Utility.Util.ListPlus(ss.GetCollumn(pp.Position, ss.Type), ss.GetRaw(pp.Position, ss.Type), ss).Count;
+                Assert.Equal(matching, a >= 3 || b >= 3);
+            }
+        }
+
+        /// <summary>Power-piece choice: four in a line give an arrow, five a rainbow, an L of five a bomb.</summary>
+        [Fact]
+        public void TheShapeOfAMatchChoosesItsPowerPiece()
+        {
+            Play();
+            var choose = typeof(PieceManager).GetMethod("instancePowerPiece", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            PieceManager.PowerType Of(params (int x, int y)[] cells) => (PieceManager.PowerType)choose.Invoke(PieceManager.action,
+                new object[] { cells.Select(c => { var p = new GameObject("Piece").AddComponent<Piece>(); p.LastPos = new Vector3(c.x, c.y); return p; }).ToList(), new Vector2(cells[0].x, cells[0].y) });
+            Assert.Equal(PieceManager.PowerType.arrowVertical, Of((0, 0), (1, 0), (2, 0), (3, 0)));
+            Assert.Equal(PieceManager.PowerType.arrowHorizontal, Of((0, 0), (0, 1), (0, 2), (0, 3)));
+            Assert.Equal(PieceManager.PowerType.rainbow, Of((2, 0), (0, 0), (1, 0), (3, 0), (4, 0)));
+            Assert.Equal(PieceManager.PowerType.initiatingBomb, Of((0, 0), (1, 0), (2, 0), (0, 1), (0, 2)));
+        }
+
+        /// <summary>Refill weights: the drop table's weights set how often each piece falls in; a weight of 0 never does.</summary>
+        [Fact]
+        public void RefillsFollowTheDropTableWeights()
+        {
+            var table = new Dictionary<int, int> { { 1, 10 }, { 2, 30 }, { 3, 0 } };
+            var drawn = Enumerable.Range(0, 4000).Select(_ => GameScene.Utility.ProbabilityCalclator.DetermineFromDict(table)).ToList();
+            Assert.DoesNotContain(3, drawn);
+            Assert.InRange(drawn.Count(d => d == 2) / 4000f, 0.72f, 0.78f);
+        }
+
+        /// <summary>Target counting: each counted piece takes one off the target and its number; at 0 (never below) the target is met.</summary>
+        [Fact]
+        public void TargetsCountDownToZero()
+        {
+            Play();
+            GameManager.TargetScore target = Game.TargetScores[0];
+            target.SubstructVal(4);
+            Assert.Equal(6, target.disappearVal);
+            Assert.Equal("6", Program.Find("Puzzle/TargetWindow/Nums1/a").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.False(target.JudgeIsClear());
+            target.SubstructVal(10);
+            Assert.Equal(0, target.disappearVal);
+            Assert.True(target.JudgeIsClear());
+        }
+
+        /// <summary>The save's checksum: a saved game reads back; the same file with its move count edited is rejected and deleted.</summary>
+        [Fact]
+        public void AnEditedSaveFailsItsChecksum()
+        {
+            Play();
+            Drag(Swap(true));
+            byte[] saved = File.ReadAllBytes(SavePath);
+            TorretroSaveDataSchema.instance.readStageData(saved);
+            Assert.True(TorretroSaveDataSchema.instance.aru);
+            Assert.Equal(19, TorretroSaveDataSchema.instance.saveData.MoveCount);
+
+            saved[(int)System.Runtime.InteropServices.Marshal.OffsetOf(typeof(TorretroSaveDataSchema._torretroSaveData), "moveCount")] += 10;
+            TorretroSaveDataSchema.instance.readStageData(saved);
+            Assert.False(TorretroSaveDataSchema.instance.aru);
+            Assert.False(File.Exists(SavePath));
+        }
+    }
+}

@@ -1,0 +1,403 @@
+using System;
+using System.IO;
+using multi;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using static Player.Program;
+
+namespace Game.Tests
+{
+    /// <summary>Jobs 1-8 (start-up, account, home, shop), run as the Player runs them against the stand-in server.</summary>
+    public class StartupTests : EngineTest, IDisposable
+    {
+        readonly Server.GameServer server = new Server.GameServer();
+
+        public StartupTests()
+        {
+            server.Start();
+            // Built outside the repo (--artifacts-path), the engine can't find the game's Resources folder from its own place.
+            if (!Directory.Exists(Settings.ResourcesFolder)) Settings.ResourcesFolder = Path.Combine(Repo(), "002_GameScene", "Resources");
+            // The game keeps this across scenes, as one app run; a test is a fresh app run.
+            Title.TitleManager.NotUsuallogin = false;
+            // The dialogue debug tool (another test's scene) leaves the dialogue loader reading local debug scripts.
+            Dialogue.mDialogueHelper.isDebug = false;
+        }
+
+        public void Dispose() { server.Stop(); }
+
+        static string Repo([System.Runtime.CompilerServices.CallerFilePath] string file = "") { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", "..")); }
+
+        static string Scene { get { return SceneManager.GetActiveScene().name; } }
+        static bool Active(string path) { return Find(path).activeInHierarchy; }
+        static string Text(string path) { return Find(path).GetComponent<Text>().text; }
+
+        /// <summary>A new install up to the Title: Splash, DLSplash, Prologue, then the two opening dialogues (one tap each).</summary>
+        void NewInstallToTitle()
+        {
+            Boot(server.BaseUrl, "Splash");
+            Run("wait 30");
+            Run("tap 640,360");
+            Run("wait 3");
+            Run("tap 640,360");
+            Run("wait 8");
+        }
+
+        /// <summary>A device whose player finished the tutorial: Splash, Movie, Title, Tap to Start, Home.</summary>
+        void SavedPlayerToHome(string uid)
+        {
+            PlayerPrefs.SetString("uid", uid);
+            PlayerPrefs.SetInt("istutorial", 5);
+            PlayerPrefs.Save();
+            Boot(server.BaseUrl, "Splash");
+            Run("wait 3");
+            Run("tap Movie/Start");
+            Run("wait 8");
+            Run("tap Title/TapToStartButton");
+            Run("wait 8");
+        }
+
+        void Restart()
+        {
+            EngineLoop.Reset();
+            PlayerPrefs.Reload();
+            Title.TitleManager.NotUsuallogin = false;
+        }
+
+        // Job 1: Splash picks the next scene from the saved state.
+        [Fact]
+        public void Job1_SplashPicksDLSplashForANewInstallAndMovieForAFinishedTutorial()
+        {
+            Boot(server.BaseUrl, "Splash");
+            for (int i = 0; i < 300 && Scene == "Splash"; i++) Run("frames 1");
+            Assert.Equal("DLSplash", Scene);
+
+            Restart();
+            PlayerPrefs.SetString("uid", "100001");
+            PlayerPrefs.SetInt("istutorial", 5);
+            Boot(server.BaseUrl, "Splash");
+            for (int i = 0; i < 300 && Scene == "Splash"; i++) Run("frames 1");
+            Assert.Equal("Movie", Scene);
+        }
+
+        // Job 2: manifest, maintenance check, CSV tables and asset files land in the data folder.
+        [Fact]
+        public void Job2_StartUpDownloadFillsTheCacheFolder()
+        {
+            Boot(server.BaseUrl, "Splash");
+            Run("wait 30");
+            Assert.Equal(1, PlayerPrefs.GetInt("updateFileTable"));
+            Assert.Equal("Non", PlayerPrefs.GetString("Android_cachePath"));
+            foreach (string file in new[] { "updateFileTable", "scenarioList", "stockDataTable", "dl_bg", "hero1_n1", "main0_1a" })
+                Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, file)), file);
+            Assert.True(DLManager.FileTableContaints("home_bg_1"));
+        }
+
+        // Job 3: the prologue dialogues play on taps, then the Title; after first login the chain goes on to the movie and the puzzle.
+        [Fact]
+        public void Job3_PrologueDialoguesMovieAndTutorialStepsChain()
+        {
+            Boot(server.BaseUrl, "Splash");
+            Run("wait 30");
+            Assert.Equal("PrologueDialogue", Scene);
+            Run("tap 640,360");
+            Run("wait 3");
+            Run("tap 640,360");
+            Run("wait 8");
+            Assert.Equal("Title", Scene);
+
+            FirstLogin("taro");
+            Run("wait 5");
+            Assert.Equal("PrologueDialogue", Scene);
+            Run("tap 640,360");
+            Run("wait 5");
+            Assert.Equal("Movie", Scene);
+            Run("tap Movie/Start");
+            Run("wait 10");
+            Assert.Equal("PrologueDialogue", Scene);
+            Run("tap 640,360");
+            Run("wait 10");
+            Assert.Equal("Puzzle", Scene);
+        }
+
+        void FirstLogin(string nick)
+        {
+            Run("tap Title/TapToStartButton");
+            Run("wait 1");
+            Run("type Title/FirstLogin/NameSetWin/LastName Yamada");
+            Run("type Title/FirstLogin/NameSetWin/FirstName Taro");
+            Run("type Title/FirstLogin/NameSetWin/NickName " + nick);
+            Run("tap Title/FirstLogin/NameSetWin/OK");
+            Run("wait 1");
+            Run("type Title/FirstLogin/BirthSetWin/Month 4");
+            Run("type Title/FirstLogin/BirthSetWin/Day 12");
+            Run("tap Title/FirstLogin/BirthSetWin/OK");
+            Run("wait 1");
+            Run("tap Title/FirstLogin/ConfirmWin/OK");
+            Run("wait 3");
+        }
+
+        // Job 4: names and birthday make a user on the server; its uid is saved.
+        [Fact]
+        public void Job4_FirstLoginCreatesAUserAndSavesItsUid()
+        {
+            NewInstallToTitle();
+            FirstLogin("taro");
+
+            string uid = PlayerPrefs.GetString("uid");
+            Assert.False(string.IsNullOrEmpty(uid));
+            var p = server.Player(uid);
+            Assert.Equal(("Taro", "Yamada", "taro", 4, 12), (p.FirstName, p.LastName, p.Nick, p.BirthMonth, p.BirthDay));
+            Assert.Equal("taro", PlayerPrefs.GetString("nick"));
+            Assert.Equal(3, SceneDataManager.Instance.PartyData.PartyInfo.Length);
+            // The download's stock lists (FileMoveWatcher) are set up with the new user.
+            Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "Card.bytes")));
+        }
+
+        // Job 4 (restart): a saved uid logs in at the Title and reaches Home with the server's data.
+        [Fact]
+        public void Job4_RestartWithSavedUidGoesThroughTitleToHome()
+        {
+            server.Player("100001").Nick = "hanako";
+            server.Player("100001").Crystal = 42;
+            SavedPlayerToHome("100001");
+
+            Assert.Equal("Home", Scene);
+            Assert.Equal("hanako", Text("Home/NickName"));
+            Assert.Equal("42", Text("Home/Crystal"));
+            Assert.Equal("100001", PlayerPrefs.GetString("uid"));
+        }
+
+        // Job 5: set an ID and password from Home, then take the account over on a new device.
+        [Fact]
+        public void Job5_TransferSetFromHomeThenTakenOverOnANewDevice()
+        {
+            SavedPlayerToHome("100001");
+            Run("tap Home/OptionButton");
+            Run("tap Home/Option/OptionWin/BackUpButton");
+            Run("type Home/Option/BackUp/IDinput abcdef");
+            Run("type Home/Option/BackUp/Pswdinput secret1");
+            Run("tap Home/Option/BackUp/OptOKButton");
+            Run("wait 1");
+            Assert.Equal(("abcdef", "secret1"), (server.Player("100001").TransferId, server.Player("100001").TransferPassword));
+            Assert.True(Active("Home/Option/BackUpResult/SccessWin"));
+
+            // A new device: fresh data folder.
+            Restart();
+            Settings.DataFolder = Settings.DataFolder + "-device2";
+            PlayerPrefs.Reload();
+            NewInstallToTitle();
+            Run("tap Title/TransferButton");
+            Run("type Title/TransferWin/ID abcdef");
+            Run("type Title/TransferWin/Pswd secret1");
+            Run("tap Title/TransferWin/OK");
+            Run("wait 10");
+
+            Assert.Equal("Home", Scene);
+            Assert.Equal("100001", PlayerPrefs.GetString("uid"));
+            Assert.Equal(5, PlayerPrefs.GetInt("istutorial"));
+        }
+
+        // Job 6: rename, volume and replay settings are saved.
+        [Fact]
+        public void Job6_RenameVolumeAndReplayAreSaved()
+        {
+            SavedPlayerToHome("100001");
+            Run("tap Home/OptionButton");
+            Run("tap Home/Option/OptionWin/NameButton");
+            Run("type Home/Option/Name/LastName Sato");
+            Run("type Home/Option/Name/FirstName Hanako");
+            Run("type Home/Option/Name/NickName hanako");
+            Run("tap Home/Option/Name/OK");
+            Run("tap Home/Option/NameConfirm/OK");
+            Run("wait 1");
+            Assert.Equal(("Hanako", "Sato", "hanako"), (server.Player("100001").FirstName, server.Player("100001").LastName, server.Player("100001").Nick));
+            Assert.Equal(("Hanako", "Sato", "hanako"), (PlayerPrefs.GetString("first"), PlayerPrefs.GetString("last"), PlayerPrefs.GetString("nick")));
+
+            // The sliders have no drag in the stand-in: set them as a drag would, and send their change message.
+            Run("tap Home/Option/OptionWin/VolumeButton");
+            Find("Home/Option/Volume/BGMVol").GetComponent<Slider>().value = 0.25f;
+            Find("Home/Option/Volume").GetComponent<HomeOptionVolume>().OnChange();
+            Run("tap Home/Option/Volume/OK");
+            Assert.Equal(0.25f, PlayerPrefs.GetFloat("bgm"));
+
+            int before = PlayerPrefs.GetInt("ispuzzlereplay", SceneDataManager.Instance.PlayerData.isPuzzleReplay);
+            Run("tap Home/Option/OptionWin/ReplayButton");
+            Run("tap Home/Option/Replay/Switch");
+            Run("tap Home/Option/Replay/OK");
+            Assert.Equal(1 - before, PlayerPrefs.GetInt("ispuzzlereplay"));
+
+            Run("tap Home/Option/OptionWin/InfoButton");
+            Run("wait 1");
+            Assert.True(Active("Home/infowin"));
+            Assert.Equal("サーバーのお知らせ", Text("Home/infowin/ContentTransform/ElementObj(Clone)/Title"));
+        }
+
+        // Job 7: the present box lists, claims one and claims all; hearts come back; an interrupted puzzle is offered.
+        [Fact]
+        public void Job7_PresentBoxClaimsOneThenAll()
+        {
+            SavedPlayerToHome("100001");
+            var p = server.Player("100001");
+            Run("tap Home/Present/PresentButton");
+            Run("wait 2");
+            Assert.Equal(5, Find("Home/Present/winAnim/PresentWin/ContentTransform").transform.childCount - 1);
+
+            // The first present in the list: 300 evi.
+            Run("tap Home/Present/winAnim/PresentWin/ContentTransform/PresentElementObj(Clone)/Button");
+            Run("tap Home/Present/winAnim/DetailReceiveButton");
+            Run("wait 2");
+            Assert.Equal(4, Unclaimed(p));
+
+            Run("tap Home/Present/winAnim/ReceiveButton");
+            Run("wait 3");
+            Assert.Equal(0, Unclaimed(p));
+            Assert.Equal((70, 800, 13), (p.Crystal, p.Evi, p.Heart));
+            Assert.Equal("70", Text("Home/Crystal"));
+        }
+
+        static int Unclaimed(Server.PlayerState p) { return p.Presents.Count + p.Messages.FindAll(m => m.Claimed == 0).Count; }
+
+        [Fact]
+        public void Job7_HeartsRegenerateThroughCureHeartTimeAPI()
+        {
+            var p = server.Player("100001");
+            p.Heart = 5;
+            p.HeartCureTime = DateTime.Now.AddSeconds(-2 * Server.PlayerState.HeartCureSeconds - 10);
+            SavedPlayerToHome("100001");
+            Run("wait 6");
+            Assert.Equal(7, p.Heart);
+            Assert.Equal("7", Text("Home/Heart"));
+            Assert.Equal(7, SceneDataManager.Instance.PlayerData.CurHeart);
+        }
+
+        [Fact]
+        public void Job7_InterruptedPuzzleIsOfferedForResume()
+        {
+            SavedPlayerToHome("100001");
+            Assert.False(Active("Home/restartWin/normalWin"));
+
+            // What the puzzle leaves behind when it is interrupted: test.csda with its checksum.
+            var pieces = new TorretroSaveDataSchema._piece[81];
+            for (int i = 0; i < 81; i++) pieces[i] = new TorretroSaveDataSchema._piece(1, 1, 0, default(GameScene.Manager.PieceManager.PieceState), new int[5], 0);
+            var save = new TorretroSaveDataSchema._torretroSaveData(101, 1, 12, 900, 3, 0, new TorretroSaveDataSchema._target[3], new int[4], pieces, new Vector3[2], new int[81]);
+            typeof(TorretroSaveDataSchema).GetMethod("saveStageData", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { save });
+
+            Restart();
+            SavedPlayerToHome("100001");
+            Assert.True(Active("Home/restartWin/normalWin"));
+            Assert.Equal(101, TorretroSaveDataSchema.instance.saveData.stageId);
+
+            Run("tap Home/restartWin/normalWin/No");
+            Assert.False(File.Exists(Path.Combine(Application.temporaryCachePath, "test.csda")));
+        }
+
+        // Job 8: a crystal exchange spends crystals for hearts.
+        [Fact]
+        public void Job8_CrystalExchangeBuysHearts()
+        {
+            SavedPlayerToHome("100001");
+            var p = server.Player("100001");
+            Run("tap Home/Shop/heartButton");
+            Run("wait 2");
+            Run("tap Home/Shop/parent/HeartShopWindow(Clone)/content/itemPrefab(Clone)");
+            Run("wait 1");
+            Run("tap Home/Shop/parent/PurchaseCheckWindow(Clone)/decitionButton");
+            Run("wait 2");
+            Assert.Equal((55, 11), (p.Crystal, p.Heart));
+            Assert.Equal("55", Text("Home/Crystal"));
+        }
+
+        // Rules the jobs rest on.
+
+        [Fact]
+        public void FirstLoginRefusesAnEmptyNameAndAnNGWord()
+        {
+            NewInstallToTitle();
+            Run("tap Title/TapToStartButton");
+            Run("wait 1");
+            Run("type Title/FirstLogin/NameSetWin/LastName Yamada");
+            Run("type Title/FirstLogin/NameSetWin/FirstName Taro");
+            Run("tap Title/FirstLogin/NameSetWin/OK");
+            Run("wait 1");
+            Assert.True(Active("Title/FirstLogin/NameSetWin"));
+            Assert.False(Active("Title/FirstLogin/BirthSetWin"));
+
+            Run("type Title/FirstLogin/NameSetWin/NickName myBadWord");
+            Run("tap Title/FirstLogin/NameSetWin/OK");
+            Run("wait 1");
+            Assert.True(Active("Title/FirstLogin/NG_words"));
+            Assert.False(Active("Title/FirstLogin/BirthSetWin"));
+            Assert.Equal("", PlayerPrefs.GetString("uid"));
+        }
+
+        [Fact]
+        public void TransferRulesRefuseShortCredentialsAndAWrongId()
+        {
+            SavedPlayerToHome("100001");
+            Run("tap Home/OptionButton");
+            Run("tap Home/Option/OptionWin/BackUpButton");
+            Run("type Home/Option/BackUp/IDinput abcde");
+            Run("type Home/Option/BackUp/Pswdinput secret1");
+            Run("tap Home/Option/BackUp/OptOKButton");
+            Run("wait 1");
+            Assert.True(Active("Home/Option/BackUp/Warning"));
+            Assert.Null(server.Player("100001").TransferId);
+
+            Restart();
+            Settings.DataFolder = Settings.DataFolder + "-device2";
+            PlayerPrefs.Reload();
+            NewInstallToTitle();
+            Run("tap Title/TransferButton");
+            Run("type Title/TransferWin/ID nosuchid");
+            Run("type Title/TransferWin/Pswd secret1");
+            Run("tap Title/TransferWin/OK");
+            Run("wait 3");
+            Assert.Equal("Title", Scene);
+            Assert.Equal("", PlayerPrefs.GetString("uid"));
+            Assert.True(Active("SceneDataManager/ErrorWindow"));
+        }
+
+        [Fact]
+        public void MaintenanceStopsANewInstallAtDLSplashAndALoginAtAnErrorWindow()
+        {
+            server.Maintenance = true;
+            Boot(server.BaseUrl, "Splash");
+            Run("wait 10");
+            Assert.Equal("DLSplash", Scene);
+
+            Restart();
+            SavedPlayerToHome("100001");
+            Assert.Equal("Title", Scene);
+            Assert.True(Active("SceneDataManager/ErrorWindow"));
+            Assert.Contains("メンテナンス", Text("SceneDataManager/ErrorWindow/message"));
+        }
+
+        [Fact]
+        public void ShopRulesShortageOpensShortageWindowAndUnpaidStorePurchaseCreditsNothing()
+        {
+            var p = server.Player("100001");
+            p.Crystal = 2;
+            SavedPlayerToHome("100001");
+            Run("tap Home/Shop/heartButton");
+            Run("wait 2");
+            Run("tap Home/Shop/parent/HeartShopWindow(Clone)/content/itemPrefab(Clone)");
+            Run("wait 1");
+            Run("tap Home/Shop/parent/PurchaseCheckWindow(Clone)/decitionButton");
+            Run("wait 2");
+            Assert.NotNull(Find("Home/Shop/parent/ShortageWindow(Clone)"));
+            Assert.Equal((2, 10), (p.Crystal, p.Heart));
+
+            Run("tap Home/Shop/parent/ShortageWindow(Clone)/closeButton");
+            Run("wait 1");
+            Run("tap Home/Shop/cristalButton");
+            Run("wait 2");
+            Run("tap Home/Shop/parent/CristalShopWindow(Clone)/content/itemPrefab(Clone)");
+            Run("wait 2");
+            Assert.Single(p.Transactions);
+            Assert.Equal(2, p.Crystal);
+            Assert.Equal("2", Text("Home/Crystal"));
+        }
+    }
+}
