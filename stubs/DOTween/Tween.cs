@@ -44,7 +44,7 @@ namespace DG.Tweening
             return n;
         }
 
-        static void Hook() { if (!hooked) { hooked = true; EngineLoop.Updated += Update; } }
+        static void Hook() { if (!hooked) { hooked = true; EngineLoop.Updated += Update; EngineLoop.Resetting += tweens.Clear; } }
         internal static T Add<T>(T t) where T : Tween { Hook(); tweens.Add(t); return t; }
         internal static void Remove(Tween t) { tweens.Remove(t); }
 

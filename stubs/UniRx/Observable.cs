@@ -23,7 +23,7 @@ namespace UniRx
         readonly List<(DateTimeOffset due, long seq, Action run)> queue = new List<(DateTimeOffset, long, Action)>();
         long seq;
 
-        FrameScheduler() { EngineLoop.Updated += Tick; }
+        FrameScheduler() { EngineLoop.Updated += Tick; EngineLoop.Resetting += queue.Clear; }
 
         public DateTimeOffset Now { get { return epoch + TimeSpan.FromSeconds(Time.time); } }
 

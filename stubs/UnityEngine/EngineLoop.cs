@@ -21,6 +21,8 @@ namespace UnityEngine
         /// <summary>Raised when a scene load begins its build; the Player builds the scene's objects here.</summary>
         public static Action<string> SceneBuilder;
         public static bool QuitRequested;
+        /// <summary>Raised by Reset, so that the stand-ins drop what they hold for the old world (tweens, timers).</summary>
+        public static event Action Resetting;
         /// <summary>Work that must end before the next frame (the networking stand-in's requests), so that runs repeat exactly.</summary>
         public static readonly List<System.Threading.Tasks.Task> Pending = new List<System.Threading.Tasks.Task>();
 
@@ -81,7 +83,12 @@ namespace UnityEngine
             }
             foreach (var t in timers.ToArray()) if (t.at <= Time.time) { timers.Remove(t); t.action(); }
             StepCoroutines(false);
-            Updated?.Invoke();
+            if (Updated != null)
+                foreach (Action hook in Updated.GetInvocationList())
+                {
+                    try { hook(); }
+                    catch (Exception e) { Debug.LogException(e); }
+                }
             foreach (Behaviour b in Behaviours()) if (b.started && b.isActiveAndEnabled) Call(b, "LateUpdate");
             StepCoroutines(true);
             foreach (Object o in destroyQueue.ToArray()) { destroyQueue.Remove(o); if (o) o.DestroyNow(); }
@@ -104,6 +111,7 @@ namespace UnityEngine
         /// <summary>Sends OnApplicationQuit and destroys every object (used by the Player and by tests between runs).</summary>
         public static void Reset()
         {
+            Resetting?.Invoke();
             foreach (GameObject go in RootObjects()) go.DestroyNow();
             live.Clear(); pendingStart.Clear(); destroyQueue.Clear(); invokes.Clear(); timers.Clear();
             QuitRequested = false;
