@@ -199,7 +199,9 @@ namespace Server
             var stories = Catalog.Stories.Where(s => s.ScenarioId == scenarioId).Select(s => (JsonNode)new JsonObject
             {
                 ["id"] = s.Id, ["no"] = s.No, ["type"] = 1, ["cost"] = p.StoriesBought.Contains(s.Id) ? 0 : s.Cost, ["costType"] = 1,
-                ["isRead"] = p.StoriesRead.Contains(s.Id) ? 1 : 0, ["isNew"] = 0, ["isStill"] = s.No == 3 ? 1 : 0, ["intimacy"] = 10 * s.No,
+                ["isRead"] = p.StoriesRead.Contains(s.Id) ? 1 : 0,
+                // Episodes open in order: an unread one is new (readable) once the one before it is read; otherwise it is locked.
+                ["isNew"] = !p.StoriesRead.Contains(s.Id) && (s.No == 1 || p.StoriesRead.Contains(s.Id - 1)) ? 1 : 0, ["isStill"] = s.No == 3 ? 1 : 0, ["intimacy"] = 10 * s.No,
                 ["cost_file_name"] = "evi_icon", ["cost_file_name_jp"] = "エビ", ["stillFile"] = "still_" + s.Id, ["startFile"] = s.StartFile, ["show_flag"] = 1,
             });
             return Ok(new JsonObject { ["story"] = Arr(stories), ["event_story_point"] = EventStoryPoint(p), ["review"] = 0,

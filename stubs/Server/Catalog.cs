@@ -176,6 +176,9 @@ namespace Server
             new[] { "moc_hero1_n1_prefab", "Live2d" }, new[] { "tex_hero1_n1", "Live2d" }, new[] { "hero1_n1_layout", "Live2d" },
             new[] { "hero1_n1_idle", "Live2d" }, new[] { "hero1_n1_result", "Live2d" }, new[] { "hero1_skill", "Live2d" }, new[] { "hero1_result", "Live2d" },
             new[] { "main0_1a", "dialogue_script" }, new[] { "main0_1a1", "dialogue_script" }, new[] { "main0_1b", "dialogue_script" }, new[] { "main0_1b1", "dialogue_script" },
+            new[] { "dia1_3a", "dialogue_script" }, new[] { "dia1_3b", "dialogue_script" }, new[] { "check1_1", "dialogue_script" }, new[] { "check1_2", "dialogue_script" },
+            // The gacha tutorial (Gacha2Tutorial): its dialogue and the two sprites of its overlay.
+            new[] { "tutorial3", "dialogue_script" }, new[] { "seki_fukidashi_tutorial", "tutorial" }, new[] { "tap_to_next_tutorial", "tutorial" },
         };
     }
 }

@@ -142,7 +142,7 @@ namespace Server
                 {
                     ["id"] = s.Id, ["posX"] = (i % 2 == 0 ? -150 : 150), ["posY"] = 200 + 300 * i, ["no"] = s.No,
                     ["type"] = s.Moves > 0 ? 1 : 2, ["limit"] = s.Moves > 0 ? s.Moves : s.Time, ["costHeart"] = s.CostHeart,
-                    ["isClear"] = 0, ["isConversation"] = 0, ["continue_crystal"] = s.ContinueCrystal, ["isRestart"] = 1,
+                    ["isClear"] = 0, ["isConversation"] = s.Id == 103 ? 1 : 0, ["continue_crystal"] = s.ContinueCrystal, ["isRestart"] = 1,   // stage 103 has a dialogue (dia1_3a/b)
                     ["restart_turn"] = s.RestartTurn, ["hiScore"] = 0, ["star"] = 0, ["dropCard"] = s.DropCard, ["target"] = target,
                     ["is_bonus"] = 0, ["boss_name"] = "", ["next_check_point"] = s.Checkpoint, ["target_message"] = "",
                     ["stage_gimic_id"] = s.GimmickIds, ["main_gimic_id"] = 0, ["idx"] = i,
@@ -151,7 +151,7 @@ namespace Server
             var blocks = new JsonArray();
             for (int i = 0; i < map.Blocks.Length; i++)
                 blocks.Add(new JsonObject { ["id"] = i + 1, ["posX"] = 0, ["posY"] = 1000 * (i + 1), ["star"] = map.Blocks[i][0],
-                    ["crystal"] = map.Blocks[i][1], ["isRelease"] = 0, ["isConversation"] = 0, ["conversationFile"] = "", ["bgm"] = map.Bgm, ["isEndroll"] = 0 });
+                    ["crystal"] = map.Blocks[i][1], ["isRelease"] = 0, ["isConversation"] = 0, ["conversationFile"] = "", ["bgm"] = map.Bgm, ["isEndroll"] = map.Id == 1 && i == map.Blocks.Length - 1 ? 1 : 0 });   // map 1 ends with the credits
             var events = new JsonArray();
             if (map.EventId != 0)
                 events.Add(new JsonObject { ["id"] = map.EventId, ["eventImage"] = "event_point_" + map.EventId, ["eventPoint"] = 0, ["costEventPoint"] = 0,

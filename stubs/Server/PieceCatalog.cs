@@ -1,4 +1,4 @@
-// Stand-in piece catalogue file (pieceinfow*.ssk): Data/pieceInfo.json written as the marshalled record PieceInfoDataSchema reads.
+// Stand-in piece catalogue file (pieceinfow*.ssk): the game's Resources/stage/pieceInfo.json written as the marshalled record PieceInfoDataSchema reads.
 using System;
 using System.Text;
 using System.Text.Json.Nodes;

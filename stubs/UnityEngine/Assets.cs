@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine's assets and Resources: text files under 002_GameScene/Resources give TextAssets, art and audio give blank placeholders.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -70,10 +71,13 @@ namespace UnityEngine
 
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
         public static Object Load(string path) { return Load(path, typeof(Object)); }
+        /// <summary>Resources folders of unshipped assets that are not prefabs: an untyped Load there gives a blank asset of the type they hold.</summary>
+        static readonly Dictionary<string, Type> folderTypes = new Dictionary<string, Type> { { "controller", typeof(RuntimeAnimatorController) }, { "Animation", typeof(AnimationClip) } };
         public static Object Load(string path, Type type)
         {
             string file = FindFile(path);
             string leaf = Path.GetFileName(path);
+            if (type == typeof(Object) && file == null && folderTypes.TryGetValue(path.Split('/')[0], out Type held)) type = held;
             if (type == typeof(TextAsset) || (type == typeof(Object) && file != null))
                 return file == null ? null : new TextAsset(File.ReadAllBytes(file), leaf);
             if (typeof(ScriptableObject).IsAssignableFrom(type))

@@ -387,11 +387,11 @@ namespace UnityEngine
         {
             base.CloneReset();
             typeof(MonoBehaviour).GetField("coroutines", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(this, new List<Coroutine>());
-            // As in Unity, a script's fields that are not serialized start from their initial values, not the original's (no shared lists).
+            // As in Unity, a script's collections that are not serialized start from their initial values: a clone never shares the original's lists.
             object fresh = null;
             for (Type t = GetType(); t.Assembly != typeof(MonoBehaviour).Assembly; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsInitOnly && (f.IsDefined(typeof(NonSerializedAttribute)) || !f.IsPublic && !f.IsDefined(typeof(SerializeField))))
+                    if (!f.IsInitOnly && f.GetValue(this) is ICollection && (f.IsDefined(typeof(NonSerializedAttribute)) || !f.IsPublic && !f.IsDefined(typeof(SerializeField))))
                         f.SetValue(this, f.GetValue(fresh ??= Activator.CreateInstance(GetType(), true)));
         }
 

@@ -8,7 +8,8 @@ using static Player.Program;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 25-27 (gacha list, draw, team select), run as the Player runs them from a saved player's Home.</summary>
+    /// <summary>Jobs 25-27 (gacha list, draw, team select), run as the Player runs them from a saved player's Home; then the rules they
+    /// rest on (the gacha tutorial's free draw, the favourites limit).</summary>
     public class GachaTeamTests : EngineTest, IDisposable
     {
         const string Uid = "100001";
@@ -54,18 +55,37 @@ namespace Game.Tests
             Run("wait 1");
         }
 
+        /// <summary>Job 25: a drag past 20 units turns to the next draw, a tap on its banner opens the detail page in the web view,
+        /// and its x10 button asks to confirm.</summary>
         [Fact]
-        public void Job25_GachaList_TabAndConfirm()
+        public void Job25_GachaList_SwipeDetailPageAndConfirm()
         {
-            OpenTenDrawConfirm();
+            ToHome();
+            Run("tap Home/GachaButton");
+            Run("wait 2");
+            Run("drag " + Selecter + "Panel0 420,667");
+            Run("wait 1");
+            Assert.Equal("50", Text(Selecter + "Panel2/10Ren/num"));
+            var web = Find(Selecter + "webView").GetComponent<WebViewObject>();
+            Run("tap " + Selecter + "Panel2");
+            Run("wait 1");
+            Assert.True(web.Visible);
+            Assert.EndsWith("gacha_data/gacha_1.html", web.Url);
+            Assert.Contains("10回 50 クリスタル", web.Text);
+            Run("tap " + Selecter + "webView/gachaDetailUI/Back");
+            Assert.False(web.Visible);
+            Run("tap " + Selecter + "Panel2/10Ren");
+            Run("wait 1");
             const string Confirm = "Home/gachaWindow/confirmwin/";
             Assert.Equal(("クリスタル", "10回", "60", "50", "10"),
                 (Text(Confirm + "typeText"), Text(Confirm + "freqText"), Text(Confirm + "ownedText"), Text(Confirm + "priceText"), Text(Confirm + "afterText")));
             Assert.True(Find(Confirm + "okButton").GetComponent<Button>().interactable);
         }
 
+        /// <summary>Job 26: x10 for 50 crystals, the draw scene, results; duplicates raise a card past its story level, whose kizuna
+        /// window asks for the story download; x10 again is refused (10 crystals), x1 draws again.</summary>
         [Fact]
-        public void Job26_DrawTen_ResultsThenTooFewCrystals()
+        public void Job26_DrawTen_KizunaStoryThenDrawAgain()
         {
             OpenTenDrawConfirm();
             Run("tap Home/gachaWindow/confirmwin/okButton");
@@ -73,15 +93,84 @@ namespace Game.Tests
             Assert.Equal("Gacha3", Scene);
             Run("wait 40");
             Assert.Equal("GachaResult", Scene);
-            Assert.Equal(10, Gacha2Manager.resultNum);
-            Assert.Equal(10, server.Player(Uid).Crystal);
+            Assert.Equal((10, 10), (Gacha2Manager.resultNum, server.Player(Uid).Crystal));
+            var kizuna = Find("GachaResult/kizunaStoryWin").GetComponent<Gacha2KizunaStoryOpenWin>();
+            Assert.True(kizuna.gameObject.activeSelf);
+            Assert.StartsWith("kizuna_", kizuna.StoryName.text);
+            Run("tap GachaResult/kizunaStoryWin/Go");
+            Assert.True(Find("GachaResult/storyDownloadWin").activeSelf);
+            Assert.Equal(kizuna.CharaID, PlayerPrefs.GetInt("substoryCharacterID"));
+            Run("tap GachaResult/storyDownloadWin/Cancel");
+            Run("wait 1");
+            Assert.False(Find("GachaResult/storyDownloadWin/downloadWin").activeSelf);
+            for (int i = 0; i < 12 && kizuna.gameObject.activeSelf; i++) { Run("tap GachaResult/kizunaStoryWin/Close"); Run("wait 1"); }
+            Assert.False(kizuna.gameObject.activeSelf);
+
             Run("tap GachaResult/Juren");
             Run("wait 1");
             Assert.True(Find("GachaResult/confirm/shortage").activeSelf);
             Assert.False(Find("GachaResult/confirm/okButton").GetComponent<Button>().interactable);
+            Run("tap GachaResult/confirm/Cancel");
+            Run("wait 1");
+            Run("tap GachaResult/Single");
+            Run("wait 1");
+            Run("tap GachaResult/confirm/okButton");
+            Run("wait 40");
+            Assert.Equal("GachaResult", Scene);
+            Assert.Equal((1, 5), (Gacha2Manager.resultNum, server.Player(Uid).Crystal));
             Run("tap GachaResult/Back");
             Run("wait 5");
             Assert.Equal("Home", Scene);
+        }
+
+        /// <summary>The gacha tutorial: a player at its step (istutorial 0, as the tutorial puzzle's clear leaves it) on a device that has the
+        /// files, at Home. Whatever draw is chosen the free draw 2 is sent; the step moves to 3; the results play the tutorial dialogue,
+        /// then its overlay, and a tap goes home.</summary>
+        [Fact]
+        public void GachaTutorial_SendsTheFreeDrawThenItsDialogueAndOverlay()
+        {
+            ToHome();
+            EngineLoop.Reset();
+            PlayerPrefs.Reload();
+            PlayerPrefs.SetInt("istutorial", 0);
+            PlayerPrefs.Save();
+            Boot(server.BaseUrl, "Home");
+            Run("wait 10");
+            Run("tap Home/GachaButton");
+            Run("wait 2");
+            Run("tap " + Selecter + "Tab1");
+            Run("wait 1");
+            Run("tap " + Selecter + "Panel1/SingleButton");
+            Run("wait 1");
+            Run("tap Home/gachaWindow/confirmwin/okButton");
+            Run("wait 45");
+            Assert.Equal("GachaResult", Scene);
+            Assert.Equal((60, 3), (server.Player(Uid).Crystal, PlayerPrefs.GetInt("istutorial")));
+            Assert.False(Find("GachaResult/tutorial/Gacha2TutorialObject/BlackCurtain").activeSelf);
+            Run("tap 375,667");
+            Run("wait 3");
+            Assert.True(Find("GachaResult/tutorial/Gacha2TutorialObject/BlackCurtain").activeSelf);
+            Run("tap 375,667");
+            Run("wait 5");
+            Assert.Equal("Home", Scene);
+        }
+
+        /// <summary>Favourites stop at 100: in favourite mode a tap on one more card opens the warning and marks nothing.</summary>
+        [Fact]
+        public void Favourites_TheHundredAndFirstIsRefusedWithAWarning()
+        {
+            for (int i = 0; i < 100; i++) server.Player(Uid).AddCard(6).Favorite = 1;
+            ToHome();
+            Run("tap Home/PartyButton");
+            Run("wait 5");
+            Run("tap PartySelect/Team/Panel0/hero2_n1");
+            Run("wait 2");
+            Run("tap PartySelect/Member/FavouriteBtn");
+            Run("wait 1");
+            Run("tap PartySelect/Member/parent/hero1_r1");
+            Run("wait 1");
+            Assert.True(Find("PartySelect/Member/affilicationWarningWin/curtain").activeSelf);
+            Assert.Equal(0, Find("PartySelect").GetComponent<TeamSelect.TeamListAPIManager>().CheckFavoriteCard(4));
         }
 
         [Fact]

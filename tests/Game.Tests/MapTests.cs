@@ -56,8 +56,9 @@ namespace Game.Tests
             Assert.Equal(2, SceneDataManager.Instance.StageData.MapId);
         }
 
+        /// <summary>Event map 2: stages laid out, the stage window, the ranking, rewards and achievements windows, the parties swiped, a recommended party set.</summary>
         [Fact]
-        public void Job10_Map_StagesWindowRankingAndRecommendedParty()
+        public void Job10_EventMap_StagesWindowEventWindowsPartySwipedAndRecommended()
         {
             OpenStage("WorldMap/EventBanner/WorldMapBanner(Clone)");
             var numbers = Program.Find("Map/ScrollView/ScrollDisplay/MapNumParent").GetComponentsInChildren<Text>().Select(t => t.text);
@@ -68,6 +69,23 @@ namespace Game.Tests
             Program.Run("tap Map/EventButtons/rankingButton");
             Program.Run("wait 2");
             Assert.Equal("ライバルA", TextOf("Map/MapWindowParent/RankingWindowParent(Clone)/RankParentTrans/RankBoxObj(Clone)/NameText"));
+            Program.Run("tap Map/EventButtons/rankingBonusButton");
+            Program.Run("wait 2");
+            Assert.Equal(new[] { "1", "2〜100" }, Program.Find("Map/MapWindowParent/BonusWindowParent(Clone)/BoxParentTrans").GetComponentsInChildren<Text>().Where(t => t.name == "RankingNum").Select(t => t.text));
+            Program.Run("tap Map/EventButtons/achieveButton");
+            Program.Run("wait 2");
+            Assert.Equal(new[] { "100", "500" }, Program.Find("Map/MapWindowParent/AchieveWindowParent(Clone)/AchieveBoxTrans").GetComponentsInChildren<Text>().Where(t => t.transform.parent.name == "AchieveBoxObj(Clone)").Select(t => t.text));
+
+            // The parties swiped (screen pixels = canvas units): 80 to the right shows the previous party, 25 springs back.
+            Program.Run("drag " + Window + "/Party 455,667");
+            Program.Run("wait 1");
+            Assert.Equal(2, SceneDataManager.Instance.PartyData.SelectedParty);
+            Program.Run("drag " + Window + "/Party 400,667");
+            Program.Run("wait 1");
+            Assert.Equal(2, SceneDataManager.Instance.PartyData.SelectedParty);
+            Program.Run("drag " + Window + "/Party 295,667");
+            Program.Run("wait 1");
+            Assert.Equal(0, SceneDataManager.Instance.PartyData.SelectedParty);
 
             Program.Run("tap " + Window + "/AutoPartyButton");
             Program.Run("wait 1");
@@ -90,6 +108,121 @@ namespace Game.Tests
             Assert.Equal(9, server.Player(Uid).Heart);
             Assert.Equal(9, SceneDataManager.Instance.PlayerData.CurHeart);
             Assert.Equal("Puzzle", SceneManager.GetActiveScene().name);
+        }
+
+        /// <summary>The stages of map 1 up to the given one cleared (one star each) on the server, its first blocks opened.</summary>
+        Server.PlayerState Cleared(int lastStage, int blocks)
+        {
+            var p = server.Player(Uid);
+            for (int id = 101; id <= lastStage; id++) { p.Progress(id).Clear = 1; p.Progress(id).Star = 1; }
+            for (int b = 1; b <= blocks; b++) p.Blocks.Add("1-" + b);
+            return p;
+        }
+
+        /// <summary>Map 1 opened after what the title's login leaves (TitleManager.prepareDownLoad): the file table and the kept-files lists.</summary>
+        void OpenMainMap()
+        {
+            Program.Boot(server.BaseUrl, "WorldMap");
+            DLManager.Instance.StartCoroutine(Steps(DLManager.Instance.LoadManifest(), DLManager.Instance.StartDLProcess()));
+            FileMoveWatcher.SetStockProcess();
+            Program.Run("wait 3");
+            Program.Run("tap " + Buttons + "WorldMapButton_1");
+            Program.Run("wait 4");
+        }
+
+        static System.Collections.IEnumerator Steps(params System.Collections.IEnumerator[] steps) { foreach (var step in steps) yield return step; }
+
+        /// <summary>Taps the stage button showing the number, or the block button of the index.</summary>
+        static void Tap<T>(int numberOrIndex) where T : Component
+        {
+            var all = Program.Find("Map/ScrollView/ScrollDisplay/MapButtonParent").GetComponentsInChildren<T>().Where(c => c.gameObject.activeInHierarchy).ToArray();
+            T button = typeof(T) == typeof(StageButton) ? all.Single(b => (b as StageButton).StageNumberText.text == numberOrIndex.ToString()) : all[numberOrIndex];
+            UnityEngine.EventSystems.PointerDriver.Tap(button.gameObject);
+            Program.Run("wait 1");
+        }
+
+        /// <summary>Reads the dialogue on screen to its end, one tap a line; gives the lines shown.</summary>
+        static string Read()
+        {
+            string shown = "";
+            Dialogue.mDialogueManager m;
+            for (int taps = 0; (m = UnityEngine.Object.FindObjectOfType<Dialogue.mDialogueManager>()) != null && taps < 20; taps++)
+            {
+                shown += string.Concat(m.GetComponentsInChildren<Text>().Select(t => t.text));
+                Program.Run("tap 640,360");
+                Program.Run("wait 1");
+            }
+            return shown;
+        }
+
+        /// <summary>Map 1 as far as its first block: stage 3's dialogue, the block opened with crystals and its dialogue;
+        /// then, three stages on, the last block opened with stars, its dialogue and the credits.</summary>
+        [Fact]
+        public void Job10_MainMap_DialoguesBlocksAndCredits()
+        {
+            var p = Cleared(103, 0);
+            OpenMainMap();
+            Tap<StageButton>(3);
+            Program.Run("tap " + Window + "/DialogueButton");
+            Program.Run("wait 2");
+            string read = Read() + Read();   // part a, then part b
+            Assert.Contains("dia1_3a：", read);
+            Assert.Contains("dia1_3b：", read);
+            Program.Run("wait 1");
+            Assert.False(Program.Find(Window + "/StoryCurtain").activeSelf);
+
+            Tap<BlockButton>(0);
+            Program.Run("tap Map/MapWindowParent/BlockWindow(Clone)/CheckWin/CrystalButton");
+            Program.Run("wait 1");
+            Program.Run("tap Map/MapWindowParent/BlockWindow(Clone)/CrystalWin/OKButton");
+            Program.Run("wait 2");
+            Assert.Equal(50, p.Crystal);
+            Assert.Equal(50, SceneDataManager.Instance.PlayerData.CurCrystal);
+            Assert.Contains("check1_1：", Read());
+            Program.Run("wait 3");
+
+            Cleared(106, 1);   // six stars open the last block; its dialogue ends in the credits
+            Program.Run("tap Map/WorldMapButton");
+            Program.Run("wait 3");
+            Program.Run("tap " + Buttons + "WorldMapButton_1");
+            Program.Run("wait 4");
+            Tap<BlockButton>(1);
+            Program.Run("tap Map/MapWindowParent/BlockWindow(Clone)/CheckWin/StarButton");
+            Program.Run("wait 2");
+            Assert.Equal(new[] { "1-1", "1-2" }, p.Blocks.OrderBy(b => b));
+            Assert.Contains("check1_2：", Read());
+            Program.Run("wait 5");
+            Assert.True(Program.Find("Map/MapWindowParent/EndrollParent(Clone)").activeSelf);
+            Program.Run("wait 70");
+            Program.Run("tap 640,360");
+            Program.Run("wait 10");
+            Assert.False(Program.Find("Map/MapWindowParent/EndrollParent(Clone)").activeSelf);
+            Assert.False(Program.Find("Map/DontAllowTouch").activeSelf);
+        }
+
+        /// <summary>The rules these jobs rest on: a block's crystals and a stage's hearts must be there, else the server refuses and nothing changes.</summary>
+        [Fact]
+        public void Refused_BlockWithTooFewCrystals_PuzzleWithNoHeartsLeft()
+        {
+            var p = Cleared(103, 0);
+            p.Crystal = 5;
+            p.Heart = 0;
+            OpenMainMap();
+            Tap<BlockButton>(0);
+            Program.Run("tap Map/MapWindowParent/BlockWindow(Clone)/CheckWin/CrystalButton");
+            Program.Run("wait 1");
+            Program.Run("tap Map/MapWindowParent/BlockWindow(Clone)/CrystalWin/OKButton");
+            Program.Run("wait 2");
+            Assert.Equal(5, p.Crystal);
+            Assert.Empty(p.Blocks);
+            Assert.Contains("60004", TextOf("SceneDataManager/ErrorWindow/message"));
+
+            Tap<StageButton>(1);
+            Program.Run("tap " + Window + "/PuzzleButton");
+            Program.Run("wait 3");
+            Assert.Equal(0, p.Heart);
+            Assert.Equal(0, p.PlayingStage);
+            Assert.Equal("Map", SceneManager.GetActiveScene().name);
         }
     }
 }

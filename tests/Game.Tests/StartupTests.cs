@@ -94,6 +94,24 @@ namespace Game.Tests
             Assert.True(DLManager.FileTableContaints("home_bg_1"));
         }
 
+        // Job 2: cache delete from Home's options empties the cache folder and resets the cache folder choice.
+        [Fact]
+        public void Job2_CacheDeleteFromHomeOptionsEmptiesTheCacheFolder()
+        {
+            SavedPlayerToHome("100001");
+            string bundle = Path.Combine(Application.persistentDataPath, "home_bg_1");
+            File.WriteAllText(bundle, "cached");
+            Run("tap Home/OptionButton");
+            Run("tap Home/Option/OptionWin/CacheButton");
+            Run("tap Home/Option/Cache/CacheWin/Game");
+            Run("wait 1");
+            Run("tap Home/Option/Cache/Confirm/ConfirmWin/OK");
+            Run("wait 3");
+            Assert.False(File.Exists(bundle));
+            Assert.True(Active("Home/Option/Cache/Confirm/FinishWin"));
+            Assert.Equal("Non", PlayerPrefs.GetString("Android_cachePath"));
+        }
+
         // Job 3: the prologue dialogues play on taps, then the Title; after first login the chain goes on to the movie and the puzzle.
         [Fact]
         public void Job3_PrologueDialoguesMovieAndTutorialStepsChain()
@@ -215,12 +233,12 @@ namespace Game.Tests
             Assert.Equal(("Hanako", "Sato", "hanako"), (server.Player("100001").FirstName, server.Player("100001").LastName, server.Player("100001").Nick));
             Assert.Equal(("Hanako", "Sato", "hanako"), (PlayerPrefs.GetString("first"), PlayerPrefs.GetString("last"), PlayerPrefs.GetString("nick")));
 
-            // The sliders have no drag in the stand-in: set them as a drag would, and send their change message.
+            // The BGM slider (0.3 at first, 100 wide) dragged 5 to the left: 0.25.
             Run("tap Home/Option/OptionWin/VolumeButton");
-            Find("Home/Option/Volume/BGMVol").GetComponent<Slider>().value = 0.25f;
-            Find("Home/Option/Volume").GetComponent<HomeOptionVolume>().OnChange();
+            Vector2 at = Camera.main.WorldToScreenPoint(Find("Home/Option/Volume/BGMVol").transform.position);
+            Run("drag Home/Option/Volume/BGMVol " + (at.x - 5).ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + at.y.ToString(System.Globalization.CultureInfo.InvariantCulture));
             Run("tap Home/Option/Volume/OK");
-            Assert.Equal(0.25f, PlayerPrefs.GetFloat("bgm"));
+            Assert.Equal(0.25f, PlayerPrefs.GetFloat("bgm"), 3);
 
             int before = PlayerPrefs.GetInt("ispuzzlereplay", SceneDataManager.Instance.PlayerData.isPuzzleReplay);
             Run("tap Home/Option/OptionWin/ReplayButton");

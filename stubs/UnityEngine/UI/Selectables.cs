@@ -55,11 +55,20 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Slider : Selectable
+    public class Slider : Selectable, IDragHandler
     {
+        [Serializable] public class SliderEvent : UnityEvent<float> { }
+        public SliderEvent onValueChanged = new SliderEvent();
         public float minValue, maxValue = 1f;
         float current;
-        public float value { get { return current; } set { current = Mathf.Clamp(value, minValue, maxValue); } }
+        /// <summary>A change raises onValueChanged (as a scene's listeners hear it).</summary>
+        public float value { get { return current; } set { float v = Mathf.Clamp(value, minValue, maxValue); if (v == current) return; current = v; onValueChanged.Invoke(current); } }
+
+        /// <summary>Dragging along the slider moves the value by the distance over its width (screen units, as on an overlay canvas).</summary>
+        public virtual void OnDrag(PointerEventData eventData)
+        {
+            if (IsActive() && IsInteractable()) value += eventData.delta.x / ((RectTransform)transform).rect.width * (maxValue - minValue);
+        }
     }
 
     public class Scrollbar : Selectable, IDragHandler

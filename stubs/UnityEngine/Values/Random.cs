@@ -5,7 +5,9 @@ namespace UnityEngine
 {
     public static class Random
     {
-        static System.Random rng = new System.Random(int.TryParse(Environment.GetEnvironmentVariable("GAME_SEED"), out int s) ? s : 0);
+        static System.Random rng = new System.Random(Settings.Seed);
+        // A fresh world (EngineLoop.Reset) draws the same numbers again.
+        static Random() { EngineLoop.Resetting += () => rng = new System.Random(Settings.Seed); }
 
         // Max is exclusive; an empty range gives min.
         public static int Range(int min, int max) => max > min ? rng.Next(min, max) : min;

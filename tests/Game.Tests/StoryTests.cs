@@ -1,0 +1,318 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using multi;
+using SubStorySelectScene;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using Program = Player.Program;
+
+namespace Game.Tests
+{
+    /// <summary>Jobs 28-31: sub story, dialogue scripts, Live2D, analytics; booted as the Player boots them.</summary>
+    public class StoryTests : EngineTest, IDisposable
+    {
+        const string Uid = "100001";
+        readonly Server.GameServer server = new Server.GameServer();
+        readonly List<string> log = new List<string>();
+        readonly List<string> shown = new List<string>();
+        readonly Action<LogType, string> sink = Debug.Sink;
+        readonly string resources = Settings.ResourcesFolder;
+
+        static string Here([System.Runtime.CompilerServices.CallerFilePath] string file = "") { return file; }
+
+        public StoryTests()
+        {
+            // The game's Resources folder, found from this source file (the test runs from its build folder).
+            Settings.ResourcesFolder = System.IO.Path.GetFullPath(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Here()), "../../002_GameScene/Resources"));
+            server.Start();
+            Debug.Sink = (type, text) => { lock (log) log.Add(type + ": " + text); };
+            PlayerPrefs.SetString("uid", Uid);
+        }
+
+        public void Dispose()
+        {
+            // The debug dialogue tool's static switches would outlive this test, as would the tool's folder.
+            Dialogue.mDialogueHelper.isDebug = false;
+            Dialogue.mDialogueHelper.isLocalResource = false;
+            Settings.ResourcesFolder = resources;
+            Debug.Sink = sink;
+            server.Stop();
+        }
+
+        bool Logged(string part) { lock (log) return log.Any(l => l.Contains(part)); }
+
+        static GameObject[] Children(string path) { return Program.Find(path).transform.Cast<Transform>().Select(t => t.gameObject).ToArray(); }
+
+        /// <summary>The opening dialogues run the download step, then the sub story opens on the saved character's scenarios.</summary>
+        void OpenScenarios(int characterId)
+        {
+            PlayerPrefs.SetInt("substoryCharacterID", characterId);
+            Program.Boot(server.BaseUrl, "UtageDialogue");
+            Program.Run("wait 6");
+            Assert.Equal("ScenarioSelect", SceneManager.GetActiveScene().name);
+            Login();
+        }
+
+        /// <summary>What the title screen's login leaves behind (TitleManager): the kept-files lists, the player's data from loginAPI.</summary>
+        static void Login()
+        {
+            FileMoveWatcher.SetStockProcess();
+            var form = new WWWForm();
+            form.AddField("uid", Uid);
+            SceneDataManager.Instance.StartCoroutine(NetworkManager.Post(data => SceneDataManager.Instance.PlayerData.Init(data["player"]), form, "loginAPI"));
+            Program.Run("frames 3");
+        }
+
+        /// <summary>Taps the scenario banner, then an episode button (the Player's tap, which a locked episode's button ignores); gives the episode.</summary>
+        StoryInfo OpenEpisode(int index)
+        {
+            // ScenarioButton's tap guard is static and freed by a 500 ms wall-clock timer: an earlier test's tap may still hold it.
+            System.Threading.Thread.Sleep(600);
+            Program.Run("tap SubStory/ScenarioWindow/ScenarioPanel/mContentsParent/prefab(Clone)");
+            Program.Run("wait 2");
+            GameObject episode = Children("SubStory/StoryWindow/StoryPanel/mContentsParent")[index];
+            UnityEngine.EventSystems.PointerDriver.Tap(episode);
+            Program.Run("frames 2");
+            return episode.GetComponent<StoryButton>().mStoryInfo;
+        }
+
+        [Fact]
+        public void Job28_SubStory_CharacterScenarioEpisodeRead()
+        {
+            OpenScenarios(2);
+            Assert.True(Logged("target id = 2"));
+            var banner = Children("SubStory/ScenarioWindow/ScenarioPanel/mContentsParent").Single().GetComponent<ScenarioButton>();
+            Assert.Equal(21, banner.MScenarioInfo.Id);
+
+            StoryInfo episode = OpenEpisode(0);
+            Assert.Equal(3, Children("SubStory/StoryWindow/StoryPanel/mContentsParent").Length);
+            Assert.Equal(episode.Cost.ToString(), Program.Find("SubStory/MiniStoryWindow/text_costValue").GetComponent<Text>().text);
+            Assert.Equal("日向の日常", Program.Find("SubStory/StoryWindow/mScenarioTitleText").GetComponent<Text>().text);
+
+            Program.Run("tap SubStory/MiniStoryWindow/button_OK");
+            Program.Run("wait 4");
+            Assert.Contains(episode.Id, server.Player(Uid).StoriesBought);
+            Assert.Equal(500 - episode.Cost, server.Player(Uid).Evi);
+            Assert.Equal("story_" + episode.Id, SceneDataManager.Instance.NovelData.StartFile);
+            Assert.Equal("Novel", SceneManager.GetActiveScene().name);
+
+            // In the novel: the menu's home button asks first; yes goes back to this character's scenarios.
+            Program.Run("tap Novel/MainGame/HomeButton");
+            Assert.Equal("isOpen", Program.Find("Novel/BackHome").GetComponent<Animator>().lastTrigger);
+            Program.Run("tap Novel/BackHome/Yes");
+            Program.Run("wait 4");
+            Assert.Equal("ScenarioSelect", SceneManager.GetActiveScene().name);
+            Assert.Equal(21, Children("SubStory/ScenarioWindow/ScenarioPanel/mContentsParent").Single().GetComponent<ScenarioButton>().MScenarioInfo.Id);
+        }
+
+        /// <summary>Plays a dialogue scene to its end: one screen tap a line, until the DialogueSet is gone.</summary>
+        int PlayDialogue(string scene)
+        {
+            FileMoveWatcher.SetStockProcess();   // as the title screen does before any dialogue (TitleManager)
+            Program.Boot(server.BaseUrl, scene);
+            Program.Run("wait 2");
+            int taps = 0;
+            Dialogue.mDialogueManager manager;
+            while ((manager = UnityEngine.Object.FindObjectOfType<Dialogue.mDialogueManager>()) != null && taps < 40)
+            {
+                foreach (Text t in manager.GetComponentsInChildren<Text>()) if (!string.IsNullOrEmpty(t.text) && !shown.Contains(t.text)) shown.Add(t.text);
+                Program.Run("tap 640,360");
+                Program.Run("wait 1");
+                taps++;
+            }
+            return taps;
+        }
+
+        [Fact]
+        public void Job29_DialogueScript_PlayedToItsEndByTaps()
+        {
+            int taps = PlayDialogue("DialogueDebug");
+            Assert.InRange(taps, 3, 39);
+            // Each tap showed the next rows: balloon (name placeholder filled), info row, the cut-in's line.
+            Assert.Equal(new[] { "アオイ", "おはよう、玲（名前）さん。", "放課後の教室", "……！" }, shown);
+            Assert.True(Logged("mDialogueManager: ダイアログを開始します: dialogue_sample"));
+            Assert.Null(UnityEngine.Object.FindObjectOfType<Dialogue.mDialogueManager>());
+        }
+
+        [Fact]
+        public void Job28_StillGalleryAndProfile()
+        {
+            OpenScenarios(3);
+            System.Threading.Thread.Sleep(600);   // ScenarioButton's wall-clock tap guard (see OpenEpisode)
+            Program.Run("tap SubStory/ScenarioWindow/ScenarioPanel/mContentsParent/prefab(Clone)");
+            Program.Run("wait 2");
+            Program.Run("tap SubStory/StoryWindow/StillGalleryButton");
+            Assert.Equal("isOpen", Program.Find("SubStory/GalleryWindow").GetComponent<Animator>().lastTrigger);
+            Assert.Single(Children("SubStory/GalleryWindow/BoxOfPrefab"));   // one episode of three has a still
+
+            Program.Run("tap SubStory/MSelectedCharaParent/characterButton(Clone)");
+            Program.Run("wait 1");
+            Assert.True(Logged("Fail to Load: hero3_chara_profiles"));
+            Assert.Equal("isOpen", Program.Find("SubStory/ProfileWindow").GetComponent<Animator>().lastTrigger);
+            Assert.Equal("isClose", Program.Find("SubStory/ScenarioWindow").GetComponent<Animator>().lastTrigger);
+        }
+
+        [Fact]
+        public void DialogueNamingAMissingCharacterImage_IsLoggedAndStillEnds()
+        {
+            int taps = PlayDialogue("DialogueMissingChara");
+            Assert.True(Logged("FileTablePathにnobody_smile存在しない"));
+            Assert.True(Logged("DialogueFinished"));
+            Assert.True(taps < 40);
+        }
+
+        [Fact]
+        public void EpisodesOpenInOrder_ALockedOnesButtonIgnoresTaps()
+        {
+            OpenScenarios(1);
+            OpenEpisode(2);
+            Assert.False(Children("SubStory/StoryWindow/StoryPanel/mContentsParent")[2].GetComponent<Button>().interactable);
+            Assert.Null(SelectedObjectManager.Instance.MStoryButton.GetComponent<StoryButton>());   // no episode selected
+            Assert.NotEqual("isOpen", Program.Find("SubStory/MiniStoryWindow").GetComponent<Animator>().lastTrigger);
+        }
+
+        [Fact]
+        public void LockedEpisode_EviShortHeldLocally_OpensTheShortageWindowAndSendsNothing()
+        {
+            OpenScenarios(1);
+            server.Player(Uid).StoriesRead.Add(111);   // episode 1 read before: episode 2 (10 evi) is the next open one
+            SceneDataManager.Instance.PlayerData.CurEvi = 5;
+            StoryInfo episode = OpenEpisode(1);
+            Assert.True(episode.Cost > 5);
+            Program.Run("tap SubStory/MiniStoryWindow/button_OK");
+            Program.Run("wait 1");
+            Assert.True(Logged("エビの不足"));
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<ShortageWindow>());
+            Assert.Empty(server.Player(Uid).StoriesBought);
+        }
+
+        [Fact]
+        public void LockedEpisode_ServerRefusesWhenEviShort()
+        {
+            OpenScenarios(1);
+            server.Player(Uid).StoriesRead.Add(111);
+            server.Player(Uid).Evi = 5;
+            OpenEpisode(1);
+            Program.Run("tap SubStory/MiniStoryWindow/button_OK");
+            Program.Run("wait 2");
+            Assert.True(Logged("storyStartReadingAPI"));
+            Assert.Empty(server.Player(Uid).StoriesBought);
+            Assert.Equal(5, server.Player(Uid).Evi);
+            Assert.Equal("ScenarioSelect", SceneManager.GetActiveScene().name);
+        }
+
+        [Fact]
+        public void BulkBuy_PaysEveryUnboughtEpisodeOfTheScenario()
+        {
+            OpenScenarios(1);
+            OpenEpisode(0);
+            Program.Run("tap SubStory/MiniStoryWindow/button_cancel");
+            Program.Run("tap SubStory/StoryWindow/BulkBuyButton");
+            Program.Run("tap SubStory/BulkBuyConfirmWindow/OKButton");
+            Program.Run("wait 2");
+            Assert.Equal(new[] { 111, 112, 113 }, server.Player(Uid).StoriesBought.OrderBy(x => x));
+            Assert.Equal(480, server.Player(Uid).Evi);
+            Assert.Equal(480, SceneDataManager.Instance.PlayerData.CurEvi);
+        }
+
+        [Fact]
+        public void Job30_Live2dCard_ShownAndItsMotionChanged()
+        {
+            OpenScenarios(1);   // the download step has filled the file table
+            var live2d = new GameObject("Live2d", typeof(AudioSource)).AddComponent<Live2dController>();
+            live2d.SetLive2d("hero1_n1", Live2dState.Game);
+            Program.Run("wait 3");
+            Assert.True(live2d.IsFinish);
+            Assert.NotNull(live2d.Live2dModel);
+            live2d.MotionChange("result");
+            Program.Run("frames 2");
+            Assert.Equal("hero1_result", live2d.GetComponent<AudioSource>().clip.name);
+        }
+
+        static System.Collections.IEnumerator Steps(params System.Collections.IEnumerator[] steps)
+        {
+            foreach (var step in steps) yield return step;
+        }
+
+        static bool Until(Func<bool> done, float seconds)
+        {
+            for (int i = 0; i < seconds * 30 && !done(); i++) Program.Run("frames 1");
+            return done();
+        }
+
+        static int Kind(int x, int y)
+        {
+            var p = x < 0 || y < 0 || x > 8 || y > 8 ? null : GameScene.Manager.PieceManager.PieceMap[x * 9 + y];
+            return p && p.pieceClass == GameScene.Manager.PieceManager.PieceClass.UsualPiece && p.move && p.powerType == GameScene.Manager.PieceManager.PowerType.none ? (int)p.Type : -1;
+        }
+
+        /// <summary>A swap of neighbouring plain pieces that lines up three, dragged through the Player; the turn is let play out.</summary>
+        static void PlayMatchingSwap()
+        {
+            Func<int, int, bool> lines = (x, y) =>
+            {
+                int t = Kind(x, y), h = 1, v = 1;
+                if (t < 0) return false;
+                for (int i = x - 1; i >= 0 && Kind(i, y) == t; i--) h++;
+                for (int i = x + 1; i < 9 && Kind(i, y) == t; i++) h++;
+                for (int j = y - 1; j >= 0 && Kind(x, j) == t; j--) v++;
+                for (int j = y + 1; j < 9 && Kind(x, j) == t; j++) v++;
+                return h >= 3 || v >= 3;
+            };
+            var map = GameScene.Manager.PieceManager.PieceMap;
+            for (int x = 0; x < 9; x++)
+                for (int y = 0; y < 9; y++)
+                    foreach (var (x2, y2) in new[] { (x + 1, y), (x, y + 1) })
+                    {
+                        if (x2 > 8 || y2 > 8 || Kind(x, y) < 0 || Kind(x2, y2) < 0 || Kind(x, y) == Kind(x2, y2)) continue;
+                        (map[x * 9 + y], map[x2 * 9 + y2]) = (map[x2 * 9 + y2], map[x * 9 + y]);
+                        bool ok = lines(x, y) || lines(x2, y2);
+                        (map[x * 9 + y], map[x2 * 9 + y2]) = (map[x2 * 9 + y2], map[x * 9 + y]);
+                        if (!ok) continue;
+                        Func<int, int, string> screen = (a, b) =>
+                        {
+                            Vector3 s = Camera.main.WorldToScreenPoint(GameScene.Manager.GridManager.create.GetPieceParent.TransformPoint(new Vector3(a, b, 0)));
+                            return FormattableString.Invariant($"{s.x},{s.y}");
+                        };
+                        Program.Run("drag " + screen(x, y) + " " + screen(x2, y2));
+                        var state = (Func<GameScene.Manager.GameState>)(() => GameScene.Manager.GameManager.curState);
+                        Until(() => state() == GameScene.Manager.GameState.Playing && map.All(p => p && p.situation == GameScene.Manager.PieceManager.PieceSituation.Ready)
+                            || state() == GameScene.Manager.GameState.Win || state() == GameScene.Manager.GameState.Lose, 40);
+                        return;
+                    }
+        }
+
+        [Fact]
+        public void Job31_StageStartAndClear_AnalyticsRecorded_AdjustOnlyForMilestoneStages()
+        {
+            int analytics = UnityEngine.Analytics.Analytics.Recorded.Count, adjust = com.adjust.sdk.Adjust.Tracked.Count;
+            PlayerPrefs.SetInt("istutorial", 5);   // past the tutorial
+            Program.Boot(server.BaseUrl, "WorldMap");
+            // What the title's login leaves (TitleManager.prepareDownLoad): the file table and the kept-files lists.
+            DLManager.Instance.StartCoroutine(Steps(DLManager.Instance.LoadManifest(), DLManager.Instance.StartDLProcess()));
+            FileMoveWatcher.SetStockProcess();
+            Program.Run("wait 3");
+            Program.Run("tap WorldMap/ContainerParent/WorldMapButtonContainer(Clone)/WorldMapButton_1");
+            Program.Run("wait 3");
+            Program.Run("tap Map/ScrollView/ScrollDisplay/MapButtonParent/stageButton(Clone)");
+            Program.Run("wait 1");
+            Program.Run("tap Map/MapWindowParent/StageWindowParent/StageWindow/PuzzleButton");
+            Program.Run("wait 3");
+            Assert.True(Until(() => GameScene.Manager.GameManager.curState == GameScene.Manager.GameState.Playing, 60), "the stage never became playable");
+            var game = GameScene.Manager.GameManager.action;
+            for (int i = 0; i < 20 && !game.ClearFlag; i++) PlayMatchingSwap();
+            Assert.True(Until(() => server.Player(Uid).Progress(101).Clear == 1, 120), "no puzzleResultAPI");
+            Program.Run("wait 2");
+
+            var events = UnityEngine.Analytics.Analytics.Recorded.Skip(analytics).ToList();
+            Assert.Equal(new[] { "Leader Character", "Puzzle Load", "Puzzle Clear", "Stage101 Clear" }, events.Select(e => e.Key));
+            var clear = events.Single(e => e.Key == "Stage101 Clear").Value;
+            Assert.Equal(game.PuzzleScore, clear["score"]);
+            Assert.Equal("stage101", events.Single(e => e.Key == "Puzzle Clear").Value["stageNumber"]);
+            Assert.Equal(adjust, com.adjust.sdk.Adjust.Tracked.Count);   // stage 101 is no milestone (50, 100, 150)
+        }
+    }
+}
