@@ -108,12 +108,14 @@ namespace UnityEngine
         public static void RunFrames(int count) { for (int i = 0; i < count && !QuitRequested; i++) Frame(); }
         public static void RunSeconds(float seconds) { RunFrames(Mathf.CeilToInt(seconds / Time.fixedStep)); }
 
-        /// <summary>Sends OnApplicationQuit and destroys every object (used by the Player and by tests between runs).</summary>
+        /// <summary>Destroys every object and starts time again: a fresh run of the app (tests use it between runs).</summary>
         public static void Reset()
         {
             Resetting?.Invoke();
             foreach (GameObject go in RootObjects()) go.DestroyNow();
             live.Clear(); pendingStart.Clear(); destroyQueue.Clear(); invokes.Clear(); timers.Clear();
+            Time.Restart();
+            Input.Clear();
             QuitRequested = false;
         }
     }
@@ -232,5 +234,6 @@ namespace UnityEngine
         internal static float levelLoadTime;
 
         internal static void Advance() { frameCount++; time += deltaTime; unscaledTime += fixedStep; }
+        internal static void Restart() { frameCount = 0; time = unscaledTime = levelLoadTime = 0f; timeScale = 1f; }
     }
 }

@@ -170,6 +170,7 @@ namespace UnityEngine
             if (!pressed && down) upFrame = Time.frameCount + 1;
             wasDown = down; down = pressed;
         }
+        internal static void Clear() { down = wasDown = false; downFrame = upFrame = keyFrame = -1; keysDown.Clear(); mousePosition = Vector3.zero; }
         public static void PressKey(KeyCode key) { keysDown.Add(key); keyFrame = Time.frameCount + 1; }
         public static bool GetMouseButton(int button) { return button == 0 && (down || downFrame == Time.frameCount); }
         public static bool GetMouseButtonDown(int button) { return button == 0 && downFrame == Time.frameCount; }
