@@ -1,0 +1,380 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using GameScene.Manager;
+using GameScene.Object;
+using GameScene.Skill;
+using multi;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+using Program = Player.Program;
+
+namespace Game.Tests
+{
+    /// <summary>Jobs 20-24: leader and sub skills, moving and fixed gimmicks, piece states and tutorials, in the Puzzle scene as the Player boots it;
+    /// each family runs every concrete class through the path the game itself takes (SkillManager's selection, the skill button, the catalogue).</summary>
+    public class SkillGimmickTests : EngineTest, IDisposable
+    {
+        readonly Server.GameServer server = new Server.GameServer();
+        readonly List<string> log = new List<string>();
+        readonly Action<LogType, string> sink = Debug.Sink;
+        readonly ITestOutputHelper output;
+
+        static string Here([System.Runtime.CompilerServices.CallerFilePath] string file = "") { return file; }
+
+        public SkillGimmickTests(ITestOutputHelper output)
+        {
+            this.output = output;
+            Settings.ResourcesFolder = System.IO.Path.GetFullPath(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Here()), "../../002_GameScene/Resources"));
+            server.Start();
+            Debug.Sink = (type, text) => { lock (log) log.Add(type + ": " + text); };
+        }
+
+        public void Dispose() { Debug.Sink = sink; server.Stop(); }
+
+        static bool Until(Func<bool> done, float seconds)
+        {
+            for (int i = 0; i < seconds * 30 && !done(); i++) EngineLoop.Frame();
+            return done();
+        }
+
+        /// <summary>The debug stage straight from the Player (--scene puzzle_debug), played up to the first move.</summary>
+        void Puzzle()
+        {
+            Program.Boot(server.BaseUrl, "puzzle_debug");
+            Assert.True(Until(() => GridManager.mapCreate && GameManager.curState == GameState.Playing, 60), "the puzzle never reached Playing");
+            Program.Run("wait 1");
+        }
+
+        /// <summary>Exceptions logged since mark (runs or calls that threw).</summary>
+        string[] Thrown(int mark) { lock (log) return log.Skip(mark).Where(l => l.StartsWith("Exception")).ToArray(); }
+
+        static Type[] Concrete<T>() { return typeof(T).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(T)) && !t.IsAbstract && !t.IsNested).OrderBy(t => t.Name).ToArray(); }
+
+        /// <summary>What a player could see change: the board, the managers' plain fields and statics, the skill slots and the drop weights.</summary>
+        static Dictionary<string, string> Snap()
+        {
+            var d = new Dictionary<string, string>();
+            void Fields(string tag, Type t, object o)
+            {
+                var flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly | (o == null ? BindingFlags.Static : BindingFlags.Instance);
+                foreach (FieldInfo f in t.GetFields(flags).Where(f => f.FieldType.IsPrimitive || f.FieldType.IsEnum || f.FieldType == typeof(string)))
+                    d[tag + f.Name] = Convert.ToString(f.GetValue(o));
+            }
+            foreach (Type t in new[] { typeof(GameManager), typeof(PieceManager), typeof(StageManager), typeof(SkillManager), typeof(SupportManager) }) Fields(t.Name + ".", t, null);
+            Fields("gm.", typeof(GameManager), GameManager.action);
+            Fields("pm.", typeof(PieceManager), PieceManager.action);
+            Fields("sm.", typeof(SkillManager), SkillManager.skillMana);
+            for (int i = 0; i < 4; i++) d["sub" + i] = StageManager.SubSkill[i].recastTurn + "/" + StageManager.SubSkill[i].restTurn + "/" + StageManager.SubSkill[i].efValue;
+            foreach (var kv in PieceManager.dropPiece) d["drop" + kv.Key] = kv.Value.ToString();
+            for (int i = 0; i < PieceManager.PieceMap.Length; i++)
+            {
+                Piece p = PieceManager.PieceMap[i];
+                d["cell" + i] = p == null ? "" : p.id + "/" + p.state + "/" + p.type + "/" + p.powerType;
+            }
+            foreach (UnityEngine.UI.Text text in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>()) d["text " + text.transform.parent?.name + "/" + text.name] = text.text;
+            for (int i = 0; i < GimmickManager.fixGimmicks.Length; i++) d["fix" + i] = GimmickManager.fixGimmicks[i] == null ? "" : GimmickManager.fixGimmicks[i].state.ToString();
+            return d;
+        }
+
+        static string[] Changed(Dictionary<string, string> a, Dictionary<string, string> b, ICollection<string> noise)
+        {
+            return a.Keys.Union(b.Keys).Where(k => !noise.Contains(k) && (!a.ContainsKey(k) || !b.ContainsKey(k) || a[k] != b[k])).ToArray();
+        }
+
+        /// <summary>Keys that change while nobody plays (timers, counters).</summary>
+        static HashSet<string> Noise(float seconds)
+        {
+            var a = Snap();
+            EngineLoop.RunSeconds(seconds);
+            var b = Snap();
+            return new HashSet<string>(Changed(a, b, new string[0]));
+        }
+
+        static void Call(Action act, List<string> log)
+        {
+            try { act(); } catch (Exception e) { lock (log) log.Add("Exception: " + e); }
+        }
+
+        /// <summary>Job 20: the leader's skill (card 1: AttributeScoreUp 10) is applied once the board is up.</summary>
+        [Fact]
+        public void Job20_LeaderSkill_AppliedAtStart()
+        {
+            Puzzle();
+            Assert.True(TorretroSaveDataSchema.instance.leadSkillActivated);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<AttributeScoreUp>());
+            Assert.Empty(Thrown(0).Where(l => l.Contains("GameScene.Skill")));
+        }
+
+        /// <summary>Every leader skill, chosen by name through SkillManager.Init (the debug selection the stage-select screen uses), runs its
+        /// start-of-stage action without an exception and marks the leader skill as used.</summary>
+        [Fact]
+        public void LeaderSkills_EveryClass_ThroughSkillManagerSelection()
+        {
+            Puzzle();
+            var noise = Noise(3);
+            var failed = new List<string>();
+            var quiet = new List<string>();
+            StageDataManager stage = SceneDataManager.Instance.StageData;
+            foreach (Type t in Concrete<LeaderSkill>())
+            {
+                stage.isLeaderSkillDebug = true;
+                stage.leaderskill = t.Name;
+                stage.leaderskillnumber = 10;
+                TorretroSaveDataSchema.instance.leadSkillActivated = false;
+                int mark = log.Count;
+                var before = Snap();
+                Call(() => GameManager.action.SkillStart(), log);
+                bool ran = Until(() => TorretroSaveDataSchema.instance.leadSkillActivated && GameManager.curState == GameState.Playing, 10);
+                EngineLoop.RunSeconds(0.5f);
+                string[] thrown = Thrown(mark).Where(l => !l.Contains("FileMoveWatcher")).ToArray();
+                if (!ran || thrown.Length > 0) failed.Add(t.Name + (ran ? "" : " (never applied)") + " " + string.Join(" | ", thrown.Take(1)));
+                else if (Changed(before, Snap(), noise).Length == 0) quiet.Add(t.Name);
+                if (GameManager.curState != GameState.Playing) GameManager.SetState(GameState.Playing);
+            }
+            output.WriteLine("leader skills: " + Concrete<LeaderSkill>().Length + ", failed " + failed.Count + ", no visible change " + quiet.Count + ": " + string.Join(", ", quiet));
+            Assert.True(failed.Count == 0, string.Join("\n", failed));
+        }
+
+        /// <summary>Until the Puzzle table carries them: the skill effect object's managers with their masks (SkillManager.SkillAnimationManager,
+        /// which every SubSkill.Action reads) and a skill button for a member slot (ButtonManage on Skill1-3).</summary>
+        static ButtonManage SkillButton(int slot)
+        {
+            GameObject fx = SkillManager.skillMana.SkillAnimationManager;
+            if (!fx.GetComponent<ScreenMaskManager>())
+            {
+                var made = new List<GameObject> { fx };
+                foreach (string name in new[] { "mask", "mask1", "mask2", "ParticleParent" })
+                {
+                    var mask = new GameObject(name);
+                    mask.AddComponent<SpriteRenderer>();
+                    mask.transform.SetParent(fx.transform, false);
+                    made.Add(mask);
+                }
+                fx.AddComponent<ScreenMaskManager>();
+                fx.AddComponent<ParticleManager>();
+                fx.AddComponent<GameScene.Skill.AnimationManager>();
+                fx.AddComponent<DesignationSkillAnimationManager>();
+                Player.SceneTable.Wire(made);
+            }
+            GameObject icon = Program.Find("Puzzle/Skill" + slot);
+            ButtonManage button = icon.GetComponent<ButtonManage>() ?? icon.AddComponent<ButtonManage>();
+            button.i = slot;
+            return button;
+        }
+
+        /// <summary>The screen point of a board cell (x * 9 + y).</summary>
+        static Vector3 At(int cell) { return Camera.main.WorldToScreenPoint(PieceManager.PieceMap[cell].transform.position); }
+
+        /// <summary>A player's answer to a skill that waits for input: taps on distinct cells, then a stroke down a column and one along a row.</summary>
+        static void Answer()
+        {
+            foreach (int cell in new[] { 40, 20, 60, 11, 69, 31, 49, 2, 78 })
+            {
+                if (GameManager.curState != GameState.WaitingInputInSkill) return;
+                Input.SetPointer(At(cell), true); EngineLoop.Frame(); EngineLoop.Frame();
+                Input.SetPointer(At(cell), false); EngineLoop.Frame();
+            }
+            foreach (int[] stroke in new[] { new[] { 36, 37, 38, 39, 40 }, new[] { 4, 13, 22, 31, 40 }, new[] { 40, 41 } })
+            {
+                if (GameManager.curState != GameState.WaitingInputInSkill) return;
+                foreach (int cell in stroke) { Input.SetPointer(At(cell), true); EngineLoop.Frame(); EngineLoop.Frame(); }
+                Input.SetPointer(At(stroke.Last()), false); EngineLoop.Frame();
+            }
+        }
+
+        /// <summary>Puts the skill class in a member's slot as the card's subSkill.effect would, lets SkillManager.Init load its prefab, presses
+        /// that member's skill button and plays it out (answering its input); gives whether it was loaded and fired, its exceptions, and
+        /// whether the puzzle came back to Playing.</summary>
+        (bool loaded, bool fired, string[] thrown, bool done) Fire(Type skill, int value)
+        {
+            var subs = StageManager.SubSkill;
+            subs[1].systemName = skill.Name;
+            subs[1].efValue = value;
+            subs[1].restTurn = 0;
+            if (GameManager.action.MoveCount < 20) GameManager.action.MoveCount = 20;
+            int mark = log.Count, before = UnityEngine.Object.FindObjectsOfType(skill).Length;
+            Call(() => GameManager.action.SkillStart(), log);
+            EngineLoop.Frame();
+            bool loaded = UnityEngine.Object.FindObjectsOfType(skill).Length > before;
+            if (!Until(() => GameManager.curState == GameState.Playing, 2)) GameManager.SetState(GameState.Playing);
+            Call(SkillButton(1).skillact, log);
+            bool fired = GameManager.curState != GameState.Playing;
+            if (Until(() => GameManager.curState == GameState.WaitingInputInSkill || GameManager.curState == GameState.Playing, 4) && GameManager.curState == GameState.WaitingInputInSkill) Answer();
+            bool done = Until(() => GameManager.curState == GameState.Playing, 4);
+            EngineLoop.RunSeconds(0.3f);
+            if (GameManager.curState != GameState.Playing) GameManager.SetState(GameState.Playing);
+            foreach (Component clone in UnityEngine.Object.FindObjectsOfType(skill)) UnityEngine.Object.Destroy(clone.gameObject);
+            return (loaded, fired, Thrown(mark).Where(l => !l.Contains("FileMoveWatcher")).ToArray(), done);
+        }
+
+        /// <summary>Every sub skill is loaded by SkillManager.Init from its prefab (Prefabs/subSkill/&lt;effect&gt;) and fired from the skill button
+        /// through SkillManager.IconSubSkill and SubSkillPerformance. Asserted: each is loaded and fired; the ones that throw or don't come
+        /// back to Playing are listed (input pickers need the scene's "Manager" object; chained skills need their prefab children).</summary>
+        [Fact]
+        public void SubSkills_EveryClass_FiredFromTheSkillButton()
+        {
+            Puzzle();
+            StageDataManager stage = SceneDataManager.Instance.StageData;
+            stage.isLeaderSkillDebug = true;
+            stage.leaderskill = nameof(AntiDynamite);
+            var missed = new List<string>();
+            var unclean = new List<string>();
+            foreach (Type t in Concrete<SubSkill>())
+            {
+                var (loaded, fired, thrown, done) = Fire(t, 3);
+                if (!loaded || !fired) missed.Add(t.Name + (loaded ? " (not fired)" : " (not loaded)"));
+                else if (!done || thrown.Length > 0) unclean.Add(t.Name + (done ? "" : " (never ended)") + " " + string.Join("", thrown.Take(1)).Split('\n').Take(2).Last().Trim());
+            }
+            output.WriteLine("sub skills: " + Concrete<SubSkill>().Length + ", unclean " + unclean.Count + "\n" + string.Join("\n", unclean));
+            Assert.True(missed.Count == 0, string.Join("\n", missed));
+        }
+
+        /// <summary>The catalogue id (PieceInfoDataSchema, read from the server's pieceinfo file) of the first entry that matches.</summary>
+        static int Catalogue(Func<PieceInfoDataSchema._pieceInfo, bool> match)
+        {
+            return PieceInfoDataSchema.instance.info.PieceInfo.Where(e => e.Id != -2 && match(e)).Select(e => e.Id).DefaultIfEmpty(-1).First();
+        }
+
+        /// <summary>Turns the piece in a cell into a catalogue entry the way the game's regeneration does (Piece.ChooseClass), or makes
+        /// one there as the board is built (PieceManager.PieceInstantiate) when the cell stays empty.</summary>
+        static Piece Place(int cell, int id)
+        {
+            Until(() => PieceManager.PieceMap[cell] != null, 3);
+            Piece piece = PieceManager.PieceMap[cell];
+            if (piece == null) return PieceManager.action.PieceInstantiate(cell / 9, cell % 9, GridManager.create.GetPieceParent, id);
+            piece.ChooseClass(piece.Position, PieceDataManager.GetPieceData(id));
+            return piece;
+        }
+
+        /// <summary>Job 22: a scripted super piece (catalogue 200, SPInfo 200) hit beside it runs its damage script: hp down, hp check, sound.</summary>
+        [Fact]
+        public void Job22_SuperPiece_RunsItsDamageScript()
+        {
+            Puzzle();
+            Piece piece = Place(40, 200);
+            Assert.IsType<SuperPiece>(piece.theOne);
+            int hp = piece.hp;
+            GridManager.GridObjDamage(3, 4);
+            Assert.Equal(hp - 1, piece.hp);
+            Assert.Empty(Thrown(0).Where(l => l.Contains("SuperPiece") || l.Contains("ReadPieceAction")));
+        }
+
+        /// <summary>Every moving gimmick is made from its catalogue entry's path (Piece.ChooseType_Gimmick, by reflection) and then hit beside
+        /// it (GridManager.GridObjDamage), given a turn's end and start and a second of frames. Asserted: each is reachable and made; the
+        /// ones whose hooks throw are listed (bosses: the Piece prefab's table lacks its boss child's Animator; see the report).</summary>
+        [Fact]
+        public void Gimmicks_EveryClass_CreatedFromCataloguePath()
+        {
+            Puzzle();
+            var notMade = new List<string>();
+            var threw = new List<string>();
+            const int cell = 40;
+            foreach (Type t in Concrete<Gimmick>())
+            {
+                int id = Catalogue(e => e.Path == t.FullName);
+                int mark = log.Count;
+                Call(() => Place(cell, id), log);
+                if (PieceManager.PieceMap[cell]?.theOne?.GetType() != t) notMade.Add(t.Name + " (id " + id + ")");
+                Call(() => GridManager.GridObjDamage(3, 4), log);
+                Call(() => { PieceManager.callEndOfTurn(); PieceManager.callBeginOfTurn(); }, log);
+                EngineLoop.RunSeconds(1);
+                if (Thrown(mark).Length > 0) threw.Add(t.Name + " " + Thrown(mark)[0].Split('\n').Take(2).Last().Trim());
+                if (GameManager.curState != GameState.Playing) GameManager.SetState(GameState.Playing);
+                Call(() => Place(cell, 1), log);
+            }
+            output.WriteLine("gimmicks: " + Concrete<Gimmick>().Length + ", threw " + threw.Count + "\n" + string.Join("\n", threw));
+            Assert.True(notMade.Count == 0, string.Join("\n", notMade));
+        }
+
+        /// <summary>Job 21: a member's sub skill charges over turns (SkillManager.SetSubSkillTurn) and fires from its button
+        /// (a random deletion, RandomDelete 5), clears pieces and spends its recast.</summary>
+        [Fact]
+        public void Job21_SubSkill_ChargedAndFired()
+        {
+            Puzzle();
+            SceneDataManager.Instance.StageData.isLeaderSkillDebug = true;
+            SceneDataManager.Instance.StageData.leaderskill = nameof(AntiDynamite);
+            var subs = StageManager.SubSkill;
+            subs[1].systemName = "RandomDelete";
+            subs[1].efValue = 5;
+            subs[1].restTurn = 2;
+            Call(() => GameManager.action.SkillStart(), log);
+            SkillManager.skillMana.SetSubSkillTurn();
+            SkillManager.skillMana.SetSubSkillTurn();
+            Assert.Equal(0, subs[1].restTurn);
+            Assert.True(Program.Find("Puzzle/Skill1/Ready").activeSelf);
+            string board = Program.Board();
+            SkillButton(1).skillact();
+            Assert.Equal(GameState.Skill, GameManager.curState);
+            Assert.Equal(GameManager.action.SubskillRepeat ? subs[1].recastTurn : -1, subs[1].restTurn);
+            Assert.True(Until(() => GameManager.curState == GameState.Playing, 8));
+            EngineLoop.RunSeconds(2);
+            Assert.NotEqual(board, Program.Board());
+            Assert.Empty(Thrown(0).Where(l => l.Contains("GameScene.Skill")));
+        }
+
+        /// <summary>Job 23: every fixed cell kind (FixCore) made by GimmickManager.InstanceFixGimmick from a catalogue entry of class 2 (or none
+        /// for a plain cell), and every piece state (UsualPiece) made by Piece.ChooseClass from a catalogue entry of class 0, through turns.</summary>
+        [Fact]
+        public void FixedCellsAndPieceStates_EveryClass_FromTheCatalogue()
+        {
+            Puzzle();
+            var failed = new List<string>();
+            Transform parent = Program.Find("Puzzle/fixGimmickParent").transform;
+            var fixState = new Dictionary<Type, int> { { typeof(Board), 42 }, { typeof(KeyHole), 15 }, { typeof(Wall), 17 }, { typeof(IceFloor), 150 }, { typeof(Warp), 239 } };
+            foreach (Type t in Concrete<FixCore>())
+            {
+                int id = t == typeof(FixCell) ? -2 : Catalogue(e => e.Class == 2 && fixState.TryGetValue(t, out int s) && e.State == s);
+                int mark = log.Count;
+                Call(() => GimmickManager.InstanceFixGimmick(4, 4, id, parent), log);
+                Call(() => { GimmickManager.callBeginOfTurn(); GimmickManager.callFixGimmickEndOfTurn(); }, log);
+                EngineLoop.RunSeconds(0.5f);
+                FixCore made = GimmickManager.fixGimmicks[40].theOne;
+                if (made == null || made.GetType() != t || Thrown(mark).Length > 0) failed.Add(t.Name + " " + made?.GetType().Name + " " + string.Join(" | ", Thrown(mark).Take(1)));
+            }
+            var pieceState = new Dictionary<Type, PieceManager.PieceState> {
+                { typeof(NormalState), PieceManager.PieceState.normal }, { typeof(ArrowHorizontalState), PieceManager.PieceState.arrowHorizontal },
+                { typeof(ArrowVerticalState), PieceManager.PieceState.arrowVertical }, { typeof(BombPieceState), PieceManager.PieceState.bomb },
+                { typeof(RainbowPieceState), PieceManager.PieceState.rainbow }, { typeof(EviPieceState), PieceManager.PieceState.eviPiece },
+                { typeof(SleepPieceState), PieceManager.PieceState.sle }, { typeof(DynamitePieceState), PieceManager.PieceState.dynaPiece },
+                { typeof(FashionPiece), PieceManager.PieceState.fashion_piece }, { typeof(DrunkPieceState), PieceManager.PieceState.drunk_Piece } };
+            foreach (Type t in Concrete<UsualPiece>())
+            {
+                int id = Catalogue(e => e.Class == 0 && pieceState.TryGetValue(t, out var s) && e.State == (int)s);
+                int mark = log.Count;
+                Piece piece = null;
+                Call(() => piece = Place(40, id), log);
+                bool made = piece != null && piece.theOne != null && piece.theOne.GetType() == t;
+                Call(() => { PieceManager.callEndOfTurn(); PieceManager.callBeginOfTurn(); }, log);
+                EngineLoop.RunSeconds(0.5f);
+                if (!made || Thrown(mark).Length > 0) failed.Add(t.Name + " (id " + id + ") " + piece?.theOne?.GetType().Name + " " + string.Join(" | ", Thrown(mark).Take(1)));
+                if (GameManager.curState != GameState.Playing) GameManager.SetState(GameState.Playing);
+            }
+            Assert.True(failed.Count == 0, string.Join("\n", failed));
+        }
+
+        /// <summary>Job 24: the gimmick tutorial from the pause menu's button (GameManager.StartGimTutorial): the stage's slides through
+        /// TutorialManager, one tap each.</summary>
+        [Fact]
+        public void Job24_GimmickTutorial_SlidesOneTapEach()
+        {
+            Puzzle();
+            StageManager.gimTutorial.Clear();
+            StageManager.gimTutorial.AddRange(new[] { "gimmick_cloud_tutorial", "gimmick_crack_tutorial" });
+            GameManager.action.StartGimTutorial();
+            EngineLoop.RunSeconds(0.5f);
+            GameObject slides = Program.Find("Puzzle/tutorialCtrl/SlideRoot");
+            Assert.True(slides.activeSelf);
+            Assert.Equal(GameState.Tutorial, GameManager.curState);
+            Program.Run("tap 100,100");
+            EngineLoop.RunSeconds(0.5f);
+            Assert.True(slides.activeSelf);
+            Program.Run("tap 100,100");
+            EngineLoop.RunSeconds(0.5f);
+            Assert.False(slides.activeSelf);
+        }
+    }
+}
