@@ -160,19 +160,19 @@ namespace Game.Tests
             Play();
             Game.MoveCount = 1 - Game.MoveCount;
             Drag(Swap(true));
-            Assert.True(Until(() => Program.Find("Puzzle/GameOver/ContinueWindow").activeInHierarchy, 10));
+            Assert.True(Until(() => Program.Find("Manager/GameOver/ContinueWindow").activeInHierarchy, 10));
             Assert.Equal(GameState.Lose, GameManager.curState);
 
-            Program.Run("tap Puzzle/GameOver/ContinueWindow/Yes");
+            Program.Run("tap Manager/GameOver/ContinueWindow/Yes");
             Assert.True(Until(() => GameManager.curState == GameState.Playing, 5));
             Assert.Equal(5, Game.MoveCount);
             Assert.Equal(55, server.Player("puzzle-player").Crystal);
 
             Game.MoveCount = 1 - Game.MoveCount;
             Drag(Swap(true));
-            Assert.True(Until(() => Program.Find("Puzzle/GameOver/ContinueWindow").activeInHierarchy, 10));
-            Program.Run("tap Puzzle/GameOver/ContinueWindow/No");
-            Program.Run("tap Puzzle/GameOver/RetryWindow/Quit");
+            Assert.True(Until(() => Program.Find("Manager/GameOver/ContinueWindow").activeInHierarchy, 10));
+            Program.Run("tap Manager/GameOver/ContinueWindow/No");
+            Program.Run("tap Manager/GameOver/RetryWindow/Quit");
             Assert.True(Until(() => SceneManager.GetActiveScene().name == "Map", 10));
             Assert.False(File.Exists(SavePath));
         }
@@ -210,8 +210,8 @@ namespace Game.Tests
 
             foreach (string bar in new[] { "scroll1", "scroll2", "scroll3" })
             {
-                Vector3 at = Camera.main.WorldToScreenPoint(Program.Find("Puzzle/Auto/" + bar).transform.position);
-                Program.Run(FormattableString.Invariant($"drag Puzzle/Auto/{bar} {at.x + 80},{at.y}"));
+                Vector3 at = Camera.main.WorldToScreenPoint(Program.Find("Manager/Auto/" + bar).transform.position);
+                Program.Run(FormattableString.Invariant($"drag Manager/Auto/{bar} {at.x + 80},{at.y}"));
             }
             Assert.True(StageDataManager.isAutomaticPlay);
         }
@@ -235,15 +235,15 @@ namespace Game.Tests
         public void ThePauseMenuResumesAndRetries()
         {
             Play();
-            Program.Run("tap Puzzle/PauseButton");
+            Program.Run("tap Manager/PauseButton");
             Assert.Equal(GameState.Pause, GameManager.curState);
-            Assert.True(Program.Find("Puzzle/Pause/pauseWinAnim").activeInHierarchy);
-            Program.Run("tap Puzzle/Pause/pauseWinAnim/Resume");
+            Assert.True(Program.Find("Manager/Pause/pauseWinAnim").activeInHierarchy);
+            Program.Run("tap Manager/Pause/pauseWinAnim/Resume");
             Assert.Equal(GameState.Playing, GameManager.curState);
 
-            Program.Run("tap Puzzle/PauseButton");
-            Program.Run("tap Puzzle/Pause/pauseWinAnim/Retry");
-            Program.Run("tap Puzzle/Pause/retryWinAnim/OK");
+            Program.Run("tap Manager/PauseButton");
+            Program.Run("tap Manager/Pause/pauseWinAnim/Retry");
+            Program.Run("tap Manager/Pause/retryWinAnim/OK");
             Assert.True(Until(() => SceneManager.GetActiveScene().name == "Puzzle", 10));
             Assert.Equal(9, server.Player("puzzle-player").Heart);
             Assert.True(Until(() => GridManager.mapCreate && GameManager.curState == GameState.Playing, 60));
@@ -297,7 +297,7 @@ namespace Game.Tests
             GameManager.TargetScore target = Game.TargetScores[0];
             target.SubstructVal(4);
             Assert.Equal(6, target.disappearVal);
-            Assert.Equal("6", Program.Find("Puzzle/TargetWindow/Nums1/a").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("6", Program.Find("Manager/TargetWindow/Nums1/a").GetComponent<UnityEngine.UI.Text>().text);
             Assert.False(target.JudgeIsClear());
             target.SubstructVal(10);
             Assert.Equal(0, target.disappearVal);

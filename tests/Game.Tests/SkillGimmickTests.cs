@@ -138,32 +138,8 @@ namespace Game.Tests
             Assert.True(failed.Count == 0, string.Join("\n", failed));
         }
 
-        /// <summary>Until the Puzzle table carries them: the skill effect object's managers with their masks (SkillManager.SkillAnimationManager,
-        /// which every SubSkill.Action reads) and a skill button for a member slot (ButtonManage on Skill1-3).</summary>
-        static ButtonManage SkillButton(int slot)
-        {
-            GameObject fx = SkillManager.skillMana.SkillAnimationManager;
-            if (!fx.GetComponent<ScreenMaskManager>())
-            {
-                var made = new List<GameObject> { fx };
-                foreach (string name in new[] { "mask", "mask1", "mask2", "ParticleParent" })
-                {
-                    var mask = new GameObject(name);
-                    mask.AddComponent<SpriteRenderer>();
-                    mask.transform.SetParent(fx.transform, false);
-                    made.Add(mask);
-                }
-                fx.AddComponent<ScreenMaskManager>();
-                fx.AddComponent<ParticleManager>();
-                fx.AddComponent<GameScene.Skill.AnimationManager>();
-                fx.AddComponent<DesignationSkillAnimationManager>();
-                Player.SceneTable.Wire(made);
-            }
-            GameObject icon = Program.Find("Puzzle/Skill" + slot);
-            ButtonManage button = icon.GetComponent<ButtonManage>() ?? icon.AddComponent<ButtonManage>();
-            button.i = slot;
-            return button;
-        }
+        /// <summary>A member slot's skill button (Skill1-3 of the Puzzle table, ButtonManage with its slot number).</summary>
+        static ButtonManage SkillButton(int slot) { return Program.Find("Manager/Skill" + slot).GetComponent<ButtonManage>(); }
 
         /// <summary>The screen point of a board cell (x * 9 + y).</summary>
         static Vector3 At(int cell) { return Camera.main.WorldToScreenPoint(PieceManager.PieceMap[cell].transform.position); }
@@ -212,7 +188,7 @@ namespace Game.Tests
 
         /// <summary>Every sub skill is loaded by SkillManager.Init from its prefab (Prefabs/subSkill/&lt;effect&gt;) and fired from the skill button
         /// through SkillManager.IconSubSkill and SubSkillPerformance. Asserted: each is loaded and fired; the ones that throw or don't come
-        /// back to Playing are listed (input pickers need the scene's "Manager" object; chained skills need their prefab children).</summary>
+        /// back to Playing are listed (chained skills need their prefab children).</summary>
         [Fact]
         public void SubSkills_EveryClass_FiredFromTheSkillButton()
         {
@@ -264,7 +240,7 @@ namespace Game.Tests
 
         /// <summary>Every moving gimmick is made from its catalogue entry's path (Piece.ChooseType_Gimmick, by reflection) and then hit beside
         /// it (GridManager.GridObjDamage), given a turn's end and start and a second of frames. Asserted: each is reachable and made; the
-        /// ones whose hooks throw are listed (bosses: the Piece prefab's table lacks its boss child's Animator; see the report).</summary>
+        /// ones whose hooks throw are listed.</summary>
         [Fact]
         public void Gimmicks_EveryClass_CreatedFromCataloguePath()
         {
@@ -305,7 +281,7 @@ namespace Game.Tests
             SkillManager.skillMana.SetSubSkillTurn();
             SkillManager.skillMana.SetSubSkillTurn();
             Assert.Equal(0, subs[1].restTurn);
-            Assert.True(Program.Find("Puzzle/Skill1/Ready").activeSelf);
+            Assert.True(Program.Find("Manager/Skill1/Ready").activeSelf);
             string board = Program.Board();
             SkillButton(1).skillact();
             Assert.Equal(GameState.Skill, GameManager.curState);
@@ -323,7 +299,7 @@ namespace Game.Tests
         {
             Puzzle();
             var failed = new List<string>();
-            Transform parent = Program.Find("Puzzle/fixGimmickParent").transform;
+            Transform parent = Program.Find("Manager/fixGimmickParent").transform;
             var fixState = new Dictionary<Type, int> { { typeof(Board), 42 }, { typeof(KeyHole), 15 }, { typeof(Wall), 17 }, { typeof(IceFloor), 150 }, { typeof(Warp), 239 } };
             foreach (Type t in Concrete<FixCore>())
             {
@@ -366,7 +342,7 @@ namespace Game.Tests
             StageManager.gimTutorial.AddRange(new[] { "gimmick_cloud_tutorial", "gimmick_crack_tutorial" });
             GameManager.action.StartGimTutorial();
             EngineLoop.RunSeconds(0.5f);
-            GameObject slides = Program.Find("Puzzle/tutorialCtrl/SlideRoot");
+            GameObject slides = Program.Find("Manager/tutorialCtrl/SlideRoot");
             Assert.True(slides.activeSelf);
             Assert.Equal(GameState.Tutorial, GameManager.curState);
             Program.Run("tap 100,100");
