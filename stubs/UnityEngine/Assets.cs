@@ -61,8 +61,6 @@ namespace UnityEngine
     public class AnimationClip : Object { public float length = 1f; }
     public class RuntimeAnimatorController : Object { public AnimationClip[] animationClips = new AnimationClip[0]; }
 
-    public class ResourceRequest : AsyncOperation { public Object asset { get; internal set; } }
-
     public static class Resources
     {
         static readonly string[] textExtensions = { ".txt", ".json", ".csv", ".bytes", ".xml", ".tsv", ".asset" };
@@ -132,8 +130,6 @@ namespace UnityEngine
             if (!Directory.Exists(dir)) return new T[0];
             return Directory.GetFiles(dir).Where(f => !f.EndsWith(".meta")).Select(f => Load<T>(Path.Combine(path, Path.GetFileNameWithoutExtension(f)))).Where(o => o != null).ToArray();
         }
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object { return new ResourceRequest { asset = Load<T>(path) }; }
-        public static ResourceRequest LoadAsync(string path) { return new ResourceRequest { asset = Load(path) }; }
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
         public static void UnloadAsset(Object asset) { }
     }

@@ -179,7 +179,6 @@ namespace UnityEngine
 
     public class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -226,14 +225,11 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float deltaTime { get { return fixedStep * timeScale; } }
         public static float unscaledDeltaTime { get { return fixedStep; } }
-        public static float smoothDeltaTime { get { return deltaTime; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
         public static int frameCount { get; private set; }
-        internal static float levelLoadTime;
 
         internal static void Advance() { frameCount++; time += deltaTime; unscaledTime += fixedStep; }
-        internal static void Restart() { frameCount = 0; time = unscaledTime = levelLoadTime = 0f; timeScale = 1f; }
+        internal static void Restart() { frameCount = 0; time = unscaledTime = 0f; timeScale = 1f; }
     }
 }

@@ -14,7 +14,6 @@ namespace UnityEngine.SceneManagement
         public int buildIndex { get; internal set; }
         public bool isLoaded { get { return name != null; } }
         public bool IsValid() { return name != null; }
-        public GameObject[] GetRootGameObjects() { return EngineLoop.RootObjects().ToArray(); }
     }
 
     public static class SceneManager
@@ -24,17 +23,11 @@ namespace UnityEngine.SceneManagement
         /// <summary>The scene names in build order (the Player sets them); index 0 is the first scene.</summary>
         public static List<string> BuildScenes = new List<string>();
 
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
-        public static int sceneCountInBuildSettings { get { return BuildScenes.Count; } }
 
         public static Scene GetActiveScene() { return active; }
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
         public static void LoadScene(string sceneName, LoadSceneMode mode) { Queue(sceneName, mode); }
         public static void LoadScene(int sceneBuildIndex) { LoadScene(BuildScenes[sceneBuildIndex]); }
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return Queue(sceneName, mode); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(BuildScenes[sceneBuildIndex]); }
 
         static AsyncOperation Queue(string sceneName, LoadSceneMode mode)
         {
@@ -63,14 +56,10 @@ namespace UnityEngine.SceneManagement
             Debug.Log("[scene] load " + sceneName);
             if (mode == LoadSceneMode.Single)
             {
-                Scene old = active;
                 foreach (GameObject go in EngineLoop.RootObjects()) if (!go.dontDestroy) go.DestroyNow();
-                sceneUnloaded?.Invoke(old);
                 active = new Scene { name = sceneName, buildIndex = BuildScenes.IndexOf(sceneName) };
-                Time.levelLoadTime = Time.time;
             }
             EngineLoop.SceneBuilder?.Invoke(sceneName);
-            sceneLoaded?.Invoke(active, mode);
         }
     }
 }
