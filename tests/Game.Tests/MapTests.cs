@@ -110,6 +110,28 @@ namespace Game.Tests
             Assert.Equal("Puzzle", SceneManager.GetActiveScene().name);
         }
 
+        /// <summary>The guerrilla stage: stage 102 started from map 1 and cleared offers it after the result; Yes fetches its stage, spends its heart and starts it.</summary>
+        [Fact]
+        public void Job10_ClearingStage102OffersTheGuerrillaStage()
+        {
+            var p = Cleared(101, 0);
+            PlayerPrefs.SetInt("istutorial", 5);   // past the first puzzle's tutorial
+            OpenMainMap();
+            Tap<StageButton>(2);
+            Program.Run("tap " + Window + "/PuzzleButton");
+            Assert.True(PuzzleTests.Until(() => GameScene.Manager.GridManager.mapCreate && GameScene.Manager.GameManager.curState == GameScene.Manager.GameState.Playing, 60), "stage 102 never became playable");
+            var game = GameScene.Manager.GameManager.action;
+            for (int i = 0; i < 30 && !game.ClearFlag; i++) PuzzleTests.Drag(PuzzleTests.Swap(true));
+            Assert.True(game.ClearFlag, "targets left: " + game.TargetScores[0].disappearVal);
+            Assert.True(PuzzleTests.Until(() => { Input.SetPointer(Vector3.zero, true); return UnityEngine.Object.FindObjectOfType<GuerrillaStageWindow>()?.win.gameObject.activeSelf == true; }, 120), "no guerrilla window");
+            Input.SetPointer(Vector3.zero, false);
+            int hearts = p.Heart;
+            Program.Run("tap Manager/ClearWindow/ResultPanel/GuerillaStageParent(Clone)/win/Yes");
+            Assert.True(PuzzleTests.Until(() => GameScene.Manager.GameManager.action != game && GameScene.Manager.GridManager.mapCreate && GameScene.Manager.GameManager.curState == GameScene.Manager.GameState.Playing, 60), "the guerrilla stage didn't start");
+            Assert.Equal(901, SceneDataManager.Instance.StageData.stageID);
+            Assert.Equal(hearts - 1, p.Heart);
+        }
+
         /// <summary>The stages of map 1 up to the given one cleared (one star each) on the server, its first blocks opened.</summary>
         Server.PlayerState Cleared(int lastStage, int blocks)
         {

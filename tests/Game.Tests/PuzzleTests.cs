@@ -37,7 +37,7 @@ namespace Game.Tests
 
         bool Logged(string text) { lock (log) return log.Any(l => l.Contains(text)); }
 
-        static bool Until(Func<bool> done, float seconds)
+        internal static bool Until(Func<bool> done, float seconds)
         {
             for (int i = 0; i < seconds * 30 && !done(); i++) EngineLoop.Frame();
             return done();
@@ -72,7 +72,7 @@ namespace Game.Tests
         }
 
         /// <summary>The first adjacent swap of plain pieces that lines up three (matching) or that doesn't.</summary>
-        static (int x, int y, int x2, int y2) Swap(bool matching)
+        internal static (int x, int y, int x2, int y2) Swap(bool matching)
         {
             var g = new int[9, 9];
             for (int x = 0; x < 9; x++) for (int y = 0; y < 9; y++) g[x, y] = Kind(x, y);
@@ -96,7 +96,7 @@ namespace Game.Tests
         }
 
         /// <summary>Drags a piece onto another cell with the Player's drag command, then lets the turn play out.</summary>
-        static void Drag((int x, int y, int x2, int y2) m)
+        internal static void Drag((int x, int y, int x2, int y2) m)
         {
             Program.Run("drag " + Screen(m.x, m.y) + " " + Screen(m.x2, m.y2));
             Until(() => GameManager.curState == GameState.Playing && PieceManager.PieceMap.All(p => p && p.situation == PieceManager.PieceSituation.Ready)

@@ -218,13 +218,29 @@ namespace Game.Tests
             Assert.Equal(480, SceneDataManager.Instance.PlayerData.CurEvi);
         }
 
+        /// <summary>Stage 101 started from map 1 by a player past the tutorial, after what the title's login leaves (TitleManager.prepareDownLoad).</summary>
+        void StartStage101()
+        {
+            PlayerPrefs.SetInt("istutorial", 5);
+            Program.Boot(server.BaseUrl, "WorldMap");
+            DLManager.Instance.StartCoroutine(Steps(DLManager.Instance.LoadManifest(), DLManager.Instance.StartDLProcess()));
+            FileMoveWatcher.SetStockProcess();
+            Program.Run("wait 3");
+            Program.Run("tap WorldMap/ContainerParent/WorldMapButtonContainer(Clone)/WorldMapButton_1");
+            Program.Run("wait 3");
+            Program.Run("tap Map/ScrollView/ScrollDisplay/MapButtonParent/stageButton(Clone)");
+            Program.Run("wait 1");
+            Program.Run("tap Map/MapWindowParent/StageWindowParent/StageWindow/PuzzleButton");
+            Program.Run("wait 3");
+            Assert.True(Until(() => GameScene.Manager.GameManager.curState == GameScene.Manager.GameState.Playing, 60), "the stage never became playable");
+        }
+
+        /// <summary>The leader's card shown in the puzzle (GameManager: SetLive2d), and a motion with its voice.</summary>
         [Fact]
         public void Job30_Live2dCard_ShownAndItsMotionChanged()
         {
-            OpenScenarios(1);   // the download step has filled the file table
-            var live2d = new GameObject("Live2d", typeof(AudioSource)).AddComponent<Live2dController>();
-            live2d.SetLive2d("hero1_n1", Live2dState.Game);
-            Program.Run("wait 3");
+            StartStage101();
+            var live2d = Live2dController.Instance;
             Assert.True(live2d.IsFinish);
             Assert.NotNull(live2d.Live2dModel);
             live2d.MotionChange("result");
@@ -243,67 +259,13 @@ namespace Game.Tests
             return done();
         }
 
-        static int Kind(int x, int y)
-        {
-            var p = x < 0 || y < 0 || x > 8 || y > 8 ? null : GameScene.Manager.PieceManager.PieceMap[x * 9 + y];
-            return p && p.pieceClass == GameScene.Manager.PieceManager.PieceClass.UsualPiece && p.move && p.powerType == GameScene.Manager.PieceManager.PowerType.none ? (int)p.Type : -1;
-        }
-
-        /// <summary>A swap of neighbouring plain pieces that lines up three, dragged through the Player; the turn is let play out.</summary>
-        static void PlayMatchingSwap()
-        {
-            Func<int, int, bool> lines = (x, y) =>
-            {
-                int t = Kind(x, y), h = 1, v = 1;
-                if (t < 0) return false;
-                for (int i = x - 1; i >= 0 && Kind(i, y) == t; i--) h++;
-                for (int i = x + 1; i < 9 && Kind(i, y) == t; i++) h++;
-                for (int j = y - 1; j >= 0 && Kind(x, j) == t; j--) v++;
-                for (int j = y + 1; j < 9 && Kind(x, j) == t; j++) v++;
-                return h >= 3 || v >= 3;
-            };
-            var map = GameScene.Manager.PieceManager.PieceMap;
-            for (int x = 0; x < 9; x++)
-                for (int y = 0; y < 9; y++)
-                    foreach (var (x2, y2) in new[] { (x + 1, y), (x, y + 1) })
-                    {
-                        if (x2 > 8 || y2 > 8 || Kind(x, y) < 0 || Kind(x2, y2) < 0 || Kind(x, y) == Kind(x2, y2)) continue;
-                        (map[x * 9 + y], map[x2 * 9 + y2]) = (map[x2 * 9 + y2], map[x * 9 + y]);
-                        bool ok = lines(x, y) || lines(x2, y2);
-                        (map[x * 9 + y], map[x2 * 9 + y2]) = (map[x2 * 9 + y2], map[x * 9 + y]);
-                        if (!ok) continue;
-                        Func<int, int, string> screen = (a, b) =>
-                        {
-                            Vector3 s = Camera.main.WorldToScreenPoint(GameScene.Manager.GridManager.create.GetPieceParent.TransformPoint(new Vector3(a, b, 0)));
-                            return FormattableString.Invariant($"{s.x},{s.y}");
-                        };
-                        Program.Run("drag " + screen(x, y) + " " + screen(x2, y2));
-                        var state = (Func<GameScene.Manager.GameState>)(() => GameScene.Manager.GameManager.curState);
-                        Until(() => state() == GameScene.Manager.GameState.Playing && map.All(p => p && p.situation == GameScene.Manager.PieceManager.PieceSituation.Ready)
-                            || state() == GameScene.Manager.GameState.Win || state() == GameScene.Manager.GameState.Lose, 40);
-                        return;
-                    }
-        }
-
         [Fact]
         public void Job31_StageStartAndClear_AnalyticsRecorded_AdjustOnlyForMilestoneStages()
         {
             int analytics = UnityEngine.Analytics.Analytics.Recorded.Count, adjust = com.adjust.sdk.Adjust.Tracked.Count;
-            PlayerPrefs.SetInt("istutorial", 5);   // past the tutorial
-            Program.Boot(server.BaseUrl, "WorldMap");
-            // What the title's login leaves (TitleManager.prepareDownLoad): the file table and the kept-files lists.
-            DLManager.Instance.StartCoroutine(Steps(DLManager.Instance.LoadManifest(), DLManager.Instance.StartDLProcess()));
-            FileMoveWatcher.SetStockProcess();
-            Program.Run("wait 3");
-            Program.Run("tap WorldMap/ContainerParent/WorldMapButtonContainer(Clone)/WorldMapButton_1");
-            Program.Run("wait 3");
-            Program.Run("tap Map/ScrollView/ScrollDisplay/MapButtonParent/stageButton(Clone)");
-            Program.Run("wait 1");
-            Program.Run("tap Map/MapWindowParent/StageWindowParent/StageWindow/PuzzleButton");
-            Program.Run("wait 3");
-            Assert.True(Until(() => GameScene.Manager.GameManager.curState == GameScene.Manager.GameState.Playing, 60), "the stage never became playable");
+            StartStage101();
             var game = GameScene.Manager.GameManager.action;
-            for (int i = 0; i < 20 && !game.ClearFlag; i++) PlayMatchingSwap();
+            for (int i = 0; i < 20 && !game.ClearFlag; i++) PuzzleTests.Drag(PuzzleTests.Swap(true));
             Assert.True(Until(() => server.Player(Uid).Progress(101).Clear == 1, 120), "no puzzleResultAPI");
             Program.Run("wait 2");
 
