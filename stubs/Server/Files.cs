@@ -32,6 +32,7 @@ namespace Server
                 type = "application/json";
                 return map == null ? null : Text(MapData(map).ToJsonString(JsonOut));
             }
+            if ((m = Regex.Match(name, @"^(story_[0-9]+)\.txt$")).Success && path.Contains("utage/")) return Scenario(m.Groups[1].Value);
             if (name == "stgstagetest.stg") name = "stage101.stg";   // GameManager's test-stage path
             if ((m = Regex.Match(name, @"^stage([0-9]+)\.stg$")).Success)
             {
@@ -76,6 +77,13 @@ namespace Server
             }.ToJsonString(JsonOut);
         }
 
+        /// <summary>An episode's novel scenario, in the Utage stand-in's text form: three pages, a line each.</summary>
+        static byte[] Scenario(string startFile)
+        {
+            var s = Catalog.Stories.FirstOrDefault(x => x.StartFile == startFile);
+            return s == null ? null : Text(string.Join("\n", new[] { 1, 2, 3 }.Select(i => Catalog.Scenario(s.ScenarioId).Title + " 第" + s.No + "話 " + i + "/3")));
+        }
+
         /// <summary>A dialogue script (mainStory): one line, shown on one tap.</summary>
         static string Dialogue(string file)
         {
@@ -109,6 +117,9 @@ namespace Server
                 case "updateFileTable":
                     sb.Append("FileName,Path,Version,Type,DeleteFlag\n");
                     foreach (var f in Catalog.AssetFiles) sb.Append(f[0] + "," + f[1] + "/" + f[0] + "_1," + 1 + "," + f[1] + ",0\n");
+                    // The novel's start images (UtageStarterCtrl): each episode's background and the main episodes' titles.
+                    foreach (var s in Catalog.Stories.Select(s => s.StartFile).Concat(new[] { 1, 2, 3 }.Select(no => "cover_title_story0" + no)))
+                        sb.Append(s + ",story/" + s + "_1,1,story,0\n");
                     break;
                 case "scenarioList":
                     // Keyed by scenario id (ScenarioButton reads NovelData.scenarioPath[scenario id] as the scenario title).

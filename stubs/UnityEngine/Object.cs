@@ -384,12 +384,21 @@ namespace UnityEngine
         {
             base.CloneReset();
             typeof(MonoBehaviour).GetField("coroutines", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(this, new List<Coroutine>());
-            // As in Unity, a script's collections that are not serialized start from their initial values: a clone never shares the original's lists.
+            // As in Unity, a clone shares no plain object with the original: what is serialized (lists, arrays, [Serializable] classes) is
+            // copied, anything else starts from its initial value.
             object fresh = null;
             for (Type t = GetType(); t.Assembly != typeof(MonoBehaviour).Assembly; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsInitOnly && f.GetValue(this) is ICollection && (f.IsDefined(typeof(NonSerializedAttribute)) || !f.IsPublic && !f.IsDefined(typeof(SerializeField))))
-                        f.SetValue(this, f.GetValue(fresh ??= Activator.CreateInstance(GetType(), true)));
+                {
+                    object v = f.GetValue(this);
+                    if (f.IsInitOnly || v == null || f.FieldType.IsValueType || v is Object || v is string || v is Delegate || v is Events.UnityEventBase) continue;
+                    bool serialized = !f.IsDefined(typeof(NonSerializedAttribute)) && (f.IsPublic || f.IsDefined(typeof(SerializeField)));
+                    if (serialized && v is Array a) f.SetValue(this, a.Clone());
+                    else if (serialized && v is IList && v.GetType().IsGenericType) f.SetValue(this, Activator.CreateInstance(v.GetType(), v));
+                    else if (serialized && f.FieldType.IsDefined(typeof(SerializableAttribute), false) && !(v is ICollection))
+                        f.SetValue(this, typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(v, null));
+                    else f.SetValue(this, f.GetValue(fresh ??= Activator.CreateInstance(GetType(), true)));
+                }
         }
 
         public bool useGUILayout { get; set; }

@@ -1,4 +1,5 @@
-// Stand-in for the Utage novel engine (namespace Utage): pages of text advance on input, skip and auto; config values held.
+// Stand-in for the Utage novel engine (namespace Utage): a scenario fetched as text, its pages advance on input, skip and auto; config values held.
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
@@ -64,6 +65,10 @@ namespace Utage
     {
         public AdvConfig Config { get; } = new AdvConfig();
 
+        /// <summary>Where the scenarios are fetched from: a scenario is a text file named after its label, a page a line.</summary>
+        [SerializeField]
+        string rootResourceDir;
+
         AdvPage page;
         public AdvPage Page { get { return page != null ? page : (page = GetComponent<AdvPage>() ?? gameObject.AddComponent<AdvPage>()); } }
 
@@ -71,8 +76,19 @@ namespace Utage
 
         float autoWait;
 
-        /// <summary>Starts a scenario, given as its texts in order.</summary>
-        public void StartScenario(IEnumerable<string> texts) { autoWait = 0f; Page.Begin(texts); }
+        /// <summary>Fetches the scenario of the label and starts it at its first page.</summary>
+        public void JumpScenario(string label) { StartCoroutine(Load(label)); }
+
+        IEnumerator Load(string label)
+        {
+            using (WWW www = new WWW(rootResourceDir + label + ".txt"))
+            {
+                yield return www;
+                if (!string.IsNullOrEmpty(www.error)) { Debug.LogError("[utage] no scenario " + label + ": " + www.error); yield break; }
+                autoWait = 0f;
+                Page.Begin(www.text.Split(new[] { '\n' }, System.StringSplitOptions.RemoveEmptyEntries));
+            }
+        }
 
         void Update()
         {

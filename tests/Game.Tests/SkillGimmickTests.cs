@@ -332,6 +332,26 @@ namespace Game.Tests
             Assert.True(failed.Count == 0, string.Join("\n", failed));
         }
 
+        /// <summary>Job 24: a player short of the tutorial's last step gets the first puzzle's tutorial (PuzzleTutorial) before play: the
+        /// how-to slide, then the guide's two lines, a tap each.</summary>
+        [Fact]
+        public void Job24_PuzzleTutorial_BeforeTheFirstPuzzle()
+        {
+            Program.Boot(server.BaseUrl, "puzzle_debug");
+            SceneDataManager.Instance.PlayerData.isTutorial = 0;
+            Assert.True(Until(() => Program.Find("Manager/puzzleTutorialwin").activeSelf, 60), "no tutorial");
+            var said = new List<string>();
+            for (int tap = 0; tap < 6; tap++)
+            {
+                EngineLoop.RunSeconds(1.5f);
+                if (!Program.Find("Manager/puzzleTutorialwin").activeSelf) break;
+                said.Add(Program.Find("Manager/puzzleTutorialwin/win/ChibiCharaTrans/serif").GetComponent<UnityEngine.UI.Text>().text);
+                Program.Run("tap 640,360");
+            }
+            Assert.Equal(new[] { "", "ピースを入れかえて3つ並べよう", "目標をそろえたらクリアだよ" }, said);
+            Assert.True(Until(() => GameManager.curState == GameState.Playing, 30), "the puzzle never started");
+        }
+
         /// <summary>Job 24: the gimmick tutorial from the pause menu's button (GameManager.StartGimTutorial): the stage's slides through
         /// TutorialManager, one tap each.</summary>
         [Fact]

@@ -99,10 +99,24 @@ namespace Game.Tests
             Assert.Equal("story_" + episode.Id, SceneDataManager.Instance.NovelData.StartFile);
             Assert.Equal("Novel", SceneManager.GetActiveScene().name);
 
-            // In the novel: the menu's home button asks first; yes goes back to this character's scenarios.
+            // In the novel: the menu's home button asks first (no stays); the pages turn a tap each, and the last one reports the
+            // episode read and offers the next; back goes to this character's scenarios.
             Program.Run("tap Novel/MainGame/HomeButton");
             Assert.Equal("isOpen", Program.Find("Novel/BackHome").GetComponent<Animator>().lastTrigger);
-            Program.Run("tap Novel/BackHome/Yes");
+            Program.Run("tap Novel/BackHome/No");
+            var page = UnityEngine.Object.FindObjectOfType<Utage.AdvPage>();
+            var pages = new List<string>();
+            for (int tap = 0; tap < 5 && !page.IsEnd; tap++)
+            {
+                pages.Add(page.TextData);
+                Program.Run("tap Novel/TouchArea");
+                Program.Run("wait 1");
+            }
+            Assert.Equal(new[] { "日向の日常 第1話 1/3", "日向の日常 第1話 2/3", "日向の日常 第1話 3/3" }, pages);
+            Program.Run("wait 2");
+            Assert.Contains(episode.Id, server.Player(Uid).StoriesRead);
+            Assert.Equal("isOpen", Program.Find("Novel/ReadNext").GetComponent<Animator>().lastTrigger);
+            Program.Run("tap Novel/ReadNext/BackSelect");
             Program.Run("wait 4");
             Assert.Equal("ScenarioSelect", SceneManager.GetActiveScene().name);
             Assert.Equal(21, Children("SubStory/ScenarioWindow/ScenarioPanel/mContentsParent").Single().GetComponent<ScenarioButton>().MScenarioInfo.Id);
