@@ -56,9 +56,11 @@ namespace Game.Tests
             Login();
         }
 
-        /// <summary>What the title screen's login leaves behind (TitleManager): the kept-files lists, the player's data from loginAPI.</summary>
+        /// <summary>What the title screen's login leaves behind (TitleManager): the downloaded files, the kept-files lists, the player's data from loginAPI.</summary>
         static void Login()
         {
+            DLManager.Instance.StartCoroutine(Steps(DLManager.Instance.LoadManifest(), DLManager.Instance.StartDLProcess(), DLManager.Instance.StartDownLoad()));
+            Program.Run("wait 4");
             FileMoveWatcher.SetStockProcess();
             var form = new WWWForm();
             form.AddField("uid", Uid);

@@ -38,8 +38,7 @@ namespace GameScene.Object{
 			}
 
 			// SEセット
-			audioSource.clip = se[0];
-			audioSource.Play();
+			PlaySound(0, 0);
 		}
 		// アクセスエリア
 		public override void SkillWait(int round){
@@ -101,12 +100,10 @@ namespace GameScene.Object{
 					return;
 				dead = true;
 				bossChild.SetHp (Hp,5,0.1f,false);
-				audioSource.clip = se[2];
-				audioSource.Play();
+				PlaySound(0, 2);
 				Container.ScaleAndDestroy (false,false);
 			}else{
-				audioSource.clip = se[1];
-				audioSource.Play();
+				PlaySound(0, 1);
 				// During a skill wait the idle return is skipped so the wait pose set by SkillWait
 				// stays.
 				if(sozai[4] > 0){
@@ -117,9 +114,6 @@ namespace GameScene.Object{
 		}
 
 		private void Skill0(int x){
-
-			// SEを鳴らす有効化（一度鳴ったら次のターン有効化される）
-			audioSource.enabled = true;
 
 			Debug.Log("Jack Bones");
 

@@ -30,9 +30,7 @@ namespace GameScene.Object
             PieceManager.action.LoadParticle(89);
             PieceManager.action.LoadParticle(90);
 
-            audios[1].clip = se[3];
-            audios[1].loop = true;
-            audios[1].Play();
+            PlaySound(1, 3);
         }
 
         public override void SkillDelete()
@@ -68,14 +66,12 @@ namespace GameScene.Object
                 if (dead)
                     return;
                 dead = true;
-                audioSource.clip = se[2];
-                audioSource.Play();
+                PlaySound(0, 2);
                 IncreaseTarget();
             }
             else
             {
-                audioSource.clip = se[0];
-                audioSource.Play();
+                PlaySound(0, 0);
             }
         }
 
@@ -162,8 +158,7 @@ namespace GameScene.Object
                 Piece po = PieceManager.PieceMap[px * Grid.Width + py];
                 if (po)
                 {
-                    audioSource.clip = se[1];
-                    audioSource.Play();
+                    PlaySound(0, 1);
                     PieceManager.action.InstantiateParticle(new Vector2(px, py), 90, -5, null);
                     po.Destory(false, false, false, true);
                 }

@@ -66,8 +66,7 @@ namespace GameScene.Object
             if (tricks)
             {
                 tricks = false;
-                audios[1].clip = se[2];
-                audios[1].Play();
+                PlaySound(1, 2);
                 PieceManager.action.InstantiateParticle(Position, 94);
                 SupportManager.support.Shuffle(true);
             }
@@ -88,8 +87,7 @@ namespace GameScene.Object
 
             Hp -= 1;
 
-            audios[0].clip = se[0];
-            audios[0].Play();
+            PlaySound(0, 0);
 
             // This rolls 0 to 9, so each hit arms the trick with a 60% chance. Any one armed hit
             // in the turn is enough.
@@ -119,8 +117,7 @@ namespace GameScene.Object
             PieceManager.action.InstantiateParticle(Position, 93);
 
             int[] Y = RandomManager.GetRandom(Grid.Width * Grid.Height);
-            audios[1].clip = se[1];
-            audios[1].Play();
+            PlaySound(1, 1);
             for (int i = 0; i < Y.Length; i++)
             {
                 // The index is split as if each row has 9 cells, and cells past column 6 are

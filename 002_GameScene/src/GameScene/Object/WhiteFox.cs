@@ -82,8 +82,7 @@ namespace GameScene.Object
             // itself.
             if (dead) return;
             Hp -= 1;
-            audioSource.clip = se[(int)Bgm.damage];
-            audioSource.Play();
+            PlaySound(0, (int)Bgm.damage);
             if (Hp <= 0)
             {
                 dead = true;

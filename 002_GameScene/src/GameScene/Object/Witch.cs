@@ -92,12 +92,10 @@ namespace GameScene.Object {
 				}
 				dead = true;
 				bossChild.SetHp(Hp);
-				audioSource.clip = se[2];
-				audioSource.Play();
+				PlaySound(0, 2);
 				GimDelete(Id, true, 56);
 			}
-			audioSource.clip = se[0];
-			audioSource.Play();
+			PlaySound(0, 0);
 			if (sozai[4] > 0) {
 				return;
 			}
@@ -155,8 +153,7 @@ namespace GameScene.Object {
 			}
 		}
 		private void Skill1(int num = 1) {
-			audioSource.clip = se[1];
-			audioSource.Play();
+			PlaySound(0, 1);
 			int[] tiles = RandomManager.GetRandom(Grid.Width * Grid.Height);
 			for (int i = 0; i < tiles.Length; i++) {
 				// Cells with y above 6 (rows 7 and 8) never receive a summon.
@@ -171,8 +168,7 @@ namespace GameScene.Object {
 			}
 		}
 		private void Skill2(int num = 1, PieceManager.SummonType GType = PieceManager.SummonType.flame) {
-			audioSource.clip = se[1];
-			audioSource.Play();
+			PlaySound(0, 1);
 			int[] tiles = RandomManager.GetRandom(Grid.Width * Grid.Height);
 			for (int i = 0; i < tiles.Length; i++) {
 				if (tiles[i] % 9 > 6) { continue; }
@@ -221,8 +217,7 @@ namespace GameScene.Object {
 					GType = PieceManager.SummonType.ghost;
 					break;
 			}
-			audioSource.clip = se[0];
-			audioSource.Play();
+			PlaySound(0, 0);
 			target = PieceManager.PieceMap[h * Grid.Width + w];
 			Debug.LogError("GIMTYPE=" + GType);
 			// Tiles that hold a witch are never converted.
