@@ -94,6 +94,13 @@ namespace Game.Tests
             int[] party = server.Player(Uid).Parties[0];
             Assert.Equal(4, party.Distinct().Count());
             Assert.Equal(party, SceneDataManager.Instance.PartyData.PartyInfo[0].member.Select(m => m.uuid));
+
+            // The skill check: the shown party's leader skill, then each member's sub skill.
+            Program.Run("tap " + Window + "/SkillCheckButton");
+            Program.Run("wait 2");
+            var cards = SceneDataManager.Instance.CardData;
+            Assert.Equal(cards.GetCard(party[0]).LeaderSkill.Name, TextOf("Map/MapWindowParent/SkillCheck(Clone)/win/Frame/LeaderSkill/Name"));
+            Assert.Equal(cards.GetCard(party[3]).SubSkill.Name, TextOf("Map/MapWindowParent/SkillCheck(Clone)/win/Sub3/Name"));
         }
 
         [Fact]
