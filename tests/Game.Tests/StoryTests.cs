@@ -124,6 +124,25 @@ namespace Game.Tests
             Assert.Equal(21, Children("SubStory/ScenarioWindow/ScenarioPanel/mContentsParent").Single().GetComponent<ScenarioButton>().MScenarioInfo.Id);
         }
 
+        /// <summary>After an episode, read-next goes on to the next one: still unread, it shows its cost first (window 12), then is paid and read.</summary>
+        [Fact]
+        public void ReadNext_PaysForTheNextEpisodeAndReadsIt()
+        {
+            OpenScenarios(2);
+            StoryInfo episode = OpenEpisode(0);
+            Program.Run("tap SubStory/MiniStoryWindow/button_OK");
+            Program.Run("wait 4");
+            for (int tap = 0; tap < 3; tap++) { Program.Run("tap Novel/TouchArea"); Program.Run("wait 1"); }
+            Program.Run("wait 2");
+            Program.Run("tap Novel/ReadNext/Continue");
+            Assert.Equal("10", Program.Find("Novel/ReadByEvi/text_costValue").GetComponent<Text>().text);
+            Program.Run("tap Novel/ReadByEvi/Read");
+            Program.Run("wait 4");
+            Assert.Contains(episode.Id + 1, server.Player(Uid).StoriesBought);
+            Assert.Equal(490, server.Player(Uid).Evi);
+            Assert.Equal("日向の日常 第2話 1/3", UnityEngine.Object.FindObjectOfType<Utage.AdvPage>().TextData);
+        }
+
         /// <summary>Plays a dialogue scene to its end: one screen tap a line, until the DialogueSet is gone.</summary>
         int PlayDialogue(string scene)
         {
