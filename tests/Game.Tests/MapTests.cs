@@ -152,7 +152,7 @@ namespace Game.Tests
         void OpenMainMap()
         {
             Program.Boot(server.BaseUrl, "WorldMap");
-            DLManager.Instance.StartCoroutine(Steps(DLManager.Instance.LoadManifest(), DLManager.Instance.StartDLProcess()));
+            DLManager.Instance.StartCoroutine(Steps(DLManager.Instance.LoadManifest(), DLManager.Instance.StartDLProcess(), DLManager.Instance.StartDownLoad()));
             FileMoveWatcher.SetStockProcess();
             Program.Run("wait 3");
             Program.Run("tap " + Buttons + "WorldMapButton_1");

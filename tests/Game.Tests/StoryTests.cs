@@ -258,7 +258,7 @@ namespace Game.Tests
         {
             PlayerPrefs.SetInt("istutorial", 5);
             Program.Boot(server.BaseUrl, "WorldMap");
-            DLManager.Instance.StartCoroutine(Steps(DLManager.Instance.LoadManifest(), DLManager.Instance.StartDLProcess()));
+            DLManager.Instance.StartCoroutine(Steps(DLManager.Instance.LoadManifest(), DLManager.Instance.StartDLProcess(), DLManager.Instance.StartDownLoad()));
             FileMoveWatcher.SetStockProcess();
             Program.Run("wait 3");
             Program.Run("tap WorldMap/ContainerParent/WorldMapButtonContainer(Clone)/WorldMapButton_1");
