@@ -142,7 +142,7 @@ namespace Game.Tests
         static ButtonManage SkillButton(int slot) { return Program.Find("Manager/Skill" + slot).GetComponent<ButtonManage>(); }
 
         /// <summary>The screen point of a board cell (x * 9 + y).</summary>
-        static Vector3 At(int cell) { return Camera.main.WorldToScreenPoint(PieceManager.PieceMap[cell].transform.position); }
+        static Vector3 At(int cell) { return Camera.main.WorldToScreenPoint(GridManager.create.GetPieceParent.TransformPoint(new Vector3(cell / 9, cell % 9, 0))); }
 
         /// <summary>A player's answer to a skill that waits for input: taps on distinct cells, then a stroke down a column and one along a row.</summary>
         static void Answer()
@@ -180,9 +180,11 @@ namespace Game.Tests
             bool fired = GameManager.curState != GameState.Playing;
             if (Until(() => GameManager.curState == GameState.WaitingInputInSkill || GameManager.curState == GameState.Playing, 4) && GameManager.curState == GameState.WaitingInputInSkill) Answer();
             bool done = Until(() => GameManager.curState == GameState.Playing, 4);
+            Until(() => PieceManager.PieceMap.All(p => p && p.situation == PieceManager.PieceSituation.Ready), 3);   // its drop and turn end
             EngineLoop.RunSeconds(0.3f);
             if (GameManager.curState != GameState.Playing) GameManager.SetState(GameState.Playing);
             foreach (Component clone in UnityEngine.Object.FindObjectsOfType(skill)) UnityEngine.Object.Destroy(clone.gameObject);
+            EngineLoop.Frame();   // gone before the next count
             return (loaded, fired, Thrown(mark).Where(l => !l.Contains("FileMoveWatcher")).ToArray(), done);
         }
 
@@ -193,6 +195,7 @@ namespace Game.Tests
         public void SubSkills_EveryClass_FiredFromTheSkillButton()
         {
             Puzzle();
+            GameManager.action.TargetScores[0].disappearVal = 100000;   // a target the sweep can't meet: the stage must not clear mid-way
             StageDataManager stage = SceneDataManager.Instance.StageData;
             stage.isLeaderSkillDebug = true;
             stage.leaderskill = nameof(AntiDynamite);
