@@ -17,7 +17,10 @@ namespace Game.Tests
     {
         static List<(FieldInfo field, object value)> initial;
 
-        protected EngineTest()
+        protected EngineTest() { FreshRun(); }
+
+        /// <summary>The app started again: an empty world, fresh statics and data folder.</summary>
+        protected void FreshRun()
         {
             EngineLoop.Reset();
             RestoreStatics();

@@ -176,6 +176,7 @@ namespace Game.Tests
             EngineLoop.Frame();
             bool loaded = UnityEngine.Object.FindObjectsOfType(skill).Length > before;
             if (!Until(() => GameManager.curState == GameState.Playing, 2)) GameManager.SetState(GameState.Playing);
+            if (UnityEngine.Object.FindObjectOfType<ButtonManage>() == null) return (loaded, false, new string[0], false);   // the game has quit the stage
             Call(SkillButton(1).skillact, log);
             bool fired = GameManager.curState != GameState.Playing;
             if (Until(() => GameManager.curState == GameState.WaitingInputInSkill || GameManager.curState == GameState.Playing, 4) && GameManager.curState == GameState.WaitingInputInSkill) Answer();
@@ -194,16 +195,26 @@ namespace Game.Tests
         [Fact]
         public void SubSkills_EveryClass_FiredFromTheSkillButton()
         {
-            Puzzle();
-            GameManager.action.TargetScores[0].disappearVal = 100000;   // a target the sweep can't meet: the stage must not clear mid-way
-            StageDataManager stage = SceneDataManager.Instance.StageData;
-            stage.isLeaderSkillDebug = true;
-            stage.leaderskill = nameof(AntiDynamite);
+            void Start()
+            {
+                Puzzle();
+                GameManager.action.TargetScores[0].disappearVal = 100000;   // a target the sweep can't meet: the stage must not clear mid-way
+                SceneDataManager.Instance.StageData.isLeaderSkillDebug = true;
+                SceneDataManager.Instance.StageData.leaderskill = nameof(AntiDynamite);
+            }
+            Start();
             var missed = new List<string>();
             var unclean = new List<string>();
             foreach (Type t in Concrete<SubSkill>())
             {
                 var (loaded, fired, thrown, done) = Fire(t, 3);
+                if (!fired && UnityEngine.Object.FindObjectOfType<GameManager>() == null)
+                {
+                    // Skills before it left a board with no move that no shuffle mends, and the game quit to the map: the stage again.
+                    FreshRun();
+                    Start();
+                    (loaded, fired, thrown, done) = Fire(t, 3);
+                }
                 if (!loaded || !fired) missed.Add(t.Name + (loaded ? " (not fired)" : " (not loaded)"));
                 else if (!done || thrown.Length > 0) unclean.Add(t.Name + (done ? "" : " (never ended)") + " " + string.Join("", thrown.Take(1)).Split('\n').Take(2).Last().Trim());
             }
