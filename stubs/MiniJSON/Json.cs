@@ -55,26 +55,7 @@ namespace MiniJSON
             }
         }
 
-        private static void WriteString(StringBuilder sb, string s)
-        {
-            sb.Append('"');
-            foreach (char c in s)
-            {
-                switch (c)
-                {
-                    case '"': sb.Append("\\\""); break;
-                    case '\\': sb.Append("\\\\"); break;
-                    case '\n': sb.Append("\\n"); break;
-                    case '\r': sb.Append("\\r"); break;
-                    case '\t': sb.Append("\\t"); break;
-                    case '\b': sb.Append("\\b"); break;
-                    case '\f': sb.Append("\\f"); break;
-                    default:
-                        if (c < ' ') sb.Append("\\u").Append(((int)c).ToString("x4")); else sb.Append(c);
-                        break;
-                }
-            }
-            sb.Append('"');
-        }
+        /// <summary>A JSON string literal, quoted as the SimpleJSON stand-in writes it.</summary>
+        private static void WriteString(StringBuilder sb, string s) { SimpleJSON.JSONNode.Quote(sb, s); }
     }
 }

@@ -148,18 +148,15 @@ namespace Game.Tests
             return p;
         }
 
-        /// <summary>Map 1 opened after what the title's login leaves (TitleManager.prepareDownLoad): the file table and the kept-files lists.</summary>
+        /// <summary>Map 1 opened after what the title's login leaves.</summary>
         void OpenMainMap()
         {
             Program.Boot(server.BaseUrl, "WorldMap");
-            DLManager.Instance.StartCoroutine(Steps(DLManager.Instance.LoadManifest(), DLManager.Instance.StartDLProcess(), DLManager.Instance.StartDownLoad()));
-            FileMoveWatcher.SetStockProcess();
+            TitleDownload();
             Program.Run("wait 3");
             Program.Run("tap " + Buttons + "WorldMapButton_1");
             Program.Run("wait 4");
         }
-
-        static System.Collections.IEnumerator Steps(params System.Collections.IEnumerator[] steps) { foreach (var step in steps) yield return step; }
 
         /// <summary>Taps the stage button showing the number, or the block button of the index.</summary>
         static void Tap<T>(int numberOrIndex) where T : Component

@@ -19,6 +19,15 @@ namespace Game.Tests
 
         protected EngineTest() { FreshRun(); }
 
+        /// <summary>What the title's login leaves behind (TitleManager.prepareDownLoad): the start-up download under way and the kept-files lists.</summary>
+        protected static void TitleDownload()
+        {
+            multi.DLManager.Instance.StartCoroutine(Steps(multi.DLManager.Instance.LoadManifest(), multi.DLManager.Instance.StartDLProcess(), multi.DLManager.Instance.StartDownLoad()));
+            multi.FileMoveWatcher.SetStockProcess();
+        }
+
+        static IEnumerator Steps(params IEnumerator[] steps) { foreach (var step in steps) yield return step; }
+
         /// <summary>The app started again: an empty world, fresh statics and data folder.</summary>
         protected void FreshRun()
         {

@@ -56,12 +56,11 @@ namespace Game.Tests
             Login();
         }
 
-        /// <summary>What the title screen's login leaves behind (TitleManager): the downloaded files, the kept-files lists, the player's data from loginAPI.</summary>
+        /// <summary>What the title screen's login leaves behind: its download, and the player's data from loginAPI.</summary>
         static void Login()
         {
-            DLManager.Instance.StartCoroutine(Steps(DLManager.Instance.LoadManifest(), DLManager.Instance.StartDLProcess(), DLManager.Instance.StartDownLoad()));
+            TitleDownload();
             Program.Run("wait 4");
-            FileMoveWatcher.SetStockProcess();
             var form = new WWWForm();
             form.AddField("uid", Uid);
             SceneDataManager.Instance.StartCoroutine(NetworkManager.Post(data => SceneDataManager.Instance.PlayerData.Init(data["player"]), form, "loginAPI"));
@@ -253,13 +252,12 @@ namespace Game.Tests
             Assert.Equal(480, SceneDataManager.Instance.PlayerData.CurEvi);
         }
 
-        /// <summary>Stage 101 started from map 1 by a player past the tutorial, after what the title's login leaves (TitleManager.prepareDownLoad).</summary>
+        /// <summary>Stage 101 started from map 1 by a player past the tutorial, after what the title's login leaves.</summary>
         void StartStage101()
         {
             PlayerPrefs.SetInt("istutorial", 5);
             Program.Boot(server.BaseUrl, "WorldMap");
-            DLManager.Instance.StartCoroutine(Steps(DLManager.Instance.LoadManifest(), DLManager.Instance.StartDLProcess(), DLManager.Instance.StartDownLoad()));
-            FileMoveWatcher.SetStockProcess();
+            TitleDownload();
             Program.Run("wait 3");
             Program.Run("tap WorldMap/ContainerParent/WorldMapButtonContainer(Clone)/WorldMapButton_1");
             Program.Run("wait 3");
@@ -281,11 +279,6 @@ namespace Game.Tests
             live2d.MotionChange("result");
             Program.Run("frames 2");
             Assert.Equal("hero1_result", live2d.GetComponent<AudioSource>().clip.name);
-        }
-
-        static System.Collections.IEnumerator Steps(params System.Collections.IEnumerator[] steps)
-        {
-            foreach (var step in steps) yield return step;
         }
 
         static bool Until(Func<bool> done, float seconds)
