@@ -88,6 +88,14 @@ public class HomeSceneManager : MonoBehaviour
 			restartWin.SetWindow_Active();
 		}
 
+		// ホームキャラクターのLive2Dを表示する
+		playerData.homeChara = (string)data["player"]["homeCharacterName"];
+		Live2dController.Instance.SetLive2d(playerData.homeChara, Live2dState.Home, true);
+		UnityAnalytics.HomeCharacterEvent(playerData.homeChara);
+
+		// 今日が誕生日のキャラクターの誕生日ウィンドウ(-1はなし)
+		birthWin.Set_WindowActive(data["birthCharacterId"].AsInt);
+
 		isFinish = true;
 	}
 

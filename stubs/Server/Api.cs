@@ -195,11 +195,23 @@ namespace Server
                 ["gacha"] = Arr(Catalog.Gachas.Select(g => (JsonNode)new JsonObject { ["id"] = g.Id, ["type"] = g.Type, ["fileName"] = g.FileName,
                     ["detail"] = g.Detail, ["price1"] = g.Price1, ["price10"] = g.Price10, ["tab"] = g.Tab })),
                 ["events"] = new JsonArray(
-                    new JsonObject { ["fileName"] = "event_banner_1", ["transitionId"] = 2, ["type"] = 1, ["is_decoration"] = 0, ["eventImage"] = "event_point_1", ["event_info"] = "イベント開催中" },
-                    new JsonObject { ["fileName"] = "gacha_banner_1", ["transitionId"] = 1, ["type"] = 2, ["is_decoration"] = 0, ["eventImage"] = "", ["event_info"] = "" }),
+                    new JsonObject { ["fileName"] = "event_banner_1", ["transitionId"] = 2, ["type"] = 1, ["is_decoration"] = 0, ["eventImage"] = "event_point_1", ["event_info"] = "event_info_1" },
+                    new JsonObject { ["fileName"] = "gacha_banner_1", ["transitionId"] = 1, ["type"] = 2, ["is_decoration"] = 0, ["eventImage"] = "", ["event_info"] = "" },
+                    new JsonObject { ["fileName"] = "story_banner_2", ["transitionId"] = 2, ["type"] = 3, ["is_decoration"] = 0, ["eventImage"] = "", ["event_info"] = "" }),
+                ["birthCharacterId"] = BirthCharacter(),
                 ["notice"] = new JsonArray(new JsonObject { ["id"] = 1, ["type"] = 1, ["defect_flag"] = 0, ["title"] = "サーバーのお知らせ",
                     ["detail"] = "スタンドインのサーバーです。", ["fileName"] = "", ["openedTime"] = Stamp(DateTime.Now.Date), ["sub_title"] = "", ["web_url"] = "" }),
             });
+        }
+
+        /// <summary>The server's date for the characters' birthdays: setting GAME_SERVER_DATE (yyyy-MM-dd), or today.</summary>
+        public DateTime Today { get; set; } = DateTime.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_DATE"), CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime d) ? d : DateTime.Today;
+
+        /// <summary>The character whose birthday is the server's date, or -1.</summary>
+        int BirthCharacter()
+        {
+            var c = Catalog.Characters.FirstOrDefault(x => x.BirthMonth == Today.Month && x.BirthDay == Today.Day);
+            return c == null ? -1 : c.Id;
         }
 
         JsonObject Transfer(string did, JsonNode prm)

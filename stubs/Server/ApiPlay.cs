@@ -15,11 +15,11 @@ namespace Server
             {
                 ["map_id"] = m.Id, ["is_open"] = 3, ["map_type"] = m.Type == 1 ? 2 : 4, ["sort_order"] = i + 1,
                 ["banner_name"] = m.Type == 1 ? "" : "event_banner_" + m.EventId, ["is_new"] = m.Type == 1 ? 0 : 1, ["update_json"] = "",
-            }).Append(new JsonObject   // an area not open yet: is_open 0 (its button does nothing)
+            }).Concat(Enumerable.Range(Catalog.Maps.Length + 1, 2).Select(id => (JsonNode)new JsonObject   // areas not open yet: is_open 0 (their buttons do nothing); the fourth fills a second container
             {
-                ["map_id"] = Catalog.Maps.Length + 1, ["is_open"] = 0, ["map_type"] = 4, ["sort_order"] = Catalog.Maps.Length + 1,
+                ["map_id"] = id, ["is_open"] = 0, ["map_type"] = 4, ["sort_order"] = id,
                 ["banner_name"] = "", ["is_new"] = 0, ["update_json"] = "",
-            })) });
+            }))) });
         }
 
         /// <summary>The player's progress on a map; the layout itself is map_data_&lt;id&gt;.json.</summary>

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace Server
 {
-    public class CharacterDef { public int Id; public string SystemName, Name; }
+    public class CharacterDef { public int Id, BirthMonth, BirthDay; public string SystemName, Name; }
 
     public class CardDef
     {
@@ -46,9 +46,9 @@ namespace Server
     {
         public static readonly CharacterDef[] Characters =
         {
-            new CharacterDef { Id = 1, SystemName = "hero1", Name = "朝倉" },
-            new CharacterDef { Id = 2, SystemName = "hero2", Name = "日向" },
-            new CharacterDef { Id = 3, SystemName = "hero3", Name = "夕凪" },
+            new CharacterDef { Id = 1, SystemName = "hero1", Name = "朝倉", BirthMonth = 4, BirthDay = 2 },
+            new CharacterDef { Id = 2, SystemName = "hero2", Name = "日向", BirthMonth = 8, BirthDay = 8 },
+            new CharacterDef { Id = 3, SystemName = "hero3", Name = "夕凪", BirthMonth = 12, BirthDay = 24 },
         };
 
         public static readonly CardDef[] Cards =
@@ -129,10 +129,10 @@ namespace Server
         /// <summary>Goods: 1 heart, 2 evi (both bought with crystals), 3 crystal (real money, price in yen).</summary>
         public static readonly ShopDef[] Shop =
         {
-            new ShopDef { Id = 1, Goods = 1, Count = 1, Price = 5 },
-            new ShopDef { Id = 2, Goods = 1, Count = 5, Price = 20 },
-            new ShopDef { Id = 3, Goods = 2, Count = 100, Price = 5 },
-            new ShopDef { Id = 4, Goods = 2, Count = 600, Price = 25 },
+            new ShopDef { Id = 1, Goods = 1, Count = 5, Price = 20 },
+            new ShopDef { Id = 2, Goods = 1, Count = 12, Price = 45 },
+            new ShopDef { Id = 3, Goods = 2, Count = 600, Price = 20 },
+            new ShopDef { Id = 4, Goods = 2, Count = 1500, Price = 45 },
             new ShopDef { Id = 5, Goods = 3, Count = 10, Price = 120 },
             new ShopDef { Id = 6, Goods = 3, Count = 50, Price = 480 },
         };
@@ -179,6 +179,9 @@ namespace Server
             new[] { "dia1_3a", "dialogue_script" }, new[] { "dia1_3b", "dialogue_script" }, new[] { "check1_1", "dialogue_script" }, new[] { "check1_2", "dialogue_script" },
             // The gacha tutorial (Gacha2Tutorial): its dialogue and the two sprites of its overlay.
             new[] { "tutorial3", "dialogue_script" }, new[] { "seki_fukidashi_tutorial", "tutorial" }, new[] { "tap_to_next_tutorial", "tutorial" },
+            // Home: the story banner, the event info slide (HomeEventInfoManager), each character's birthday image, the home motion and its voice.
+            new[] { "story_banner_2", "banner" }, new[] { "event_info_1", "tutorial" },
+            new[] { "1_birth", "birth" }, new[] { "2_birth", "birth" }, new[] { "3_birth", "birth" }, new[] { "hero1_n1_tap", "Live2d" }, new[] { "hero1_tap", "Live2d" },
         };
     }
 }

@@ -56,7 +56,7 @@ namespace Server
                 // A model's atlas layout, and its motions in the text motion format (the Cubism 2 stand-in reads "$fps" and tracks).
                 if (path.StartsWith("Android/Live2d/") && file.EndsWith("_layout"))
                     return Text("{\"width\":512,\"height\":512,\"frames\":[{\"srcWidth\":256,\"srcHeight\":256,\"x\":0,\"y\":0,\"trimX\":0,\"trimY\":0}]}");
-                if (path.StartsWith("Android/Live2d/") && Regex.IsMatch(file, "_n1_(idle|result)$")) return Text("$fps=30\nPARAM_ANGLE_X=0,15,30,15,0\n");
+                if (path.StartsWith("Android/Live2d/") && Regex.IsMatch(file, "_n1_(idle|result|tap)$")) return Text("$fps=30\nPARAM_ANGLE_X=0,15,30,15,0\n");
                 var card = Catalog.CardBySystemName(file);
                 if (card != null) return Text(Live2dJson(card));
                 return Encoding.UTF8.GetBytes("placeholder:" + file);
@@ -68,12 +68,12 @@ namespace Server
         static string Live2dJson(CardDef c)
         {
             string chara = Catalog.Characters[c.CharacterId - 1].SystemName;
-            Func<string, JsonObject> group = f => new JsonObject { [f] = new JsonArray(new JsonObject { ["file"] = f, ["sound"] = f, ["script"] = "" }) };
+            Func<string, string, JsonObject> group = (g, f) => new JsonObject { [g] = new JsonArray(new JsonObject { ["file"] = f, ["sound"] = f, ["script"] = "" }) };
             return new JsonObject
             {
                 ["modelName"] = c.SystemName, ["textures"] = c.SystemName, ["idle"] = "idle", ["charaName"] = chara, ["skill"] = "skill",
                 ["pose"] = "", ["idleMotion"] = 0, ["kanjiName"] = Catalog.Characters[c.CharacterId - 1].Name,
-                ["motions"] = new JsonObject { ["game"] = group("result"), ["home"] = group("tap") },
+                ["motions"] = new JsonObject { ["game"] = group("result", "result"), ["home"] = group("every", "tap") },   // home: "every" hour
             }.ToJsonString(JsonOut);
         }
 
