@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using multi;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -311,20 +312,105 @@ namespace Game.Tests
             Assert.False(File.Exists(Path.Combine(Application.temporaryCachePath, "test.csda")));
         }
 
-        // Job 8: a crystal exchange spends crystals for hearts.
+        // Job 7: Home's buttons lead to the world map (its areas fill two containers, a swipe pages) and back, and to the sub story.
         [Fact]
-        public void Job8_CrystalExchangeBuysHearts()
+        public void Job7_HomeButtonsLeadToTheWorldMapAndBackAndToTheSubStory()
+        {
+            SavedPlayerToHome("100001");
+            Run("tap Home/MapButton");
+            Run("wait 6");
+            Assert.Equal("WorldMap", Scene);
+            var containers = WorldMapManager.manager.Creator.ContainerObjs;
+            Assert.Equal(2, containers.Count);
+            Run("drag WorldMap/ContainerParent 100,360");
+            Run("wait 3");
+            Assert.Equal((0f, 1f), (containers[0].GetComponent<CanvasGroup>().alpha, containers[1].GetComponent<CanvasGroup>().alpha));
+
+            Run("tap WorldMap/HomeButton");
+            Run("wait 6");
+            Assert.Equal("Home", Scene);
+            Run("tap Home/StoryButton");
+            Run("wait 15");
+            Assert.Equal("ScenarioSelect", Scene);   // through UtageDialogue: the story data wasn't downloaded yet
+        }
+
+        // Job 7: the event info button plays the event's slides; a banner tap goes where its type says (1 world map, 2 gacha, 3 story).
+        [Fact]
+        public void Job7_EventInfoSlidesAndBannersLeadWhereTheirDataSays()
+        {
+            SavedPlayerToHome("100001");
+            Run("tap Home/eventInfo");
+            Run("wait 1");
+            Assert.True(Active("Home/eventInfo/TutorialSet/SlideRoot"));
+            Assert.StartsWith("event_info_1", Find("Home/eventInfo/TutorialSet/SlideRoot/SlideImage").GetComponent<Image>().sprite.name);
+            Run("tap 640,360");
+            Assert.False(Active("Home/eventInfo/TutorialSet/SlideRoot"));
+
+            Run("drag Home/eventBanner 100,360");   // a swipe left shows the next banner: gacha 1
+            Run("wait 2");
+            Run("tap Home/eventBanner");
+            Run("wait 2");
+            Assert.True(Active("Home/gachaWindow"));
+            Run("tap Home/gachaWindow/Close");
+            Run("drag Home/eventBanner 100,360");   // then character 2's story
+            Run("wait 2");
+            Run("tap Home/eventBanner");
+            Run("wait 15");
+            Assert.Equal(("ScenarioSelect", 2), (Scene, PlayerPrefs.GetInt("substoryCharacterID")));
+
+            Restart();
+            SavedPlayerToHome("100001");
+            Run("tap Home/eventBanner");   // the first banner: map 2's event
+            Run("wait 6");
+            Assert.Equal(("WorldMap", 2), (Scene, SceneDataManager.Instance.StageData.MapId));
+        }
+
+        // Job 6: on a character's birthday (the server's date) Home opens that character's birthday window; a tap closes it.
+        [Fact]
+        public void Job6_BirthdayWindowOpensOnACharactersBirthdayAndClosesOnATap()
+        {
+            server.Today = new DateTime(2025, 8, 8);
+            SavedPlayerToHome("100001");
+            Assert.True(Active("Home/birthWin/win"));
+            Assert.StartsWith("2_birth", Find("Home/birthWin/win/charaImg").GetComponent<Image>().sprite.name);
+            Run("tap Home/birthWin/win/charaImg");
+            Run("wait 1");
+            Assert.Throws<ArgumentException>(() => Find("Home/birthWin"));
+        }
+
+        // Jobs 7 and 30: Home shows the home character's Live2D model in its home state and sends the analytics event.
+        [Fact]
+        public void Job7_HomeCharacterModelShownAndItsEventSent()
+        {
+            int analytics = UnityEngine.Analytics.Analytics.Recorded.Count;
+            SavedPlayerToHome("100001");
+            Assert.True(Live2dController.Instance.IsFinish);
+            Assert.NotNull(Live2dController.Instance.Live2dModel);
+            Assert.Equal("朝倉", Text("Home/Live2dModel/kanjiName"));
+            var sent = UnityEngine.Analytics.Analytics.Recorded.Skip(analytics).Single(e => e.Key == "Home Character");
+            Assert.Equal("hero1_n1", sent.Value["Character"]);
+        }
+
+        // Job 8: crystal exchanges one after another (the windows made once and shown again) until the crystals run short.
+        [Fact]
+        public void Job8_ExchangesInARowEndInTheShortageWindow()
         {
             SavedPlayerToHome("100001");
             var p = server.Player("100001");
-            Run("tap Home/Shop/heartButton");
-            Run("wait 2");
-            Run("tap Home/Shop/parent/HeartShopWindow(Clone)/content/itemPrefab(Clone)");
-            Run("wait 1");
-            Run("tap Home/Shop/parent/PurchaseCheckWindow(Clone)/decitionButton");
-            Run("wait 2");
-            Assert.Equal((55, 11), (p.Crystal, p.Heart));
-            Assert.Equal("55", Text("Home/Crystal"));
+            string[] shops = { "heart", "ebi", "heart", "ebi" };   // 20 crystals each, from 60
+            for (int i = 0; i < shops.Length; i++)
+            {
+                Run("tap Home/Shop/" + shops[i] + "Button");
+                Run("wait 2");
+                Run("tap Home/Shop/" + (shops[i] == "heart" ? "Heart" : "Evidence") + "ShopWindow(Clone)/content/itemPrefab(Clone)");
+                Run("wait 1");
+                Run("tap Home/Shop/PurchaseCheckWindow(Clone)/decitionButton");
+                Run("wait 2");
+                if (i < 3) Run("tap Home/Shop/PurchaseCompleteWindow(Clone)/decitionButton");
+            }
+            Assert.Equal((0, 20, 1100), (p.Crystal, p.Heart, p.Evi));
+            Assert.Equal("0", Text("Home/Crystal"));
+            Assert.True(Active("Home/Shop/ShortageWindow(Clone)"));
         }
 
         // Rules the jobs rest on.
@@ -400,18 +486,18 @@ namespace Game.Tests
             SavedPlayerToHome("100001");
             Run("tap Home/Shop/heartButton");
             Run("wait 2");
-            Run("tap Home/Shop/parent/HeartShopWindow(Clone)/content/itemPrefab(Clone)");
+            Run("tap Home/Shop/HeartShopWindow(Clone)/content/itemPrefab(Clone)");
             Run("wait 1");
-            Run("tap Home/Shop/parent/PurchaseCheckWindow(Clone)/decitionButton");
+            Run("tap Home/Shop/PurchaseCheckWindow(Clone)/decitionButton");
             Run("wait 2");
-            Assert.NotNull(Find("Home/Shop/parent/ShortageWindow(Clone)"));
+            Assert.NotNull(Find("Home/Shop/ShortageWindow(Clone)"));
             Assert.Equal((2, 10), (p.Crystal, p.Heart));
 
-            Run("tap Home/Shop/parent/ShortageWindow(Clone)/closeButton");
+            Run("tap Home/Shop/ShortageWindow(Clone)/closeButton");
             Run("wait 1");
             Run("tap Home/Shop/cristalButton");
             Run("wait 2");
-            Run("tap Home/Shop/parent/CristalShopWindow(Clone)/content/itemPrefab(Clone)");
+            Run("tap Home/Shop/CristalShopWindow(Clone)/content/itemPrefab(Clone)");
             Run("wait 2");
             Assert.Single(p.Transactions);
             Assert.Equal(2, p.Crystal);
