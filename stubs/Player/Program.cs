@@ -151,6 +151,7 @@ namespace Player
             if (kinds.Length > 0) text.Append(" [").Append(kinds).Append(']');
             Text label = t.GetComponent<Text>();
             if (label != null && !string.IsNullOrEmpty(label.text)) text.Append(" \"").Append(label.text.Replace("\n", "\\n")).Append('"');
+            foreach (AudioSource audio in t.GetComponents<AudioSource>().Where(a => a.clip != null)) text.Append(audio.isPlaying ? " plays " : " holds ").Append(audio.clip.name);
             text.Append('\n');
             foreach (Transform child in t) Describe(child, depth + 1, text);
         }

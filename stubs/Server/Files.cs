@@ -84,12 +84,27 @@ namespace Server
             return s == null ? null : Text(string.Join("\n", new[] { 1, 2, 3 }.Select(i => Catalog.Scenario(s.ScenarioId).Title + " 第" + s.No + "話 " + i + "/3")));
         }
 
-        /// <summary>A dialogue script (mainStory): one line, shown on one tap.</summary>
+        /// <summary>A dialogue script (mainStory): one line, shown on one tap. The first opening story dialogue holds a row of each kind
+        /// mDialogueManager reads (order 0 declares BGM number 1; the audio names are dialogueaudiolist's keys).</summary>
         static string Dialogue(string file)
         {
-            var line = new JsonObject { ["order"] = 1, ["position"] = "左", ["type"] = "吹き出し", ["templateName"] = "normal", ["animation"] = "",
-                ["wait"] = 0, ["text"] = file + "：はじまりの日。", ["talker"] = "？？？" };
-            return new JsonObject { ["param"] = new JsonArray(line) }.ToJsonString(JsonOut);
+            var rows = file != "utage_dialogue1" ? new[] { Row(1, "左", "吹き出し", "normal", "", 0, file + "：はじまりの日。", "？？？") } : new[]
+            {
+                Row(0, "", "日常", "", "", 1, "", ""),
+                Row(1, "", "背景", "bg_classroom", "", 0, "", ""), Row(1, "", "BGM", "", "", 1, "", ""), Row(1, "左", "キャラクター", "normal", "", 0, "aoi", ""),
+                Row(2, "左", "吹き出し", "normal", "", 0, "おはよう、＊名前＊さん。", "アオイ"), Row(2, "", "ボイス", "アオイ01", "", 0, "", ""),
+                Row(3, "", "情報", "info1", "", 0, "放課後の教室", ""),
+                Row(4, "", "SE", "ドア", "", 0, "", ""), Row(4, "右", "カットイン", "main", "", 0, "aoi", ""),
+                Row(5, "", "ポエム", "", "", 0, "はじまりの日。\n桜の下で。", ""),
+                Row(6, "", "吹き出し", "", "clear", 0, "", ""), Row(6, "", "BGM", "", "stop", 0, "", ""),
+            };
+            return new JsonObject { ["param"] = new JsonArray(rows) }.ToJsonString(JsonOut);
+        }
+
+        static JsonNode Row(int order, string position, string type, string template, string animation, double wait, string text, string talker)
+        {
+            return new JsonObject { ["order"] = order, ["position"] = position, ["type"] = type, ["templateName"] = template, ["animation"] = animation,
+                ["wait"] = wait, ["text"] = text, ["talker"] = talker };
         }
 
         static byte[] Text(string s) { return Encoding.UTF8.GetBytes(s); }
@@ -120,6 +135,13 @@ namespace Server
                     // The novel's start images (UtageStarterCtrl): each episode's background and the main episodes' titles.
                     foreach (var s in Catalog.Stories.Select(s => s.StartFile).Concat(new[] { 1, 2, 3 }.Select(no => "cover_title_story0" + no)))
                         sb.Append(s + ",story/" + s + "_1,1,story,0\n");
+                    // The sub story's stills (episodes 3, as storyAPI says) and profiles; the opening story dialogues and what their rows load.
+                    foreach (var f in Catalog.Stories.Where(s => s.No == 3).Select(s => new[] { "still_" + s.Id, "still" })
+                        .Concat(Catalog.Characters.Select(c => new[] { c.SystemName + "_chara_profiles", "chara_profiles" }))
+                        .Concat(new[] { 1, 2, 3, 4, 5 }.Select(i => new[] { "utage_dialogue" + i, "dialogue_script" }))
+                        .Concat(new[] { new[] { "bg_classroom", "dialogue_background" }, new[] { "aoi_normal", "dialogue_character" }, new[] { "cutin_aoi_main", "dialogue_cutin" },
+                            new[] { "bgm_daily", "dialogue_sound" }, new[] { "se_door", "dialogue_sound" }, new[] { "voice_aoi_01", "dialogue_sound" } }))
+                        sb.Append(f[0] + "," + f[1] + "/" + f[0] + "_1,1," + f[1] + ",0\n");
                     break;
                 case "scenarioList":
                     // Keyed by scenario id (ScenarioButton reads NovelData.scenarioPath[scenario id] as the scenario title).

@@ -158,6 +158,14 @@ namespace Utage
 
         public virtual void OnTapSkip(bool isOn) { Engine.Config.IsSkip = isOn; }
 
+        /// <summary>The menu's config button: this view gives way to the config view.</summary>
+        public UtageUguiConfig config;
+        public virtual void OnTapConfig()
+        {
+            Close();
+            config.Open(this);
+        }
+
         internal override void CloneReset() { onClose = new UnityEvent(); }
     }
 
@@ -183,6 +191,12 @@ namespace Utage
         public bool IsInit { get { return isInit; } }
 
         void OnEnable() { LoadValues(); }
+
+        public virtual void Open(UtageUguiMainGame prevView)
+        {
+            mainGame = prevView;
+            gameObject.SetActive(true);
+        }
 
         protected virtual void LoadValues()
         {

@@ -46,12 +46,14 @@ namespace Game.Tests
 
         static GameObject[] Children(string path) { return Program.Find(path).transform.Cast<Transform>().Select(t => t.gameObject).ToArray(); }
 
-        /// <summary>The opening dialogues run the download step, then the sub story opens on the saved character's scenarios.</summary>
+        /// <summary>The opening dialogues (the download step first, then a tap a line) and the sub story on the saved character's scenarios.</summary>
         void OpenScenarios(int characterId)
         {
             PlayerPrefs.SetInt("substoryCharacterID", characterId);
+            FileMoveWatcher.SetStockProcess();   // as the title screen does before any dialogue (TitleManager)
             Program.Boot(server.BaseUrl, "UtageDialogue");
-            Program.Run("wait 6");
+            for (int tap = 0; tap < 40 && SceneManager.GetActiveScene().name == "UtageDialogue"; tap++) { Program.Run("tap 640,360"); Program.Run("wait 1"); }
+            Program.Run("wait 3");
             Assert.Equal("ScenarioSelect", SceneManager.GetActiveScene().name);
             Login();
         }
@@ -105,6 +107,14 @@ namespace Game.Tests
             Program.Run("tap Novel/MainGame/HomeButton");
             Assert.Equal("isOpen", Program.Find("Novel/BackHome").GetComponent<Animator>().lastTrigger);
             Program.Run("tap Novel/BackHome/No");
+            // The menu's config view shows the reader's settings and saves them on back.
+            Program.Run("tap Novel/MainGame/ConfigButton");
+            Assert.True(Program.Find("Novel/Config").activeSelf);
+            Assert.False(Program.Find("Novel/MainGame").activeSelf);
+            Assert.Equal(0.5f, Program.Find("Novel/Config/sliderMessageSpeed").GetComponent<Slider>().value);
+            Program.Run("tap Novel/Config/Back");
+            Assert.True(Program.Find("Novel/MainGame").activeSelf);
+            Assert.Equal(0.5f, PlayerPrefs.GetFloat("UTAGEmessageSpeed"));
             var page = UnityEngine.Object.FindObjectOfType<Utage.AdvPage>();
             var pages = new List<string>();
             for (int tap = 0; tap < 5 && !page.IsEnd; tap++)
@@ -171,22 +181,99 @@ namespace Game.Tests
             Assert.Null(UnityEngine.Object.FindObjectOfType<Dialogue.mDialogueManager>());
         }
 
+        static string Trigger(string path) { return Program.Find(path).GetComponent<Animator>().lastTrigger; }
+
+        static string Sprite(string path) { return Program.Find(path).GetComponent<Image>().sprite.name; }
+
+        /// <summary>Back from the saved character's scenarios to the carousel, a second character picked by hand: its profile, then its
+        /// gallery, whose read still is put in front and saved as a screenshot; each window closed again.</summary>
         [Fact]
-        public void Job28_StillGalleryAndProfile()
+        public void Job28_SecondCharacterByHand_ProfileGalleryAndStillScreenshot()
         {
-            OpenScenarios(3);
+            OpenScenarios(1);
+            server.Player(Uid).StoriesRead.UnionWith(new[] { 211, 212, 213 });   // hero2's first scenario read: its still (episode 3) is open
+            Program.Run("tap SubStory/ScenarioWindow/BackButton");
+            Program.Run("wait 2");
+            Assert.Equal("isClose", Trigger("SubStory/ScenarioWindow"));
+            // hero1 went back to the end of the carousel: the first button is hero2's.
+            Program.Run("tap SubStory/CharacterView/mViewPort/mParent/characterButton(Clone)");
+            Program.Run("wait 3");
+            Assert.Equal(2, SelectedObjectManager.Instance.MCharacter.GetComponent<Character>().Id);
+            Assert.Equal(21, Children("SubStory/ScenarioWindow/ScenarioPanel/mContentsParent").Single().GetComponent<ScenarioButton>().MScenarioInfo.Id);
+
+            Program.Run("tap SubStory/MSelectedCharaParent/characterButton(Clone)");
+            Program.Run("wait 1");
+            Assert.Equal("isOpen", Trigger("SubStory/ProfileWindow"));
+            Assert.Equal("hero2_chara_profiles", Sprite("SubStory/ProfileWindow/profileImage"));
+            Program.Run("tap SubStory/ProfileWindow/BackButton");
+            Assert.Equal("isClose", Trigger("SubStory/ProfileWindow"));
+            Assert.Equal("isVisualize", Trigger("SubStory/ScenarioWindow"));
+
             System.Threading.Thread.Sleep(600);   // ScenarioButton's wall-clock tap guard (see OpenEpisode)
             Program.Run("tap SubStory/ScenarioWindow/ScenarioPanel/mContentsParent/prefab(Clone)");
             Program.Run("wait 2");
             Program.Run("tap SubStory/StoryWindow/StillGalleryButton");
-            Assert.Equal("isOpen", Program.Find("SubStory/GalleryWindow").GetComponent<Animator>().lastTrigger);
-            Assert.Single(Children("SubStory/GalleryWindow/BoxOfPrefab"));   // one episode of three has a still
-
-            Program.Run("tap SubStory/MSelectedCharaParent/characterButton(Clone)");
             Program.Run("wait 1");
-            Assert.True(Logged("Fail to Load: hero3_chara_profiles"));
-            Assert.Equal("isOpen", Program.Find("SubStory/ProfileWindow").GetComponent<Animator>().lastTrigger);
-            Assert.Equal("isClose", Program.Find("SubStory/ScenarioWindow").GetComponent<Animator>().lastTrigger);
+            Assert.Equal("isOpen", Trigger("SubStory/GalleryWindow"));
+            Assert.Equal("still_213", Sprite("SubStory/GalleryWindow/BoxOfPrefab/still(Clone)"));   // one episode of three has a still
+            Program.Run("tap SubStory/GalleryWindow/BoxOfPrefab/still(Clone)");
+            Assert.Equal("isOpen", Trigger("SubStory/FrontImageWindow"));
+            Assert.Equal("still_213", Sprite("SubStory/FrontImageWindow/mFrontImage"));
+
+            // Save: the buttons hide for the capture, the album plugin gets the file, and the buttons come back.
+            Program.Run("tap SubStory/FrontImageWindow/saveButton");
+            Assert.False(Program.Find("SubStory/FrontImageWindow/exitButton").activeSelf);
+            Program.Run("wait 3");
+            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(Application.persistentDataPath, "screenshot.png")));
+            Assert.True(Logged("SaveSceenshot.setImage(" + Application.persistentDataPath + "/screenshot.png)"));
+            Assert.True(Program.Find("SubStory/FrontImageWindow/exitButton").activeSelf);
+            Program.Run("tap SubStory/FrontImageWindow/exitButton");
+            Assert.Equal("isClose", Trigger("SubStory/FrontImageWindow"));
+            Program.Run("tap SubStory/GalleryWindow/BackButton");
+            Program.Run("frames 1");
+            Assert.Equal("isClose", Trigger("SubStory/GalleryWindow"));
+            Assert.Empty(Children("SubStory/GalleryWindow/BoxOfPrefab"));
+            Assert.False(Logged("Exception"));
+        }
+
+        /// <summary>Job 29 as a player meets it: from Home (a saved player), the story button plays the opening story dialogues first; the first,
+        /// downloaded at start-up, holds a row of every kind, and each controller shows or plays its own, seen frame by frame in the
+        /// Player's scene dump and on the dialogue's images.</summary>
+        [Fact]
+        public void Job29_OpeningDialogue_EveryRowKindRunsItsController()
+        {
+            PlayerPrefs.SetInt("istutorial", 5);
+            PlayerPrefs.Save();
+            Program.Boot(server.BaseUrl, "Splash");
+            Program.Run("wait 3");
+            Program.Run("tap Movie/Start");
+            Program.Run("wait 20");
+            Program.Run("tap Title/TapToStartButton");
+            Program.Run("wait 20");
+            Program.Run("tap Home/StoryButton");
+            var seen = new HashSet<string>();
+            for (int tap = 0; tap < 15 && !Logged("ダイアログを開始します: utage_dialogue2"); tap++)
+            {
+                for (int frame = 0; frame < 30; frame++)
+                {
+                    Program.Run("frames 1");
+                    var set = UnityEngine.Object.FindObjectOfType<Dialogue.mDialogueManager>();
+                    if (set == null) continue;
+                    seen.UnionWith(Program.Describe().Split('\n').Select(l => l.Trim()));
+                    seen.UnionWith(set.GetComponentsInChildren<Image>().Where(i => i.sprite != null).Select(i => i.sprite.name));
+                }
+                Program.Run("tap 640,360");
+            }
+            Assert.True(Logged("ダイアログを開始します: utage_dialogue1"));
+            Assert.True(Logged("DialogueFinished"));
+            // Background, character and cut-in images; BGM, voice and SE clips; balloon, info and both poem lines.
+            Assert.Subset(seen, new HashSet<string> { "bg_classroom", "aoi_normal", "cutin_aoi_main" });
+            Assert.Contains(seen, l => l.EndsWith("[AudioSource] plays bgm_daily"));
+            Assert.Contains(seen, l => l.EndsWith("plays voice_aoi_01"));
+            Assert.Contains(seen, l => l.EndsWith("plays se_door"));
+            Assert.Subset(seen, new HashSet<string> { "name [Text] \"アオイ\"", "Info1 [Text] \"放課後の教室\"", "PoemObj(Clone) [Text,CanvasGroup] \"はじまりの日。\"",
+                "PoemObj(Clone) [Text,CanvasGroup] \"桜の下で。\"" });
+            Assert.False(Logged("Exception"));
         }
 
         [Fact]
@@ -245,6 +332,8 @@ namespace Game.Tests
             OpenEpisode(0);
             Program.Run("tap SubStory/MiniStoryWindow/button_cancel");
             Program.Run("tap SubStory/StoryWindow/BulkBuyButton");
+            Program.Run("tap SubStory/BulkBuyWindow/OKButton");
+            Assert.Equal("エビを <color=#E8107BFF>20</color> コ消費します\nよろしいですか？", Program.Find("SubStory/BulkBuyConfirmWindow/eviText").GetComponent<Text>().text);
             Program.Run("tap SubStory/BulkBuyConfirmWindow/OKButton");
             Program.Run("wait 2");
             Assert.Equal(new[] { 111, 112, 113 }, server.Player(Uid).StoriesBought.OrderBy(x => x));

@@ -6,9 +6,7 @@ namespace UtagePlus
     public class UtagePlusUguiReview : WindowCtrl
     {
 
-        /// <summary>
-        /// Not serialized or assigned here, so OnTapNo depends on it being set elsewhere.
-        /// </summary>
+        [SerializeField]
         private UtagePlusUguiReadNext mUtagePlusUguiEndStory;
 
         public void OnTapYes()
