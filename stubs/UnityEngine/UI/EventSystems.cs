@@ -69,20 +69,37 @@ namespace UnityEngine.EventSystems
         public virtual void OnEndDrag(PointerEventData eventData) { Execute(EventTriggerType.EndDrag, eventData); }
     }
 
-    /// <summary>The Player's pointer: sends pointer events to an object (bubbling up to the nearest parent that handles them, as Unity does) and moves Input's pointer.</summary>
+    /// <summary>The Player's pointer, as Unity's input module drives it: each event goes to the nearest object, from the one under
+    /// the pointer up its parents, that handles that event, and only there; the release and click go to the object that took the press.</summary>
     public static class PointerDriver
     {
-        /// <summary>Sends the event to the active handlers of the first object, from target up its parents, that has any; returns that object.</summary>
-        static GameObject Send<T>(GameObject target, Action<T> call) where T : class
+        static T[] Handlers<T>(GameObject go) where T : class
+        {
+            return go.GetComponents<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled).ToArray();
+        }
+
+        /// <summary>The first object, from target up its parents, with an active handler of T (null: none).</summary>
+        static GameObject Handler<T>(GameObject target) where T : class
         {
             for (Transform t = target ? target.transform : null; t != null; t = t.parent)
-            {
-                var handlers = t.gameObject.GetComponents<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled).ToArray();
-                if (handlers.Length == 0) continue;
-                foreach (T h in handlers) call(h);
-                return t.gameObject;
-            }
+                if (Handlers<T>(t.gameObject).Length > 0) return t.gameObject;
             return null;
+        }
+
+        /// <summary>Sends the event to the handlers of that one object (null or gone: nobody).</summary>
+        static void Send<T>(GameObject go, Action<T> call) where T : class
+        {
+            if (go) foreach (T h in Handlers<T>(go)) call(h);
+        }
+
+        /// <summary>The press: pointer down to its handler; the object that took it (or, with no down handler, the click handler).</summary>
+        static GameObject Press(GameObject target, PointerEventData data)
+        {
+            GameObject press = Handler<IPointerDownHandler>(target);
+            Send<IPointerDownHandler>(press, h => h.OnPointerDown(data));
+            press = press ?? Handler<IPointerClickHandler>(target);
+            data.selectedObject = press ?? target;
+            return press;
         }
 
         static Vector2 ScreenPoint(GameObject target)
@@ -100,15 +117,18 @@ namespace UnityEngine.EventSystems
             return target.GetComponentsInParent<CanvasGroup>().All(g => !g.enabled || g.blocksRaycasts);
         }
 
-        /// <summary>Pointer down, up and click on the object (a Button's onClick, a Toggle's flip, EventTrigger entries, handler interfaces); false if the pointer cannot reach it.</summary>
-        public static bool Tap(GameObject target)
+        /// <summary>Pointer down on the object, held for that many seconds of frames, then up and click (a Button's onClick, a Toggle's
+        /// flip, EventTrigger entries, handler interfaces); the click only if the pressed object is the object's click handler; false if
+        /// the pointer cannot reach it.</summary>
+        public static bool Tap(GameObject target, float hold = 0f)
         {
             if (!Reachable(target)) return false;
             Vector2 pos = ScreenPoint(target);
             var data = new PointerEventData { position = pos, pressPosition = pos, selectedObject = target };
-            data.selectedObject = Send<IPointerDownHandler>(target, h => h.OnPointerDown(data)) ?? target;
-            Send<IPointerUpHandler>(target, h => h.OnPointerUp(data));
-            Send<IPointerClickHandler>(target, h => h.OnPointerClick(data));
+            GameObject press = Press(target, data);
+            if (hold > 0f) EngineLoop.RunSeconds(hold);
+            Send<IPointerUpHandler>(press, h => h.OnPointerUp(data));
+            if (press != null && press == Handler<IPointerClickHandler>(target)) Send<IPointerClickHandler>(press, h => h.OnPointerClick(data));
             return true;
         }
 
@@ -118,23 +138,25 @@ namespace UnityEngine.EventSystems
             if (!Reachable(target)) target = null;
             var data = new PointerEventData { position = from, pressPosition = from, selectedObject = target };
             Input.SetPointer(from, true);
-            data.selectedObject = Send<IPointerDownHandler>(target, h => h.OnPointerDown(data)) ?? target;
+            GameObject press = Press(target, data), drag = Handler<IDragHandler>(target);
             EngineLoop.Frame();
             data.dragging = true;
-            Send<IBeginDragHandler>(target, h => h.OnBeginDrag(data));
+            Send<IBeginDragHandler>(drag, h => h.OnBeginDrag(data));
+            // A drag that another object handles takes the pointer from the pressed one, which is released now.
+            if (drag != null && press != drag) { Send<IPointerUpHandler>(press, h => h.OnPointerUp(data)); press = null; }
             for (int i = 1; i <= Math.Max(1, steps); i++)
             {
                 Vector2 pos = Vector2.Lerp(from, to, i / (float)Math.Max(1, steps));
                 data.delta = pos - data.position;
                 data.position = pos;
                 Input.SetPointer(pos, true);
-                Send<IDragHandler>(target, h => h.OnDrag(data));
+                Send<IDragHandler>(drag, h => h.OnDrag(data));
                 EngineLoop.Frame();
             }
             Input.SetPointer(to, false);
-            Send<IPointerUpHandler>(target, h => h.OnPointerUp(data));
+            Send<IPointerUpHandler>(press, h => h.OnPointerUp(data));
             data.dragging = false;
-            Send<IEndDragHandler>(target, h => h.OnEndDrag(data));
+            Send<IEndDragHandler>(drag, h => h.OnEndDrag(data));
             EngineLoop.Frame();
         }
     }

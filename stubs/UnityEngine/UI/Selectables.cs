@@ -12,8 +12,12 @@ namespace UnityEngine.UI
         public Color normalColor, highlightedColor, pressedColor, disabledColor;
     }
 
-    public class Selectable : UIBehaviour
+    /// <summary>Takes the press and its release (as Unity's does), so that they don't reach a handler of a parent.</summary>
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
     {
+        public virtual void OnPointerDown(PointerEventData eventData) { }
+        public virtual void OnPointerUp(PointerEventData eventData) { }
+
         public bool interactable = true;
         public ColorBlock colors = new ColorBlock { normalColor = Color.white, highlightedColor = new Color(0.96f, 0.96f, 0.96f), pressedColor = new Color(0.78f, 0.78f, 0.78f), disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f) };
 
