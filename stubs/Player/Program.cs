@@ -1,5 +1,6 @@
 // The Unity player's part: starts the stand-in server, boots the first scene, runs frames and takes typed commands.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -63,13 +64,16 @@ namespace Player
                     case "frames": EngineLoop.RunFrames(int.Parse(words[1])); break;
                     case "wait": EngineLoop.RunSeconds(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); break;
                     case "tap":
+                    case "hold":
                         {
-                            // A tap presses the screen (Input) and reaches the object under it (EventSystems).
+                            // A tap presses the screen (Input) and reaches the object under it (EventSystems); a hold keeps it pressed for its seconds.
                             GameObject target = words[1].Contains(",") && !words[1].Contains("/") ? null : Find(words[1]);
                             Vector3 at = target == null ? (Vector3)Point(words[1]) : Camera.main != null ? Camera.main.WorldToScreenPoint(target.transform.position) : target.transform.position;
+                            float hold = words[0] == "hold" ? float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture) : 0f;
                             Input.SetPointer(at, true);
                             EngineLoop.Frame();
-                            if (target != null && !PointerDriver.Tap(target)) Console.WriteLine("not reachable: " + words[1]);
+                            if (target == null) EngineLoop.RunSeconds(hold);
+                            else if (!PointerDriver.Tap(target, hold)) Console.WriteLine("not reachable: " + words[1]);
                             Input.SetPointer(at, false);
                             EngineLoop.Frame();
                             break;
@@ -102,20 +106,29 @@ namespace Player
             return new Vector2(float.Parse(xy[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(xy[1], System.Globalization.CultureInfo.InvariantCulture));
         }
 
-        /// <summary>An object by its path from a root (inactive ones too).</summary>
+        /// <summary>An object by its path from a root (inactive ones too); `name#N` in a path is the N-th (from 1) of the objects of that name there.</summary>
         public static GameObject Find(string path)
         {
-            string[] parts = path.Trim('/').Split(new[] { '/' }, 2);
-            foreach (GameObject root in EngineLoop.RootObjects().Where(r => r.name == parts[0]))
-            {
-                if (parts.Length == 1) return root;
-                Transform t = root.transform.Find(parts[1]);
-                if (t != null) return t.gameObject;
-            }
-            throw new ArgumentException("no object " + path);
+            Transform found = Find(EngineLoop.RootObjects().Select(r => r.transform), path.Trim('/').Split('/'), 0);
+            if (found == null) throw new ArgumentException("no object " + path);
+            return found.gameObject;
         }
 
-        /// <summary>The active scene and its objects, with their texts and active state.</summary>
+        static Transform Find(IEnumerable<Transform> level, string[] parts, int i)
+        {
+            string name = parts[i];
+            int hash = name.LastIndexOf('#'), n = 0;
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n)) name = name.Substring(0, hash);
+            var named = level.Where(t => t && t.name == name);
+            foreach (Transform t in n > 0 ? named.Skip(n - 1).Take(1) : named)
+            {
+                Transform found = i == parts.Length - 1 ? t : Find(t.Cast<Transform>(), parts, i + 1);
+                if (found != null) return found;
+            }
+            return null;
+        }
+
+        /// <summary>The active scene and its objects, with their texts, images and active state.</summary>
         public static string Describe()
         {
             var text = new StringBuilder("scene " + SceneManager.GetActiveScene().name + "\n");
@@ -149,6 +162,8 @@ namespace Player
             if (!t.gameObject.activeSelf) text.Append(" (inactive)");
             string kinds = string.Join(",", t.GetComponents<Component>().Skip(1).Select(c => c.GetType().Name));
             if (kinds.Length > 0) text.Append(" [").Append(kinds).Append(']');
+            Image picture = t.GetComponent<Image>();
+            if (picture != null && picture.sprite != null) text.Append(" <").Append(picture.sprite.name).Append('>');
             Text label = t.GetComponent<Text>();
             if (label != null && !string.IsNullOrEmpty(label.text)) text.Append(" \"").Append(label.text.Replace("\n", "\\n")).Append('"');
             text.Append('\n');

@@ -134,15 +134,23 @@ namespace Server
         #endregion
 
         #region gacha
-        /// <summary>params {gachaId, type, frequency}: draws 1 or 10 cards for crystals; a card already owned counts as overlap.</summary>
+        /// <summary>params {gachaId, type, frequency}: draws 1 or 10 cards for evi (a gacha of type 1) or crystals (type 2); a card already owned counts as overlap.</summary>
         static JsonObject Gacha(PlayerState p, JsonNode prm)
         {
             var g = Catalog.Gachas.FirstOrDefault(x => x.Id == I(prm, "gachaId"));
             if (g == null) return Err(BadValue);
             int n = I(prm, "frequency", 1) >= 10 ? 10 : 1;
             int cost = n == 10 ? g.Price10 : g.Price1;
-            if (p.Crystal < cost) return Err(GachaCrystalShort);
-            p.Crystal -= cost;
+            if (g.Type == 1)
+            {
+                if (p.Evi < cost) return Err(EviShort);
+                p.Evi -= cost;
+            }
+            else
+            {
+                if (p.Crystal < cost) return Err(GachaCrystalShort);
+                p.Crystal -= cost;
+            }
             var result = new JsonArray();
             var levelUp = new JsonArray();
             for (int i = 0; i < n; i++)

@@ -119,11 +119,12 @@ namespace Server
         public static CardDef Card(int id) { foreach (var c in Cards) if (c.Id == id) return c; return null; }
         public static CardDef CardBySystemName(string n) { foreach (var c in Cards) if (c.SystemName == n) return c; return null; }
 
-        /// <summary>Gacha 2 is the tutorial draw (free); gacha 1 costs crystals.</summary>
+        /// <summary>Gacha 2 is the tutorial draw (free); gacha 1 costs crystals, gacha 3 (type 1) evi.</summary>
         public static readonly GachaDef[] Gachas =
         {
             new GachaDef { Id = 1, Price1 = 5, Price10 = 50, FileName = "gacha_banner_1", Detail = "gacha_1.html", Cards = new[] { 1, 2, 3, 4, 5, 6 } },
             new GachaDef { Id = 2, Price1 = 0, Price10 = 0, Tab = 2, FileName = "gacha_banner_2", Detail = "gacha_2.html", Cards = new[] { 4, 5, 6 } },
+            new GachaDef { Id = 3, Type = 1, Price1 = 100, Price10 = 1000, Tab = 3, FileName = "gacha_banner_3", Detail = "gacha_3.html", Cards = new[] { 1, 2, 3 } },
         };
 
         /// <summary>Goods: 1 heart, 2 evi (both bought with crystals), 3 crystal (real money, price in yen).</summary>
@@ -167,7 +168,7 @@ namespace Server
             new[] { "hero1_r1_icons", "card_icons" }, new[] { "hero2_r1_icons", "card_icons" }, new[] { "hero3_sr1_icons", "card_icons" },
             new[] { "hero1_n1_card", "Card" }, new[] { "home_bg_1", "background" }, new[] { "1_home_bg_mini", "background" },
             new[] { "hero1_n1", "Live2d" }, new[] { "hero2_n1", "Live2d" }, new[] { "hero3_n1", "Live2d" }, new[] { "hero3_sr1", "Live2d" },
-            new[] { "gacha_banner_1", "gacha" }, new[] { "gacha_banner_2", "gacha" }, new[] { "event_banner_1", "banner" },
+            new[] { "gacha_banner_1", "gacha" }, new[] { "gacha_banner_2", "gacha" }, new[] { "gacha_banner_3", "gacha" }, new[] { "event_banner_1", "banner" },
             new[] { "hero2_n1_card", "Card" }, new[] { "hero3_n1_card", "Card" }, new[] { "hero1_r1_card", "Card" }, new[] { "hero2_r1_card", "Card" }, new[] { "hero3_sr1_card", "Card" },
             new[] { "DesignationDeleteColumn_icon", "skill_icon" }, new[] { "DesignationDeleteRow_icon", "skill_icon" }, new[] { "DesignationDelete_icon", "skill_icon" },
             new[] { "RandomDeleteV_icon", "skill_icon" }, new[] { "RandomDeleteX_icon", "skill_icon" }, new[] { "AllDelete_icon", "skill_icon" }, new[] { "AttributeScoreUp_icon", "skill_icon" },

@@ -105,7 +105,7 @@ namespace Server
             var g = Catalog.Gachas.FirstOrDefault(x => x.Detail == name) ?? Catalog.Gachas[0];
             var cards = string.Join("", g.Cards.Select(id => "<li>" + Catalog.Card(id).Name + " (★" + Catalog.Card(id).Rarity + ")</li>"));
             return Text("<html><head><meta charset=\"utf-8\"><title>ガチャ詳細</title></head><body><h1>ガチャ " + g.Id + "</h1><p>1回 " + g.Price1 +
-                " / 10回 " + g.Price10 + " クリスタル</p><ul>" + cards + "</ul></body></html>");
+                " / 10回 " + g.Price10 + (g.Type == 1 ? " エビ" : " クリスタル") + "</p><ul>" + cards + "</ul></body></html>");
         }
 
         /// <summary>MasterTable CSVs: a header of property names, then comma-split rows.</summary>
@@ -120,6 +120,12 @@ namespace Server
                     // The novel's start images (UtageStarterCtrl): each episode's background and the main episodes' titles.
                     foreach (var s in Catalog.Stories.Select(s => s.StartFile).Concat(new[] { 1, 2, 3 }.Select(no => "cover_title_story0" + no)))
                         sb.Append(s + ",story/" + s + "_1,1,story,0\n");
+                    // The draw scene's files (Gacha2Manager.LoadAll: balloons, balls, each card's cut-in, name, result icon and its name,
+                    // lines and voice) and each card's skill voice (DetailScreen.getVoice): blank art and audio.
+                    foreach (var g in Enumerable.Range(1, 6).Select(i => "gacha_kikyu_" + i).Concat(Catalog.Cards.Select(c => "gacha_tama_" + c.Rarity).Distinct())
+                        .Concat(Catalog.Cards.SelectMany(c => new[] { "_cutin", "_name", "_iconl", "_iconl_name", "_lines", "_gacha_voice" }.Select(x => c.SystemName + x))))
+                        sb.Append(g + ",gacha/" + g + "_1,1,gacha,0\n");
+                    foreach (var c in Catalog.Cards) sb.Append(c.SystemName + "_skill,voice/" + c.SystemName + "_skill_1,1,voice,0\n");
                     break;
                 case "scenarioList":
                     // Keyed by scenario id (ScenarioButton reads NovelData.scenarioPath[scenario id] as the scenario title).

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Gacha;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -56,26 +57,27 @@ namespace Game.Tests
         }
 
         /// <summary>Job 25: a drag past 20 units turns to the next draw, a tap on its banner opens the detail page in the web view,
-        /// and its x10 button asks to confirm.</summary>
+        /// and a tap on its x10 button asks to confirm, and only that: the banner's panel behind it takes no tap.</summary>
         [Fact]
         public void Job25_GachaList_SwipeDetailPageAndConfirm()
         {
             ToHome();
             Run("tap Home/GachaButton");
             Run("wait 2");
-            Run("drag " + Selecter + "Panel0 420,667");
+            Run("drag " + Selecter + "Panel0 330,667");
             Run("wait 1");
-            Assert.Equal("50", Text(Selecter + "Panel2/10Ren/num"));
+            Assert.Equal("50", Text(Selecter + "Panel1/10Ren/num"));
             var web = Find(Selecter + "webView").GetComponent<WebViewObject>();
-            Run("tap " + Selecter + "Panel2");
+            Run("tap " + Selecter + "Panel1");
             Run("wait 1");
             Assert.True(web.Visible);
             Assert.EndsWith("gacha_data/gacha_1.html", web.Url);
             Assert.Contains("10回 50 クリスタル", web.Text);
             Run("tap " + Selecter + "webView/gachaDetailUI/Back");
             Assert.False(web.Visible);
-            Run("tap " + Selecter + "Panel2/10Ren");
+            Run("tap " + Selecter + "Panel1/10Ren");
             Run("wait 1");
+            Assert.False(web.Visible);
             const string Confirm = "Home/gachaWindow/confirmwin/";
             Assert.Equal(("クリスタル", "10回", "60", "50", "10"),
                 (Text(Confirm + "typeText"), Text(Confirm + "freqText"), Text(Confirm + "ownedText"), Text(Confirm + "priceText"), Text(Confirm + "afterText")));
@@ -121,6 +123,73 @@ namespace Game.Tests
             Run("tap GachaResult/Back");
             Run("wait 5");
             Assert.Equal("Home", Scene);
+        }
+
+        /// <summary>Job 26, the cards: x10 shows each card's art in the draw and in the results, each result its own mark (new or
+        /// duplicate) and name tag; a card's detail page shows its skills, its big card opens and closes.</summary>
+        [Fact]
+        public void Job26_DrawTen_EachCardsArtMarkAndDetail()
+        {
+            OpenTenDrawConfirm();
+            Run("tap Home/gachaWindow/confirmwin/okButton");
+            Run("wait 45");
+            Assert.Equal("GachaResult", Scene);
+            for (int i = 0; i < 10; i++)
+            {
+                var party = Find("GachaResult/list/Party" + i).GetComponent<Gacha2Party>();
+                string card = Gacha2PartyManager.GetCardFromId(Gacha2Manager.result[i].ID).SystemName;
+                Assert.Equal((card + "_iconl", card + "_iconl_name"), (party.GetComponent<Image>().sprite.name, party.nameTag.sprite.name));
+                Assert.NotNull(Gacha2LoadManager.CardCutin[card + "_cutin"]);
+                bool duplicate = Gacha2Manager.result[i].IsOverlap == 1;
+                Assert.Equal((duplicate, !duplicate), (party.kizuna.activeSelf, party.newww.activeSelf));
+            }
+            for (int i = 0; i < 12 && Find("GachaResult/kizunaStoryWin").activeSelf; i++) { Run("tap GachaResult/kizunaStoryWin/Close"); Run("wait 1"); }
+            Run("tap GachaResult/list/Party0");
+            Run("wait 2");
+            var shown = Gacha2Manager.cardList.First(c => c.Id == Gacha2Manager.result[0].ID);
+            Assert.Equal((shown.Name, shown.SubSkill.Name, shown.LeaderSkill.Name),
+                (Text("Detail/data/characterName"), Text("Detail/data/subSkill/Name"), Text("Detail/data/leaderSkill/Name")));
+            Assert.Equal(shown.SubSkill.icon, Find("Detail/data/subSkill/Image").GetComponent<Image>().sprite.name);
+            var big = Find("Detail/bigImagePanel").GetComponent<CanvasGroup>();
+            Run("tap Detail/characterImage");
+            Run("wait 1");
+            Assert.Equal((1f, shown.SystemName + "_card"), (big.alpha, Find("Detail/bigImagePanel/bigImage").GetComponent<Image>().sprite.name));
+            Run("tap Detail/bigImagePanel/bigImage");
+            Run("wait 1");
+            Assert.Equal((0f, false), (big.alpha, big.blocksRaycasts));
+        }
+
+        /// <summary>A draw of type 1 is paid in evi, as its confirm window says; crystals are left alone.</summary>
+        [Fact]
+        public void EviGacha_CostsEvi()
+        {
+            ToHome();
+            Run("tap Home/GachaButton");
+            Run("wait 2");
+            Run("tap " + Selecter + "Tab3");
+            Run("wait 1");
+            Run("tap " + Selecter + "Panel2/SingleButton");
+            Run("wait 1");
+            const string Confirm = "Home/gachaWindow/confirmwin/";
+            Assert.Equal(("エビ", "500", "100"), (Text(Confirm + "typeText"), Text(Confirm + "ownedText"), Text(Confirm + "priceText")));
+            Run("tap " + Confirm + "okButton");
+            Run("wait 3");
+            Assert.Equal("Gacha3", Scene);
+            Assert.Equal((400, 60), (server.Player(Uid).Evi, server.Player(Uid).Crystal));
+        }
+
+        /// <summary>The draw's files that the cache has lost (here deleted) are fetched from the file server, shown and kept again.</summary>
+        [Fact]
+        public void Draw_FilesMissingFromTheCacheAreDownloaded()
+        {
+            OpenTenDrawConfirm();
+            string cache = multi.DLManager.CachePath;
+            foreach (string f in System.IO.Directory.GetFiles(cache, "*_cutin")) System.IO.File.Delete(f);
+            Run("tap Home/gachaWindow/confirmwin/okButton");
+            Run("wait 45");
+            string card = Gacha2PartyManager.GetCardFromId(Gacha2Manager.result[0].ID).SystemName;
+            Assert.Equal(card + "_cutin", Gacha2LoadManager.CardCutin[card + "_cutin"].name);
+            Assert.True(System.IO.File.Exists(cache + card + "_cutin"));
         }
 
         /// <summary>The gacha tutorial: a player at its step (istutorial 0, as the tutorial puzzle's clear leaves it) on a device that has the
@@ -171,6 +240,44 @@ namespace Game.Tests
             Run("wait 1");
             Assert.True(Find("PartySelect/Member/affilicationWarningWin/curtain").activeSelf);
             Assert.Equal(0, Find("PartySelect").GetComponent<TeamSelect.TeamListAPIManager>().CheckFavoriteCard(4));
+        }
+
+        /// <summary>Job 27: a drag across the team screen turns to the team on the left; a card held 0.5 s opens its detail, whose voice
+        /// button plays the card's skill voice.</summary>
+        [Fact]
+        public void Job27_TeamSelect_SwipeTeamsAndHoldACardForItsDetail()
+        {
+            ToHome();
+            Run("tap Home/PartyButton");
+            Run("wait 5");
+            Run("drag PartySelect/Team/Panel0 675,400");
+            Run("wait 2");
+            Assert.Equal(new Vector2(0, -170), Find("PartySelect/Team/Panel2").GetComponent<RectTransform>().anchoredPosition);
+            string held = Find("PartySelect/Team/Panel2").transform.GetChild(0).name;
+            Run("hold PartySelect/Team/Panel2/" + held + " 0.6");
+            Run("wait 2");
+            Assert.Equal(Catalog(held).Name, Text("PartySelect/Detail/charaName"));
+            Run("tap PartySelect/Detail/Voice");
+            Assert.Equal(held + "_skill", Find("PartySelect/Detail").GetComponent<AudioSource>().clip.name);
+        }
+
+        static Server.CardDef Catalog(string systemName) { return Server.Catalog.CardBySystemName(systemName); }
+
+        /// <summary>Job 27: the second background thumbnail (the second object of its name) is picked and sent as the home background.</summary>
+        [Fact]
+        public void Job27_TeamSelect_ChangeTheBackground()
+        {
+            ToHome();
+            Run("tap Home/PartyButton");
+            Run("wait 5");
+            Run("tap PartySelect/Team/BgBtn");
+            Run("wait 3");
+            Run("tap PartySelect/Background/parent/image_parent(Clone)/bg_image(Clone)#2");
+            Run("wait 2");
+            Assert.Contains("「海辺」へ", Text("PartySelect/Background/window/text"));
+            Run("tap PartySelect/Background/window/OK");
+            Run("wait 3");
+            Assert.Equal((2, 2), (server.Player(Uid).BackgroundId, PlayerPrefs.GetInt("bgId")));
         }
 
         [Fact]

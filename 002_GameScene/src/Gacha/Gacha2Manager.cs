@@ -141,7 +141,7 @@ namespace Gacha
         }
 
         /// <summary>
-        /// 演出と結果画面で使う画像・ボイスをキャッシュのバンドルから読み込む
+        /// 演出と結果画面で使う画像・ボイスのバンドルを読み込む
         /// </summary>
         private IEnumerator LoadAll()
         {
@@ -168,13 +168,21 @@ namespace Gacha
             {
                 yield break;
             }
-            using (WWW www = new WWW("file://" + SceneDataManager.Instance.GameData.CachePath + file))
+            // キャッシュになければファイルサーバーから読み、キャッシュに残す（DLManager.WWWSpriteDLと同じ）
+            bool cached = DLManager.CacheFileCheck(file);
+            string url = cached ? "file://" + SceneDataManager.Instance.GameData.CachePath + file
+                : DLManager.Instance.UrlBuilder(DLManager.FileServerPath + DLManager.FileTablePath(file));
+            using (WWW www = new WWW(url))
             {
                 yield return www;
-                AssetBundle bundle = www.assetBundle;
+                AssetBundle bundle = string.IsNullOrEmpty(www.error) ? www.assetBundle : null;
                 if (bundle != null)
                 {
                     table[file] = bundle.LoadAsset<T>(file + extension);
+                    if (!cached)
+                    {
+                        DLManager.CacheSave(file, www.bytes);
+                    }
                     bundle.Unload(false);
                 }
                 else

@@ -79,7 +79,7 @@ namespace TeamSelect
 			this.affilicationImg.Init(this.card.affiliation);
 			this.levelDatail.Init(this.card);
 			string eventSkillIconName = this.team.GetEventSkillIconName(this.card.id);
-			if (eventSkillIconName == string.Empty)
+			if (string.IsNullOrEmpty(eventSkillIconName))
 			{
 				this.uiObject[0].Permeation(true);
 			}
