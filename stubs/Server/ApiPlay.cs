@@ -61,13 +61,16 @@ namespace Server
         #endregion
 
         #region puzzle
-        /// <summary>params {party[4 uuid], mapId, stageId, retry}: spends the stage's hearts.</summary>
+        /// <summary>params {party[4 uuid], mapId, stageId, retry}: spends the stage's hearts, except on a resume (retry 1).</summary>
         static JsonObject PuzzleStart(PlayerState p, JsonNode prm)
         {
             var stage = Catalog.Stage(I(prm, "stageId"));
             if (stage == null) return Err(BadValue);
-            if (p.Heart < stage.CostHeart) return Err(HeartShort);
-            p.SpendHeart(stage.CostHeart);
+            if (I(prm, "retry") != 1)
+            {
+                if (p.Heart < stage.CostHeart) return Err(HeartShort);
+                p.SpendHeart(stage.CostHeart);
+            }
             p.PlayingStage = stage.Id;
             var party = Ints(prm, "party").Select(u => p.Card(u)).Where(c => c != null).Select(c => (JsonNode)CardJson(c));
             return Ok(new JsonObject { ["player"] = PlayerJson(p), ["party"] = Arr(party), ["stageId"] = stage.Id });

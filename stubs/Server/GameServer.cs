@@ -34,6 +34,7 @@ namespace Server
 
         public void Start()
         {
+            LoadState();
             for (int attempt = 0; ; attempt++)
             {
                 // A free port from the system; another process may take it before the listener does, so try again.
@@ -91,7 +92,7 @@ namespace Server
                         form = ParseForm(ctx.Request.ContentType, ms.ToArray());
                     }
                     JsonObject reply;
-                    lock (gate) reply = CallApi(last, form);
+                    lock (gate) { reply = CallApi(last, form); SaveState(); }
                     body = Encoding.UTF8.GetBytes(reply.ToJsonString(JsonOut));
                     type = "application/json; charset=utf-8";
                 }

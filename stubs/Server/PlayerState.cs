@@ -1,6 +1,7 @@
-// Stand-in server state: one player per uid, kept in memory for the run.
+// Stand-in server state: one player per uid (kept between runs by State.cs).
 using System;
 using System.Collections.Generic;
+using System.Text.Json.Serialization;
 
 namespace Server
 {
@@ -8,7 +9,7 @@ namespace Server
     {
         public int Uuid, CardId, Level = 1, Exp, OverlapCount, Favorite;
         public DateTime Created;
-        public CardDef Def { get { return Catalog.Card(CardId); } }
+        [JsonIgnore] public CardDef Def { get { return Catalog.Card(CardId); } }
     }
 
     public class Present
@@ -44,7 +45,10 @@ namespace Server
         public Dictionary<int, int> Intimacy = new Dictionary<int, int>();
         public Dictionary<string, int> Transactions = new Dictionary<string, int>();
         public int PlayingStage, NextUuid = 1, NextPresent = 1, NextTransaction = 1;
-        public Random Rng;
+        [JsonIgnore] public Random Rng;
+
+        /// <summary>A player read back from the server's file.</summary>
+        public PlayerState() { }
 
         public PlayerState(string uid, int seed)
         {
