@@ -20,11 +20,13 @@ namespace Player
                 if (args[i] == "--script" && i + 1 < args.Length) script = args[++i];
                 else if (args[i] == "--scene" && i + 1 < args.Length) first = args[++i];
             }
-            var server = new Server.GameServer();
+            // The server keeps its players in a folder (GAME_SERVER_DIR, default <data folder>/server), so a later run knows them.
+            string serverDir = Environment.GetEnvironmentVariable("GAME_SERVER_DIR");
+            var server = new Server.GameServer { StateFolder = Path.GetFullPath(string.IsNullOrEmpty(serverDir) ? Path.Combine(Settings.DataFolder, "server") : serverDir) };
             server.Start();
             try
             {
-                Boot(server.BaseUrl, first);
+                Boot(server.BaseUrl, first, first != "Splash");
                 TextReader input = script != null ? new StreamReader(script) : Console.In;
                 string line;
                 while (!EngineLoop.QuitRequested && (line = input.ReadLine()) != null)
@@ -37,16 +39,35 @@ namespace Player
             return 0;
         }
 
-        /// <summary>Points the engine at the server, reads the scene table and loads the first scene.</summary>
-        public static void Boot(string serverUrl, string firstScene)
+        /// <summary>Points the engine at the server, reads the scene table and loads the first scene; a direct start
+        /// (another scene than Splash, from the command line) first gets what the Title leaves to the scenes after it.</summary>
+        public static void Boot(string serverUrl, string firstScene, bool direct = false)
         {
             Settings.ServerUrl = serverUrl;
             Console.WriteLine("[player] server " + serverUrl + ", data " + Settings.DataFolder);
             foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "scenes"), "*.txt").OrderBy(f => f)) SceneTable.Load(file);
             SceneManager.BuildScenes = SceneTable.Scenes.ToList();
             SceneTable.BuildResident();
+            if (direct) TitleSetUp();
             SceneManager.Load(firstScene);
             EngineLoop.Frame();
+        }
+
+        /// <summary>What the Title's login leaves (TitleManager.prepareDownLoad): the manifest, the file tables and the downloaded
+        /// files, and the kept-files lists.</summary>
+        static void TitleSetUp()
+        {
+            var dl = multi.DLManager.Instance;
+            bool done = false;
+            dl.StartCoroutine(Steps(() => done = true, dl.LoadManifest(), dl.StartDLProcess(), dl.StartDownLoad()));
+            for (int i = 0; i < 3600 && !done; i++) EngineLoop.Frame();
+            multi.FileMoveWatcher.SetStockProcess();
+        }
+
+        static System.Collections.IEnumerator Steps(Action done, params System.Collections.IEnumerator[] steps)
+        {
+            foreach (var step in steps) yield return step;
+            done();
         }
 
         /// <summary>Runs one typed command; false ends the player.</summary>
