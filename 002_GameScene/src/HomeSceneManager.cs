@@ -25,6 +25,9 @@ public class HomeSceneManager : MonoBehaviour
 	public GachaSelectWindow gachaWindow;
 	public HomeBirthWidnow birthWin;
 
+	[Header("チュートリアル")]
+	public GameObject partyTutorial;	// パーティ編集への誘導(ガチャのチュートリアルの後)
+
 	[Header("表示")]
 	public Text NickName;
 	public Text Crystal;
@@ -76,6 +79,8 @@ public class HomeSceneManager : MonoBehaviour
 		eventInfo.InitEventInfo(data["events"]);
 		infowin.Init(data["notice"]);
 		gachaWindow.GachaSelectWindowInit(data);
+		StartCoroutine(NetworkManager.Post(partyLoadFinish, MapUtil.PartyListAPIForm, MapUtil.PARTY_API, 0));
+		tutorialHandOn();
 
 		presentWin.uid = playerData.Uid;
 		presentWin.SetNoticeNum_Begin();
@@ -89,6 +94,42 @@ public class HomeSceneManager : MonoBehaviour
 		}
 
 		isFinish = true;
+	}
+
+	/// <summary>
+	/// パーティーとカードの情報(中断したパズルの再開で使う)
+	/// </summary>
+	void partyLoadFinish(JSONNode data)
+	{
+		if (!SceneDataManager.Instance.checkError.APIErrorCheck(data, SceneState.Home, string.Empty, MapUtil.PARTY_API))
+		{
+			return;
+		}
+		SceneDataManager.Instance.PartyData.Init(data["party"]);
+		SceneDataManager.Instance.CardData.Init(data["cardList"]);
+	}
+
+	/// <summary>
+	/// チュートリアルの続き:ガチャ(istutorial 3になる)、パーティ編集(4になる)、そのあと完了(5)
+	/// </summary>
+	void tutorialHandOn()
+	{
+		if (playerData.isTutorial < 3)
+		{
+			// ガチャウィンドウを開くと消える誘導
+			foreach (GameObject obj in gachaWindow.HomeTutorialObjects)
+			{
+				obj.SetActive(true);
+			}
+		}
+		else if (playerData.isTutorial == 3)
+		{
+			partyTutorial.SetActive(true);
+		}
+		else if (playerData.isTutorial == 4)
+		{
+			SceneDataManager.Instance.TutorialFinish();
+		}
 	}
 
 	/// <summary>

@@ -110,10 +110,14 @@ namespace Server
         public static readonly StageDef Guerrilla = new StageDef { Id = 901, MapId = 1, No = 1, Moves = 10, TargetScore = 2000, TargetId = 0, Weather = 7 };
         public const int GuerrillaAfter = 102;
 
+        /// <summary>The tutorial stage (tutorial step 7), on no map: no heart; the first swap, (2,1) down to (2,0), lines up its three targets.</summary>
+        public static readonly StageDef Tutorial = new StageDef { Id = 0, MapId = 1, No = 0, CostHeart = 0, Moves = 10, TargetId = 1, TargetCount = 3, PieceLimit = 4,
+            Cells = new[] { new[] { 0, 1, -1, -2 }, new[] { 9, 1, -1, -2 }, new[] { 19, 1, -1, -2 } }, Stars = new[] { 100, 300, 600 } };
+
         public static StageDef Stage(int id)
         {
             foreach (var m in Maps) foreach (var s in m.Stages) if (s.Id == id) return s;
-            return id == Guerrilla.Id ? Guerrilla : null;
+            return id == Guerrilla.Id ? Guerrilla : id == Tutorial.Id ? Tutorial : null;
         }
 
         public static CardDef Card(int id) { foreach (var c in Cards) if (c.Id == id) return c; return null; }
@@ -179,6 +183,10 @@ namespace Server
             new[] { "dia1_3a", "dialogue_script" }, new[] { "dia1_3b", "dialogue_script" }, new[] { "check1_1", "dialogue_script" }, new[] { "check1_2", "dialogue_script" },
             // The gacha tutorial (Gacha2Tutorial): its dialogue and the two sprites of its overlay.
             new[] { "tutorial3", "dialogue_script" }, new[] { "seki_fukidashi_tutorial", "tutorial" }, new[] { "tap_to_next_tutorial", "tutorial" },
+            // The tutorial puzzle (PuzzleTutorial, the stage's dialogues) and the team-select tutorial (Tutorial_PartySelect).
+            new[] { "tutorial1", "dialogue_script" }, new[] { "tutorial2", "dialogue_script" }, new[] { "npuzzle01_tutorial", "tutorial" },
+            new[] { "result01_tutorial", "tutorial" }, new[] { "aoyama_fukidashi_tutorial", "tutorial" },
+            new[] { "tutorial6", "dialogue_script" }, new[] { "imaoji_fukidashi_tutorial", "tutorial" }, new[] { "finger_tutorial", "tutorial" },
         };
     }
 }

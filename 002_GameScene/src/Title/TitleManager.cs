@@ -51,6 +51,15 @@ namespace Title
         public void LoginProcess()
         {
             TapToStartButton.interactable = false;
+            StartCoroutine(login());
+        }
+
+        /// <summary>
+        /// マニフェスト(APIのアドレス)を読んでからログインする(DLSplash.callSceneと同じ順)
+        /// </summary>
+        private IEnumerator login()
+        {
+            yield return StartCoroutine(DLManager.Instance.LoadManifest());
 
             // The uid key is read from PlayerPrefs: a transfer deletes it, so the login then goes
             // by the new DID.
@@ -89,6 +98,7 @@ namespace Title
                 return;
             }
             SceneDataManager.Instance.PartyData.Init(data["party"]);
+            SceneDataManager.Instance.CardData.Init(data["cardList"]);
             if (isFirstLogin)
             {
                 return;
@@ -97,11 +107,10 @@ namespace Title
         }
 
         /// <summary>
-        /// 通常ログイン:ファイル表と保管リストを用意してからダウンロードへ(チュートリアル中はその続きから)
+        /// 通常ログイン(マニフェストはログイン前に読んである):ファイル表と保管リストを用意してからダウンロードへ(チュートリアル中はその続きから)
         /// </summary>
         private IEnumerator prepareDownLoad()
         {
-            yield return StartCoroutine(DLManager.Instance.LoadManifest());
             yield return StartCoroutine(DLManager.Instance.StartDLProcess());
             StockDataTable stockFileList = new StockDataTable();
             yield return StartCoroutine(stockFileList.Load(this));
