@@ -12,7 +12,7 @@ namespace Game.Tests
     /// <summary>Jobs 1-8 (start-up, account, home, shop), run as the Player runs them against the stand-in server.</summary>
     public class StartupTests : EngineTest, IDisposable
     {
-        readonly Server.GameServer server = new Server.GameServer();
+        Server.GameServer server = new Server.GameServer();
 
         public StartupTests()
         {
@@ -63,6 +63,20 @@ namespace Game.Tests
             EngineLoop.Reset();
             PlayerPrefs.Reload();
             Title.TitleManager.NotUsuallogin = false;
+        }
+
+        /// <summary>The server keeps its players in a folder; a later run of it reads them back.</summary>
+        string KeepServerState()
+        {
+            server.StateFolder = Path.Combine(Settings.DataFolder, "server");
+            return server.StateFolder;
+        }
+
+        void RestartServer(string folder)
+        {
+            server.Stop();
+            server = new Server.GameServer { StateFolder = folder };
+            server.Start();
         }
 
         // Job 1: Splash picks the next scene from the saved state.
@@ -139,6 +153,54 @@ namespace Game.Tests
             Assert.Equal("Puzzle", Scene);
         }
 
+        // Issue 14, run 1: a new player plays the tutorial puzzle (stage 0), then from Home the gacha and team-select tutorials, to istutorial 5.
+        [Fact]
+        public void NewPlayerPlaysTheTutorialThroughToFive()
+        {
+            NewInstallToTitle();
+            FirstLogin("taro");
+            Run("wait 5");
+            Run("tap 640,360");
+            Run("wait 5");
+            Run("tap Movie/Start");
+            Run("wait 10");
+            Run("tap 640,360");
+            Run("wait 10");
+            Assert.Equal("Puzzle", Scene);
+            for (int i = 0; i < 4; i++) { Run("tap 640,360"); Run("wait 3"); }
+            Assert.Equal(GameScene.Manager.GameState.Playing, GameScene.Manager.GameManager.curState);
+            PuzzleTests.Drag((2, 1, 2, 0));
+            // The clear: leftover moves, the result and its tutorial bubbles (a tap each), then OK.
+            var result = Find("Manager/ClearWindow").GetComponent<GameClearProcess>();
+            for (int i = 0; i < 30 && !result.OKButton.enabled; i++) { Run("tap 640,360"); Run("wait 3"); }
+            Run("tap Manager/ClearWindow/ResultPanel/OKButton");
+            for (int i = 0; i < 3; i++) { Run("tap 640,360"); Run("wait 3"); }
+            Run("wait 5");
+            Assert.Equal("Home", Scene);
+            Assert.Equal(1, server.Player(PlayerPrefs.GetString("uid")).Progress(0).Clear);
+            Assert.True(Active("Home/HomeTutorialObject0"));
+
+            Run("tap Home/GachaButton");
+            Run("wait 2");
+            Run("tap Home/gachaWindow/selecter/Panel0/SingleButton");
+            Run("wait 1");
+            Run("tap Home/gachaWindow/confirmwin/okButton");
+            Run("wait 45");
+            Run("tap 375,667");
+            Run("wait 3");
+            Run("tap 375,667");
+            Run("wait 8");
+            Assert.Equal(("Home", 3), (Scene, PlayerPrefs.GetInt("istutorial")));
+            Assert.True(Active("Home/PartyTutorial"));
+
+            Run("tap Home/PartyButton");
+            Run("wait 8");
+            for (int i = 0; i < 8 && Scene == "PartySelect"; i++) { Run("tap 640,360"); Run("wait 3"); }
+            Run("wait 5");
+            Assert.Equal(("Home", 5), (Scene, PlayerPrefs.GetInt("istutorial")));
+            Assert.Contains(com.adjust.sdk.Adjust.Tracked, e => e == AdjustManager.tutorial);
+        }
+
         void FirstLogin(string nick)
         {
             Run("tap Title/TapToStartButton");
@@ -148,6 +210,9 @@ namespace Game.Tests
             Run("type Title/FirstLogin/NameSetWin/NickName " + nick);
             Run("tap Title/FirstLogin/NameSetWin/OK");
             Run("wait 1");
+            // Untouched, the fields show 「月」「日」, and OK waits for a choice.
+            Run("tap Title/FirstLogin/BirthSetWin/OK");
+            Assert.Equal(("月", "日", ""), (Text("Title/FirstLogin/BirthSetWin/Month/Text"), Text("Title/FirstLogin/BirthSetWin/Day/Text"), Text("Title/FirstLogin/ConfirmWin/ConfirmBirth")));
             Run("type Title/FirstLogin/BirthSetWin/Month 4");
             Run("type Title/FirstLogin/BirthSetWin/Day 12");
             Run("tap Title/FirstLogin/BirthSetWin/OK");
@@ -187,10 +252,32 @@ namespace Game.Tests
             Assert.Equal("100001", PlayerPrefs.GetString("uid"));
         }
 
+        // Issue 14, run 2: the server keeps its players in its folder, so on the next run (the server's and the app's) the saved uid
+        // logs in, after the manifest as DLSplash loads it, and Home shows that player.
+        [Fact]
+        public void ReturningPlayerIsTheSamePlayerOnTheNextRun()
+        {
+            string folder = KeepServerState();
+            NewInstallToTitle();
+            FirstLogin("taro");
+            string uid = PlayerPrefs.GetString("uid");
+
+            Restart();
+            RestartServer(folder);
+            var requests = new System.Collections.Generic.List<string>();
+            server.Requested += r => { lock (requests) requests.Add(r); };
+            SavedPlayerToHome(uid);
+            Assert.Equal("Home", Scene);
+            Assert.Equal("taro", Text("Home/NickName"));
+            lock (requests) Assert.StartsWith("POST test.game-api.example/", requests.Find(r => r.EndsWith("loginAPI")));
+        }
+
         // Job 5: set an ID and password from Home, then take the account over on a new device.
+        // (Issue 14, run 3: a new data folder on the server's folder, one wrong password refused.)
         [Fact]
         public void Job5_TransferSetFromHomeThenTakenOverOnANewDevice()
         {
+            string folder = KeepServerState();
             SavedPlayerToHome("100001");
             Run("tap Home/OptionButton");
             Run("tap Home/Option/OptionWin/BackUpButton");
@@ -201,11 +288,20 @@ namespace Game.Tests
             Assert.Equal(("abcdef", "secret1"), (server.Player("100001").TransferId, server.Player("100001").TransferPassword));
             Assert.True(Active("Home/Option/BackUpResult/SccessWin"));
 
-            // A new device: fresh data folder.
+            // A new device: fresh data folder, the same server folder.
             Restart();
+            RestartServer(folder);
             Settings.DataFolder = Settings.DataFolder + "-device2";
             PlayerPrefs.Reload();
             NewInstallToTitle();
+            Run("tap Title/TransferButton");
+            Run("type Title/TransferWin/ID abcdef");
+            Run("type Title/TransferWin/Pswd secret2");
+            Run("tap Title/TransferWin/OK");
+            Run("wait 3");
+            Assert.True(Active("SceneDataManager/ErrorWindow"));
+            Assert.Equal(("Title", ""), (Scene, PlayerPrefs.GetString("uid")));
+            Run("tap SceneDataManager/ErrorWindow/button");
             Run("tap Title/TransferButton");
             Run("type Title/TransferWin/ID abcdef");
             Run("type Title/TransferWin/Pswd secret1");
@@ -296,12 +392,7 @@ namespace Game.Tests
             SavedPlayerToHome("100001");
             Assert.False(Active("Home/restartWin/normalWin"));
 
-            // What the puzzle leaves behind when it is interrupted: test.csda with its checksum.
-            var pieces = new TorretroSaveDataSchema._piece[81];
-            for (int i = 0; i < 81; i++) pieces[i] = new TorretroSaveDataSchema._piece(1, 1, 0, default(GameScene.Manager.PieceManager.PieceState), new int[5], 0);
-            var save = new TorretroSaveDataSchema._torretroSaveData(101, 1, 12, 900, 3, 0, new TorretroSaveDataSchema._target[3], new int[4], pieces, new Vector3[2], new int[81]);
-            typeof(TorretroSaveDataSchema).GetMethod("saveStageData", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { save });
-
+            SaveInterruptedPuzzle();
             Restart();
             SavedPlayerToHome("100001");
             Assert.True(Active("Home/restartWin/normalWin"));
@@ -309,6 +400,29 @@ namespace Game.Tests
 
             Run("tap Home/restartWin/normalWin/No");
             Assert.False(File.Exists(Path.Combine(Application.temporaryCachePath, "test.csda")));
+        }
+
+        /// <summary>What the puzzle leaves behind when it is interrupted (stage 101 of map 1): test.csda with its checksum.</summary>
+        static void SaveInterruptedPuzzle()
+        {
+            var pieces = new TorretroSaveDataSchema._piece[81];
+            for (int i = 0; i < 81; i++) pieces[i] = new TorretroSaveDataSchema._piece(1, 1, 0, default(GameScene.Manager.PieceManager.PieceState), new int[5], 0);
+            var save = new TorretroSaveDataSchema._torretroSaveData(101, 1, 12, 900, 3, 0, new TorretroSaveDataSchema._target[3], new int[4], pieces, new Vector3[2], new int[81]);
+            typeof(TorretroSaveDataSchema).GetMethod("saveStageData", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { save });
+        }
+
+        // Issue 14: Yes on the resume window starts the saved stage (its party's cards from the login's party list) and spends no heart.
+        [Fact]
+        public void Job7_ResumingAnInterruptedPuzzleSpendsNoHeart()
+        {
+            SavedPlayerToHome("100001");
+            SaveInterruptedPuzzle();
+            Restart();
+            SavedPlayerToHome("100001");
+            Run("tap Home/restartWin/normalWin/Yes");
+            Assert.True(PuzzleTests.Until(() => GameScene.Manager.GameManager.GameStartFlag, 30), "the resumed stage never started");
+            Assert.Equal(101, SceneDataManager.Instance.StageData.stageID);
+            Assert.Equal((10, 10), (server.Player("100001").Heart, SceneDataManager.Instance.PlayerData.CurHeart));
         }
 
         // Job 8: a crystal exchange spends crystals for hearts.
@@ -325,6 +439,35 @@ namespace Game.Tests
             Run("wait 2");
             Assert.Equal((55, 11), (p.Crystal, p.Heart));
             Assert.Equal("55", Text("Home/Crystal"));
+        }
+
+        // Issue 14: a direct start (--scene puzzle_debug) first gets what the Title leaves (file tables, kept-files lists), so the stage
+        // plays with no exception.
+        [Fact]
+        public void DirectStartOfTheDebugPuzzleLogsNoException()
+        {
+            var kinds = new System.Collections.Generic.List<LogType>();
+            var sink = Debug.Sink;
+            Debug.Sink = (type, text) => { lock (kinds) kinds.Add(type); sink(type, text); };
+            try
+            {
+                Boot(server.BaseUrl, "puzzle_debug", true);
+                Assert.True(PuzzleTests.Until(() => GameScene.Manager.GameManager.curState == GameScene.Manager.GameState.Playing, 60));
+                PuzzleTests.Drag(PuzzleTests.Swap(true));
+            }
+            finally { Debug.Sink = sink; }
+            lock (kinds) Assert.DoesNotContain(LogType.Exception, kinds);
+        }
+
+        // A prologue past the tutorial (a direct start: play reaches it only as a new player) plays its dialogues from the DialogueSet prefab, then Home.
+        [Fact]
+        public void PrologueOfAPlayerPastTheTutorialPlaysItsDialoguesThenHome()
+        {
+            PlayerPrefs.SetString("uid", "100001");
+            PlayerPrefs.SetInt("istutorial", 5);
+            Boot(server.BaseUrl, "Prologue", true);
+            for (int i = 0; i < 20 && Scene == "Prologue"; i++) { Run("tap 640,360"); Run("wait 3"); }
+            Assert.Equal("Home", Scene);
         }
 
         // Rules the jobs rest on.
