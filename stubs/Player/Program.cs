@@ -61,6 +61,7 @@ namespace Player
                     case "quit": return false;
                     case "scene": Console.Write(Describe()); break;
                     case "frames": EngineLoop.RunFrames(int.Parse(words[1])); break;
+                    case "key": Input.PressKey(Enum.Parse<KeyCode>(words[1], true)); EngineLoop.RunFrames(2); break;
                     case "wait": EngineLoop.RunSeconds(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); break;
                     case "tap":
                         {
@@ -124,20 +125,27 @@ namespace Player
             return text.ToString();
         }
 
-        /// <summary>The puzzle board, top row first: each cell's catalogue id, with the power it holds (h/v arrow, b bomb, r rainbow); . is empty.</summary>
+        /// <summary>The puzzle board, top row first: each cell's catalogue id, with the power it holds (h/v arrow, b bomb, r rainbow),
+        /// then the piece's state where it is no plain or power piece (":sle", ":dynaPiece", a gimmick's ":cloud"...) and the cell's
+        /// fixed gimmick ("|160" for its catalogue id); . is empty.</summary>
         public static string Board()
         {
+            var cells = new string[81];
+            for (int i = 0; i < 81; i++)
+            {
+                GameScene.Object.Piece p = GameScene.Manager.PieceManager.PieceMap[i];
+                string power = p == null ? "" : p.powerType switch { GameScene.Manager.PieceManager.PowerType.arrowHorizontal => "h",
+                    GameScene.Manager.PieceManager.PowerType.arrowVertical => "v", GameScene.Manager.PieceManager.PowerType.initiatingBomb => "b",
+                    GameScene.Manager.PieceManager.PowerType.rainbow => "r", _ => "" };
+                string state = p == null || p.state == GameScene.Manager.PieceManager.PieceState.normal || power != "" ? "" : ":" + p.state;
+                GameScene.Object.FixGimmick fix = GameScene.Manager.GimmickManager.fixGimmicks?[i];
+                cells[i] = (p == null ? "." : p.id + power + state) + (fix != null && fix.Id > 0 ? "|" + fix.Id : "");
+            }
+            int width = cells.Max(c => c.Length) + 1;
             var text = new StringBuilder("board\n");
             for (int y = 8; y >= 0; y--)
             {
-                for (int x = 0; x < 9; x++)
-                {
-                    GameScene.Object.Piece p = GameScene.Manager.PieceManager.PieceMap[x * 9 + y];
-                    string power = p == null ? "" : p.powerType switch { GameScene.Manager.PieceManager.PowerType.arrowHorizontal => "h",
-                        GameScene.Manager.PieceManager.PowerType.arrowVertical => "v", GameScene.Manager.PieceManager.PowerType.initiatingBomb => "b",
-                        GameScene.Manager.PieceManager.PowerType.rainbow => "r", _ => "" };
-                    text.Append((p == null ? "." : p.id + power).PadLeft(4));
-                }
+                for (int x = 0; x < 9; x++) text.Append(cells[x * 9 + y].PadLeft(Math.Max(4, width)));
                 text.Append('\n');
             }
             return text.ToString();
