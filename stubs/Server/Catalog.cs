@@ -42,7 +42,7 @@ namespace Server
     public class StoryDef { public int Id, ScenarioId, No, Cost; public string StartFile; }
     public class ScenarioDef { public int Id, CharacterId, Kind; public string Title, FileName; }
 
-    public static class Catalog
+    public static partial class Catalog
     {
         public static readonly CharacterDef[] Characters =
         {
@@ -96,7 +96,7 @@ namespace Server
             m2.Stages.Add(new StageDef { Id = 202, No = 2, Moves = 15, TargetScore = 2500, TargetId = 0, Weather = 6 });
             // Stage 203: super pieces (id 200, scripted by SPInfo.json) in the corners, an ice floor in the centre.
             m2.Stages.Add(new StageDef { Id = 203, No = 3, Moves = 0, Time = 30, TargetId = 5, TargetCount = 10, DropCard = "hero3_n1",
-                Cells = new[] { new[] { 0, -1, 200, -2 }, new[] { 8, -1, 200, -2 }, new[] { 72, -1, 200, -2 }, new[] { 80, -1, 200, -2 }, new[] { 40, 0, -1, 150 } } });
+                Cells = new[] { new[] { 0, -1, 200, -2 }, new[] { 8, -1, 200, -2 }, new[] { 72, -1, 200, -2 }, new[] { 80, -1, 200, -2 }, new[] { 40, 0, -1, 150 } }, GimmickIds = "200,150" });
             foreach (var m in new[] { m1, m2 }) foreach (var s in m.Stages) s.MapId = m.Id;
             return new[] { m1, m2 };
         }
@@ -113,7 +113,7 @@ namespace Server
         public static StageDef Stage(int id)
         {
             foreach (var m in Maps) foreach (var s in m.Stages) if (s.Id == id) return s;
-            return id == Guerrilla.Id ? Guerrilla : null;
+            return id == Guerrilla.Id ? Guerrilla : DebugStages.Find(s => s.Id == id);
         }
 
         public static CardDef Card(int id) { foreach (var c in Cards) if (c.Id == id) return c; return null; }

@@ -51,7 +51,11 @@ namespace Server
                 type = "application/octet-stream";
                 string file = Regex.Replace(Path.GetFileNameWithoutExtension(name), "_[0-9]+$", "");
                 if (!path.Contains("/")) return null;   // the platform folder itself (a name missing from the file table)
-                if (file == "tutorial_list") return Text("60,gimmick_tutorial_cloud,\n200,gimmick_tutorial_super,");
+                // Each gimmick id a stage lists, with its slides ("id,slide,", no blank line: StageWindow parses every line).
+                if (file == "tutorial_list")
+                    return Text(string.Join("\n", Catalog.Maps.SelectMany(m => m.Stages).Append(Catalog.Guerrilla).Concat(Catalog.DebugStages)
+                        .SelectMany(st => st.GimmickIds.Split(',')).Where(g => g.Length > 0).Distinct()
+                        .Select(g => g + "," + Catalog.Slide(int.Parse(g)) + ",")));
                 if (path.StartsWith("Android/dialogue_script/")) return Text(Dialogue(file));
                 // A model's atlas layout, and its motions in the text motion format (the Cubism 2 stand-in reads "$fps" and tracks).
                 if (path.StartsWith("Android/Live2d/") && file.EndsWith("_layout"))
@@ -120,6 +124,9 @@ namespace Server
                     // The novel's start images (UtageStarterCtrl): each episode's background and the main episodes' titles.
                     foreach (var s in Catalog.Stories.Select(s => s.StartFile).Concat(new[] { 1, 2, 3 }.Select(no => "cover_title_story0" + no)))
                         sb.Append(s + ",story/" + s + "_1,1,story,0\n");
+                    // The gimmick tutorial slides of the maps' stages (TutorialManager reads them from the cache).
+                    foreach (var slide in Catalog.Maps.SelectMany(m => m.Stages).SelectMany(Catalog.Slides).Distinct())
+                        sb.Append(slide + ",puzzle_tutorial/" + slide + "_1,1,puzzle_tutorial,0\n");
                     break;
                 case "scenarioList":
                     // Keyed by scenario id (ScenarioButton reads NovelData.scenarioPath[scenario id] as the scenario title).
@@ -213,6 +220,7 @@ namespace Server
             int tenkis = vector(s.Weather >= 0 ? new[] { table(new[] { 0, 20 }), table(new[] { s.Weather, 30 }) } : new int[0], true);
             int stars = vector(s.Stars, false);
             int exps = vector(new[] { 100, 120, 150 }, false);
+            int slides = vector(Catalog.Slides(s).Select(n => b.CreateString(n).Value).ToArray(), true);
             b.StartTable(13);
             b.AddInt(0, s.Moves, 0);
             b.AddInt(1, s.Time, 0);
@@ -226,6 +234,7 @@ namespace Server
             b.AddInt(9, 5, 0);
             b.AddInt(10, s.PieceLimit, 0);
             b.AddInt(11, -2, 0);
+            b.AddOffset(12, slides, 0);
             b.Finish(b.EndTable());
             return b.SizedByteArray();
         }
