@@ -230,6 +230,19 @@ namespace Game.Tests
             Assert.True(Logged("tenki :sun"), "the weather never fired");
         }
 
+        /// <summary>Job 15: stage 202 (map 2) has rain: at the end of a turn it fires and turns plain pieces into water or puddles
+        /// (catalogue 81 and 103).</summary>
+        [Fact]
+        public void AWeatherStageChangesPiecesAtATurnsEnd()
+        {
+            Play(202);
+            bool Rain() => Logged("tenki :rain");
+            for (int i = 0; i < 15 && !Rain(); i++) Drag(Swap(true));
+            Assert.True(Rain(), "the rain never fell");
+            Assert.Contains(PieceManager.PieceMap, p => p && (p.theOne is Water || p.theOne is MuddyWater));
+            Assert.False(Logged("Puzzle Id Fail"));
+        }
+
         /// <summary>Job 18: the pause menu stops play and resumes it; retry from it starts the stage again for its hearts (puzzleStartAPI).</summary>
         [Fact]
         public void ThePauseMenuResumesAndRetries()

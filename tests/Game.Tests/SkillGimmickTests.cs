@@ -48,6 +48,18 @@ namespace Game.Tests
             Program.Run("wait 1");
         }
 
+        /// <summary>A stage the Player starts as `--scene puzzle_debug` with GAME_PUZZLE_STAGE set, played up to the first move
+        /// (a tap for each of its gimmick tutorial's slides).</summary>
+        void Puzzle(int stage)
+        {
+            Environment.SetEnvironmentVariable("GAME_PUZZLE_STAGE", stage.ToString());
+            try { Program.Boot(server.BaseUrl, "puzzle_debug"); }
+            finally { Environment.SetEnvironmentVariable("GAME_PUZZLE_STAGE", null); }
+            Assert.True(Until(() => GridManager.mapCreate && GameManager.GameStartFlag || GameManager.curState == GameState.Tutorial, 60), "stage " + stage + " never started");
+            for (int tap = 0; tap < 20 && GameManager.curState == GameState.Tutorial; tap++) { Program.Run("wait 0.5"); Program.Run("tap 640,360"); }
+            Assert.True(Until(() => GameManager.GameStartFlag && GameManager.curState == GameState.Playing, 30), "stage " + stage + " never reached Playing");
+        }
+
         /// <summary>Exceptions logged since mark (runs or calls that threw).</summary>
         string[] Thrown(int mark) { lock (log) return log.Skip(mark).Where(l => l.StartsWith("Exception")).ToArray(); }
 
@@ -239,7 +251,8 @@ namespace Game.Tests
             return piece;
         }
 
-        /// <summary>Job 22: a scripted super piece (catalogue 200, SPInfo 200) hit beside it runs its damage script: hp down, hp check, sound.</summary>
+        /// <summary>Job 22: a scripted super piece (catalogue 200, SPInfo 200) hit beside it runs its damage script: hp down, hp check;
+        /// at hp 0 a sound and its death (the script's last step), which clears it from the board.</summary>
         [Fact]
         public void Job22_SuperPiece_RunsItsDamageScript()
         {
@@ -249,6 +262,10 @@ namespace Game.Tests
             int hp = piece.hp;
             GridManager.GridObjDamage(3, 4);
             Assert.Equal(hp - 1, piece.hp);
+            Assert.IsType<SuperPiece>(PieceManager.PieceMap[40].theOne);
+            GridManager.GridObjDamage(3, 4);
+            EngineLoop.RunSeconds(2);
+            Assert.False(PieceManager.PieceMap[40]?.theOne is SuperPiece, "the super piece outlived hp 0");
             Assert.Empty(Thrown(0).Where(l => l.Contains("SuperPiece") || l.Contains("ReadPieceAction")));
         }
 
@@ -346,6 +363,62 @@ namespace Game.Tests
             Assert.True(failed.Count == 0, string.Join("\n", failed));
         }
 
+        /// <summary>Exceptions and missing catalogue ids logged since mark, but for the direct start's own (no start-up download:
+        /// no kept-files lists for the skill icons, no Live2D model file).</summary>
+        string[] Faults(int mark)
+        {
+            lock (log) return log.Skip(mark).Where(l => (l.StartsWith("Exception") || l.Contains("Puzzle Id Fail")) && !l.Contains("FileMoveWatcher") && !l.Contains("modelJsonRead"))
+                .Select(l => string.Join(" ", l.Split('\n').Take(2))).Distinct().ToArray();
+        }
+
+        /// <summary>Jobs 22-23: the debug stages (GAME_PUZZLE_STAGE 701 on, 801-803), each started as the Player starts it and played for
+        /// some matching swaps: between them their boards hold every moving gimmick class, fixed cell kind and piece state, and none
+        /// throws or asks for a catalogue id that isn't there.</summary>
+        [Fact]
+        public void DebugStages_HoldEveryGimmickCellAndPieceState_AndPlayClean()
+        {
+            var seen = new HashSet<Type>();
+            var faults = new List<string>();
+            foreach (Server.StageDef stage in Server.Catalog.DebugStages)
+            {
+                FreshRun();
+                int mark = log.Count;
+                Puzzle(stage.Id);
+                foreach (Piece p in PieceManager.PieceMap) if (p && p.theOne != null) seen.Add(p.theOne.GetType());
+                foreach (FixGimmick f in GimmickManager.fixGimmicks) if (f && f.theOne != null) seen.Add(f.theOne.GetType());
+                if (stage.Id == 801) Assert.Contains("|164", Program.Board());
+                for (int i = 0; i < 5 && GameManager.curState == GameState.Playing; i++)
+                {
+                    try { PuzzleTests.Drag(PuzzleTests.Swap(true)); }
+                    catch (InvalidOperationException) { Program.Run("key W"); Program.Run("wait 3"); }   // no matching swap: the shuffle key
+                }
+                faults.AddRange(Faults(mark).Select(f => stage.Id + ": " + f));
+            }
+            string[] missing = Concrete<Gimmick>().Concat(Concrete<FixCore>()).Concat(Concrete<UsualPiece>()).Where(t => !seen.Contains(t)).Select(t => t.Name).ToArray();
+            Assert.True(missing.Length == 0, "on no board: " + string.Join(", ", missing));
+            Assert.True(faults.Count == 0, string.Join("\n", faults));
+        }
+
+        /// <summary>Job 15: every weather, as a skill or boss sets it (PieceManager.SetTenki), on stage 803's board of water, snow and
+        /// frozen pieces: each changes pieces into catalogue entries that exist, without an exception.</summary>
+        [Fact]
+        public void Weathers_EveryKind_ChangePiecesIntoCatalogueEntries()
+        {
+            Puzzle(803);
+            var quiet = new List<string>();
+            int mark = log.Count;
+            string[] kinds = (string[])typeof(PieceManager).GetField("tenkiList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(PieceManager.action);
+            for (int kind = 1; kind < kinds.Length; kind++)
+            {
+                string before = Program.Board();
+                Call(() => PieceManager.action.SetTenki(kind), log);
+                Until(() => GameManager.curState == GameState.Playing && PieceManager.PieceMap.All(p => p && p.situation == PieceManager.PieceSituation.Ready), 10);
+                if (Program.Board() == before) quiet.Add(kinds[kind]);
+            }
+            Assert.Empty(quiet);
+            Assert.Empty(Faults(mark));
+        }
+
         /// <summary>Job 24: a player short of the tutorial's last step gets the first puzzle's tutorial (PuzzleTutorial) before play: the
         /// how-to slide, then the guide's two lines, a tap each.</summary>
         [Fact]
@@ -366,25 +439,35 @@ namespace Game.Tests
             Assert.True(Until(() => GameManager.curState == GameState.Playing, 30), "the puzzle never started");
         }
 
-        /// <summary>Job 24: the gimmick tutorial from the pause menu's button (GameManager.StartGimTutorial): the stage's slides through
-        /// TutorialManager, one tap each.</summary>
+        /// <summary>Jobs 18 and 24: a stage with gimmicks names its tutorial slides (stage 106: the cloud's); they show before its
+        /// first move, a tap each, and again from the pause window's gimmick tutorial button; a stage with none greys that button.</summary>
         [Fact]
-        public void Job24_GimmickTutorial_SlidesOneTapEach()
+        public void Job24_GimmickTutorial_BeforePlayAndFromThePauseWindow()
         {
-            Puzzle();
-            StageManager.gimTutorial.Clear();
-            StageManager.gimTutorial.AddRange(new[] { "gimmick_cloud_tutorial", "gimmick_crack_tutorial" });
-            GameManager.action.StartGimTutorial();
-            EngineLoop.RunSeconds(0.5f);
+            Environment.SetEnvironmentVariable("GAME_PUZZLE_STAGE", "106");
+            try { Program.Boot(server.BaseUrl, "puzzle_debug"); }
+            finally { Environment.SetEnvironmentVariable("GAME_PUZZLE_STAGE", null); }
             GameObject slides = Program.Find("Manager/tutorialCtrl/SlideRoot");
+            Assert.True(Until(() => slides.activeSelf, 60), "no slides before play");
+            Assert.Equal(new[] { "gimmick_tutorial_cloud" }, StageManager.gimTutorial);
+            Program.Run("wait 0.5");
+            Program.Run("tap 640,360");
+            Assert.False(slides.activeSelf);
+            Assert.True(Until(() => GameManager.curState == GameState.Playing, 30));
+
+            Program.Run("tap Manager/PauseButton");
+            Program.Run("tap Manager/Pause/pauseWinAnim/GimmickTutorial");
+            Program.Run("wait 0.5");
             Assert.True(slides.activeSelf);
             Assert.Equal(GameState.Tutorial, GameManager.curState);
-            Program.Run("tap 100,100");
-            EngineLoop.RunSeconds(0.5f);
-            Assert.True(slides.activeSelf);
-            Program.Run("tap 100,100");
-            EngineLoop.RunSeconds(0.5f);
+            Program.Run("tap 640,360");
             Assert.False(slides.activeSelf);
+            Program.Run("tap Manager/Pause/pauseWinAnim/Resume");
+            Assert.Equal(GameState.Playing, GameManager.curState);
+
+            FreshRun();
+            Puzzle(101);
+            Assert.True(Program.Find("Manager/Pause/pauseWinAnim/GimmickTutorial").GetComponent<ButtonAnimation>().realDisable);
         }
     }
 }
