@@ -52,12 +52,17 @@ namespace Game.Tests
         /// (a tap for each of its gimmick tutorial's slides).</summary>
         void Puzzle(int stage)
         {
-            Environment.SetEnvironmentVariable("GAME_PUZZLE_STAGE", stage.ToString());
-            try { Program.Boot(server.BaseUrl, "puzzle_debug"); }
-            finally { Environment.SetEnvironmentVariable("GAME_PUZZLE_STAGE", null); }
+            Boot(stage);
             Assert.True(Until(() => GridManager.mapCreate && GameManager.GameStartFlag || GameManager.curState == GameState.Tutorial, 60), "stage " + stage + " never started");
             for (int tap = 0; tap < 20 && GameManager.curState == GameState.Tutorial; tap++) { Program.Run("wait 0.5"); Program.Run("tap 640,360"); }
             Assert.True(Until(() => GameManager.GameStartFlag && GameManager.curState == GameState.Playing, 30), "stage " + stage + " never reached Playing");
+        }
+
+        void Boot(int stage)
+        {
+            Environment.SetEnvironmentVariable("GAME_PUZZLE_STAGE", stage.ToString());
+            try { Program.Boot(server.BaseUrl, "puzzle_debug"); }
+            finally { Environment.SetEnvironmentVariable("GAME_PUZZLE_STAGE", null); }
         }
 
         /// <summary>Exceptions logged since mark (runs or calls that threw).</summary>
@@ -444,9 +449,7 @@ namespace Game.Tests
         [Fact]
         public void Job24_GimmickTutorial_BeforePlayAndFromThePauseWindow()
         {
-            Environment.SetEnvironmentVariable("GAME_PUZZLE_STAGE", "106");
-            try { Program.Boot(server.BaseUrl, "puzzle_debug"); }
-            finally { Environment.SetEnvironmentVariable("GAME_PUZZLE_STAGE", null); }
+            Boot(106);
             GameObject slides = Program.Find("Manager/tutorialCtrl/SlideRoot");
             Assert.True(Until(() => slides.activeSelf, 60), "no slides before play");
             Assert.Equal(new[] { "gimmick_tutorial_cloud" }, StageManager.gimTutorial);
