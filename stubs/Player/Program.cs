@@ -102,20 +102,26 @@ namespace Player
             return new Vector2(float.Parse(xy[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(xy[1], System.Globalization.CultureInfo.InvariantCulture));
         }
 
-        /// <summary>An object by its path from a root (inactive ones too).</summary>
+        /// <summary>An object by its path from a root (inactive ones too); `name[n]` in a path is the n-th child of that name.</summary>
         public static GameObject Find(string path)
         {
             string[] parts = path.Trim('/').Split(new[] { '/' }, 2);
             foreach (GameObject root in EngineLoop.RootObjects().Where(r => r.name == parts[0]))
             {
                 if (parts.Length == 1) return root;
-                Transform t = root.transform.Find(parts[1]);
+                Transform t = root.transform;
+                foreach (string part in parts[1].Split('/'))
+                {
+                    // `name[n]`: the n-th child (from 0) of that name, where siblings share a name.
+                    var nth = System.Text.RegularExpressions.Regex.Match(part, @"^(.*)\[(\d+)\]$");
+                    t = t == null ? null : !nth.Success ? t.Find(part) : t.Cast<Transform>().Where(c => c.name == nth.Groups[1].Value).Skip(int.Parse(nth.Groups[2].Value)).FirstOrDefault();
+                }
                 if (t != null) return t.gameObject;
             }
             throw new ArgumentException("no object " + path);
         }
 
-        /// <summary>The active scene and its objects, with their texts and active state.</summary>
+        /// <summary>The active scene and its objects, with their texts, images' sprites and active state.</summary>
         public static string Describe()
         {
             var text = new StringBuilder("scene " + SceneManager.GetActiveScene().name + "\n");
@@ -151,6 +157,8 @@ namespace Player
             if (kinds.Length > 0) text.Append(" [").Append(kinds).Append(']');
             Text label = t.GetComponent<Text>();
             if (label != null && !string.IsNullOrEmpty(label.text)) text.Append(" \"").Append(label.text.Replace("\n", "\\n")).Append('"');
+            Image image = t.GetComponent<Image>();
+            if (image != null && image.sprite) text.Append(" <").Append(image.sprite.name).Append('>');
             text.Append('\n');
             foreach (Transform child in t) Describe(child, depth + 1, text);
         }
