@@ -61,7 +61,7 @@ namespace Server
                 LeaderName = "エビアップ", LeaderEffect = "AttributeEviUp", LeaderValue = 10 },
             new CardDef { Id = 3, CharacterId = 3, Rarity = 1, Affiliation = 3, SystemName = "hero3_n1", Name = "夕凪 [通常]",
                 SubName = "ピース消し", SubEffect = "DesignationDelete", SubValue = 1, SubRecast = 6,
-                LeaderName = "ターンアップ", LeaderEffect = "AttributeTurnUp", LeaderValue = 2 },
+                LeaderName = "ターンアップ", LeaderEffect = "AttributeTurnUp", LeaderValue = 200 },
             new CardDef { Id = 4, CharacterId = 1, Rarity = 2, Affiliation = 1, SystemName = "hero1_r1", Name = "朝倉 [休日]",
                 SubName = "ランダム縦消し", SubEffect = "RandomDeleteV", SubValue = 2, SubRecast = 10,
                 LeaderName = "スコアアップ", LeaderEffect = "AttributeScoreUp", LeaderValue = 20 },
@@ -70,7 +70,17 @@ namespace Server
                 LeaderName = "クリアエビアップ", LeaderEffect = "ClearEviUp", LeaderValue = 20 },
             new CardDef { Id = 6, CharacterId = 3, Rarity = 3, Affiliation = 3, SystemName = "hero3_sr1", Name = "夕凪 [祭]",
                 SubName = "全消し", SubEffect = "AllDelete", SubValue = 1, SubRecast = 15,
-                LeaderName = "タイムアップ", LeaderEffect = "AttributeTimeUp", LeaderValue = 5 },
+                LeaderName = "タイムアップ", LeaderEffect = "AttributeTimeUp", LeaderValue = 1000 },
+            // Drawn from the gacha: more leader and sub skills to field (values as the skills read them: percent, moves, turns).
+            new CardDef { Id = 7, CharacterId = 1, Rarity = 2, Affiliation = 1, SystemName = "hero1_r2", Name = "朝倉 [制服]",
+                SubName = "十字消し", SubEffect = "DesignationDeleteCross", SubValue = 1, SubRecast = 8,
+                LeaderName = "ターンプラス", LeaderEffect = "TurnUp", LeaderValue = 3 },
+            new CardDef { Id = 8, CharacterId = 2, Rarity = 3, Affiliation = 2, SystemName = "hero2_sr1", Name = "日向 [祭]",
+                SubName = "ランダム消し", SubEffect = "RandomDelete", SubValue = 5, SubRecast = 6,
+                LeaderName = "スコアブースト", LeaderEffect = "ScoreUp", LeaderValue = 30 },
+            new CardDef { Id = 9, CharacterId = 3, Rarity = 2, Affiliation = 3, SystemName = "hero3_r1", Name = "夕凪 [休日]",
+                SubName = "シャッフル", SubEffect = "PieceShuffle", SubValue = 1, SubRecast = 5,
+                LeaderName = "スキルチャージ", LeaderEffect = "AttributeRecastDown", LeaderValue = 3 },
         };
 
         /// <summary>Map 1: the main map (two checkpoints). Map 2: an event map with a ranking.</summary>
@@ -106,8 +116,8 @@ namespace Server
 
         public static MapDef Map(int id) { foreach (var m in Maps) if (m.Id == id) return m; return null; }
 
-        /// <summary>A guerrilla stage: on no map; clearing stage GuerrillaAfter offers it.</summary>
-        public static readonly StageDef Guerrilla = new StageDef { Id = 901, MapId = 1, No = 1, Moves = 10, TargetScore = 2000, TargetId = 0, Weather = 7 };
+        /// <summary>A guerrilla stage: on no map; clearing stage GuerrillaAfter offers it. Its score target is out of reach of its moves: it is lost.</summary>
+        public static readonly StageDef Guerrilla = new StageDef { Id = 901, MapId = 1, No = 1, Moves = 10, TargetScore = 40000, TargetId = 0, Weather = 7 };
         public const int GuerrillaAfter = 102;
 
         public static StageDef Stage(int id)
@@ -122,7 +132,7 @@ namespace Server
         /// <summary>Gacha 2 is the tutorial draw (free); gacha 1 costs crystals.</summary>
         public static readonly GachaDef[] Gachas =
         {
-            new GachaDef { Id = 1, Price1 = 5, Price10 = 50, FileName = "gacha_banner_1", Detail = "gacha_1.html", Cards = new[] { 1, 2, 3, 4, 5, 6 } },
+            new GachaDef { Id = 1, Price1 = 5, Price10 = 50, FileName = "gacha_banner_1", Detail = "gacha_1.html", Cards = new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9 } },
             new GachaDef { Id = 2, Price1 = 0, Price10 = 0, Tab = 2, FileName = "gacha_banner_2", Detail = "gacha_2.html", Cards = new[] { 4, 5, 6 } },
         };
 
@@ -172,6 +182,10 @@ namespace Server
             new[] { "DesignationDeleteColumn_icon", "skill_icon" }, new[] { "DesignationDeleteRow_icon", "skill_icon" }, new[] { "DesignationDelete_icon", "skill_icon" },
             new[] { "RandomDeleteV_icon", "skill_icon" }, new[] { "RandomDeleteX_icon", "skill_icon" }, new[] { "AllDelete_icon", "skill_icon" }, new[] { "AttributeScoreUp_icon", "skill_icon" },
             new[] { "AttributeEviUp_icon", "skill_icon" }, new[] { "AttributeTurnUp_icon", "skill_icon" }, new[] { "ClearEviUp_icon", "skill_icon" }, new[] { "AttributeTimeUp_icon", "skill_icon" },
+            new[] { "hero1_r2_icons", "card_icons" }, new[] { "hero2_sr1_icons", "card_icons" }, new[] { "hero3_r1_icons", "card_icons" },
+            new[] { "hero1_r2_card", "Card" }, new[] { "hero2_sr1_card", "Card" }, new[] { "hero3_r1_card", "Card" },
+            new[] { "DesignationDeleteCross_icon", "skill_icon" }, new[] { "RandomDelete_icon", "skill_icon" }, new[] { "PieceShuffle_icon", "skill_icon" },
+            new[] { "TurnUp_icon", "skill_icon" }, new[] { "ScoreUp_icon", "skill_icon" }, new[] { "AttributeRecastDown_icon", "skill_icon" },
             // One card's Live2D model (Live2dController.modelJsonRead): moc prefab, texture, atlas layout, motions, voices.
             new[] { "moc_hero1_n1_prefab", "Live2d" }, new[] { "tex_hero1_n1", "Live2d" }, new[] { "hero1_n1_layout", "Live2d" },
             new[] { "hero1_n1_idle", "Live2d" }, new[] { "hero1_n1_result", "Live2d" }, new[] { "hero1_skill", "Live2d" }, new[] { "hero1_result", "Live2d" },
