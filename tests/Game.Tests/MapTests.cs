@@ -139,6 +139,72 @@ namespace Game.Tests
             Assert.Equal(hearts - 1, p.Heart);
         }
 
+        /// <summary>Starts the stage of the number from map 1 and waits until it can be played.</summary>
+        static GameScene.Manager.GameManager StartStage(int number)
+        {
+            Tap<StageButton>(number);
+            Program.Run("tap " + Window + "/PuzzleButton");
+            Assert.True(PuzzleTests.Until(() => GameScene.Manager.GridManager.mapCreate && GameScene.Manager.GameManager.curState == GameScene.Manager.GameState.Playing, 60), "the stage never became playable");
+            return GameScene.Manager.GameManager.action;
+        }
+
+        static bool Shown(string path) { return Program.Find(path).activeInHierarchy; }
+
+        /// <summary>Job 16: stage 1 cleared by swaps; its result opens the dropped card (a tap closes it), counts the score up to the total
+        /// with its stars, then the bond window, whose OK goes back to the map, where stage 2 is started.</summary>
+        [Fact]
+        public void Job16_TheResultShowsScoreStarsAndCard_OKGoesBackToTheMapForTheNextStage()
+        {
+            PlayerPrefs.SetInt("istutorial", 5);
+            OpenMainMap();
+            var game = StartStage(1);
+            for (int i = 0; i < 20 && !game.ClearFlag; i++) PuzzleTests.Drag(PuzzleTests.Swap(true));
+            Assert.True(PuzzleTests.Until(() => Shown("Manager/ClearWindow/DropPanel/Card"), 120), "no dropped card");
+            Assert.Equal("hero1_n1_card", Program.Find("Manager/ClearWindow/DropPanel/Card").GetComponent<Image>().sprite.name);
+            Program.Run("wait 3");
+            Program.Run("tap 375,667");
+            Assert.True(PuzzleTests.Until(() => Shown("Manager/ClearWindow/ResultWindow/TapToNextImg"), 20), "the score never finished counting");
+            Assert.Equal(game.PuzzleScore.ToString(), TextOf("Manager/ClearWindow/ResultWindow/TotalScore"));
+            Assert.All(new[] { 1, 2, 3 }, n => Assert.True(Shown("Manager/ClearWindow/ResultWindow/Star" + n)));
+            Assert.Equal("hero1_n1_icons", Program.Find("Manager/ClearWindow/ResultWindow/Rewards/Reward(Clone)").GetComponent<Image>().sprite.name);
+
+            Program.Run("wait 1");
+            Program.Run("tap 375,667");
+            Assert.True(PuzzleTests.Until(() => Program.Find("Manager/ClearWindow/KizunaWindow/OKButton").GetComponent<ButtonAnimation>().enabled, 20));
+            Program.Run("tap Manager/ClearWindow/KizunaWindow/OKButton");
+            Assert.True(PuzzleTests.Until(() => SceneManager.GetActiveScene().name == "Map", 20), "OK didn't go back to the map");
+            Program.Run("wait 4");
+            StartStage(2);
+            Assert.Equal(102, SceneDataManager.Instance.StageData.stageID);
+        }
+
+        /// <summary>Job 18: the pause window's skill list shows the party's leader and sub skills and closes; its map window goes back to it.</summary>
+        [Fact]
+        public void Job18_ThePauseWindowOpensTheSkillListAndItsMapWindowGoesBack()
+        {
+            PlayerPrefs.SetInt("istutorial", 5);
+            OpenMainMap();
+            StartStage(1);
+            const string Pause = "Manager/Pause/";
+            Program.Run("tap Manager/PauseButton");
+            Program.Run("tap " + Pause + "pauseWinAnim/SkillCheckButton");
+            Program.Run("wait 2");
+            Assert.True(Shown(Pause + "skillcheck/win"));
+            Assert.Equal("スコアアップ", TextOf(Pause + "skillcheck/win/Frame/LeaderSkill/Name"));
+            Assert.Equal("横一列消し", TextOf(Pause + "skillcheck/win/Sub1/Name"));
+            Program.Run("tap " + Pause + "skillcheck/win/Close");
+            Program.Run("wait 1");
+            Assert.False(Shown(Pause + "skillcheck/win"));
+
+            Program.Run("tap " + Pause + "pauseWinAnim/Map");
+            Program.Run("wait 1");
+            Program.Run("tap " + Pause + "mapWinAnim/Back");
+            Program.Run("wait 1");
+            Assert.True(Shown(Pause + "pauseWinAnim"));
+            Assert.False(Shown(Pause + "mapWinAnim"));
+            Assert.Equal(GameScene.Manager.GameState.Pause, GameScene.Manager.GameManager.curState);
+        }
+
         /// <summary>The stages of map 1 up to the given one cleared (one star each) on the server, its first blocks opened.</summary>
         Server.PlayerState Cleared(int lastStage, int blocks)
         {

@@ -177,6 +177,31 @@ namespace Game.Tests
             Assert.False(File.Exists(SavePath));
         }
 
+        /// <summary>Job 17 by play: the guerrilla stage's score target is out of its moves' reach, so it is lost; a continue buys moves,
+        /// the next is refused for want of crystals (the shop's shortage window), and quitting sends puzzleGameOrverAPI and goes to the map.</summary>
+        [Fact]
+        public void TheGuerrillaStageIsLostContinuedThenRefusedForCrystalsAndQuit()
+        {
+            Play(Server.Catalog.Guerrilla.Id);
+            var p = server.Player("puzzle-player");
+            for (int round = 0; round < 2; round++)
+            {
+                for (int i = 0; i < 30 && GameManager.curState != GameState.Lose; i++) Drag(Swap(true));
+                Assert.True(Until(() => Program.Find("Manager/GameOver/ContinueWindow").activeInHierarchy, 10), "never lost");
+                Assert.False(Game.ClearFlag);
+                Program.Run("tap Manager/GameOver/ContinueWindow/Yes");
+                Program.Run("wait 2");
+                if (round == 0) { Assert.Equal(55, p.Crystal); p.Crystal = 4; }
+            }
+            Assert.Equal(4, p.Crystal);
+            Assert.Contains("クリスタルが不足", Program.Find("Manager/Shop/ShortageWindow(Clone)/text").GetComponent<UnityEngine.UI.Text>().text);
+            Program.Run("tap Manager/Shop/ShortageWindow(Clone)/cancelButton");
+            Program.Run("tap Manager/GameOver/ContinueWindow/No");
+            Program.Run("tap Manager/GameOver/RetryWindow/Quit");
+            Assert.True(Until(() => SceneManager.GetActiveScene().name == "Map", 10));
+            Assert.True(Logged("GameOverProcess: GameOver"));
+        }
+
         /// <summary>Job 19: each move saves test.csda; a new start resumes its stage, board and moves from it.</summary>
         [Fact]
         public void AStartedStageResumesFromItsSave()

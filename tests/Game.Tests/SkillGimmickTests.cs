@@ -108,6 +108,27 @@ namespace Game.Tests
             Assert.Empty(Thrown(0).Where(l => l.Contains("GameScene.Skill")));
         }
 
+        /// <summary>Job 20: the leader card's skill, from its prefab with the values it holds, changes what a swap scores: the same first
+        /// swap on the same board (same seed) under 朝倉's score up (two members of her attribute) and under 日向's evi up.</summary>
+        [Fact]
+        public void Job20_TwoLeaderSkillsScoreTheSameSwapDifferently()
+        {
+            int Score(int leader)
+            {
+                FreshRun();
+                Program.Boot(server.BaseUrl, "puzzle_debug");
+                var members = SceneDataManager.Instance.StageData.party.member;
+                int at = Array.FindIndex(members, m => m.uuid == leader);
+                (members[0].uuid, members[at].uuid) = (members[at].uuid, members[0].uuid);
+                Assert.True(Until(() => GridManager.mapCreate && GameManager.curState == GameState.Playing, 60));
+                Program.Run("wait 5");
+                PuzzleTests.Drag(PuzzleTests.Swap(true));
+                return GameManager.action.PuzzleScore;
+            }
+            int scoreUp = Score(1), eviUp = Score(2);
+            Assert.True(scoreUp > eviUp, scoreUp + " vs " + eviUp);
+        }
+
         /// <summary>Every leader skill, chosen by name through SkillManager.Init (the debug selection the stage-select screen uses), runs its
         /// start-of-stage action without an exception and marks the leader skill as used.</summary>
         [Fact]
