@@ -43,7 +43,7 @@ namespace UnityEngine
         {
             get
             {
-                if (bundle == null && call.isDone && call.bytes.Length > 0)
+                if (bundle == null && call.isDone && string.IsNullOrEmpty(call.error) && call.bytes.Length > 0)
                     bundle = AssetBundle.FromBytes(call.bytes, call.url.Split('?')[0].TrimEnd('/').Split('/').Last());
                 return bundle;
             }
