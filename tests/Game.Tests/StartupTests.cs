@@ -174,7 +174,7 @@ namespace Game.Tests
             // The clear: leftover moves, the result and its tutorial bubbles (a tap each), then OK.
             var result = Find("Manager/ClearWindow").GetComponent<GameClearProcess>();
             for (int i = 0; i < 30 && !result.OKButton.enabled; i++) { Run("tap 640,360"); Run("wait 3"); }
-            Run("tap Manager/ClearWindow/ResultPanel/OKButton");
+            Run("tap Manager/ClearWindow/KizunaWindow/OKButton");
             for (int i = 0; i < 3; i++) { Run("tap 640,360"); Run("wait 3"); }
             Run("wait 5");
             Assert.Equal("Home", Scene);
