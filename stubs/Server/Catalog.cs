@@ -205,6 +205,9 @@ namespace Server
             new[] { "tutorial1", "dialogue_script" }, new[] { "tutorial2", "dialogue_script" }, new[] { "npuzzle01_tutorial", "tutorial" },
             new[] { "result01_tutorial", "tutorial" }, new[] { "aoyama_fukidashi_tutorial", "tutorial" },
             new[] { "tutorial6", "dialogue_script" }, new[] { "imaoji_fukidashi_tutorial", "tutorial" }, new[] { "finger_tutorial", "tutorial" },
+            // The world map (WorldMapCreator, WorldMapButton: world_button_<map_type>, WorldMapManager's BGM) and team select's background icons and minis.
+            new[] { "worldmap_bg", "worldmap" }, new[] { "world_button_2", "worldmap" }, new[] { "world_button_4", "worldmap" }, new[] { "norinori3", "bgm" },
+            new[] { "bg1_icons", "background" }, new[] { "bg2_icons", "background" }, new[] { "2_home_bg_mini", "background" },
         };
     }
 }

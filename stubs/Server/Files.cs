@@ -146,6 +146,10 @@ namespace Server
                         .Concat(new[] { new[] { "bg_classroom", "dialogue_background" }, new[] { "aoi_normal", "dialogue_character" }, new[] { "cutin_aoi_main", "dialogue_cutin" },
                             new[] { "bgm_daily", "dialogue_sound" }, new[] { "se_door", "dialogue_sound" }, new[] { "voice_aoi_01", "dialogue_sound" } }))
                         sb.Append(f[0] + "," + f[1] + "/" + f[0] + "_1,1," + f[1] + ",0\n");
+                    // The sub story's carousel and scenario list (CharacterViewCtrl: story_title01..13, Character: <chara>_select, ScenarioListManager: banners).
+                    foreach (var f in Enumerable.Range(1, 13).Select(i => "story_title" + i.ToString("00")).Concat(Catalog.Characters.Select(c => c.SystemName + "_select"))
+                        .Concat(Catalog.Scenarios.Select(sc => sc.FileName)))
+                        sb.Append(f + ",story_select/" + f + "_1,1,story_select,0\n");
                     // The draw scene's files (Gacha2Manager.LoadAll: balloons, balls, each card's cut-in, name, result icon and its name,
                     // lines and voice) and each card's skill voice (DetailScreen.getVoice): blank art and audio.
                     foreach (var g in Enumerable.Range(1, 6).Select(i => "gacha_kikyu_" + i).Concat(Catalog.Cards.Select(c => "gacha_tama_" + c.Rarity).Distinct())

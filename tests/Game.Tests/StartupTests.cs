@@ -434,9 +434,9 @@ namespace Game.Tests
             Run("wait 3");
         }
 
-        // Job 7: Home's buttons lead to the world map (its areas fill two containers, a swipe pages) and back, and to the sub story.
+        // Job 7: Home's buttons lead to the world map (its areas fill two containers, a swipe pages) and back, and to the sub story and back.
         [Fact]
-        public void Job7_HomeButtonsLeadToTheWorldMapAndBackAndToTheSubStory()
+        public void Job7_HomeButtonsLeadToTheWorldMapAndBackAndToTheSubStoryAndBack()
         {
             SavedPlayerToHome("100001");
             Run("tap Home/MapButton");
@@ -454,6 +454,12 @@ namespace Game.Tests
             Run("tap Home/StoryButton");
             ThroughOpeningDialogues();
             Assert.Equal("ScenarioSelect", Scene);
+            Run("wait 3");
+            Run("tap SubStory/ScenarioWindow/BackButton");   // the opened character's scenarios, back to the carousel, whose back button leads Home
+            Run("wait 2");
+            Run("tap SubStory/CharacterView/BackButton");
+            Run("wait 6");
+            Assert.Equal("Home", Scene);
         }
 
         // Job 7: the event info button plays the event's slides; a banner tap goes where its type says (1 world map, 2 gacha, 3 story).
