@@ -205,6 +205,10 @@ namespace Server
             new[] { "tutorial1", "dialogue_script" }, new[] { "tutorial2", "dialogue_script" }, new[] { "npuzzle01_tutorial", "tutorial" },
             new[] { "result01_tutorial", "tutorial" }, new[] { "aoyama_fukidashi_tutorial", "tutorial" },
             new[] { "tutorial6", "dialogue_script" }, new[] { "imaoji_fukidashi_tutorial", "tutorial" }, new[] { "finger_tutorial", "tutorial" },
+            // The world map's and the maps' BGM, the result's BGM (GameClearProcess.setResultBGM), team select's background button icon
+            // (TeamScreen: "bg" + bgId + "_icons") and the second background's mini image, the world map's background and its buttons by map type.
+            new[] { "norinori3", "bgm" }, new[] { "result", "bgm" }, new[] { "bg1_icons", "background" }, new[] { "2_home_bg_mini", "background" },
+            new[] { "worldmap_bg", "worldmap" }, new[] { "world_button_2", "worldmap" }, new[] { "world_button_4", "worldmap" },
         };
     }
 }

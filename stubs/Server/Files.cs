@@ -57,6 +57,8 @@ namespace Server
                         .SelectMany(st => st.GimmickIds.Split(',')).Where(g => g.Length > 0).Distinct()
                         .Select(g => g + "," + Catalog.Slide(int.Parse(g)) + ",")));
                 if (path.StartsWith("Android/dialogue_script/")) return Text(Dialogue(file));
+                // A map's background atlas (MapBGAtlas, filled from JSON): the map's background sprite.
+                if (path.StartsWith("Android/map/map_atlas_")) return Text("{\"MapBGs\":[\"" + Catalog.Map(int.Parse(file.Substring(10))).Background + "\"]}");
                 // A model's atlas layout, and its motions in the text motion format (the Cubism 2 stand-in reads "$fps" and tracks).
                 if (path.StartsWith("Android/Live2d/") && file.EndsWith("_layout"))
                     return Text("{\"width\":512,\"height\":512,\"frames\":[{\"srcWidth\":256,\"srcHeight\":256,\"x\":0,\"y\":0,\"trimX\":0,\"trimY\":0}]}");
@@ -152,6 +154,10 @@ namespace Server
                         .Concat(Catalog.Cards.SelectMany(c => new[] { "_cutin", "_name", "_iconl", "_iconl_name", "_lines", "_gacha_voice" }.Select(x => c.SystemName + x))))
                         sb.Append(g + ",gacha/" + g + "_1,1,gacha,0\n");
                     foreach (var c in Catalog.Cards) sb.Append(c.SystemName + "_skill,voice/" + c.SystemName + "_skill_1,1,voice,0\n");
+                    // Each card's sub-skill voice (GameManager.readSeFile), each map's background atlas (MapCreator) and its stages' target images (StageWindow).
+                    foreach (var f in Catalog.Cards.Select(c => new[] { c.SystemName + "_sub", "voice" }).Concat(Catalog.Maps.Select(m => new[] { "map_atlas_" + m.Id, "map" }))
+                        .Concat(Catalog.Maps.SelectMany(m => m.Stages).Where(st => st.TargetId > 0).Select(st => st.TargetId).Distinct().Select(id => new[] { "map_target_" + id, "map" })))
+                        sb.Append(f[0] + "," + f[1] + "/" + f[0] + "_1,1," + f[1] + ",0\n");
                     // The gimmick tutorial slides of the maps' stages (TutorialManager reads them from the cache).
                     foreach (var slide in Catalog.Maps.SelectMany(m => m.Stages).SelectMany(Catalog.Slides).Distinct())
                         sb.Append(slide + ",puzzle_tutorial/" + slide + "_1,1,puzzle_tutorial,0\n");
