@@ -205,6 +205,8 @@ namespace Server
             new[] { "tutorial1", "dialogue_script" }, new[] { "tutorial2", "dialogue_script" }, new[] { "npuzzle01_tutorial", "tutorial" },
             new[] { "result01_tutorial", "tutorial" }, new[] { "aoyama_fukidashi_tutorial", "tutorial" },
             new[] { "tutorial6", "dialogue_script" }, new[] { "imaoji_fukidashi_tutorial", "tutorial" }, new[] { "finger_tutorial", "tutorial" },
+            // Team select's background button icons and the second background's thumbnail and sample (BackgroundSettingScreen).
+            new[] { "bg1_icons", "background" }, new[] { "bg2_icons", "background" }, new[] { "2_home_bg_mini", "background" }, new[] { "home_bg_2_m", "background" },
         };
     }
 }

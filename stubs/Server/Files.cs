@@ -57,6 +57,7 @@ namespace Server
                         .SelectMany(st => st.GimmickIds.Split(',')).Where(g => g.Length > 0).Distinct()
                         .Select(g => g + "," + Catalog.Slide(int.Parse(g)) + ",")));
                 if (path.StartsWith("Android/dialogue_script/")) return Text(Dialogue(file));
+                if (path.StartsWith("Android/dialogue_list/")) return Resource(file + ".json");
                 // A model's atlas layout, and its motions in the text motion format (the Cubism 2 stand-in reads "$fps" and tracks).
                 if (path.StartsWith("Android/Live2d/") && file.EndsWith("_layout"))
                     return Text("{\"width\":512,\"height\":512,\"frames\":[{\"srcWidth\":256,\"srcHeight\":256,\"x\":0,\"y\":0,\"trimX\":0,\"trimY\":0}]}");
@@ -146,6 +147,14 @@ namespace Server
                         .Concat(new[] { new[] { "bg_classroom", "dialogue_background" }, new[] { "aoi_normal", "dialogue_character" }, new[] { "cutin_aoi_main", "dialogue_cutin" },
                             new[] { "bgm_daily", "dialogue_sound" }, new[] { "se_door", "dialogue_sound" }, new[] { "voice_aoi_01", "dialogue_sound" } }))
                         sb.Append(f[0] + "," + f[1] + "/" + f[0] + "_1,1," + f[1] + ",0\n");
+                    // The sub story's art, read from the cache (CharacterViewCtrl's titles, each character's button and gallery figure, the
+                    // scenario banners, the episode buttons and their new ("b") forms, the cost icon, the gallery background), and the
+                    // dialogues' character positions and audio names (mDialogueHelper; the same lists as the game's Resources fallback).
+                    foreach (var f in Enumerable.Range(1, 13).Select(i => "story_title" + i.ToString("00"))
+                        .Concat(Catalog.Characters.SelectMany(c => new[] { c.SystemName, c.SystemName + "_select" })).Concat(Catalog.Scenarios.Select(s => s.FileName))
+                        .Concat(new[] { 1, 2, 3 }.SelectMany(no => new[] { "story0" + no, "story0" + no + "b" })).Concat(new[] { "evi_icon", "story_bg_1" }))
+                        sb.Append(f + ",story/" + f + "_1,1,story,0\n");
+                    foreach (var f in new[] { "charaposlist", "dialogueaudiolist" }) sb.Append(f + ",dialogue_list/" + f + "_1,1,dialogue_list,0\n");
                     // The draw scene's files (Gacha2Manager.LoadAll: balloons, balls, each card's cut-in, name, result icon and its name,
                     // lines and voice) and each card's skill voice (DetailScreen.getVoice): blank art and audio.
                     foreach (var g in Enumerable.Range(1, 6).Select(i => "gacha_kikyu_" + i).Concat(Catalog.Cards.Select(c => "gacha_tama_" + c.Rarity).Distinct())
