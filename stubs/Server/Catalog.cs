@@ -208,7 +208,7 @@ namespace Server
             // The world map (WorldMapCreator, WorldMapButton: world_button_<map_type>, WorldMapManager's BGM), the result's BGM
             // (GameClearProcess.setResultBGM), team select's background icons (TeamScreen: "bg" + bgId + "_icons") and minis.
             new[] { "worldmap_bg", "worldmap" }, new[] { "world_button_2", "worldmap" }, new[] { "world_button_4", "worldmap" }, new[] { "norinori3", "bgm" },
-            new[] { "result", "bgm" }, new[] { "bg1_icons", "background" }, new[] { "bg2_icons", "background" }, new[] { "2_home_bg_mini", "background" },
+            new[] { "result", "bgm" }, new[] { "bg1_icons", "background" }, new[] { "bg2_icons", "background" }, new[] { "2_home_bg_mini", "background" }, new[] { "home_bg_2_m", "background" },
         };
     }
 }
