@@ -56,7 +56,8 @@ namespace Game.Tests
             Run("tap Movie/Start");
             Run("wait 8");
             Run("tap Title/TapToStartButton");
-            Run("wait 8");
+            // The download (one file a frame or more) then Home, until homeAPI has answered and Home's own calls are back.
+            if (PuzzleTests.Until(() => Scene == "Home" && HomeSceneManager.isFinish, 60)) Run("wait 3");
         }
 
         void Restart()
