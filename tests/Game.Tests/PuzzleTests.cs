@@ -177,6 +177,17 @@ namespace Game.Tests
             Assert.False(File.Exists(SavePath));
         }
 
+        /// <summary>Job 17, a time stage: its clock running out loses it (the continue window), as the last move does a move stage.</summary>
+        [Fact]
+        public void RunningOutOfTimeLoses()
+        {
+            Play(104);
+            Assert.Equal(StageManager.StageType.time, StageManager.CurStageType);
+            Game.MoveCount = 1 - Game.MoveCount;
+            Assert.True(Until(() => Program.Find("Manager/GameOver/ContinueWindow").activeInHierarchy, 10), "the clock ran out and the stage went on");
+            Assert.Equal(GameState.Lose, GameManager.curState);
+        }
+
         /// <summary>Job 17 by play: the guerrilla stage's score target is out of its moves' reach, so it is lost; a continue buys moves,
         /// the next is refused for want of crystals (the shop's shortage window), and quitting sends puzzleGameOrverAPI and goes to the map.</summary>
         [Fact]

@@ -1584,9 +1584,9 @@ namespace GameScene.Manager
 
             SetState(GameState.Lose);
             Debug.Log("Move count" + MoveCount);
-            if (StageManager.CurStageType == StageManager.StageType.move)
+            if (StageManager.CurStageType == StageManager.StageType.time)
             {
-                // Move stages wait for drops to settle before losing. If moves were added
+                // Time stages wait for drops to settle before losing. If time was added
                 // meanwhile, the board is refilled and the timer restarts after 0.05 s.
                 while (true)
                 {
