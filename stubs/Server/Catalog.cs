@@ -205,6 +205,9 @@ namespace Server
             new[] { "tutorial1", "dialogue_script" }, new[] { "tutorial2", "dialogue_script" }, new[] { "npuzzle01_tutorial", "tutorial" },
             new[] { "result01_tutorial", "tutorial" }, new[] { "aoyama_fukidashi_tutorial", "tutorial" },
             new[] { "tutorial6", "dialogue_script" }, new[] { "imaoji_fukidashi_tutorial", "tutorial" }, new[] { "finger_tutorial", "tutorial" },
+            // The puzzle's and map's sounds (the default puzzle and map BGM, the result BGM, a checkpoint's fanfare, the guerrilla window's), the credits' images.
+            new[] { "norinori3", "bgm" }, new[] { "result", "bgm" }, new[] { "boss_clear", "bgm" }, new[] { "guerilla_se1", "se" }, new[] { "guerilla_se2", "se" },
+            new[] { "endroll_1", "endroll" }, new[] { "endroll_2", "endroll" },
         };
     }
 }

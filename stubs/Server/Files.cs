@@ -61,6 +61,8 @@ namespace Server
                 if (path.StartsWith("Android/Live2d/") && file.EndsWith("_layout"))
                     return Text("{\"width\":512,\"height\":512,\"frames\":[{\"srcWidth\":256,\"srcHeight\":256,\"x\":0,\"y\":0,\"trimX\":0,\"trimY\":0}]}");
                 if (path.StartsWith("Android/Live2d/") && Regex.IsMatch(file, "_n1_(idle|result|tap)$")) return Text("$fps=30\nPARAM_ANGLE_X=0,15,30,15,0\n");
+                // A map's background atlas (MapBGAtlas): its sprites by name.
+                if (file.StartsWith("map_atlas_")) return Text("{\"MapBGs\":[\"" + file + "_a\",\"" + file + "_b\",\"" + file + "_c\"]}");
                 var card = Catalog.CardBySystemName(file);
                 if (card != null) return Text(Live2dJson(card));
                 return Encoding.UTF8.GetBytes("placeholder:" + file);
@@ -155,6 +157,15 @@ namespace Server
                     // The gimmick tutorial slides of the maps' stages (TutorialManager reads them from the cache).
                     foreach (var slide in Catalog.Maps.SelectMany(m => m.Stages).SelectMany(Catalog.Slides).Distinct())
                         sb.Append(slide + ",puzzle_tutorial/" + slide + "_1,1,puzzle_tutorial,0\n");
+                    // Each card's sub skill voice (GameManager), each map's background atlas (MapCreator), each map stage's target icon (StageWindow)
+                    // and closing dialogue (GameClearProcess, on a first clear), and the guerrilla stage's two dialogues (GuerrillaStageWindow).
+                    foreach (var c in Catalog.Cards) sb.Append(c.SystemName + "_sub,voice/" + c.SystemName + "_sub_1,1,voice,0\n");
+                    foreach (var m in Catalog.Maps) sb.Append("map_atlas_" + m.Id + ",map/map_atlas_" + m.Id + "_1,1,map,0\n");
+                    foreach (int t in Catalog.Maps.SelectMany(m => m.Stages).Where(s => s.TargetId > 0).Select(s => s.TargetId).Distinct())
+                        sb.Append("map_target_" + t + ",map/map_target_" + t + "_1,1,map,0\n");
+                    foreach (var d in Catalog.Maps.SelectMany(m => m.Stages).Select(s => "dia" + s.MapId + "_" + s.No + "b")
+                        .Concat(new[] { "a", "b" }.Select(x => "guerrilla_" + Catalog.Guerrilla.Id + x)).Where(d => Catalog.AssetFiles.All(f => f[0] != d)))
+                        sb.Append(d + ",dialogue_script/" + d + "_1,1,dialogue_script,0\n");
                     break;
                 case "scenarioList":
                     // Keyed by scenario id (ScenarioButton reads NovelData.scenarioPath[scenario id] as the scenario title).

@@ -117,7 +117,7 @@ namespace Game.Tests
             Assert.Equal("Puzzle", SceneManager.GetActiveScene().name);
         }
 
-        /// <summary>The guerrilla stage: stage 102 started from map 1 and cleared offers it after the result; Yes fetches its stage, spends its heart and starts it.</summary>
+        /// <summary>The guerrilla stage: stage 102 started from map 1 and cleared offers it after the result; Yes fetches its stage, spends its heart and starts it after its dialogue.</summary>
         [Fact]
         public void Job10_ClearingStage102OffersTheGuerrillaStage()
         {
@@ -134,6 +134,8 @@ namespace Game.Tests
             Input.SetPointer(Vector3.zero, false);
             int hearts = p.Heart;
             Program.Run("tap Manager/ClearWindow/ResultPanel/GuerillaStageParent(Clone)/win/Yes");
+            Assert.True(PuzzleTests.Until(() => UnityEngine.Object.FindObjectOfType<Dialogue.mDialogueManager>() != null, 60), "no guerrilla dialogue");
+            Assert.Contains("guerrilla_901a：", Read());
             Assert.True(PuzzleTests.Until(() => GameScene.Manager.GameManager.action != game && GameScene.Manager.GridManager.mapCreate && GameScene.Manager.GameManager.curState == GameScene.Manager.GameState.Playing, 60), "the guerrilla stage didn't start");
             Assert.Equal(901, SceneDataManager.Instance.StageData.stageID);
             Assert.Equal(hearts - 1, p.Heart);
@@ -151,7 +153,7 @@ namespace Game.Tests
         static bool Shown(string path) { return Program.Find(path).activeInHierarchy; }
 
         /// <summary>Job 16: stage 1 cleared by swaps; its result opens the dropped card (a tap closes it), counts the score up to the total
-        /// with its stars, then the bond window, whose OK goes back to the map, where stage 2 is started.</summary>
+        /// with its stars, then the bond window, whose OK plays the stage's closing dialogue and goes back to the map, where stage 2 is started.</summary>
         [Fact]
         public void Job16_TheResultShowsScoreStarsAndCard_OKGoesBackToTheMapForTheNextStage()
         {
@@ -172,6 +174,8 @@ namespace Game.Tests
             Program.Run("tap 375,667");
             Assert.True(PuzzleTests.Until(() => Program.Find("Manager/ClearWindow/KizunaWindow/OKButton").GetComponent<ButtonAnimation>().enabled, 20));
             Program.Run("tap Manager/ClearWindow/KizunaWindow/OKButton");
+            Assert.True(PuzzleTests.Until(() => UnityEngine.Object.FindObjectOfType<Dialogue.mDialogueManager>() != null, 10), "no closing dialogue");
+            Assert.Contains("dia1_1b：", Read());   // a first clear's
             Assert.True(PuzzleTests.Until(() => SceneManager.GetActiveScene().name == "Map", 20), "OK didn't go back to the map");
             Program.Run("wait 4");
             StartStage(2);
