@@ -209,6 +209,8 @@ namespace Server
             // (GameClearProcess.setResultBGM), team select's background icons (TeamScreen: "bg" + bgId + "_icons") and minis.
             new[] { "worldmap_bg", "worldmap" }, new[] { "world_button_2", "worldmap" }, new[] { "world_button_4", "worldmap" }, new[] { "norinori3", "bgm" },
             new[] { "result", "bgm" }, new[] { "bg1_icons", "background" }, new[] { "bg2_icons", "background" }, new[] { "2_home_bg_mini", "background" }, new[] { "home_bg_2_m", "background" },
+            // A checkpoint's fanfare, the guerrilla window's sounds and the credits' images.
+            new[] { "boss_clear", "bgm" }, new[] { "guerilla_se1", "se" }, new[] { "guerilla_se2", "se" }, new[] { "endroll_1", "endroll" }, new[] { "endroll_2", "endroll" },
         };
     }
 }

@@ -163,13 +163,18 @@ namespace Server
                         .Concat(Catalog.Cards.SelectMany(c => new[] { "_cutin", "_name", "_iconl", "_iconl_name", "_lines", "_gacha_voice" }.Select(x => c.SystemName + x))))
                         sb.Append(g + ",gacha/" + g + "_1,1,gacha,0\n");
                     foreach (var c in Catalog.Cards) sb.Append(c.SystemName + "_skill,voice/" + c.SystemName + "_skill_1,1,voice,0\n");
-                    // Each card's sub-skill voice (GameManager.readSeFile), each map's background atlas (MapCreator) and its stages' target images (StageWindow).
-                    foreach (var f in Catalog.Cards.Select(c => new[] { c.SystemName + "_sub", "voice" }).Concat(Catalog.Maps.Select(m => new[] { "map_atlas_" + m.Id, "map" }))
-                        .Concat(Catalog.Maps.SelectMany(m => m.Stages).Where(st => st.TargetId > 0).Select(st => st.TargetId).Distinct().Select(id => new[] { "map_target_" + id, "map" })))
-                        sb.Append(f[0] + "," + f[1] + "/" + f[0] + "_1,1," + f[1] + ",0\n");
                     // The gimmick tutorial slides of the maps' stages (TutorialManager reads them from the cache).
                     foreach (var slide in Catalog.Maps.SelectMany(m => m.Stages).SelectMany(Catalog.Slides).Distinct())
                         sb.Append(slide + ",puzzle_tutorial/" + slide + "_1,1,puzzle_tutorial,0\n");
+                    // Each card's sub skill voice (GameManager), each map's background atlas (MapCreator), each map stage's target icon (StageWindow)
+                    // and closing dialogue (GameClearProcess, on a first clear), and the guerrilla stage's two dialogues (GuerrillaStageWindow).
+                    foreach (var c in Catalog.Cards) sb.Append(c.SystemName + "_sub,voice/" + c.SystemName + "_sub_1,1,voice,0\n");
+                    foreach (var m in Catalog.Maps) sb.Append("map_atlas_" + m.Id + ",map/map_atlas_" + m.Id + "_1,1,map,0\n");
+                    foreach (int t in Catalog.Maps.SelectMany(m => m.Stages).Where(s => s.TargetId > 0).Select(s => s.TargetId).Distinct())
+                        sb.Append("map_target_" + t + ",map/map_target_" + t + "_1,1,map,0\n");
+                    foreach (var d in Catalog.Maps.SelectMany(m => m.Stages).Select(s => "dia" + s.MapId + "_" + s.No + "b")
+                        .Concat(new[] { "a", "b" }.Select(x => "guerrilla_" + Catalog.Guerrilla.Id + x)).Where(d => Catalog.AssetFiles.All(f => f[0] != d)))
+                        sb.Append(d + ",dialogue_script/" + d + "_1,1,dialogue_script,0\n");
                     break;
                 case "scenarioList":
                     // Keyed by scenario id (ScenarioButton reads NovelData.scenarioPath[scenario id] as the scenario title).
