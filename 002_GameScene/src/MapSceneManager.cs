@@ -332,9 +332,21 @@ public class MapSceneManager : MonoBehaviour
     }
 
 
+    /// <summary>
+    /// The event's opening dialogue, on the first entry to its map (event_group_map_in 0).
+    /// </summary>
     IEnumerator eventDialogueCo()
     {
         yield return null;
+        DontAllowTouch.SetActive(true);
+        FadeBGM(0);
+
+        GameObject DialoguePrefab = Instantiate(Resources.Load<GameObject>("DialogueSet"));
+        yield return StartCoroutine(DialoguePrefab.GetComponent<Dialogue.mDialogueManager>().StartDialogue(eventDialogueSheetName));
+        Destroy(DialoguePrefab);
+
+        FadeBGM(1f);
+        DontAllowTouch.SetActive(false);
     }
 
     /// <summary>

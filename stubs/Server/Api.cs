@@ -321,7 +321,7 @@ namespace Server
                 ["top"] = Arr(Enumerable.Range(0, Math.Min(10, rows.Count)).Select(row)),
                 ["my"] = new JsonArray(row(mine)),
                 ["bonus"] = new JsonArray(
-                    new JsonObject { ["rankFrom"] = 1, ["rankTo"] = 1, ["bonusName"] = "夕凪 [祭]", ["bounsDesc"] = "1位の報酬", ["bonusId"] = 6, ["bonusType"] = 1, ["bonusCount"] = 1, ["systemName"] = "hero3_sr1_icons" },
+                    new JsonObject { ["rankFrom"] = 1, ["rankTo"] = 1, ["bonusName"] = "夕凪 [祭]", ["bounsDesc"] = "1位の報酬", ["bonusId"] = 6, ["bonusType"] = 1, ["bonusCount"] = 1, ["systemName"] = "hero3_sr1" },
                     new JsonObject { ["rankFrom"] = 2, ["rankTo"] = 100, ["bonusName"] = "クリスタル", ["bounsDesc"] = "2位から100位の報酬", ["bonusId"] = 0, ["bonusType"] = 3, ["bonusCount"] = 10, ["systemName"] = "" }),
             });
         }

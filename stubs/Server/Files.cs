@@ -175,6 +175,10 @@ namespace Server
                     foreach (var d in Catalog.Maps.SelectMany(m => m.Stages).Select(s => "dia" + s.MapId + "_" + s.No + "b")
                         .Concat(new[] { "a", "b" }.Select(x => "guerrilla_" + Catalog.Guerrilla.Id + x)).Where(d => Catalog.AssetFiles.All(f => f[0] != d)))
                         sb.Append(d + ",dialogue_script/" + d + "_1,1,dialogue_script,0\n");
+                    // An event map's images (MapCreator.setEventSprite, the result's point icon, the puzzle's background) and its opening dialogue (MapSceneManager).
+                    foreach (var e in Catalog.Maps.Where(m => m.EventId != 0).SelectMany(m => new[] { "_1", "_2", "_achieve_text", "_icon" }
+                        .Select(x => new[] { "event_point_" + m.EventId + x, "map" }).Concat(new[] { new[] { "event_bg_" + m.EventId, "map" }, new[] { "event_" + m.EventId + "_in", "dialogue_script" } })))
+                        sb.Append(e[0] + "," + e[1] + "/" + e[0] + "_1,1," + e[1] + ",0\n");
                     break;
                 case "scenarioList":
                     // Keyed by scenario id (ScenarioButton reads NovelData.scenarioPath[scenario id] as the scenario title).
