@@ -296,7 +296,7 @@ namespace Game.Tests
             Assert.False(Program.Find("Map/DontAllowTouch").activeSelf);
         }
 
-        /// <summary>The rules these jobs rest on: a block's crystals and a stage's hearts must be there, else the server refuses and nothing changes.</summary>
+        /// <summary>The rules these jobs rest on: a block's crystals and a stage's hearts must be there, else the server refuses, nothing changes and the shortage window opens.</summary>
         [Fact]
         public void Refused_BlockWithTooFewCrystals_PuzzleWithNoHeartsLeft()
         {
@@ -311,7 +311,7 @@ namespace Game.Tests
             Program.Run("wait 2");
             Assert.Equal(5, p.Crystal);
             Assert.Empty(p.Blocks);
-            Assert.Contains("60004", TextOf("SceneDataManager/ErrorWindow/message"));
+            Assert.Equal("クリスタルが不足しています\n購入しますか？", TextOf("Map/Shop/ShortageWindow(Clone)/text"));
 
             Tap<StageButton>(1);
             Program.Run("tap " + Window + "/PuzzleButton");
@@ -319,6 +319,7 @@ namespace Game.Tests
             Assert.Equal(0, p.Heart);
             Assert.Equal(0, p.PlayingStage);
             Assert.Equal("Map", SceneManager.GetActiveScene().name);
+            Assert.Equal("ハートが不足しています\n購入しますか？", TextOf("Map/Shop/ShortageWindow(Clone)/text"));
         }
     }
 }
