@@ -212,7 +212,7 @@ namespace Game.Tests
             System.Threading.Thread.Sleep(600);   // ScenarioButton's wall-clock tap guard (see OpenEpisode)
             Program.Run("tap SubStory/ScenarioWindow/ScenarioPanel/mContentsParent/prefab(Clone)");
             Program.Run("wait 2");
-            Program.Run("tap SubStory/StoryWindow/StillGalleryButton");
+            Program.Run("tap SubStory/StoryWindow/StoryPanel/StillGalleryButton");
             Program.Run("wait 1");
             Assert.Equal("isOpen", Trigger("SubStory/GalleryWindow"));
             Assert.Equal("still_213", Sprite("SubStory/GalleryWindow/BoxOfPrefab/still(Clone)"));   // one episode of three has a still
