@@ -6,8 +6,8 @@ using multi;
 /// <summary>
 /// The Novel scene's driver: starts the episode that UtageStarterCtrl or the read-next window handed over
 /// (NovelData.CurrentStory) in the novel engine, and once its last page is read reports it read
-/// (storyFinishReadingAPI), then offers the next episode (UtagePlusUguiReadNext, window 10) or, after the
-/// scenario's last one, returns to the scenario select.
+/// (storyFinishReadingAPI), then offers the next episode (UtagePlusUguiReadNext, window 10; first the review window, once, when
+/// the server asks for one) or, after the scenario's last one, returns to the scenario select.
 /// </summary>
 public class NovelSceneManager : MonoBehaviour
 {
@@ -15,6 +15,8 @@ public class NovelSceneManager : MonoBehaviour
     AdvEngine engine;
     [SerializeField]
     NovelAPIManager novelAPIManager;
+    [SerializeField]
+    UtagePlus.UtagePlusUguiReview review;
 
     bool isFinish;
 
@@ -38,6 +40,13 @@ public class NovelSceneManager : MonoBehaviour
             return;
         if (SceneDataManager.Instance.NovelData.Next() != null)
         {
+            // When the server asks for a review (storyAPI's review), its window comes first, once; its No goes on to read-next.
+            if (SceneDataManager.Instance.StoryInfo.review == 1 && !SceneDataManager.Instance.NovelData.neverReview)
+            {
+                SceneDataManager.Instance.NovelData.neverReview = true;
+                review.Open();
+                return;
+            }
             WindowsManager.Instance.CtrlDic[10].Open();
             return;
         }

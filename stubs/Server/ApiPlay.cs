@@ -215,7 +215,7 @@ namespace Server
                 ["isNew"] = !p.StoriesRead.Contains(s.Id) && (s.No == 1 || p.StoriesRead.Contains(s.Id - 1)) ? 1 : 0, ["isStill"] = s.No == 3 ? 1 : 0, ["intimacy"] = 10 * s.No,
                 ["cost_file_name"] = "evi_icon", ["cost_file_name_jp"] = "エビ", ["stillFile"] = "still_" + s.Id, ["startFile"] = s.StartFile, ["show_flag"] = 1,
             });
-            return Ok(new JsonObject { ["story"] = Arr(stories), ["event_story_point"] = EventStoryPoint(p), ["review"] = 0,
+            return Ok(new JsonObject { ["story"] = Arr(stories), ["event_story_point"] = EventStoryPoint(p), ["review"] = p.ReviewAsked ? 0 : 1,
                 ["player"] = new JsonObject { ["evi"] = p.Evi, ["event_point"] = p.EventPoint, ["costEventPoint"] = p.CostEventPoint } });
         }
 
@@ -240,6 +240,7 @@ namespace Server
             var s = Catalog.Story(I(prm, "storyId"));
             if (s == null) return Err(BadValue);
             if (p.StoriesRead.Add(s.Id)) p.Intimacy[s.ScenarioId] = ScenarioIntimacy(p, s.ScenarioId) + I(prm, "intimacy", 10);
+            p.ReviewAsked = true;   // the review storyAPI asked for is shown at this end, the player's first finished episode
             return Ok(new JsonObject { ["player"] = PlayerJson(p), ["story"] = new JsonObject { ["id"] = s.Id, ["intimacy"] = ScenarioIntimacy(p, s.ScenarioId) } });
         }
 

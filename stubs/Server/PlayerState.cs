@@ -43,6 +43,8 @@ namespace Server
         public HashSet<int> EventsSeen = new HashSet<int>();
         public HashSet<int> StoriesBought = new HashSet<int>(), StoriesRead = new HashSet<int>();
         public Dictionary<int, int> Intimacy = new Dictionary<int, int>();
+        /// <summary>storyAPI asks for a review (review 1) until the player has finished an episode.</summary>
+        public bool ReviewAsked;
         public Dictionary<string, int> Transactions = new Dictionary<string, int>();
         public int PlayingStage, NextUuid = 1, NextPresent = 1, NextTransaction = 1;
         [JsonIgnore] public Random Rng;

@@ -126,6 +126,10 @@ namespace Game.Tests
             Assert.Equal(new[] { "日向の日常 第1話 1/3", "日向の日常 第1話 2/3", "日向の日常 第1話 3/3" }, pages);
             Program.Run("wait 2");
             Assert.Contains(episode.Id, server.Player(Uid).StoriesRead);
+            // The server asks for a review at the player's first finished episode: its window comes first, and its no opens read-next.
+            Assert.Equal("isOpen", Program.Find("Novel/Review").GetComponent<Animator>().lastTrigger);
+            Assert.Null(Program.Find("Novel/ReadNext").GetComponent<Animator>().lastTrigger);
+            Program.Run("tap Novel/Review/No");
             Assert.Equal("isOpen", Program.Find("Novel/ReadNext").GetComponent<Animator>().lastTrigger);
             Program.Run("tap Novel/ReadNext/BackSelect");
             Program.Run("wait 4");
