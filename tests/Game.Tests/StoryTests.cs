@@ -237,6 +237,9 @@ namespace Game.Tests
             Program.Run("frames 1");
             Assert.Equal("isClose", Trigger("SubStory/GalleryWindow"));
             Assert.Empty(Children("SubStory/GalleryWindow/BoxOfPrefab"));
+            Assert.True(Program.Find("SubStory/StoryWindow/StoryPanel/StillGalleryButton").GetComponent<Button>().interactable);   // the gallery's close turns it back on
+            Program.Run("tap SubStory/StoryWindow/BackButton");
+            Assert.Equal(("isClose", "isVisualize"), (Trigger("SubStory/StoryWindow"), Trigger("SubStory/ScenarioWindow")));
             Assert.False(Logged("Exception"));
         }
 
