@@ -126,6 +126,10 @@ namespace Game.Tests
             Assert.Equal(new[] { "日向の日常 第1話 1/3", "日向の日常 第1話 2/3", "日向の日常 第1話 3/3" }, pages);
             Program.Run("wait 2");
             Assert.Contains(episode.Id, server.Player(Uid).StoriesRead);
+            // The server asks for a review at the player's first finished episode: its window comes first, and its no opens read-next.
+            Assert.Equal("isOpen", Program.Find("Novel/Review").GetComponent<Animator>().lastTrigger);
+            Assert.Null(Program.Find("Novel/ReadNext").GetComponent<Animator>().lastTrigger);
+            Program.Run("tap Novel/Review/No");
             Assert.Equal("isOpen", Program.Find("Novel/ReadNext").GetComponent<Animator>().lastTrigger);
             Program.Run("tap Novel/ReadNext/BackSelect");
             Program.Run("wait 4");
@@ -212,7 +216,7 @@ namespace Game.Tests
             System.Threading.Thread.Sleep(600);   // ScenarioButton's wall-clock tap guard (see OpenEpisode)
             Program.Run("tap SubStory/ScenarioWindow/ScenarioPanel/mContentsParent/prefab(Clone)");
             Program.Run("wait 2");
-            Program.Run("tap SubStory/StoryWindow/StillGalleryButton");
+            Program.Run("tap SubStory/StoryWindow/StoryPanel/StillGalleryButton");
             Program.Run("wait 1");
             Assert.Equal("isOpen", Trigger("SubStory/GalleryWindow"));
             Assert.Equal("still_213", Sprite("SubStory/GalleryWindow/BoxOfPrefab/still(Clone)"));   // one episode of three has a still
@@ -233,6 +237,9 @@ namespace Game.Tests
             Program.Run("frames 1");
             Assert.Equal("isClose", Trigger("SubStory/GalleryWindow"));
             Assert.Empty(Children("SubStory/GalleryWindow/BoxOfPrefab"));
+            Assert.True(Program.Find("SubStory/StoryWindow/StoryPanel/StillGalleryButton").GetComponent<Button>().interactable);   // the gallery's close turns it back on
+            Program.Run("tap SubStory/StoryWindow/BackButton");
+            Assert.Equal(("isClose", "isVisualize"), (Trigger("SubStory/StoryWindow"), Trigger("SubStory/ScenarioWindow")));
             Assert.False(Logged("Exception"));
         }
 
