@@ -118,7 +118,7 @@ namespace Player
                     default: Console.WriteLine("unknown command: " + words[0]); break;
                 }
             }
-            catch (Exception e) { Console.WriteLine("error: " + e.Message); }
+            catch (Exception e) { Console.WriteLine("error: " + e); }
             return true;
         }
 

@@ -85,7 +85,8 @@ namespace Game.Tests
         }
 
         /// <summary>Job 26: x10 for 50 crystals, the draw scene, results; duplicates raise a card past its story level, whose kizuna
-        /// window asks for the story download; x10 again is refused (10 crystals), x1 draws again.</summary>
+        /// window asks for the story download; x10 again is refused (10 crystals), x1 draws again and the next confirm shows the balance left;
+        /// only the drawn card stands in the results.</summary>
         [Fact]
         public void Job26_DrawTen_KizunaStoryThenDrawAgain()
         {
@@ -120,6 +121,12 @@ namespace Game.Tests
             Run("wait 40");
             Assert.Equal("GachaResult", Scene);
             Assert.Equal((1, 5), (Gacha2Manager.resultNum, server.Player(Uid).Crystal));
+            Assert.False(Find("GachaResult/parties/Party1").activeInHierarchy);
+            Run("tap GachaResult/Single");
+            Run("wait 1");
+            Assert.Equal("5", Text("GachaResult/confirm/ownedText"));
+            Run("tap GachaResult/confirm/Cancel");
+            Run("wait 1");
             Run("tap GachaResult/Back");
             Run("wait 5");
             Assert.Equal("Home", Scene);

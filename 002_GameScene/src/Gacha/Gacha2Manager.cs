@@ -65,6 +65,14 @@ namespace Gacha
         private IEnumerator Start()
         {
             SetResult(Gacha2DataManager.response);
+            // もう一回(Gacha2PartyButton)はサーバーの残高をここで反映する（GachaSelectWindow.OnFinishと同じ）
+            if (Gacha2DataManager.repeated)
+            {
+                PlayerDataManager player = SceneDataManager.Instance.PlayerData;
+                player.CurEventPoint = Gacha2DataManager.response["player"]["eventPoint"].AsInt;
+                player.CurCrystal = Gacha2DataManager.response["player"]["crystal"].AsInt;
+                player.CurEvi = Gacha2DataManager.response["player"]["evi"].AsInt;
+            }
             yield return StartCoroutine(LoadAll());
             Gacha2BGMManager.Instance.BGMPlay();
             kikyu.sprite = Gacha2LoadManager.GetKikyuu();
