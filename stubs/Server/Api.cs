@@ -192,7 +192,7 @@ namespace Server
             return Ok(new JsonObject
             {
                 ["uid"] = p.Uid, ["did"] = p.Did ?? "", ["player"] = PlayerJson(p),
-                ["gacha"] = Arr(Catalog.Gachas.Select(g => (JsonNode)new JsonObject { ["id"] = g.Id, ["type"] = g.Type, ["fileName"] = g.FileName,
+                ["gacha"] = Arr(Catalog.Gachas.Where(g => g.Id != 2 || p.InGachaTutorial).Select(g => (JsonNode)new JsonObject { ["id"] = g.Id, ["type"] = g.Type, ["fileName"] = g.FileName,
                     ["detail"] = g.Detail, ["price1"] = g.Price1, ["price10"] = g.Price10, ["tab"] = g.Tab })),
                 ["events"] = new JsonArray(
                     new JsonObject { ["fileName"] = "event_banner_1", ["transitionId"] = 2, ["type"] = 1, ["is_decoration"] = 0, ["eventImage"] = "event_point_1", ["event_info"] = "event_info_1" },

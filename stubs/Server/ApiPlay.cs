@@ -88,6 +88,7 @@ namespace Server
             int before = pr.Star, crystals = Math.Max(0, star - before);
             bool first = pr.Clear == 0, hi = score > pr.HiScore;
             pr.Clear = 1; pr.Star = Math.Max(before, star); pr.HiScore = Math.Max(pr.HiScore, score);
+            if (first && stage == Catalog.Tutorial) p.InGachaTutorial = true;
             p.Crystal += crystals;
             int dropEvi = 10 * star;
             p.Evi += evi + dropEvi;
@@ -142,6 +143,7 @@ namespace Server
         {
             var g = Catalog.Gachas.FirstOrDefault(x => x.Id == I(prm, "gachaId"));
             if (g == null) return Err(BadValue);
+            if (g.Id == 2) p.InGachaTutorial = false;
             int n = I(prm, "frequency", 1) >= 10 ? 10 : 1;
             int cost = n == 10 ? g.Price10 : g.Price1;
             if (g.Type == 1)

@@ -45,6 +45,8 @@ namespace Server
         public Dictionary<int, int> Intimacy = new Dictionary<int, int>();
         public Dictionary<string, int> Transactions = new Dictionary<string, int>();
         public int PlayingStage, NextUuid = 1, NextPresent = 1, NextTransaction = 1;
+        /// <summary>Between the tutorial puzzle's clear and the tutorial's free draw (gacha 2): only then is that draw offered.</summary>
+        public bool InGachaTutorial;
         [JsonIgnore] public Random Rng;
 
         /// <summary>A player read back from the server's file.</summary>

@@ -42,13 +42,14 @@ namespace Game.Tests
             Assert.Equal("Home", Scene);
         }
 
-        /// <summary>The list opens on the tutorial draw (free), a tab turns to draw 1, and its x10 button asks to confirm.</summary>
+        /// <summary>The list opens on the evi draw (the tutorial's free draw is not offered past the tutorial), a tab turns to draw 1,
+        /// and its x10 button asks to confirm.</summary>
         void OpenTenDrawConfirm()
         {
             ToHome();
             Run("tap Home/GachaButton");
             Run("wait 2");
-            Assert.Equal("0", Text(Selecter + "Panel0/SingleButton/num"));
+            Assert.Equal("100", Text(Selecter + "Panel0/SingleButton/num"));
             Run("tap " + Selecter + "Tab1");
             Run("wait 1");
             Assert.Equal(("5", "50"), (Text(Selecter + "Panel1/SingleButton/num"), Text(Selecter + "Panel1/10Ren/num")));
@@ -166,16 +167,14 @@ namespace Game.Tests
             Assert.Equal((0f, false), (big.alpha, big.blocksRaycasts));
         }
 
-        /// <summary>A draw of type 1 is paid in evi, as its confirm window says; crystals are left alone.</summary>
+        /// <summary>A draw of type 1 (the list opens on it) is paid in evi, as its confirm window says; crystals are left alone.</summary>
         [Fact]
         public void EviGacha_CostsEvi()
         {
             ToHome();
             Run("tap Home/GachaButton");
             Run("wait 2");
-            Run("tap " + Selecter + "Tab3");
-            Run("wait 1");
-            Run("tap " + Selecter + "Panel2/SingleButton");
+            Run("tap " + Selecter + "Panel0/SingleButton");
             Run("wait 1");
             const string Confirm = "Home/gachaWindow/confirmwin/";
             Assert.Equal(("エビ", "500", "100"), (Text(Confirm + "typeText"), Text(Confirm + "ownedText"), Text(Confirm + "priceText")));
@@ -210,6 +209,7 @@ namespace Game.Tests
             PlayerPrefs.Reload();
             PlayerPrefs.SetInt("istutorial", 0);
             PlayerPrefs.Save();
+            server.Player(Uid).InGachaTutorial = true;
             Boot(server.BaseUrl, "Home");
             Run("wait 10");
             Run("tap Home/GachaButton");
@@ -281,8 +281,8 @@ namespace Game.Tests
             Run("wait 3");
             Run("tap PartySelect/Background/parent/image_parent(Clone)/bg_image(Clone)#2");
             Run("wait 2");
-            Assert.Contains("「海辺」へ", Text("PartySelect/Background/window/text"));
-            Run("tap PartySelect/Background/window/OK");
+            Assert.Contains("「海辺」へ", Text("PartySelect/Background/window/win/text"));
+            Run("tap PartySelect/Background/window/win/OK");
             Run("wait 3");
             Assert.Equal((2, 2), (server.Player(Uid).BackgroundId, PlayerPrefs.GetInt("bgId")));
         }
@@ -298,7 +298,7 @@ namespace Game.Tests
             Run("wait 2");
             Run("tap PartySelect/Member/parent/hero1_r1");
             Run("wait 2");
-            Run("tap PartySelect/Member/changeCharaWin/OK");
+            Run("tap PartySelect/Member/changeCharaWin/win/OK");
             Run("wait 3");
             // hero1_r1 (uuid 4) takes hero2_n1's place (uuid 2), which moves to the slot hero1_r1 had.
             Assert.Equal(new[] { 1, 4, 3, 2 }, server.Player(Uid).Parties[0]);
