@@ -23,6 +23,7 @@ namespace GameScene.Object
                 ,Container.transform.rotation
                 ,2
                 ,Acquisition);
+            GameManager.action.EviCount = Acquisition;
         }
     }
 }
