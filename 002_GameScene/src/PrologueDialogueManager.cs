@@ -89,6 +89,7 @@ public class PrologueDialogueManager : MonoBehaviour
 		}
 		stageData.party = partyData.PartyInfo[partyData.SelectedParty];
 		stageData.isClear = 0;
+		stageData.isConversation = 1;
 		stageData.MapId = 1;
 		stageData.EventPuzzleBGName = string.Empty;
 		stageData.PuzzleBGMName = MapUtil.DEFAULT_PUZZLE_MUSIC;
