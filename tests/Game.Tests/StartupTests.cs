@@ -169,7 +169,7 @@ namespace Game.Tests
             Run("tap 640,360");
             Run("wait 10");
             Assert.Equal("Puzzle", Scene);
-            for (int i = 0; i < 4; i++) { Run("tap 640,360"); Run("wait 3"); }
+            for (int i = 0; i < 5; i++) { Run("tap 640,360"); Run("wait 3"); }
             Assert.Equal(GameScene.Manager.GameState.Playing, GameScene.Manager.GameManager.curState);
             PuzzleTests.Drag((2, 1, 2, 0));
             // The clear: leftover moves, the result and its tutorial bubbles (a tap each), then OK.
