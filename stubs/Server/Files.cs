@@ -11,6 +11,9 @@ namespace Server
 {
     public partial class GameServer
     {
+        /// <summary>The app version PieceFactroy applies, which puzVer.txt's lines name: the one the manifest was asked for (a debug build's 1.1.0 before).</summary>
+        string appVersion = "1.1.0";
+
         /// <summary>The file a GET names, by its file name (the folders before it vary by build); null is a 404.</summary>
         byte[] GetFile(string host, string path, string name, out string type)
         {
@@ -20,7 +23,8 @@ namespace Server
             {
                 // The app version asked for here is the one mapAPI reports as the store's ("1.1.0" -> 110: no update prompt).
                 int v;
-                if (int.TryParse(name.Substring(9, name.Length - 13).Replace(".", ""), out v)) storeVersion = v;
+                appVersion = name.Substring(9, name.Length - 13);
+                if (int.TryParse(appVersion.Replace(".", ""), out v)) storeVersion = v;
                 // API base, storage base, update table "name-era", scenario list "name-era"; LF only.
                 return Text(BaseUrl + "api.example/index.php/game/\n" + BaseUrl + "storage.example/\nupdateFileTable-1\nscenarioList-1");
             }
@@ -40,8 +44,9 @@ namespace Server
                 type = "application/octet-stream";
                 return stage == null ? null : StageFile(stage);
             }
-            // "kind#app version or all#file version": the piece catalogue and the super-piece scripts (no hot-fix assembly).
-            if (name == "puzVer.txt") return Text("inf#all#2\nspi#all#2\n");   // newer than the app's built-in "1"
+            // "kind#app version#file version" (PieceFactroy.SetVer reads a cached one back): the piece catalogue and the super-piece scripts
+            // (no hot-fix assembly), each newer than the app's built-in "1".
+            if (name == "puzVer.txt") return Text(string.Concat(new[] { "inf", "spi" }.Select(k => k + "#" + appVersion + "#2\n")));
             if (Regex.IsMatch(name, @"^pieceinfow.*\.ssk$")) { type = "application/octet-stream"; return PieceCatalog.Ssk(); }
             if (name == "SPInfo.json" || Regex.IsMatch(name, @"^SPIinfo.*\.json$")) return Resource("SPInfo.json");
             if (path.Contains("gacha_data/")) { type = "text/html; charset=utf-8"; return Gacha(name); }

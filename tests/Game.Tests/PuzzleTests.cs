@@ -114,7 +114,7 @@ namespace Game.Tests
             Assert.Equal("arrow_h_red", PieceDataManager.GetPieceData(7).SystemName);
             Assert.Equal((int)PieceManager.PieceState.arrowHorizontal, PieceDataManager.GetPieceData(7).State);
             Assert.True(File.Exists(Application.temporaryCachePath + "/pieceinfow.ssk"));
-            Assert.Contains("inf#all#2", File.ReadAllText(Application.temporaryCachePath + "/puzVer.txt"));
+            Assert.Contains("inf#1.1.0#2", File.ReadAllText(Application.temporaryCachePath + "/puzVer.txt"));
         }
 
         /// <summary>Job 13: the stage's board, a matching swap (a move spent, score, refill), one that swaps back and a diagonal drag.</summary>
