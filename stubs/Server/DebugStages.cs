@@ -10,8 +10,7 @@ namespace Server
     public static partial class Catalog
     {
         /// <summary>The piece catalogue the server serves (pieceinfow*.ssk), by id.</summary>
-        static readonly Dictionary<int, JsonNode> Pieces = JsonNode.Parse(Encoding.UTF8.GetString(GameServer.Resource("pieceInfo.json")))["pieceInfo"]
-            .AsArray().ToDictionary(e => (int)e["id"], e => e);
+        static readonly Dictionary<int, JsonNode> Pieces = PieceCatalog.List().ToDictionary(e => (int)e["id"], e => e);
 
         /// <summary>
         /// 701 on: the moving gimmicks, the lowest catalogue id of each class, twelve a stage in columns 0, 2, 4 and 6 of rows 1, 4

@@ -44,9 +44,10 @@ namespace Server
                 type = "application/octet-stream";
                 return stage == null ? null : StageFile(stage);
             }
-            // "kind#app version#file version" (PieceFactroy.SetVer reads a cached one back): the piece catalogue and the super-piece scripts
-            // (no hot-fix assembly), each newer than the app's built-in "1".
-            if (name == "puzVer.txt") return Text(string.Concat(new[] { "inf", "spi" }.Select(k => k + "#" + appVersion + "#2\n")));
+            // "kind#app version#file version" (PieceFactroy.SetVer reads a cached one back): the piece catalogue, the super-piece scripts and
+            // the hot-fix assembly (stubs/HotFix), each newer than the app's built-in "1".
+            if (name == "puzVer.txt") return Text(string.Concat(new[] { "inf", "spi", "dll" }.Select(k => k + "#" + appVersion + "#2\n")));
+            if (Regex.IsMatch(name, @"^DLLProject.*\.dll$")) { type = "application/octet-stream"; return Resource("Server.DLLProject.dll"); }
             if (Regex.IsMatch(name, @"^pieceinfow.*\.ssk$")) { type = "application/octet-stream"; return PieceCatalog.Ssk(); }
             if (name == "SPInfo.json" || Regex.IsMatch(name, @"^SPIinfo.*\.json$")) return Resource("SPInfo.json");
             if (path.Contains("gacha_data/")) { type = "text/html; charset=utf-8"; return Gacha(name); }

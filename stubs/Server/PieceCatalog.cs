@@ -14,9 +14,18 @@ namespace Server
     {
         const int Entries = 500, EntrySize = 624;
 
-        public static byte[] Ssk()
+        /// <summary>The game's pieceInfo.json, then the hot-fix gimmick (stubs/HotFix, served as DLLProject&lt;ver&gt;.dll): its path names the class
+        /// as "namespace#class", which Piece.ChooseType_Gimmick joins for PieceFactroy.getDllGimmickInstace.</summary>
+        public static JsonArray List()
         {
             var list = JsonNode.Parse(Encoding.UTF8.GetString(GameServer.Resource("pieceInfo.json")))["pieceInfo"].AsArray();
+            list.Add(JsonNode.Parse("{\"id\":574,\"class\":1,\"systemName\":\"hotfix_block\",\"path\":\"HotFix.#Block\",\"hp\":1,\"type\":-1,\"state\":19,\"move\":0,\"drop\":0,\"acquisition\":0,\"limit\":0}"));
+            return list;
+        }
+
+        public static byte[] Ssk()
+        {
+            var list = List();
             var data = new byte[32 + Entries * EntrySize];
             long idSum = 0, typeSum = 0, stateSum = 0;
             for (int i = 0; i < Entries; i++)
