@@ -87,7 +87,6 @@ namespace GameScene
 			while (( dummy = txtReader.ReadLine( )) != null) {
 				string[] str = dummy.Split('#');
 				if (str.Length >= 2) {
-					if (str[0] == "inf") {
 
 						if (str[0] == "inf" && str[1] == applyVer)
 						{
@@ -99,11 +98,10 @@ namespace GameScene
 							dllVer = str[2];
 						}
 
-						if (str[0] == "sp" && str[1] == applyVer)
+						if (str[0] == "spi" && str[1] == applyVer)
 						{
 							spiVer = str[2];
 						}
-					}
 				}
 			}
 			StartGetVerProcess();
