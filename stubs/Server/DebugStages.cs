@@ -44,6 +44,8 @@ namespace Server
                 new[] { 81, 242, 233, 257 });
             weather.Weather = 2;
             stages.Add(weather);
+            // 804, no move: the six kinds in diagonals, so no swap lines up three (the game's own check reshuffles it at the start).
+            stages.Add(DebugStage(804, Enumerable.Range(0, 81).Select(i => new[] { i, (i / 9 + i % 9) % 6 + 1, -1, -2 }), new int[0]));
             return stages;
         }
 
