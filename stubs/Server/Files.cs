@@ -281,7 +281,7 @@ namespace Server
             b.AddOffset(8, tenkis, 0);
             b.AddInt(9, 5, 0);
             b.AddInt(10, s.PieceLimit, 0);
-            b.AddInt(11, -2, 0);
+            b.AddInt(11, 10, 0);   // DynaCount: a dynamite piece starts at 10 to 15 turns (DynamitePieceState)
             b.AddOffset(12, slides, 0);
             b.Finish(b.EndTable());
             return b.SizedByteArray();
