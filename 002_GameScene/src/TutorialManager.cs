@@ -1,12 +1,14 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using multi;
 
 /// <summary>
 /// Shows tutorial slides one after another, a tap for each. A slide is a sprite in the cached
-/// asset bundle of the same name (asset "(name).png"), as the other tutorials load them.
+/// asset bundle of the same name (asset "(name).png"), as the other tutorials load them; one not in
+/// the cache is fetched by its file table path, as GameManager fetches a puzzle background.
 /// </summary>
 public class TutorialManager : MonoBehaviour
 {
@@ -44,7 +46,8 @@ public class TutorialManager : MonoBehaviour
 	/// </summary>
 	IEnumerator LoadSlide(string file)
 	{
-		using (WWW www = new WWW("file://" + SceneDataManager.Instance.GameData.CachePath + file))
+		string path = SceneDataManager.Instance.GameData.CachePath + file;
+		using (WWW www = new WWW(File.Exists(path) ? "file://" + path : DLManager.Instance.UrlBuilder(DLManager.FileServerPath + DLManager.FileTablePath(file))))
 		{
 			yield return www;
 			AssetBundle bundle = www.assetBundle;

@@ -166,6 +166,13 @@ namespace Server
                     // The gimmick tutorial slides of the maps' stages (TutorialManager reads them from the cache).
                     foreach (var slide in Catalog.Maps.SelectMany(m => m.Stages).SelectMany(Catalog.Slides).Distinct())
                         sb.Append(slide + ",puzzle_tutorial/" + slide + "_1,1,puzzle_tutorial,0\n");
+                    // The debug stages' slides, fetched when asked (DeleteFlag 1: not in the start-up download, TutorialManager fetches them).
+                    foreach (var slide in Catalog.DebugStages.SelectMany(Catalog.Slides).Distinct().Except(Catalog.Maps.SelectMany(m => m.Stages).SelectMany(Catalog.Slides)))
+                        sb.Append(slide + ",puzzle_tutorial/" + slide + "_1,1,puzzle_tutorial,1\n");
+                    // The puzzle's sounds (PieceManager.LoadSECo reads them from the cache): the weathers', each catalogue clip and "dummy", a clip of no sound.
+                    foreach (var se in new[] { "sunny", "santa", "cold_wave", "blizzard", "snow", "warm_day", "rain", "sakura" }.Select(w => w + "_weather1_puzzlese")
+                        .Concat(new[] { "warm_day", "cold_wave", "snow" }.Select(w => w + "_weather2_puzzlese")).Concat(PieceCatalog.Clips()))
+                        sb.Append(se + ",puzzle_se/" + se + "_1,1,puzzle_se,0\n");
                     // Each card's sub skill voice (GameManager), each map's background atlas (MapCreator), each map stage's target icon (StageWindow)
                     // and closing dialogue (GameClearProcess, on a first clear), and the guerrilla stage's two dialogues (GuerrillaStageWindow).
                     foreach (var c in Catalog.Cards) sb.Append(c.SystemName + "_sub,voice/" + c.SystemName + "_sub_1,1,voice,0\n");

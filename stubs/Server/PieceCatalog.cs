@@ -1,5 +1,6 @@
 // Stand-in piece catalogue file (pieceinfow*.ssk): the game's Resources/stage/pieceInfo.json written as the marshalled record PieceInfoDataSchema reads.
 using System;
+using System.Linq;
 using System.Text;
 using System.Text.Json.Nodes;
 
@@ -30,7 +31,7 @@ namespace Server
                 Put(data, at + 156, Int(n, "hp")); Put(data, at + 160, type); Put(data, at + 164, state); Put(data, at + 168, Int(n, "move"));
                 Put(data, at + 172, Int(n, "drop")); Put(data, at + 176, Int(n, "acquisition")); Put(data, at + 180, Int(n, "limit"));
                 for (int k = 0; k < 9; k++) Str(data, at + 184 + 21 * k, 21, Item(n, "image", k));
-                for (int k = 0; k < 6; k++) Str(data, at + 373 + 35 * k, 35, Item(n, "clip", k));
+                for (int k = 0; k < 6; k++) Str(data, at + 373 + 35 * k, 35, Item(n, "clip", k, "dummy"));
                 for (int k = 0; k < 6; k++) Put(data, at + 584 + 4 * k, Num(n, "part", k));
                 for (int k = 0; k < 4; k++) Put(data, at + 608 + 4 * k, Num(n, "target", k));
             }
@@ -51,11 +52,19 @@ namespace Server
         static int Int(JsonNode n, string k) { var v = n?[k]; return v == null ? -2 : (int)v; }
         static string Text(JsonNode n, string k, string d) { var v = n?[k]; return v == null ? d : (string)v; }
 
-        static string Item(JsonNode n, string k, int i)
+        /// <summary>An image or clip slot; an empty one is "-" (no image), or for a clip "dummy" (AudioManager's default sound, served blank).</summary>
+        static string Item(JsonNode n, string k, int i, string none = "-")
         {
             var a = n?[k] as JsonArray;
             string s = a != null && i < a.Count ? (string)a[i] : null;
-            return string.IsNullOrEmpty(s) ? "-" : s;
+            return string.IsNullOrEmpty(s) ? none : s;
+        }
+
+        /// <summary>Every clip the catalogue names, and "dummy".</summary>
+        public static string[] Clips()
+        {
+            return JsonNode.Parse(Encoding.UTF8.GetString(GameServer.Resource("pieceInfo.json")))["pieceInfo"].AsArray()
+                .SelectMany(e => (e["clip"] as JsonArray ?? new JsonArray()).Select(c => (string)c)).Where(c => !string.IsNullOrEmpty(c)).Append("dummy").Distinct().ToArray();
         }
 
         static int Num(JsonNode n, string k, int i) { var a = n?[k] as JsonArray; return a != null && i < a.Count ? (int)a[i] : 0; }
