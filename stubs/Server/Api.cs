@@ -189,6 +189,7 @@ namespace Server
             }
             if (!string.IsNullOrEmpty(did)) { p.Did = did; didToUid[did] = p.Uid; }
             p.CureHearts();
+            p.SendCards();
             return Ok(new JsonObject
             {
                 ["uid"] = p.Uid, ["did"] = p.Did ?? "", ["player"] = PlayerJson(p),

@@ -1,5 +1,6 @@
 // Stand-in server data: a small catalogue made here (characters, cards, maps, stages, gacha, stories, shop).
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Server
 {
@@ -51,7 +52,7 @@ namespace Server
             new CharacterDef { Id = 3, SystemName = "hero3", Name = "夕凪", BirthMonth = 12, BirthDay = 24 },
         };
 
-        public static readonly CardDef[] Cards =
+        public static readonly CardDef[] Cards = new[]
         {
             new CardDef { Id = 1, CharacterId = 1, Rarity = 1, Affiliation = 1, SystemName = "hero1_n1", Name = "朝倉 [通常]",
                 SubName = "縦一列消し", SubEffect = "DesignationDeleteColumn", SubValue = 1, SubRecast = 8,
@@ -81,7 +82,60 @@ namespace Server
             new CardDef { Id = 9, CharacterId = 3, Rarity = 2, Affiliation = 3, SystemName = "hero3_r1", Name = "夕凪 [休日]",
                 SubName = "シャッフル", SubEffect = "PieceShuffle", SubValue = 1, SubRecast = 5,
                 LeaderName = "スキルチャージ", LeaderEffect = "AttributeRecastDown", LeaderValue = 3 },
-        };
+        }.Concat(SkillCards()).ToArray();
+
+        /// <summary>Every leader skill class (Prefabs/leaderSkill/&lt;effect&gt;) with the value it reads (percent, moves, turns, count; 100 for a
+        /// chance that always holds), and every sub skill (Prefabs/subSkill/&lt;effect&gt;, value 3, recast 2).</summary>
+        const string LeaderSkills = "AllSkillDown:50 AntiDynamite:1 AntiMoveGimmick:1 AntiTrafficker:1 ArrowRegeneration:1 AttributeCanSkill:100 AttributeEviUp:10 " +
+            "AttributeRainbow:50 AttributeRandomInvokeSubSkill:50 AttributeRecastDecrease:300 AttributeRecastDown:3 AttributeScoreUp:10 AttributeSkillUp:50 " +
+            "AttributeTargetDown:10 AttributeTimeUp:1000 AttributeTurnUp:200 BombRegeneration:1 CanSkill:100 CanSkillAll:100 ChangeEvi:100 ClearEviUp:20 " +
+            "doubleCreateArrow:100 DountUp:1 DropDown:50 DropDownStatePiece:50 DropUp:50 EviBonusUp:50 EviDown:100 EviPieceUp:1 EviUp:20 InvokeSubSkill:3 " +
+            "LastBonusUp:3 LeaderSkillForTest:10 LeaderSkillUp:50 PowerPieceUpStartForArrow:3 PowerPieceUpStartForBomb:3 PowerPieceUpStartForRainbow:3 " +
+            "RandomInvokeSubSkill:100 RecastDecrease:3 RecastDown:3 RecastDownOther:3 RecastUp:2 RecastUpAll:2 RecastUpAllBan:100 RecastUpBan:100 " +
+            "RestorationSkill:1 Revival:100 ScoreDown:20 ScoreUp:30 SkillDown:50 StartConvertGimmickDouble:3 StartDamageGimmick:1 StartDamageGimmickDouble:1 " +
+            "StartWaitBoss:3 StartWaitGimmick:3 TargetDown:20 TargetUp:20 TimeDown:3 TimeUp:3 TurnDown:3 TurnUp:3 WeatherSet:1";
+        const string SubSkills = "AttributeDesignationDelete BoneDelete DeleteAsDrawn DesignationCreateMoveGimmick DesignationDelete DesignationDeleteBlock " +
+            "DesignationDeleteBlock2 DesignationDeleteCircle DesignationDeleteCircumference DesignationDeleteColumn DesignationDeleteColumnBlock " +
+            "DesignationDeleteCross DesignationDeleteCrossSmall DesignationDeleteHeart DesignationDeleteRow DesignationDeleteRowBlock DesignationDeleteV " +
+            "DesignationDeleteX DesignationPowerForArrow DesignationPowerForBomb DesignationPowerForRainbow SelectDeleteVertAndSuganoFire SmallShuffle " +
+            "SwapPiece SwapPieces Absorb AllDelete ArrowCracker AttributeRandomDelete AttributeRandomDeleteParcent AttributeTimeRecover " +
+            "AttributeTurnRecover AttributeVariationRandomDelete BatDelete BeamYakuzaCrossDelete BossAttack BossDelay BossIntimidation BossPieceAttack " +
+            "ChangeFrozenForArrow ChangeGimmickPieceToPiece ChangePieceState ChangePieceToGimmick ChangePieceType ConvertPiece ConvertPieceToGimmick " +
+            "ConvertPieceTypeToGimmick Counter Cracker CreateBeamDrop CreateBoard CreateBombAndHanetsuki CreateCandy CreateCracker CreateGimmickColor " +
+            "CreateGimmickLineRange CreateHeartBomb CreateMato CreateMoveGimmick CreatePowerPiece CreatePresentBox CreateRainbowAndLaunch " +
+            "CreateRandomGimmick CubeDamage CubeDelete DeleteAndRecover DeletePieceAndGenerateWater DeletePieceAndWaterGeneration DonutDelete " +
+            "DonutsSummon EviCreate EviDouble EviGet EviPlus FindFoot FixGimmickDelete FixedBigVShape FixedDeleteMiddleCircle FixedDeleteSharp " +
+            "FixedDeleteStar FixedDeleteV FixedTopLineDelete FixedUnderLineDelete FlameToBomb GhostDelete GimmickPieceDamage GimmickPieceDelete " +
+            "GimmickPieceDeleteAll GimmickPieceDeleteForSecondSkill GimmickPieceWait GimmickSummon GimmickWaitNumAndRecover HealLeaderRecast " +
+            "HealOthersRecast HeartBombOn IgnitionPieceAction InuAttackAndFixUnder KaraokeSuport LaunchPowerPieces MilkDeleteAndFixDeleteSharp " +
+            "MochiActionAndTurnRecover MoveCountDecrease MoveGimmickAction MoveGimmickActionAndPresent MoveGimmickActionBoss MoveGimmickActionDouble " +
+            "MoveGimmickAndPieceDelete MoveGimmickDamage MoveGimmickDamageAll MoveGimmickDamageAndFixCircleDelete MoveGimmickDamageAndLineDelete " +
+            "MoveGimmickDelete MoveGimmickDeleteAndBossDamage MoveGimmickDoubleDelete MoveGimmickWaitNum MoveGimmickWaitNumDouble MovementPiece " +
+            "MultiplyChangeState MultiplyPieceColorDelete MultiplyRandomDelete NewMoveCountRecover NewRandomDelete NewScoreIncrease ParticularPieceDelete " +
+            "PieceColorChange PieceColorDelete PieceDeleteAndBossDelay PieceDeleteAndGimmicDamage PieceDeleteAndGimmickAction PieceDeleteAndGimmickDelete " +
+            "PieceShuffle PieceSummon PlateDelete PowerInfection PreferentiallyChangeState PreferentiallyParticularGimmickPieceDelete Present Present2 " +
+            "PresentLeader PresentLeaderTest RandomCircleDelete RandomConvertPieceToHeartBomb RandomCreateThunder RandomCrossDelete RandomDelete " +
+            "RandomDeleteBlock RandomDeleteCircle RandomDeleteCircumference RandomDeleteColumn RandomDeleteCross RandomDeleteCrossSmall RandomDeleteHeart " +
+            "RandomDeleteLine RandomDeleteRow RandomDeleteV RandomDeleteX RandomHeartBombMake RandomInfectionTypeCross RandomPowerForArrow " +
+            "RandomPowerForBomb RandomPowerForRainbow ScoreDouble ScoreIncrease SelectPieceColorChange SelectPieceCreateGimmick SelectPieceDelete " +
+            "SelectPieceDeleteCross SelectPieceDeleteVertical SelectPieceIgnitionAction ShuffleS ShuffleW SkillForTest SleepAndIceToNormal StateDelete " +
+            "StateDeleteAndRandomDelete SubSkillGadgetManager TimeRecover TurnDecreaseAndDonutSummon TurnDecreaseAndPieceDelete TurnRecover " +
+            "TypeBaseBossAttack TypeChange TypeDelete WakeUp WakeUpAndAnotherSkill WeedAndBonesDamage XmasBallDamageAndPresent YakuzaCrossAndScoreUp " +
+            "coffeeMake newFixedSharpDelete";
+
+        /// <summary>Card 10 + i: sub skill i, with leader skill i (after the last, from the first again); its character and attribute in turn.</summary>
+        static IEnumerable<CardDef> SkillCards()
+        {
+            string[] subs = SubSkills.Split(' '), leaders = LeaderSkills.Split(' ');
+            for (int i = 0; i < subs.Length; i++)
+            {
+                string[] l = leaders[i % leaders.Length].Split(':');
+                int c = 1 + i % 3;
+                yield return new CardDef { Id = 10 + i, CharacterId = c, Rarity = 1 + i % 3, Affiliation = c, SystemName = "hero" + c + "_s" + (10 + i),
+                    Name = Characters[c - 1].Name + " [" + subs[i] + "]", SubName = subs[i], SubEffect = subs[i], SubValue = 3, SubRecast = 2,
+                    LeaderName = l[0], LeaderEffect = l[0], LeaderValue = int.Parse(l[1]) };
+            }
+        }
 
         /// <summary>Map 1: the main map (two checkpoints). Map 2: an event map with a ranking.</summary>
         public static readonly MapDef[] Maps = BuildMaps();
@@ -136,7 +190,7 @@ namespace Server
         /// <summary>Gacha 2 is the tutorial draw (free); gacha 1 costs crystals, gacha 3 (type 1) evi.</summary>
         public static readonly GachaDef[] Gachas =
         {
-            new GachaDef { Id = 1, Price1 = 5, Price10 = 50, FileName = "gacha_banner_1", Detail = "gacha_1.html", Cards = new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9 } },
+            new GachaDef { Id = 1, Price1 = 5, Price10 = 50, FileName = "gacha_banner_1", Detail = "gacha_1.html", Cards = Cards.Select(c => c.Id).ToArray() },
             new GachaDef { Id = 2, Price1 = 0, Price10 = 0, Tab = 2, FileName = "gacha_banner_2", Detail = "gacha_2.html", Cards = new[] { 4, 5, 6 } },
             new GachaDef { Id = 3, Type = 1, Price1 = 100, Price10 = 1000, Tab = 3, FileName = "gacha_banner_3", Detail = "gacha_3.html", Cards = new[] { 1, 2, 3 } },
         };

@@ -63,7 +63,8 @@ namespace Server
                 // A model's atlas layout, and its motions in the text motion format (the Cubism 2 stand-in reads "$fps" and tracks).
                 if (path.StartsWith("Android/Live2d/") && file.EndsWith("_layout"))
                     return Text("{\"width\":512,\"height\":512,\"frames\":[{\"srcWidth\":256,\"srcHeight\":256,\"x\":0,\"y\":0,\"trimX\":0,\"trimY\":0}]}");
-                if (path.StartsWith("Android/Live2d/") && Regex.IsMatch(file, "_n1_(idle|result|tap)$")) return Text("$fps=30\nPARAM_ANGLE_X=0,15,30,15,0\n");
+                if (path.StartsWith("Android/Live2d/") && (m = Regex.Match(file, "^(.+)_(idle|" + string.Join("|", Motions) + ")$")).Success && Catalog.CardBySystemName(m.Groups[1].Value) != null)
+                    return Text("$fps=30\nPARAM_ANGLE_X=0,15,30,15,0\n");
                 var card = Catalog.CardBySystemName(file);
                 if (card != null) return Text(Live2dJson(card));
                 return Encoding.UTF8.GetBytes("placeholder:" + file);
@@ -71,16 +72,21 @@ namespace Server
             return null;
         }
 
+        /// <summary>A model's motion groups: Home's ("every" hour: tap) and the puzzle's (GameManager, GameClearProcess), each a motion of its name.</summary>
+        static readonly string[] Motions = { "tap", "result", "chainDouble", "chainMax", "chargeSkill", "lose", "continue" };
+
         /// <summary>The character file a card's Live2D model starts from (Live2dController.SetLive2d reads every key).</summary>
         static string Live2dJson(CardDef c)
         {
             string chara = Catalog.Characters[c.CharacterId - 1].SystemName;
-            Func<string, string, JsonObject> group = (g, f) => new JsonObject { [g] = new JsonArray(new JsonObject { ["file"] = f, ["sound"] = f, ["script"] = "" }) };
+            Func<string, string, JsonArray> group = (g, f) => new JsonArray(new JsonObject { ["file"] = f, ["sound"] = f, ["script"] = "" });
+            var game = new JsonObject();
+            foreach (var g in Motions.Skip(1)) game[g] = group(g, g);
             return new JsonObject
             {
                 ["modelName"] = c.SystemName, ["textures"] = c.SystemName, ["idle"] = "idle", ["charaName"] = chara, ["skill"] = "skill",
                 ["pose"] = "", ["idleMotion"] = 0, ["kanjiName"] = Catalog.Characters[c.CharacterId - 1].Name,
-                ["motions"] = new JsonObject { ["game"] = group("result", "result"), ["home"] = group("every", "tap") },   // home: "every" hour
+                ["motions"] = new JsonObject { ["game"] = game, ["home"] = new JsonObject { ["every"] = group("every", "tap") } },   // home: "every" hour
             }.ToJsonString(JsonOut);
         }
 
@@ -169,13 +175,24 @@ namespace Server
                     // Each card's sub skill voice (GameManager), each map's background atlas (MapCreator), each map stage's target icon (StageWindow)
                     // and closing dialogue (GameClearProcess, on a first clear), and the guerrilla stage's two dialogues (GuerrillaStageWindow).
                     foreach (var c in Catalog.Cards) sb.Append(c.SystemName + "_sub,voice/" + c.SystemName + "_sub_1,1,voice,0\n");
+                    // Each card's icons, card art and skill icons, and its Live2D model (Live2dController.modelJsonRead): character file, moc prefab,
+                    // texture, atlas layout, idle and motions; each character's skill voice and motion voices. These, and every file of the skill
+                    // cards (10 on) but their icons (the present box reads them from the cache), are fetched when first shown, as the kept-files lists hold
+                    // them (DeleteFlag 1: not in the start-up download).
+                    foreach (var f in Catalog.Cards.SelectMany(c => new[] { new[] { c.SystemName + "_icons", "card_icons" }, new[] { c.SystemName + "_card", "Card" },
+                            new[] { c.SubEffect + "_icon", "skill_icon" }, new[] { c.LeaderEffect + "_icon", "skill_icon" } }
+                            .Concat(new[] { "", "moc_", "tex_" }.Select(x => new[] { x + c.SystemName + (x == "moc_" ? "_prefab" : ""), "Live2d" }))
+                            .Concat(new[] { "layout", "idle" }.Concat(Motions).Select(x => new[] { c.SystemName + "_" + x, "Live2d" })))
+                        .Concat(Catalog.Characters.SelectMany(ch => new[] { "skill" }.Concat(Motions).Select(x => new[] { ch.SystemName + "_" + x, "Live2d" })))
+                        .GroupBy(f => f[0]).Select(g => g.First()).Where(f => Catalog.AssetFiles.All(a => a[0] != f[0])))
+                        sb.Append(f[0] + "," + f[1] + "/" + f[0] + "_1,1," + f[1] + (f[1] == "card_icons" ? ",0\n" : ",1\n"));
                     foreach (var m in Catalog.Maps) sb.Append("map_atlas_" + m.Id + ",map/map_atlas_" + m.Id + "_1,1,map,0\n");
                     foreach (int t in Catalog.Maps.SelectMany(m => m.Stages).Where(s => s.TargetId > 0).Select(s => s.TargetId).Distinct())
                         sb.Append("map_target_" + t + ",map/map_target_" + t + "_1,1,map,0\n");
                     foreach (var d in Catalog.Maps.SelectMany(m => m.Stages).Select(s => "dia" + s.MapId + "_" + s.No + "b")
                         .Concat(new[] { "a", "b" }.Select(x => "guerrilla_" + Catalog.Guerrilla.Id + x)).Where(d => Catalog.AssetFiles.All(f => f[0] != d)))
                         sb.Append(d + ",dialogue_script/" + d + "_1,1,dialogue_script,0\n");
-                    break;
+                    return Regex.Replace(sb.ToString(), "(?m)^(?!.*_icons,)(.*hero[0-9]_s[0-9]+.*),0$", "$1,1");
                 case "scenarioList":
                     // Keyed by scenario id (ScenarioButton reads NovelData.scenarioPath[scenario id] as the scenario title).
                     sb.Append("ID,Path\n");

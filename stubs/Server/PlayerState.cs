@@ -74,6 +74,15 @@ namespace Server
             return c;
         }
 
+        /// <summary>Each catalogue card the player has neither held nor been sent waits in the present box.</summary>
+        public void SendCards()
+        {
+            foreach (var d in Catalog.Cards)
+                if (!Cards.Exists(c => c.CardId == d.Id) && !Presents.Exists(m => m.Type == 1 && m.Id == d.Id))
+                    Presents.Add(new Present { Uuid = NextPresent++, Type = 1, Id = d.Id, Count = 1, Title = "カード", Desc = "カード図鑑",
+                        SystemName = d.SystemName + "_icons", JpnName = d.Name, Time = DateTime.Now });
+        }
+
         public OwnedCard Card(int uuid) { foreach (var c in Cards) if (c.Uuid == uuid) return c; return null; }
 
         /// <summary>Hearts come back one per HeartCureSeconds up to HeartMax.</summary>
