@@ -75,7 +75,8 @@ namespace Server
         /// <summary>A model's motion groups: Home's ("every" hour: tap) and the puzzle's (GameManager, GameClearProcess), each a motion of its name.</summary>
         static readonly string[] Motions = { "tap", "result", "chainDouble", "chainMax", "chargeSkill", "lose", "continue" };
 
-        /// <summary>The character file a card's Live2D model starts from (Live2dController.SetLive2d reads every key).</summary>
+        /// <summary>The character file a card's Live2D model starts from (Live2dController.SetLive2d reads every key): its character's model
+        /// (the first card's) in the card's texture.</summary>
         static string Live2dJson(CardDef c)
         {
             string chara = Catalog.Characters[c.CharacterId - 1].SystemName;
@@ -84,7 +85,7 @@ namespace Server
             foreach (var g in Motions.Skip(1)) game[g] = group(g, g);
             return new JsonObject
             {
-                ["modelName"] = c.SystemName, ["textures"] = c.SystemName, ["idle"] = "idle", ["charaName"] = chara, ["skill"] = "skill",
+                ["modelName"] = chara + "_n1", ["textures"] = c.SystemName, ["idle"] = "idle", ["charaName"] = chara, ["skill"] = "skill",
                 ["pose"] = "", ["idleMotion"] = 0, ["kanjiName"] = Catalog.Characters[c.CharacterId - 1].Name,
                 ["motions"] = new JsonObject { ["game"] = game, ["home"] = new JsonObject { ["every"] = group("every", "tap") } },   // home: "every" hour
             }.ToJsonString(JsonOut);
@@ -175,24 +176,23 @@ namespace Server
                     // Each card's sub skill voice (GameManager), each map's background atlas (MapCreator), each map stage's target icon (StageWindow)
                     // and closing dialogue (GameClearProcess, on a first clear), and the guerrilla stage's two dialogues (GuerrillaStageWindow).
                     foreach (var c in Catalog.Cards) sb.Append(c.SystemName + "_sub,voice/" + c.SystemName + "_sub_1,1,voice,0\n");
-                    // Each card's icons, card art and skill icons, and its Live2D model (Live2dController.modelJsonRead): character file, moc prefab,
-                    // texture, atlas layout, idle and motions; each character's skill voice and motion voices. These, and every file of the skill
-                    // cards (10 on) but their icons (the present box reads them from the cache), are fetched when first shown, as the kept-files lists hold
-                    // them (DeleteFlag 1: not in the start-up download).
-                    foreach (var f in Catalog.Cards.SelectMany(c => new[] { new[] { c.SystemName + "_icons", "card_icons" }, new[] { c.SystemName + "_card", "Card" },
-                            new[] { c.SubEffect + "_icon", "skill_icon" }, new[] { c.LeaderEffect + "_icon", "skill_icon" } }
-                            .Concat(new[] { "", "moc_", "tex_" }.Select(x => new[] { x + c.SystemName + (x == "moc_" ? "_prefab" : ""), "Live2d" }))
-                            .Concat(new[] { "layout", "idle" }.Concat(Motions).Select(x => new[] { c.SystemName + "_" + x, "Live2d" })))
-                        .Concat(Catalog.Characters.SelectMany(ch => new[] { "skill" }.Concat(Motions).Select(x => new[] { ch.SystemName + "_" + x, "Live2d" })))
+                    // Each card's icons, card art, skill icons, Live2D character file and texture; each character's model (its first card's:
+                    // moc prefab, atlas layout, idle and motions, Live2dController.modelJsonRead) and voices. Card art, skill icons, a card's
+                    // character file and texture, and a skill card's (10 on) draw-scene files but its cut-in are fetched when first shown (DeleteFlag 1).
+                    foreach (var f in Catalog.Cards.SelectMany(c => new[] { new[] { c.SystemName + "_icons", "card_icons", "0" }, new[] { c.SystemName + "_card", "Card", "1" },
+                            new[] { c.SubEffect + "_icon", "skill_icon", "1" }, new[] { c.LeaderEffect + "_icon", "skill_icon", "1" },
+                            new[] { c.SystemName, "Live2d", "1" }, new[] { "tex_" + c.SystemName, "Live2d", "1" } })
+                        .Concat(Catalog.Characters.SelectMany(ch => new[] { "moc_" + ch.SystemName + "_n1_prefab" }.Concat(new[] { "layout", "idle" }.Concat(Motions)
+                            .Select(x => ch.SystemName + "_n1_" + x)).Concat(new[] { "skill" }.Concat(Motions).Select(x => ch.SystemName + "_" + x)).Select(x => new[] { x, "Live2d", "0" })))
                         .GroupBy(f => f[0]).Select(g => g.First()).Where(f => Catalog.AssetFiles.All(a => a[0] != f[0])))
-                        sb.Append(f[0] + "," + f[1] + "/" + f[0] + "_1,1," + f[1] + (f[1] == "card_icons" ? ",0\n" : ",1\n"));
+                        sb.Append(f[0] + "," + f[1] + "/" + f[0] + "_1,1," + f[1] + "," + f[2] + "\n");
                     foreach (var m in Catalog.Maps) sb.Append("map_atlas_" + m.Id + ",map/map_atlas_" + m.Id + "_1,1,map,0\n");
                     foreach (int t in Catalog.Maps.SelectMany(m => m.Stages).Where(s => s.TargetId > 0).Select(s => s.TargetId).Distinct())
                         sb.Append("map_target_" + t + ",map/map_target_" + t + "_1,1,map,0\n");
                     foreach (var d in Catalog.Maps.SelectMany(m => m.Stages).Select(s => "dia" + s.MapId + "_" + s.No + "b")
                         .Concat(new[] { "a", "b" }.Select(x => "guerrilla_" + Catalog.Guerrilla.Id + x)).Where(d => Catalog.AssetFiles.All(f => f[0] != d)))
                         sb.Append(d + ",dialogue_script/" + d + "_1,1,dialogue_script,0\n");
-                    return Regex.Replace(sb.ToString(), "(?m)^(?!.*_icons,)(.*hero[0-9]_s[0-9]+.*),0$", "$1,1");
+                    return Regex.Replace(sb.ToString(), "(?m)^(hero[0-9]_s[0-9]+_(name|iconl|iconl_name|lines|gacha_voice),.*),0$", "$1,1");
                 case "scenarioList":
                     // Keyed by scenario id (ScenarioButton reads NovelData.scenarioPath[scenario id] as the scenario title).
                     sb.Append("ID,Path\n");
