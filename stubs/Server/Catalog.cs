@@ -131,7 +131,7 @@ namespace Server
             {
                 string[] l = leaders[i % leaders.Length].Split(':');
                 int c = 1 + i % 3;
-                yield return new CardDef { Id = 10 + i, CharacterId = c, Rarity = 1 + i % 3, Affiliation = c, SystemName = "hero" + c + "_s" + (10 + i),
+                yield return new CardDef { Id = 10 + i, CharacterId = c, Rarity = 1 + i % 2, Affiliation = c, SystemName = "hero" + c + "_s" + (10 + i),
                     Name = Characters[c - 1].Name + " [" + subs[i] + "]", SubName = subs[i], SubEffect = subs[i], SubValue = 3, SubRecast = 2,
                     LeaderName = l[0], LeaderEffect = l[0], LeaderValue = int.Parse(l[1]) };
             }

@@ -38,7 +38,8 @@ namespace Game.Tests
             Run("tap Movie/Start");
             Run("wait 20");
             Run("tap Title/TapToStartButton");
-            Run("wait 20");
+            // The download (one file a frame or more) then Home, until homeAPI has answered.
+            if (PuzzleTests.Until(() => SceneManager.GetActiveScene().name == "Home" && HomeSceneManager.isFinish, 60)) Run("wait 3");
             Assert.Equal("Home", Scene);
         }
 

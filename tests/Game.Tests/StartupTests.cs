@@ -358,13 +358,15 @@ namespace Game.Tests
             var p = server.Player("100001");
             Run("tap Home/Present/PresentButton");
             Run("wait 2");
-            Assert.Equal(5, Find("Home/Present/winAnim/PresentWin/ContentTransform").transform.childCount - 1);
+            int unclaimed = Unclaimed(p);   // the start's five and a card of each kind the player lacks
+            Assert.Equal(5 + Server.Catalog.Cards.Length - 6, unclaimed);
+            Assert.Equal(unclaimed, Find("Home/Present/winAnim/PresentWin/ContentTransform").transform.childCount - 1);
 
             // The first present in the list: 300 evi.
             Run("tap Home/Present/winAnim/PresentWin/ContentTransform/PresentElementObj(Clone)/Button");
             Run("tap Home/Present/winAnim/DetailReceiveButton");
             Run("wait 2");
-            Assert.Equal(4, Unclaimed(p));
+            Assert.Equal(unclaimed - 1, Unclaimed(p));
 
             Run("tap Home/Present/winAnim/ReceiveButton");
             Run("wait 3");

@@ -249,7 +249,8 @@ namespace Game.Tests
             Program.Run("tap Movie/Start");
             Program.Run("wait 20");
             Program.Run("tap Title/TapToStartButton");
-            Program.Run("wait 20");
+            // The download (one file a frame or more) then Home, until homeAPI has answered.
+            if (PuzzleTests.Until(() => SceneManager.GetActiveScene().name == "Home" && HomeSceneManager.isFinish, 60)) Program.Run("wait 3");
             Program.Run("tap Home/StoryButton");
             var seen = new HashSet<string>();
             for (int tap = 0; tap < 15 && !Logged("ダイアログを開始します: utage_dialogue2"); tap++)
