@@ -190,7 +190,7 @@ namespace Server
         /// <summary>Gacha 2 is the tutorial draw (free); gacha 1 costs crystals, gacha 3 (type 1) evi.</summary>
         public static readonly GachaDef[] Gachas =
         {
-            new GachaDef { Id = 1, Price1 = 5, Price10 = 50, FileName = "gacha_banner_1", Detail = "gacha_1.html", Cards = Cards.Select(c => c.Id).ToArray() },
+            new GachaDef { Id = 1, Price1 = 5, Price10 = 50, FileName = "gacha_banner_1", Detail = "gacha_1.html", Cards = new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9 } },
             new GachaDef { Id = 2, Price1 = 0, Price10 = 0, Tab = 2, FileName = "gacha_banner_2", Detail = "gacha_2.html", Cards = new[] { 4, 5, 6 } },
             new GachaDef { Id = 3, Type = 1, Price1 = 100, Price10 = 1000, Tab = 3, FileName = "gacha_banner_3", Detail = "gacha_3.html", Cards = new[] { 1, 2, 3 } },
         };

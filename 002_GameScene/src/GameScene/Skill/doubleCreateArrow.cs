@@ -9,11 +9,16 @@ namespace GameScene.Skill
         private int probability;
         private PieceManager pm;
 
+        protected override void PreAction()
+        {
+            // Update reads the manager from the first frame, before the board is up and BeginAction runs.
+            pm = FindObjectOfType<PieceManager>();
+        }
+
         protected override void BeginAction()
         {
             // EffectValue is read as a percent chance for each arrow trigger.
             probability = EffectValue;
-            pm = FindObjectOfType<PieceManager>();
         }
 
         void Update()
