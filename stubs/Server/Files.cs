@@ -69,7 +69,8 @@ namespace Server
                 // A model's atlas layout, and its motions in the text motion format (the Cubism 2 stand-in reads "$fps" and tracks).
                 if (path.StartsWith("Android/Live2d/") && file.EndsWith("_layout"))
                     return Text("{\"width\":512,\"height\":512,\"frames\":[{\"srcWidth\":256,\"srcHeight\":256,\"x\":0,\"y\":0,\"trimX\":0,\"trimY\":0}]}");
-                if (path.StartsWith("Android/Live2d/") && Regex.IsMatch(file, "_n1_(idle|result|tap)$")) return Text("$fps=30\nPARAM_ANGLE_X=0,15,30,15,0\n");
+                if (path.StartsWith("Android/Live2d/") && (m = Regex.Match(file, "^(.+)_(idle|" + string.Join("|", Motions) + ")$")).Success && Catalog.CardBySystemName(m.Groups[1].Value) != null)
+                    return Text("$fps=30\nPARAM_ANGLE_X=0,15,30,15,0\n");
                 var card = Catalog.CardBySystemName(file);
                 if (card != null) return Text(Live2dJson(card));
                 return Encoding.UTF8.GetBytes("placeholder:" + file);
@@ -77,16 +78,22 @@ namespace Server
             return null;
         }
 
-        /// <summary>The character file a card's Live2D model starts from (Live2dController.SetLive2d reads every key).</summary>
+        /// <summary>A model's motion groups: Home's ("every" hour: tap) and the puzzle's (GameManager, GameClearProcess), each a motion of its name.</summary>
+        static readonly string[] Motions = { "tap", "result", "chainDouble", "chainMax", "chargeSkill", "lose", "continue" };
+
+        /// <summary>The character file a card's Live2D model starts from (Live2dController.SetLive2d reads every key): its character's model
+        /// (the first card's) in the card's texture.</summary>
         static string Live2dJson(CardDef c)
         {
             string chara = Catalog.Characters[c.CharacterId - 1].SystemName;
-            Func<string, string, JsonObject> group = (g, f) => new JsonObject { [g] = new JsonArray(new JsonObject { ["file"] = f, ["sound"] = f, ["script"] = "" }) };
+            Func<string, string, JsonArray> group = (g, f) => new JsonArray(new JsonObject { ["file"] = f, ["sound"] = f, ["script"] = "" });
+            var game = new JsonObject();
+            foreach (var g in Motions.Skip(1)) game[g] = group(g, g);
             return new JsonObject
             {
-                ["modelName"] = c.SystemName, ["textures"] = c.SystemName, ["idle"] = "idle", ["charaName"] = chara, ["skill"] = "skill",
+                ["modelName"] = chara + "_n1", ["textures"] = c.SystemName, ["idle"] = "idle", ["charaName"] = chara, ["skill"] = "skill",
                 ["pose"] = "", ["idleMotion"] = 0, ["kanjiName"] = Catalog.Characters[c.CharacterId - 1].Name,
-                ["motions"] = new JsonObject { ["game"] = group("result", "result"), ["home"] = group("every", "tap") },   // home: "every" hour
+                ["motions"] = new JsonObject { ["game"] = game, ["home"] = new JsonObject { ["every"] = group("every", "tap") } },   // home: "every" hour
             }.ToJsonString(JsonOut);
         }
 
@@ -182,6 +189,16 @@ namespace Server
                     // Each card's sub skill voice (GameManager), each map's background atlas (MapCreator), each map stage's target icon (StageWindow)
                     // and closing dialogue (GameClearProcess, on a first clear), and the guerrilla stage's two dialogues (GuerrillaStageWindow).
                     foreach (var c in Catalog.Cards) sb.Append(c.SystemName + "_sub,voice/" + c.SystemName + "_sub_1,1,voice,0\n");
+                    // Each card's icons, card art, skill icons, Live2D character file and texture; each character's model (its first card's:
+                    // moc prefab, atlas layout, idle and motions, Live2dController.modelJsonRead) and voices. Card art, skill icons, a card's
+                    // character file and texture, and a skill card's (10 on) draw-scene files but its cut-in are fetched when first shown (DeleteFlag 1).
+                    foreach (var f in Catalog.Cards.SelectMany(c => new[] { new[] { c.SystemName + "_icons", "card_icons", "0" }, new[] { c.SystemName + "_card", "Card", "1" },
+                            new[] { c.SubEffect + "_icon", "skill_icon", "1" }, new[] { c.LeaderEffect + "_icon", "skill_icon", "1" },
+                            new[] { c.SystemName, "Live2d", "1" }, new[] { "tex_" + c.SystemName, "Live2d", "1" } })
+                        .Concat(Catalog.Characters.SelectMany(ch => new[] { "moc_" + ch.SystemName + "_n1_prefab" }.Concat(new[] { "layout", "idle" }.Concat(Motions)
+                            .Select(x => ch.SystemName + "_n1_" + x)).Concat(new[] { "skill" }.Concat(Motions).Select(x => ch.SystemName + "_" + x)).Select(x => new[] { x, "Live2d", "0" })))
+                        .GroupBy(f => f[0]).Select(g => g.First()).Where(f => Catalog.AssetFiles.All(a => a[0] != f[0])))
+                        sb.Append(f[0] + "," + f[1] + "/" + f[0] + "_1,1," + f[1] + "," + f[2] + "\n");
                     foreach (var m in Catalog.Maps) sb.Append("map_atlas_" + m.Id + ",map/map_atlas_" + m.Id + "_1,1,map,0\n");
                     foreach (int t in Catalog.Maps.SelectMany(m => m.Stages).Where(s => s.TargetId > 0).Select(s => s.TargetId).Distinct())
                         sb.Append("map_target_" + t + ",map/map_target_" + t + "_1,1,map,0\n");
@@ -192,7 +209,7 @@ namespace Server
                     foreach (var e in Catalog.Maps.Where(m => m.EventId != 0).SelectMany(m => new[] { "_1", "_2", "_achieve_text", "_icon" }
                         .Select(x => new[] { "event_point_" + m.EventId + x, "map" }).Concat(new[] { new[] { "event_bg_" + m.EventId, "map" }, new[] { "event_" + m.EventId + "_in", "dialogue_script" } })))
                         sb.Append(e[0] + "," + e[1] + "/" + e[0] + "_1,1," + e[1] + ",0\n");
-                    break;
+                    return Regex.Replace(sb.ToString(), "(?m)^(hero[0-9]_s[0-9]+_(name|iconl|iconl_name|lines|gacha_voice),.*),0$", "$1,1");
                 case "scenarioList":
                     // Keyed by scenario id (ScenarioButton reads NovelData.scenarioPath[scenario id] as the scenario title).
                     sb.Append("ID,Path\n");
