@@ -355,7 +355,7 @@ namespace Game.Tests
             PlayerPrefs.SetInt("istutorial", 5);
             Program.Boot(server.BaseUrl, "WorldMap");
             TitleDownload();
-            Program.Run("wait 3");
+            Until(() => multi.DLManager.isDLFinish, 300);
             Program.Run("tap WorldMap/ContainerParent/WorldMapButtonContainer(Clone)/WorldMapButton_1");
             Program.Run("wait 3");
             Program.Run("tap Map/ScrollView/ScrollDisplay/MapButtonParent/stageButton(Clone)");
