@@ -26,7 +26,7 @@ namespace Server
                 appVersion = name.Substring(9, name.Length - 13);
                 if (int.TryParse(appVersion.Replace(".", ""), out v)) storeVersion = v;
                 // API base, storage base, update table "name-era", scenario list "name-era"; LF only.
-                return Text(BaseUrl + "api.example/index.php/game/\n" + BaseUrl + "storage.example/\nupdateFileTable-1\nscenarioList-1");
+                return Text(BaseUrl + "api.example/index.php/game/\n" + BaseUrl + "storage.example/\nupdateFileTable-2\nscenarioList-1");
             }
             if (name.EndsWith("_manifest.txt")) return Text("1");
             if (name.EndsWith(".csv")) { var csv = Csv(Regex.Replace(name.Substring(0, name.Length - 4), "-[0-9]+$", "")); return csv == null ? null : Text(csv); }
@@ -151,7 +151,9 @@ namespace Server
             {
                 case "updateFileTable":
                     sb.Append("FileName,Path,Version,Type,DeleteFlag\n");
-                    foreach (var f in Catalog.AssetFiles) sb.Append(f[0] + "," + f[1] + "/" + f[0] + "_1," + 1 + "," + f[1] + ",0\n");
+                    // A card's Live2D character file is at version 2 since it names its character's model, so a cache of version 1 is fetched again.
+                    foreach (var f in Catalog.AssetFiles)
+                        sb.Append(f[0] + "," + f[1] + "/" + f[0] + "_1," + (f[1] == "Live2d" && Catalog.CardBySystemName(f[0]) != null ? 2 : 1) + "," + f[1] + ",0\n");
                     // The novel's start images (UtageStarterCtrl): each episode's background and the main episodes' titles.
                     foreach (var s in Catalog.Stories.Select(s => s.StartFile).Concat(new[] { 1, 2, 3 }.Select(no => "cover_title_story0" + no)))
                         sb.Append(s + ",story/" + s + "_1,1,story,0\n");

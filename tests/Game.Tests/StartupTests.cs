@@ -103,7 +103,7 @@ namespace Game.Tests
         {
             Boot(server.BaseUrl, "Splash");
             Run("wait 30");
-            Assert.Equal(1, PlayerPrefs.GetInt("updateFileTable"));
+            Assert.Equal(2, PlayerPrefs.GetInt("updateFileTable"));
             Assert.Equal("Non", PlayerPrefs.GetString("Android_cachePath"));
             foreach (string file in new[] { "updateFileTable", "scenarioList", "stockDataTable", "dl_bg", "hero1_n1", "main0_1a" })
                 Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, file)), file);
