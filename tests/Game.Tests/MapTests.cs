@@ -54,6 +54,7 @@ namespace Game.Tests
             Program.Run("wait 2");
             Assert.Equal("Map", SceneManager.GetActiveScene().name);
             Assert.Equal(2, SceneDataManager.Instance.StageData.MapId);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<Dialogue.mDialogueManager>());   // the event's opening dialogue, on the first entry
         }
 
         /// <summary>Event map 2: stages laid out, the stage window, the ranking, rewards and achievements windows, the parties swiped, a recommended party set.</summary>

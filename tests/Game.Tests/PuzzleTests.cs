@@ -105,7 +105,7 @@ namespace Game.Tests
 
         static string Board() { return Program.Board(); }
 
-        /// <summary>Job 12: the catalogue comes from the version file and pieceinfow<ver>.ssk (checksum checked), cached for the next start.</summary>
+        /// <summary>Job 12: the catalogue comes from the version file and pieceinfow<ver>.ssk (checksum checked), cached and read back at the next start.</summary>
         [Fact]
         public void PieceCatalogueLoadsFromTheServerAndIsCached()
         {
@@ -115,6 +115,16 @@ namespace Game.Tests
             Assert.Equal((int)PieceManager.PieceState.arrowHorizontal, PieceDataManager.GetPieceData(7).State);
             Assert.True(File.Exists(Application.temporaryCachePath + "/pieceinfow.ssk"));
             Assert.Contains("inf#1.1.0#3", File.ReadAllText(Application.temporaryCachePath + "/puzVer.txt"));
+
+            // The next start on the same data folder takes the catalogue, the super pieces and the hot-fix assembly from the cache.
+            string folder = Settings.DataFolder;
+            FreshRun();
+            Settings.DataFolder = folder;
+            PlayerPrefs.Reload();
+            lock (log) log.Clear();
+            Play();
+            Assert.True(Logged("Version already UptoDate") && Logged("HotFIx準備完了"));
+            Assert.False(Logged("PieceInfo LoadSucess from Server") || Logged("dll - LoadSucess") || Logged("spi - LoadSucess"));
         }
 
         /// <summary>Job 13: the stage's board, a matching swap (a move spent, score, refill), one that swaps back and a diagonal drag.</summary>

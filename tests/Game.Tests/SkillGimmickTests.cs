@@ -425,6 +425,17 @@ namespace Game.Tests
             Assert.True(faults.Count == 0, string.Join("\n", faults));
         }
 
+        /// <summary>Job 13: an evi piece (stage 802), when it goes, adds its acquisition to the stage's evi and its counter.</summary>
+        [Fact]
+        public void EviPiece_AddsItsAcquisitionToTheEvi()
+        {
+            Puzzle(802);
+            Piece evi = PieceManager.PieceMap.First(p => p && p.theOne is EviPieceState);
+            evi.theOne.PieceAction();
+            Assert.Equal(evi.theOne.Acquisition, GameManager.action.EviCount);
+            Assert.Equal(evi.theOne.Acquisition.ToString(), Program.Find("Manager/eviRender").GetComponent<UnityEngine.UI.Text>().text);
+        }
+
         /// <summary>Job 15: every weather, as a skill or boss sets it (PieceManager.SetTenki), on stage 803's board of water, snow and
         /// frozen pieces: each changes pieces into catalogue entries that exist, without an exception.</summary>
         [Fact]
