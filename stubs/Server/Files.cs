@@ -173,10 +173,12 @@ namespace Server
                         sb.Append(f + ",story/" + f + "_1,1,story,0\n");
                     foreach (var f in new[] { "charaposlist", "dialogueaudiolist" }) sb.Append(f + ",dialogue_list/" + f + "_1,1,dialogue_list,0\n");
                     // The draw scene's files (Gacha2Manager.LoadAll: balloons, balls, each card's cut-in, name, result icon and its name,
-                    // lines and voice) and each card's skill voice (DetailScreen.getVoice): blank art and audio.
-                    foreach (var g in Enumerable.Range(1, 6).Select(i => "gacha_kikyu_" + i).Concat(Catalog.Cards.Select(c => "gacha_tama_" + c.Rarity).Distinct())
-                        .Concat(Catalog.Cards.SelectMany(c => new[] { "_cutin", "_name", "_iconl", "_iconl_name", "_lines", "_gacha_voice" }.Select(x => c.SystemName + x))))
-                        sb.Append(g + ",gacha/" + g + "_1,1,gacha,0\n");
+                    // lines and voice) and each card's skill voice (DetailScreen.getVoice): blank art and audio. A skill card's (10 on), but
+                    // its cut-in, are fetched when first shown (DeleteFlag 1).
+                    foreach (var g in Enumerable.Range(1, 6).Select(i => "gacha_kikyu_" + i).Concat(Catalog.Cards.Select(c => "gacha_tama_" + c.Rarity).Distinct()).Select(f => new[] { f, "0" })
+                        .Concat(Catalog.Cards.SelectMany(c => new[] { "_cutin", "_name", "_iconl", "_iconl_name", "_lines", "_gacha_voice" }
+                            .Select(x => new[] { c.SystemName + x, c.Id >= 10 && x != "_cutin" ? "1" : "0" }))))
+                        sb.Append(g[0] + ",gacha/" + g[0] + "_1,1,gacha," + g[1] + "\n");
                     foreach (var c in Catalog.Cards) sb.Append(c.SystemName + "_skill,voice/" + c.SystemName + "_skill_1,1,voice,0\n");
                     // The gimmick tutorial slides of the maps' stages (TutorialManager reads them from the cache).
                     foreach (var slide in Catalog.Maps.SelectMany(m => m.Stages).SelectMany(Catalog.Slides).Distinct())
@@ -193,7 +195,7 @@ namespace Server
                     foreach (var c in Catalog.Cards) sb.Append(c.SystemName + "_sub,voice/" + c.SystemName + "_sub_1,1,voice,0\n");
                     // Each card's icons, card art, skill icons, Live2D character file and texture; each character's model (its first card's:
                     // moc prefab, atlas layout, idle and motions, Live2dController.modelJsonRead) and voices. Card art, skill icons, a card's
-                    // character file and texture, and a skill card's (10 on) draw-scene files but its cut-in are fetched when first shown (DeleteFlag 1).
+                    // character file and texture are fetched when first shown (DeleteFlag 1).
                     foreach (var f in Catalog.Cards.SelectMany(c => new[] { new[] { c.SystemName + "_icons", "card_icons", "0" }, new[] { c.SystemName + "_card", "Card", "1" },
                             new[] { c.SubEffect + "_icon", "skill_icon", "1" }, new[] { c.LeaderEffect + "_icon", "skill_icon", "1" },
                             new[] { c.SystemName, "Live2d", "1" }, new[] { "tex_" + c.SystemName, "Live2d", "1" } })
@@ -211,7 +213,7 @@ namespace Server
                     foreach (var e in Catalog.Maps.Where(m => m.EventId != 0).SelectMany(m => new[] { "_1", "_2", "_achieve_text", "_icon" }
                         .Select(x => new[] { "event_point_" + m.EventId + x, "map" }).Concat(new[] { new[] { "event_bg_" + m.EventId, "map" }, new[] { "event_" + m.EventId + "_in", "dialogue_script" } })))
                         sb.Append(e[0] + "," + e[1] + "/" + e[0] + "_1,1," + e[1] + ",0\n");
-                    return Regex.Replace(sb.ToString(), "(?m)^(hero[0-9]_s[0-9]+_(name|iconl|iconl_name|lines|gacha_voice),.*),0$", "$1,1");
+                    break;
                 case "scenarioList":
                     // Keyed by scenario id (ScenarioButton reads NovelData.scenarioPath[scenario id] as the scenario title).
                     sb.Append("ID,Path\n");

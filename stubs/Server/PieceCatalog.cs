@@ -72,8 +72,7 @@ namespace Server
         /// <summary>Every clip the catalogue names, and "dummy".</summary>
         public static string[] Clips()
         {
-            return JsonNode.Parse(Encoding.UTF8.GetString(GameServer.Resource("pieceInfo.json")))["pieceInfo"].AsArray()
-                .SelectMany(e => (e["clip"] as JsonArray ?? new JsonArray()).Select(c => (string)c)).Where(c => !string.IsNullOrEmpty(c)).Append("dummy").Distinct().ToArray();
+            return List().SelectMany(e => (e["clip"] as JsonArray ?? new JsonArray()).Select(c => (string)c)).Where(c => !string.IsNullOrEmpty(c)).Append("dummy").Distinct().ToArray();
         }
 
         static int Num(JsonNode n, string k, int i) { var a = n?[k] as JsonArray; return a != null && i < a.Count ? (int)a[i] : 0; }
