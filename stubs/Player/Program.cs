@@ -150,7 +150,7 @@ namespace Player
             return null;
         }
 
-        /// <summary>The active scene and its objects, with their texts, images and active state.</summary>
+        /// <summary>The active scene and its objects, with their texts, images, Animator states and active state.</summary>
         public static string Describe()
         {
             var text = new StringBuilder("scene " + SceneManager.GetActiveScene().name + "\n");
@@ -195,6 +195,7 @@ namespace Player
             if (picture != null && picture.sprite != null) text.Append(" <").Append(picture.sprite.name).Append('>');
             Text label = t.GetComponent<Text>();
             if (label != null && !string.IsNullOrEmpty(label.text)) text.Append(" \"").Append(label.text.Replace("\n", "\\n")).Append('"');
+            foreach (Animator anim in t.GetComponents<Animator>().Where(a => a.state != "")) text.Append(" state ").Append(anim.state).Append(anim.Hidden ? " (hidden)" : "");
             foreach (AudioSource audio in t.GetComponents<AudioSource>().Where(a => a.clip != null)) text.Append(audio.isPlaying ? " plays " : " holds ").Append(audio.clip.name);
             text.Append('\n');
             foreach (Transform child in t) Describe(child, depth + 1, text);

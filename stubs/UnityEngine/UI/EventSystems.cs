@@ -108,10 +108,11 @@ namespace UnityEngine.EventSystems
             return Camera.main ? (Vector2)Camera.main.WorldToScreenPoint(p) : (Vector2)p;
         }
 
-        /// <summary>Whether a pointer could reach the object: active, its canvas's GraphicRaycaster (if any) enabled, and no CanvasGroup above it blocking raycasts.</summary>
+        /// <summary>Whether a pointer could reach the object: active, not in an Animator's hidden state, its canvas's GraphicRaycaster (if any) enabled,
+        /// and no CanvasGroup above it blocking raycasts.</summary>
         public static bool Reachable(GameObject target)
         {
-            if (!target || !target.activeInHierarchy) return false;
+            if (!target || !target.activeInHierarchy || target.GetComponentsInParent<Animator>().Any(a => a.Hidden)) return false;
             var raycasters = target.GetComponentsInParent<UI.GraphicRaycaster>();
             if (raycasters.Length > 0 && !raycasters[0].enabled) return false;
             return target.GetComponentsInParent<CanvasGroup>().All(g => !g.enabled || g.blocksRaycasts);
