@@ -34,6 +34,7 @@ public class WindowAnimation : MonoBehaviour
 	{
 		StopAnimation();
 		gameObject.SetActive(true);
+		canvasGroup.interactable = true;//開いたウィンドウは操作を受け付ける
 		transform.DOScale(Vector3.one, openTime).SetEase(Ease.OutBack);
 		canvasGroup.DOFade(1f, openTime);
 	}

@@ -289,6 +289,8 @@ namespace Game.Tests
             Run("wait 1");
             Assert.Equal(("abcdef", "secret1"), (server.Player("100001").TransferId, server.Player("100001").TransferPassword));
             Assert.True(Active("Home/Option/BackUpResult/SccessWin"));
+            Run("tap Home/Option/BackUpResult/SccessWin/OK");   // issue 27: the result window's OK goes back to the options
+            Assert.False(Active("Home/Option/BackUpResult") || Active("Home/Option/BackUp"));
 
             // A new device: fresh data folder, the same server folder.
             Restart();
@@ -348,6 +350,11 @@ namespace Game.Tests
             Run("wait 1");
             Assert.True(Active("Home/infowin"));
             Assert.Equal("サーバーのお知らせ", Text("Home/infowin/ContentTransform/ElementObj(Clone)/Title"));
+            // Issue 27: the notices are their own window, closed by their own Close (the present box stays shut).
+            Assert.False(Active("Home/Present/winAnim"));
+            Run("tap Home/infowin/Close");
+            Run("wait 1");
+            Assert.False(Active("Home/infowin"));
         }
 
         // Job 7: the present box lists, claims one and claims all; hearts come back; an interrupted puzzle is offered.
@@ -373,6 +380,21 @@ namespace Game.Tests
             Assert.Equal(0, Unclaimed(p));
             Assert.Equal((70, 800, 13), (p.Crystal, p.Evi, p.Heart));
             Assert.Equal("70", Text("Home/Crystal"));
+
+            // Issue 27: reopened after the claim-all, the box takes a tap on a (claimed) message; its greyed receive buttons post nothing.
+            Assert.True(PuzzleTests.Until(() => !Active("Home/Present/NoticeButton"), 30));   // the claim-all has finished
+            Run("tap Home/Present/ReceivedWindow/OK");
+            Run("wait 1");
+            Run("tap Home/Present/PresentButton");
+            Run("wait 2");
+            Run("tap Home/Present/winAnim/PresentWin/ContentTransform/PresentElementObj(Clone)/Button");
+            Assert.Equal("ログインボーナス", Text("Home/Present/winAnim/DetailWindow_Title"));
+            var requests = new System.Collections.Generic.List<string>();
+            server.Requested += r => { lock (requests) requests.Add(r); };
+            Run("tap Home/Present/winAnim/DetailReceiveButton");
+            Run("tap Home/Present/winAnim/ReceiveButton");
+            Run("wait 2");
+            lock (requests) Assert.Empty(requests);
         }
 
         static int Unclaimed(Server.PlayerState p) { return p.Presents.Count + p.Messages.FindAll(m => m.Claimed == 0).Count; }
