@@ -70,12 +70,21 @@ namespace Game.Tests
             Program.Run("tap Map/EventButtons/rankingButton");
             Program.Run("wait 2");
             Assert.Equal("ライバルA", TextOf("Map/MapWindowParent/RankingWindowParent(Clone)/RankParentTrans/RankBoxObj(Clone)/NameText"));
+            // Issue 27: the ranking switches to my rank (one row: the player), and each event window closes by its CloseButton.
+            Program.Run("tap Map/MapWindowParent/RankingWindowParent(Clone)/MyRankButton");
+            Program.Run("wait 1");
+            Assert.Equal(server.Player(Uid).Nick, TextOf("Map/MapWindowParent/RankingWindowParent(Clone)/RankParentTrans/RankBoxObj(Clone)/NameText"));
+            Program.Run("tap Map/MapWindowParent/RankingWindowParent(Clone)/CloseButton");
             Program.Run("tap Map/EventButtons/rankingBonusButton");
             Program.Run("wait 2");
             Assert.Equal(new[] { "1", "2〜100" }, Program.Find("Map/MapWindowParent/BonusWindowParent(Clone)/BoxParentTrans").GetComponentsInChildren<Text>().Where(t => t.name == "RankingNum").Select(t => t.text));
+            Program.Run("tap Map/MapWindowParent/BonusWindowParent(Clone)/CloseButton");
             Program.Run("tap Map/EventButtons/achieveButton");
             Program.Run("wait 2");
             Assert.Equal(new[] { "100", "500" }, Program.Find("Map/MapWindowParent/AchieveWindowParent(Clone)/AchieveBoxTrans").GetComponentsInChildren<Text>().Where(t => t.transform.parent.name == "AchieveBoxObj(Clone)").Select(t => t.text));
+            Program.Run("tap Map/MapWindowParent/AchieveWindowParent(Clone)/CloseButton");
+            Program.Run("wait 1");
+            Assert.DoesNotContain(new[] { "Ranking", "Bonus", "Achieve" }, w => Program.Find("Map/MapWindowParent/" + w + "WindowParent(Clone)").activeSelf);
 
             // The parties swiped (screen pixels = canvas units): 80 to the right shows the previous party, 25 springs back.
             Program.Run("drag " + Window + "/Party 455,667");
@@ -102,6 +111,9 @@ namespace Game.Tests
             var cards = SceneDataManager.Instance.CardData;
             Assert.Equal(cards.GetCard(party[0]).LeaderSkill.Name, TextOf("Map/MapWindowParent/SkillCheck(Clone)/win/Frame/LeaderSkill/Name"));
             Assert.Equal(cards.GetCard(party[3]).SubSkill.Name, TextOf("Map/MapWindowParent/SkillCheck(Clone)/win/Sub3/Name"));
+            Program.Run("tap Map/MapWindowParent/SkillCheck(Clone)/win/Close");
+            Program.Run("wait 1");
+            Assert.False(Program.Find("Map/MapWindowParent/SkillCheck(Clone)/win").activeSelf);
         }
 
         [Fact]
