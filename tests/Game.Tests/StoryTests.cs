@@ -301,6 +301,8 @@ namespace Game.Tests
             Assert.False(Children("SubStory/StoryWindow/StoryPanel/mContentsParent")[2].GetComponent<Button>().interactable);
             Assert.Null(SelectedObjectManager.Instance.MStoryButton.GetComponent<StoryButton>());   // no episode selected
             Assert.NotEqual("isOpen", Program.Find("SubStory/MiniStoryWindow").GetComponent<Animator>().lastTrigger);
+            // The closed mini window's OK takes no tap (with no episode selected, MiniStoryButton.OnTap would throw).
+            Assert.False(UnityEngine.EventSystems.PointerDriver.Reachable(Program.Find("SubStory/MiniStoryWindow/button_OK")));
         }
 
         [Fact]
