@@ -544,6 +544,22 @@ namespace Game.Tests
             Assert.True(Active("Home/Shop/ShortageWindow(Clone)"));
         }
 
+        // Issue 26: each shop window closes by its close button (its Close state's CloseWindow event), none left open behind.
+        [Fact]
+        public void ShopWindowsCloseByTheirCloseButtons()
+        {
+            SavedPlayerToHome("100001");
+            string[] buttons = { "heart", "ebi", "cristal" }, windows = { "Heart", "Evidence", "Cristal" };
+            for (int i = 0; i < buttons.Length; i++)
+            {
+                Run("tap Home/Shop/" + buttons[i] + "Button");
+                Run("wait 2");
+                Run("tap Home/Shop/" + windows[i] + "ShopWindow(Clone)/closeButton");
+                Run("wait 1");
+            }
+            Assert.Empty(Find("Home/Shop").GetComponentsInChildren<utage.Window>());
+        }
+
         // Issue 14: a direct start (--scene puzzle_debug) first gets what the Title leaves (file tables, kept-files lists), so the stage
         // plays with no exception.
         [Fact]
