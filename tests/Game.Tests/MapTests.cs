@@ -35,6 +35,7 @@ namespace Game.Tests
             Program.Run("tap " + worldMapTap);
             Program.Run("wait 3");
             Assert.Equal("Map", SceneManager.GetActiveScene().name);
+            Read();   // an event's opening dialogue, on the first entry: the touch block is up until it ends
             Program.Run("tap Map/ScrollView/ScrollDisplay/MapButtonParent/stageButton(Clone)");
             Program.Run("wait 1");
         }
@@ -282,7 +283,7 @@ namespace Game.Tests
             Program.Run("tap Map/WorldMapButton");
             Program.Run("wait 3");
             Program.Run("tap " + Buttons + "WorldMapButton_1");
-            Program.Run("wait 4");
+            Program.Run("wait 7");   // the touch block is up until the icon has walked to the new block
             Tap<BlockButton>(1);
             Program.Run("tap Map/MapWindowParent/BlockWindow(Clone)/CheckWin/StarButton");
             Program.Run("wait 2");

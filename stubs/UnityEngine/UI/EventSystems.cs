@@ -108,14 +108,37 @@ namespace UnityEngine.EventSystems
             return Camera.main ? (Vector2)Camera.main.WorldToScreenPoint(p) : (Vector2)p;
         }
 
-        /// <summary>Whether a pointer could reach the object: active, not in an Animator's hidden state, its canvas's GraphicRaycaster (if any) enabled,
-        /// and no CanvasGroup above it blocking raycasts.</summary>
+        /// <summary>Whether a pointer could reach the object: it takes raycasts (Raycastable) and no full-screen blocker is drawn above it (Covered).</summary>
         public static bool Reachable(GameObject target)
+        {
+            return Raycastable(target) && !Covered(target);
+        }
+
+        /// <summary>Active, not in an Animator's hidden state, its canvas's GraphicRaycaster (if any) enabled, and no CanvasGroup above it blocking raycasts.</summary>
+        static bool Raycastable(GameObject target)
         {
             if (!target || !target.activeInHierarchy || target.GetComponentsInParent<Animator>().Any(a => a.Hidden)) return false;
             var raycasters = target.GetComponentsInParent<UI.GraphicRaycaster>();
             if (raycasters.Length > 0 && !raycasters[0].enabled) return false;
             return target.GetComponentsInParent<CanvasGroup>().All(g => !g.enabled || g.blocksRaycasts);
+        }
+
+        /// <summary>Whether a full-screen blocker is drawn above the object: under the same root and later in depth-first order (not one of
+        /// the object's own children, whose taps reach it), a raycast-target Graphic, enabled and raycastable, whose RectTransform is stretched
+        /// over its parent (anchors 0,0 to 1,1; the tables' roots are the screen). Canvases sorted above are not stood in.</summary>
+        static bool Covered(GameObject target)
+        {
+            bool after = false;
+            bool Walk(Transform t)
+            {
+                if (t == target.transform) { after = true; return false; }
+                if (!t.gameObject.activeSelf) return false;
+                if (after && t is RectTransform r && r.anchorMin == Vector2.zero && r.anchorMax == Vector2.one
+                    && t.GetComponent<UI.Graphic>() is UI.Graphic g && g.raycastTarget && g.isActiveAndEnabled && Raycastable(t.gameObject)) return true;
+                foreach (Transform c in t) if (Walk(c)) return true;
+                return false;
+            }
+            return Walk(target.transform.root);
         }
 
         /// <summary>Pointer down on the object, held for that many seconds of frames, then up and click (a Button's onClick, a Toggle's
