@@ -34,6 +34,7 @@ public class WindowAnimation : MonoBehaviour
 	{
 		StopAnimation();
 		gameObject.SetActive(true);
+		canvasGroup.blocksRaycasts = true;//閉じたまま置かれたウィンドウ(タップを通さない)も開いたらタップを受ける
 		transform.DOScale(Vector3.one, openTime).SetEase(Ease.OutBack);
 		canvasGroup.DOFade(1f, openTime);
 	}
