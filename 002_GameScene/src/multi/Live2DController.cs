@@ -336,6 +336,8 @@ namespace multi
 
             // A texture not found in the cache is fetched through LoadManga, and the coroutine's
             // last yielded value is taken as the texture.
+            // LoadManga is switched on first, as the other callers do (team select leaves it off), since its gauge runs on it.
+            SceneDataManager.Instance.LoadManga.gameObject.SetActive(true);
             IEnumerator coroutine = SceneDataManager.Instance.LoadManga.WWWTexture2DLoad(file, isManga);
             yield return StartCoroutine(coroutine);
             texturesPath = (Texture2D)coroutine.Current;
