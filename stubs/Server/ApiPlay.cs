@@ -202,7 +202,7 @@ namespace Server
             };
             var mine = Catalog.Scenarios.Where(s => s.CharacterId == characterId).ToList();
             return Ok(new JsonObject { ["scenario"] = new JsonObject { ["main"] = Arr(mine.Where(s => s.Kind == 0).Select(row)),
-                ["bonds"] = Arr(mine.Where(s => s.Kind == 1).Select(row)), ["event"] = new JsonArray() } });
+                ["bonds"] = Arr(mine.Where(s => s.Kind == 1).Select(row)), ["event"] = Arr(mine.Where(s => s.Kind == 2).Select(row)) } });
         }
 
         static JsonObject EventStoryPoint(PlayerState p) { return new JsonObject { ["event_point"] = p.EventPoint, ["cost_event_point"] = p.CostEventPoint }; }

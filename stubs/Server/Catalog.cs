@@ -206,7 +206,8 @@ namespace Server
             new ShopDef { Id = 6, Goods = 3, Count = 50, Price = 480 },
         };
 
-        /// <summary>Per character: a main scenario (kind 0) and a bond scenario (kind 1), three episodes each.</summary>
+        /// <summary>Per character: a main scenario (kind 0) and a bond scenario (kind 1), three episodes each; the first character also has
+        /// an event scenario (kind 2) and a second main one.</summary>
         public static readonly List<ScenarioDef> Scenarios = new List<ScenarioDef>();
         public static readonly List<StoryDef> Stories = new List<StoryDef>();
 
@@ -214,14 +215,18 @@ namespace Server
         {
             foreach (var c in Characters)
                 for (int kind = 0; kind < 2; kind++)
-                {
-                    var sc = new ScenarioDef { Id = c.Id * 10 + kind + 1, CharacterId = c.Id, Kind = kind,
-                        Title = c.Name + (kind == 0 ? "の日常" : "との絆"), FileName = "scenario_banner_" + (c.Id * 10 + kind + 1) };
-                    Scenarios.Add(sc);
-                    for (int no = 1; no <= 3; no++)
-                        Stories.Add(new StoryDef { Id = sc.Id * 10 + no, ScenarioId = sc.Id, No = no, Cost = no == 1 ? 0 : 10,
-                            StartFile = "story_" + (sc.Id * 10 + no) });
-                }
+                    AddScenario(c.Id * 10 + kind + 1, c.Id, kind, c.Name + (kind == 0 ? "の日常" : "との絆"));
+            AddScenario(13, 1, 2, "朝倉の夏祭り");
+            AddScenario(14, 1, 0, "朝倉の放課後");
+        }
+
+        static void AddScenario(int id, int characterId, int kind, string title)
+        {
+            var sc = new ScenarioDef { Id = id, CharacterId = characterId, Kind = kind, Title = title, FileName = "scenario_banner_" + id };
+            Scenarios.Add(sc);
+            for (int no = 1; no <= 3; no++)
+                Stories.Add(new StoryDef { Id = sc.Id * 10 + no, ScenarioId = sc.Id, No = no, Cost = no == 1 ? 0 : 10,
+                    StartFile = "story_" + (sc.Id * 10 + no) });
         }
 
         public static ScenarioDef Scenario(int id) { foreach (var s in Scenarios) if (s.Id == id) return s; return null; }

@@ -25,8 +25,9 @@ namespace Server
                 int v;
                 appVersion = name.Substring(9, name.Length - 13);
                 if (int.TryParse(appVersion.Replace(".", ""), out v)) storeVersion = v;
-                // API base, storage base, update table "name-era", scenario list "name-era"; LF only.
-                return Text(BaseUrl + "api.example/index.php/game/\n" + BaseUrl + "storage.example/\nupdateFileTable-2\nscenarioList-1");
+                // API base, storage base, update table "name-era", scenario list "name-era" (era 2: the first character's event and second main
+                // scenarios, so a list cached at era 1 is fetched again); LF only.
+                return Text(BaseUrl + "api.example/index.php/game/\n" + BaseUrl + "storage.example/\nupdateFileTable-2\nscenarioList-2");
             }
             if (name.EndsWith("_manifest.txt")) return Text("1");
             if (name.EndsWith(".csv")) { var csv = Csv(Regex.Replace(name.Substring(0, name.Length - 4), "-[0-9]+$", "")); return csv == null ? null : Text(csv); }
