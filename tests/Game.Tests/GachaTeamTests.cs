@@ -288,6 +288,24 @@ namespace Game.Tests
             Assert.Equal((2, 2), (server.Player(Uid).BackgroundId, PlayerPrefs.GetInt("bgId")));
         }
 
+        /// <summary>A new home character whose texture isn't cached: back at Home it is fetched with LoadManga's gauge counting it.</summary>
+        [Fact]
+        public void Job27_TeamSelect_NewHomeCharactersTextureFetchedWithTheGauge()
+        {
+            ToHome();
+            Run("tap Home/PartyButton");
+            Run("wait 5");
+            Run("tap PartySelect/Team/HomeCharaBtn");
+            Run("wait 3");
+            Run("tap PartySelect/Member/parent/hero1_r1");
+            Run("wait 2");
+            Run("tap PartySelect/Member/changeCharaWin/win/OK");
+            Run("wait 3");
+            Run("tap PartySelect/Team/ReturnBtn");
+            Run("wait 8");
+            Assert.Equal("1/1", Text("SceneDataManager/LoadManga/loadBg/loadText"));
+        }
+
         [Fact]
         public void Job27_TeamSelect_ReplaceAMember()
         {

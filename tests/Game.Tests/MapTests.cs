@@ -35,6 +35,7 @@ namespace Game.Tests
             Program.Run("tap " + worldMapTap);
             Program.Run("wait 3");
             Assert.Equal("Map", SceneManager.GetActiveScene().name);
+            Assert.False(UnityEngine.EventSystems.PointerDriver.Reachable(Program.Find(Window + "/PuzzleButton")));   // closed until a stage is picked
             Program.Run("tap Map/ScrollView/ScrollDisplay/MapButtonParent/stageButton(Clone)");
             Program.Run("wait 1");
         }
@@ -236,6 +237,23 @@ namespace Game.Tests
             T button = typeof(T) == typeof(StageButton) ? all.Single(b => (b as StageButton).StageNumberText.text == numberOrIndex.ToString()) : all[numberOrIndex];
             UnityEngine.EventSystems.PointerDriver.Tap(button.gameObject);
             Program.Run("wait 1");
+        }
+
+        /// <summary>Stage 106's window: its gimmick button shows the cloud's slide, which a tap closes.</summary>
+        [Fact]
+        public void Job10_StageWindow_GimmickButtonShowsTheStagesSlides()
+        {
+            Cleared(105, 1);
+            Program.Boot(server.BaseUrl, "WorldMap", true);   // after the start-up download: the tutorial table is cached
+            Program.Run("wait 3");
+            Program.Run("tap " + Buttons + "WorldMapButton_1");
+            Program.Run("wait 4");
+            Tap<StageButton>(6);
+            Program.Run("tap " + Window + "/GimmickButton");
+            Program.Run("wait 1");
+            Assert.Equal("gimmick_tutorial_cloud", Program.Find("Map/MapWindowParent/TutorialParent(Clone)/SlideRoot/SlideImage").GetComponent<Image>().sprite.name);
+            Program.Run("tap 375,667");
+            Assert.False(Program.Find("Map/MapWindowParent/TutorialParent(Clone)/SlideRoot").activeSelf);
         }
 
         /// <summary>Reads the dialogue on screen to its end, one tap a line; gives the lines shown.</summary>

@@ -333,6 +333,22 @@ namespace Game.Tests
             Assert.Equal("ScenarioSelect", SceneManager.GetActiveScene().name);
         }
 
+        /// <summary>The first character's two main scenarios, oldest first, then newest first by the sort window; the event tab lists its event scenario.</summary>
+        [Fact]
+        public void Scenarios_SortWindowReordersThem_EventTabListsTheEventScenario()
+        {
+            OpenScenarios(1);
+            Func<int[]> shown = () => Children("SubStory/ScenarioWindow/ScenarioPanel/mContentsParent").Select(g => g.GetComponent<ScenarioButton>().MScenarioInfo.Id).ToArray();
+            Assert.Equal(new[] { 11, 14 }, shown());
+            Program.Run("tap SubStory/ScenarioWindow/ScenarioPanel/SortWindowButton");
+            Program.Run("tap SubStory/ScenarioSortWindow/mSortByTimeButton");
+            Program.Run("frames 1");
+            Assert.Equal(new[] { 14, 11 }, shown());
+            Program.Run("tap SubStory/ScenarioWindow/ScenarioPanel/EventButton");
+            Program.Run("frames 1");
+            Assert.Equal(new[] { 13 }, shown());
+        }
+
         [Fact]
         public void BulkBuy_PaysEveryUnboughtEpisodeOfTheScenario()
         {
