@@ -260,7 +260,7 @@ namespace Game.Tests
             Program.Boot(server.BaseUrl, "WorldMap", true);   // after the start-up download: the tutorial table is cached
             Program.Run("wait 3");
             Program.Run("tap " + Buttons + "WorldMapButton_1");
-            Program.Run("wait 4");
+            Program.Run("wait 7");   // the block icon's walk holds the touch block
             Tap<StageButton>(6);
             Program.Run("tap " + Window + "/GimmickButton");
             Program.Run("wait 1");
