@@ -399,7 +399,7 @@ namespace Game.Tests
 
         /// <summary>Jobs 22-23: the debug stages (GAME_PUZZLE_STAGE 701 on, 801-803), each started as the Player starts it and played for
         /// some matching swaps: between them their boards hold every moving gimmick class, fixed cell kind and piece state, and none
-        /// throws or asks for a catalogue id that isn't there.</summary>
+        /// throws, asks for a catalogue id that isn't there or is lost in them.</summary>
         [Fact]
         public void DebugStages_HoldEveryGimmickCellAndPieceState_AndPlayClean()
         {
@@ -418,6 +418,7 @@ namespace Game.Tests
                     try { PuzzleTests.Drag(PuzzleTests.Swap(true)); }
                     catch (InvalidOperationException) { Program.Run("key W"); Program.Run("wait 3"); }   // no matching swap: the shuffle key
                 }
+                if (GameManager.curState == GameState.Lose) faults.Add(stage.Id + ": lost in its first swaps");   // e.g. a little_kuma taking plain pieces for junkies
                 faults.AddRange(Faults(mark).Select(f => stage.Id + ": " + f));
             }
             string[] missing = Concrete<Gimmick>().Concat(Concrete<FixCore>()).Concat(Concrete<UsualPiece>()).Where(t => !seen.Contains(t)).Select(t => t.Name).ToArray();
