@@ -172,6 +172,9 @@ namespace Game.Tests
             Drag(Swap(true));
             Assert.True(Until(() => Program.Find("Manager/GameOver/ContinueWindow").activeInHierarchy, 10));
             Assert.Equal(GameState.Lose, GameManager.curState);
+            // The player's crystals, the cost and the moves, as the map leaves them and the server applies them.
+            Assert.Equal(new[] { "60", "5", "5" }, new[] { "crystal_num", "crystal_num_need", "move_num_need" }
+                .Select(t => Program.Find("Manager/GameOver/ContinueWindow/" + t).GetComponent<UnityEngine.UI.Text>().text));
 
             Program.Run("tap Manager/GameOver/ContinueWindow/Yes");
             Assert.True(Until(() => GameManager.curState == GameState.Playing, 5));
