@@ -114,7 +114,7 @@ namespace Game.Tests
             Assert.Equal("arrow_h_red", PieceDataManager.GetPieceData(7).SystemName);
             Assert.Equal((int)PieceManager.PieceState.arrowHorizontal, PieceDataManager.GetPieceData(7).State);
             Assert.True(File.Exists(Application.temporaryCachePath + "/pieceinfow.ssk"));
-            Assert.Contains("inf#1.1.0#3", File.ReadAllText(Application.temporaryCachePath + "/puzVer.txt"));
+            Assert.Contains("inf#1.1.0#4", File.ReadAllText(Application.temporaryCachePath + "/puzVer.txt"));
 
             // The next start on the same data folder takes the catalogue, the super pieces and the hot-fix assembly from the cache.
             string folder = Settings.DataFolder;
@@ -172,6 +172,9 @@ namespace Game.Tests
             Drag(Swap(true));
             Assert.True(Until(() => Program.Find("Manager/GameOver/ContinueWindow").activeInHierarchy, 10));
             Assert.Equal(GameState.Lose, GameManager.curState);
+            // The player's crystals, the cost and the moves, as the map leaves them and the server applies them.
+            Assert.Equal(new[] { "60", "5", "5" }, new[] { "crystal_num", "crystal_num_need", "move_num_need" }
+                .Select(t => Program.Find("Manager/GameOver/ContinueWindow/" + t).GetComponent<UnityEngine.UI.Text>().text));
 
             Program.Run("tap Manager/GameOver/ContinueWindow/Yes");
             Assert.True(Until(() => GameManager.curState == GameState.Playing, 5));
