@@ -425,6 +425,18 @@ namespace Game.Tests
             Assert.True(faults.Count == 0, string.Join("\n", faults));
         }
 
+        /// <summary>Issue 26: a boss's action ends by its clip's event (boss_controller's EndAnim, AnimCallFunc(8003)): TeacherMakoto
+        /// (stage 714), at the end of a turn, puts pieces to sleep and is Ready again, well before the turn's 30 s watchdog.</summary>
+        [Fact]
+        public void BossAction_EndsByItsAnimationEvent()
+        {
+            Puzzle(714);
+            Piece boss = PieceManager.PieceMap.First(p => p && p.theOne is TeacherMakoto);
+            boss.theOne.EndOfTurn();
+            Assert.True(Until(() => boss.situation == PieceManager.PieceSituation.Ready, 2), "the boss stayed in " + boss.situation);
+            Assert.Contains(PieceManager.PieceMap, p => p && p.State == PieceManager.PieceState.sle);
+        }
+
         /// <summary>Job 13: an evi piece (stage 802), when it goes, adds its acquisition to the stage's evi and its counter.</summary>
         [Fact]
         public void EviPiece_AddsItsAcquisitionToTheEvi()
