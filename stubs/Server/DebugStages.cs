@@ -23,7 +23,8 @@ namespace Server
         {
             var stages = new List<StageDef>();
             int limousine = Id("GameScene.Object.Limousine"), key = Id("GameScene.Object.Key");
-            int[] gimmicks = Pieces.Values.Where(e => (int)e["class"] == 1).GroupBy(e => (string)e["path"])
+            // 82 is the lava (PieceManager.SummonType.magma) that Miyase lays; the magma class keeps its own entry 505 on the stages.
+            int[] gimmicks = Pieces.Values.Where(e => (int)e["class"] == 1 && (int)e["id"] != 82).GroupBy(e => (string)e["path"])
                 .Select(g => g.Min(e => (int)e["id"])).Where(id => id != limousine).OrderBy(id => id).ToArray();
             int[] slots = { 1, 4, 7, 19, 22, 25, 37, 40, 43, 55, 58, 61 };
             for (int i = 0; i * slots.Length < gimmicks.Length; i++)
