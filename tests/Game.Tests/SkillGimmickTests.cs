@@ -295,6 +295,21 @@ namespace Game.Tests
             Assert.Empty(Thrown(0).Where(l => l.Contains("SuperPiece") || l.Contains("ReadPieceAction")));
         }
 
+        /// <summary>Issue 26: a sloth's yawn (SlothAkubi on sloth_controller) ends with the clip's event that puts a piece to sleep
+        /// (AnimCallFunc(1) through the piece animator's receiver), which sets the sloth Ready again.</summary>
+        [Fact]
+        public void Sloth_YawnEvent_PutsAPieceToSleep()
+        {
+            Puzzle();
+            Piece sloth = Place(40, 108);
+            int asleep = PieceManager.PieceMap.Count(p => p && p.state == PieceManager.PieceState.sle);
+            PieceManager.callEndOfTurn();
+            Assert.Equal(PieceManager.PieceSituation.Moving, sloth.situation);
+            EngineLoop.RunSeconds(2);
+            Assert.Equal(PieceManager.PieceSituation.Ready, sloth.situation);
+            Assert.Equal(asleep + 1, PieceManager.PieceMap.Count(p => p && p.state == PieceManager.PieceState.sle));
+        }
+
         /// <summary>Every moving gimmick is made from its catalogue entry's path (Piece.ChooseType_Gimmick, by reflection) and then hit beside
         /// it (GridManager.GridObjDamage), given a turn's end and start and a second of frames. Asserted: each is reachable and made; the
         /// ones whose hooks throw are listed.</summary>
