@@ -250,6 +250,22 @@ namespace Game.Tests
             Assert.Equal(0, Find("PartySelect").GetComponent<TeamSelect.TeamListAPIManager>().CheckFavoriteCard(4));
         }
 
+        /// <summary>A pick in the sort window closes it; a second pick while it closes changes nothing (SelectWindow turns the buttons' raycasts off).</summary>
+        [Fact]
+        public void SortWindow_TakesOnePick()
+        {
+            ToHome();
+            Run("tap Home/PartyButton");
+            Run("wait 5");
+            Run("tap PartySelect/Team/Panel0/hero2_n1");
+            Run("wait 2");
+            Run("tap PartySelect/Member/SortSwitch");
+            Run("wait 2");
+            Run("tap PartySelect/Member/SortWin/win/Btn2");
+            Run("tap PartySelect/Member/SortWin/win/Btn1");
+            Assert.Equal(2, PlayerPrefs.GetInt("sort"));
+        }
+
         /// <summary>Job 27: a drag across the team screen turns to the team on the left; a card held 0.5 s opens its detail, whose voice
         /// button plays the card's skill voice.</summary>
         [Fact]

@@ -114,10 +114,12 @@ namespace UnityEngine.EventSystems
             return Raycastable(target) && !Covered(target);
         }
 
-        /// <summary>Active, not in an Animator's hidden state, its canvas's GraphicRaycaster (if any) enabled, and no CanvasGroup above it blocking raycasts.</summary>
+        /// <summary>Active, not in an Animator's hidden state, its own Graphic (if any) a raycast target, its canvas's GraphicRaycaster (if any)
+        /// enabled, and no CanvasGroup above it blocking raycasts.</summary>
         static bool Raycastable(GameObject target)
         {
             if (!target || !target.activeInHierarchy || target.GetComponentsInParent<Animator>().Any(a => a.Hidden)) return false;
+            if (target.GetComponent<UI.Graphic>() is UI.Graphic own && !own.raycastTarget) return false;
             var raycasters = target.GetComponentsInParent<UI.GraphicRaycaster>();
             if (raycasters.Length > 0 && !raycasters[0].enabled) return false;
             return target.GetComponentsInParent<CanvasGroup>().All(g => !g.enabled || g.blocksRaycasts);
