@@ -69,24 +69,31 @@ namespace Game.Tests
             Assert.Equal("1", TextOf(Window + "/StageNumText"));
             Assert.Equal("8", TextOf(Window + "/Target1obj/target1/targetNum/Text"));
 
-            Program.Run("tap Map/EventButtons/rankingButton");
-            Program.Run("wait 2");
-            Assert.Equal("ライバルA", TextOf("Map/MapWindowParent/RankingWindowParent(Clone)/RankParentTrans/RankBoxObj(Clone)/NameText"));
-            // Issue 27: the ranking switches to my rank (one row: the player), and each event window closes by its CloseButton.
-            Program.Run("tap Map/MapWindowParent/RankingWindowParent(Clone)/MyRankButton");
-            Program.Run("wait 1");
-            Assert.Equal(server.Player(Uid).Nick, TextOf("Map/MapWindowParent/RankingWindowParent(Clone)/RankParentTrans/RankBoxObj(Clone)/NameText"));
-            Program.Run("tap Map/MapWindowParent/RankingWindowParent(Clone)/CloseButton");
-            Program.Run("tap Map/EventButtons/rankingBonusButton");
-            Program.Run("wait 2");
-            Assert.Equal(new[] { "1", "2〜100" }, Program.Find("Map/MapWindowParent/BonusWindowParent(Clone)/BoxParentTrans").GetComponentsInChildren<Text>().Where(t => t.name == "RankingNum").Select(t => t.text));
-            Program.Run("tap Map/MapWindowParent/BonusWindowParent(Clone)/CloseButton");
+            const string Ranking = "Map/MapWindowParent/RankingWindowParent(Clone)/win/", Bonus = "Map/MapWindowParent/BonusWindowParent(Clone)/win/";
+            // Issue 27: the ranking switches to my rank (one row: the player), and each event window closes by its CloseButton;
+            // issue 31: the ranking and the rewards open, page and close again in the same visit.
+            for (int visit = 0; visit < 2; visit++)
+            {
+                Program.Run("tap Map/EventButtons/rankingButton");
+                Program.Run("wait 2");
+                Assert.Equal("ライバルA", TextOf(Ranking + "RankParentTrans/RankBoxObj(Clone)/NameText"));
+                Program.Run("tap " + Ranking + "MyRankButton");
+                Program.Run("wait 1");
+                Assert.Equal(server.Player(Uid).Nick, TextOf(Ranking + "RankParentTrans/RankBoxObj(Clone)/NameText"));
+                Program.Run("tap " + Ranking + "CloseButton");
+                Program.Run("wait 1");
+                Program.Run("tap Map/EventButtons/rankingBonusButton");
+                Program.Run("wait 2");
+                Assert.Equal(new[] { "1", "2〜100" }, Program.Find(Bonus + "BoxParentTrans").GetComponentsInChildren<Text>().Where(t => t.name == "RankingNum").Select(t => t.text));
+                Program.Run("tap " + Bonus + "CloseButton");
+                Program.Run("wait 1");
+            }
             Program.Run("tap Map/EventButtons/achieveButton");
             Program.Run("wait 2");
             Assert.Equal(new[] { "100", "500" }, Program.Find("Map/MapWindowParent/AchieveWindowParent(Clone)/AchieveBoxTrans").GetComponentsInChildren<Text>().Where(t => t.transform.parent.name == "AchieveBoxObj(Clone)").Select(t => t.text));
             Program.Run("tap Map/MapWindowParent/AchieveWindowParent(Clone)/CloseButton");
             Program.Run("wait 1");
-            Assert.DoesNotContain(new[] { "Ranking", "Bonus", "Achieve" }, w => Program.Find("Map/MapWindowParent/" + w + "WindowParent(Clone)").activeSelf);
+            Assert.DoesNotContain(new[] { Ranking, Bonus, "Map/MapWindowParent/AchieveWindowParent(Clone)/" }, w => Program.Find(w.TrimEnd('/')).activeSelf);
 
             // The parties swiped (screen pixels = canvas units): 80 to the right shows the previous party, 25 springs back.
             Program.Run("drag " + Window + "/Party 455,667");
