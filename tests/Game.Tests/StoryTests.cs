@@ -223,6 +223,14 @@ namespace Game.Tests
             Program.Run("tap SubStory/GalleryWindow/BoxOfPrefab/still(Clone)");
             Assert.Equal("isOpen", Trigger("SubStory/FrontImageWindow"));
             Assert.Equal("still_213", Sprite("SubStory/FrontImageWindow/mFrontImage"));
+            // Issue 31: a tap on the still slides its menu up, a second one down again.
+            var menu = Program.Find("SubStory/FrontImageWindow/mMenuAnimation").GetComponent<Animator>();
+            Program.Run("tap SubStory/FrontImageWindow/mFrontImage");
+            Program.Run("wait 1");
+            Assert.Equal("G_Menu_Up", menu.state);
+            Program.Run("tap SubStory/FrontImageWindow/mFrontImage");
+            Program.Run("wait 1");
+            Assert.Equal("G_Menu_Down", menu.state);
 
             // Save: the buttons hide for the capture, the album plugin gets the file, and the buttons come back.
             Program.Run("tap SubStory/FrontImageWindow/saveButton");
