@@ -332,6 +332,12 @@ namespace Game.Tests
             Run("wait 1");
             Assert.Equal(("Hanako", "Sato", "hanako"), (server.Player("100001").FirstName, server.Player("100001").LastName, server.Player("100001").Nick));
             Assert.Equal(("Hanako", "Sato", "hanako"), (PlayerPrefs.GetString("first"), PlayerPrefs.GetString("last"), PlayerPrefs.GetString("nick")));
+            // Issue 31: the confirm's Cancel closes it (back to the options) and puts the saved name back in the fields.
+            Run("tap Home/Option/OptionWin/NameButton");
+            Run("type Home/Option/Name/LastName Suzuki");
+            Run("tap Home/Option/Name/OK");
+            Run("tap Home/Option/NameConfirm/Cancel");
+            Assert.Equal((false, "Sato"), (Active("Home/Option/NameConfirm"), Find("Home/Option/Name/LastName").GetComponent<InputField>().text));
 
             // The BGM slider (0.3 at first, 100 wide) dragged 5 to the left: 0.25.
             Run("tap Home/Option/OptionWin/VolumeButton");
