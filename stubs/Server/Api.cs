@@ -68,7 +68,8 @@ namespace Server
                     p.BackgroundId = I(prm, "backgroundId", p.BackgroundId);
                     return Ok(new JsonObject { ["player"] = PlayerJson(p) });
                 case "homeCharacterAPI":
-                    p.HomeCharacterName = S(prm, "characterCardName"); p.HomeCharacterId = I(prm, "characterId");
+                    // The game sends the card's name and its character's id; partyListAPI answers the home card's id (the owned card's uuid).
+                    p.HomeCharacterName = S(prm, "characterCardName"); p.HomeCharacterId = p.Cards.First(c => c.Def.SystemName == p.HomeCharacterName).Uuid;
                     return Ok(new JsonObject { ["player"] = PlayerJson(p) });
                 case "cureHeartTimeAPI": return Ok(new JsonObject { ["player"] = PlayerJson(p) });
                 case "manageListAPI": return Ok(new JsonObject { ["manageList"] = Arr(p.Messages.Select(m => PresentJson(m, true))) });

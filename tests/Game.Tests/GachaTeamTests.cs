@@ -288,7 +288,8 @@ namespace Game.Tests
             Assert.Equal((2, 2), (server.Player(Uid).BackgroundId, PlayerPrefs.GetInt("bgId")));
         }
 
-        /// <summary>A new home character whose texture isn't cached: back at Home it is fetched with LoadManga's gauge counting it.</summary>
+        /// <summary>A new home character whose texture isn't cached: back at Home it is fetched with LoadManga's gauge counting it; the next
+        /// team select's change-character window shows it as the current one.</summary>
         [Fact]
         public void Job27_TeamSelect_NewHomeCharactersTextureFetchedWithTheGauge()
         {
@@ -304,6 +305,13 @@ namespace Game.Tests
             Run("tap PartySelect/Team/ReturnBtn");
             Run("wait 8");
             Assert.Equal("1/1", Text("SceneDataManager/LoadManga/loadBg/loadText"));
+            Run("tap Home/PartyButton");
+            Run("wait 5");
+            Run("tap PartySelect/Team/HomeCharaBtn");
+            Run("wait 3");
+            Run("tap PartySelect/Member/parent/hero1_n1");
+            Run("wait 2");
+            Assert.Equal(Catalog("hero1_r1").Name, Text("PartySelect/Member/changeCharaWin/win/before/charName"));
         }
 
         [Fact]
