@@ -455,6 +455,17 @@ namespace Game.Tests
             Assert.Contains(PieceManager.PieceMap, p => p && p.State == PieceManager.PieceState.sle);
         }
 
+        /// <summary>Issue 31: a hit measure (stage 711) lays a segment, the catalogue's entry 314, on the cell beyond it.</summary>
+        [Fact]
+        public void Measure_LaysItsSegmentFromTheCatalogue()
+        {
+            Puzzle(711);
+            int at = Array.FindIndex(PieceManager.PieceMap, p => p && p.theOne is Measure);
+            PieceManager.PieceMap[at].theOne.Damage(0, 0);
+            Program.Run("wait 1");
+            Assert.Equal(314, PieceManager.PieceMap[at + 1].id);
+        }
+
         /// <summary>Job 13: an evi piece (stage 802), when it goes, adds its acquisition to the stage's evi and its counter.</summary>
         [Fact]
         public void EviPiece_AddsItsAcquisitionToTheEvi()
