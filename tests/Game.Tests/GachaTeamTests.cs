@@ -266,6 +266,23 @@ namespace Game.Tests
             Assert.Equal(2, PlayerPrefs.GetInt("sort"));
         }
 
+        /// <summary>A tap on the sort window's curtain (outside the window) closes it with no pick made.</summary>
+        [Fact]
+        public void SortWindow_ClosesByItsCurtain()
+        {
+            ToHome();
+            Run("tap Home/PartyButton");
+            Run("wait 5");
+            Run("tap PartySelect/Team/Panel0/hero2_n1");
+            Run("wait 2");
+            Run("tap PartySelect/Member/SortSwitch");
+            Run("wait 2");
+            Run("tap PartySelect/Member/SortWin/curtain");
+            Run("wait 1");
+            Assert.False(Find("PartySelect/Member/SortWin/win").activeSelf);
+            Assert.Equal(0, PlayerPrefs.GetInt("sort"));
+        }
+
         /// <summary>Job 27: a drag across the team screen turns to the team on the left; a card held 0.5 s opens its detail, whose voice
         /// button plays the card's skill voice.</summary>
         [Fact]

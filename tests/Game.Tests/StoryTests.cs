@@ -365,11 +365,20 @@ namespace Game.Tests
             OpenScenarios(1);
             OpenEpisode(0);
             Program.Run("tap SubStory/MiniStoryWindow/button_cancel");
+            // The confirm starts closed: its OK takes no tap before bulk buy is opened.
+            Program.Run("tap SubStory/BulkBuyConfirmWindow/win/OKButton");
+            Program.Run("wait 1");
+            Assert.Equal(500, server.Player(Uid).Evi);
             Program.Run("tap SubStory/StoryWindow/BulkBuyButton");
             Program.Run("tap SubStory/BulkBuyWindow/OKButton");
-            Assert.Equal("エビを <color=#E8107BFF>20</color> コ消費します\nよろしいですか？", Program.Find("SubStory/BulkBuyConfirmWindow/eviText").GetComponent<Text>().text);
-            Program.Run("tap SubStory/BulkBuyConfirmWindow/OKButton");
+            Program.Run("tap SubStory/BulkBuyConfirmWindow/win/BackButton");
+            Program.Run("wait 1");
+            Assert.False(Program.Find("SubStory/BulkBuyConfirmWindow/win").activeSelf);
+            Program.Run("tap SubStory/BulkBuyWindow/OKButton");
+            Assert.Equal("エビを <color=#E8107BFF>20</color> コ消費します\nよろしいですか？", Program.Find("SubStory/BulkBuyConfirmWindow/win/eviText").GetComponent<Text>().text);
+            Program.Run("tap SubStory/BulkBuyConfirmWindow/win/OKButton");
             Program.Run("wait 2");
+            Assert.True(Program.Find("SubStory/BulkBuyFinishWindow/win").activeSelf);
             Assert.Equal(new[] { 111, 112, 113 }, server.Player(Uid).StoriesBought.OrderBy(x => x));
             Assert.Equal(480, server.Player(Uid).Evi);
             Assert.Equal(480, SceneDataManager.Instance.PlayerData.CurEvi);
