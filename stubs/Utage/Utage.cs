@@ -1,4 +1,4 @@
-// Stand-in for the Utage novel engine (namespace Utage): a scenario fetched as text, its pages advance on input, skip and auto; config values held.
+// Stand-in for the Utage novel engine (namespace Utage): a scenario fetched as text, its pages advance on input, skip and auto; the backlog of the texts read; config values held.
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
@@ -40,6 +40,8 @@ namespace Utage
 
         public string TextData { get { return index >= 0 && index < texts.Count ? texts[index] : ""; } }
         public bool IsEnd { get { return index >= texts.Count; } }
+        /// <summary>The texts shown so far, a line each (the backlog's).</summary>
+        internal string ReadTexts { get { return string.Join("\n", texts.GetRange(0, Mathf.Min(index + 1, texts.Count))); } }
 
         internal void Begin(IEnumerable<string> scenario)
         {
@@ -129,12 +131,25 @@ namespace Utage
         public virtual void OnPointerDown(PointerEventData data) { }
     }
 
+    /// <summary>The message window's backlog: a view of the texts read so far, and its back to the page.</summary>
     public class AdvUguiMessageWindow : MonoBehaviour
     {
+        [SerializeField] GameObject backlog;
+        [SerializeField] Text backlogText;
+
         public void OnTapBackLog()
         {
             AdvUiManager ui = FindObjectOfType<AdvUiManager>();
-            if (ui != null) ui.Status = AdvUiManager.UiStatus.Backlog;
+            ui.Status = AdvUiManager.UiStatus.Backlog;
+            backlogText.text = ui.Engine.Page.ReadTexts;
+            backlog.SetActive(true);
+        }
+
+        /// <summary>The backlog's back button: the page takes taps again.</summary>
+        public void OnTapBackLogClose()
+        {
+            backlog.SetActive(false);
+            FindObjectOfType<AdvUiManager>().Status = AdvUiManager.UiStatus.Default;
         }
     }
 

@@ -156,6 +156,30 @@ namespace Game.Tests
             Assert.Equal("日向の日常 第2話 1/3", UnityEngine.Object.FindObjectOfType<Utage.AdvPage>().TextData);
         }
 
+        /// <summary>The novel's menu slides out; auto turns a page with no tap (its image on); the backlog shows the pages read,
+        /// and its back returns to a page that takes taps.</summary>
+        [Fact]
+        public void NovelMenu_AutoTurnsAPage_BacklogAndBack()
+        {
+            OpenScenarios(2);
+            OpenEpisode(0);
+            Program.Run("tap SubStory/MiniStoryWindow/button_OK");
+            Program.Run("wait 4");
+            var page = UnityEngine.Object.FindObjectOfType<Utage.AdvPage>();
+            Program.Run("tap Novel/MainGame/mSankaku");
+            Program.Run("tap Novel/MainGame/mNew_Menu/AutoToggle");
+            Program.Run("wait 2");
+            Assert.Equal(0f, Program.Find("Novel/MainGame/mNew_Menu").GetComponent<RectTransform>().anchoredPosition.x);
+            Assert.Equal("auto_on", Sprite("Novel/MainGame/mNew_Menu/AutoToggle"));
+            Assert.Equal("日向の日常 第1話 2/3", page.TextData);
+            Program.Run("tap Novel/MainGame/mNew_Menu/AutoToggle");
+            Program.Run("tap Novel/MainGame/mNew_Menu/BackLogButton");
+            Assert.Equal("日向の日常 第1話 1/3\n日向の日常 第1話 2/3", Program.Find("Novel/Backlog").GetComponent<Text>().text);
+            Program.Run("tap Novel/Backlog/Back");
+            Program.Run("tap Novel/TouchArea");
+            Assert.Equal("日向の日常 第1話 3/3", page.TextData);
+        }
+
         /// <summary>Plays a dialogue scene to its end: one screen tap a line, until the DialogueSet is gone.</summary>
         int PlayDialogue(string scene)
         {

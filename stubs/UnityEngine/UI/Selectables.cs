@@ -51,7 +51,11 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable, IPointerClickHandler
     {
-        public bool isOn;
+        [Serializable] public class ToggleEvent : UnityEvent<bool> { }
+        public ToggleEvent onValueChanged = new ToggleEvent();
+        [SerializeField] bool m_IsOn;
+        /// <summary>A change raises onValueChanged (as a scene's listeners hear it).</summary>
+        public bool isOn { get { return m_IsOn; } set { if (value == m_IsOn) return; m_IsOn = value; onValueChanged.Invoke(value); } }
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
