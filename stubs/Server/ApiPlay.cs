@@ -180,13 +180,16 @@ namespace Server
         #endregion
 
         #region story
+        /// <summary>The characters, and the running event (the event map's) with its opening dialogue, which the list plays on its first visit.</summary>
         static JsonObject CharacterList(PlayerState p)
         {
+            var ev = Catalog.Maps.FirstOrDefault(m => m.EventId != 0);
             return Ok(new JsonObject
             {
                 ["character"] = Arr(Catalog.Characters.Select(c => (JsonNode)new JsonObject { ["id"] = c.Id, ["systemName"] = c.SystemName,
                     ["storyStatus"] = p.Cards.Any(x => x.Def.CharacterId == c.Id) ? 1 : 0, ["sort_order"] = c.Id, ["isNew"] = 0 })),
-                ["eventList"] = new JsonArray(),
+                ["eventList"] = ev == null ? new JsonArray() : new JsonArray(new JsonObject { ["event_dialogue"] = "event_" + ev.EventId + "_in",
+                    ["event_group_character_in"] = p.CharacterEventsSeen.Add(ev.EventId) ? 0 : 1 }),
             });
         }
 

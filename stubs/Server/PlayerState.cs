@@ -41,6 +41,8 @@ namespace Server
         public HashSet<string> Blocks = new HashSet<string>();
         /// <summary>Events whose map the player has opened (the first visit plays the event's opening dialogue).</summary>
         public HashSet<int> EventsSeen = new HashSet<int>();
+        /// <summary>Events whose opening dialogue the character list has had (characterAPI's event_group_character_in: 0 on the first visit).</summary>
+        public HashSet<int> CharacterEventsSeen = new HashSet<int>();
         public HashSet<int> StoriesBought = new HashSet<int>(), StoriesRead = new HashSet<int>();
         public Dictionary<int, int> Intimacy = new Dictionary<int, int>();
         /// <summary>storyAPI asks for a review (review 1) until the player has finished an episode.</summary>

@@ -486,6 +486,8 @@ namespace Game.Tests
             ThroughOpeningDialogues();
             Assert.Equal("ScenarioSelect", Scene);
             Run("wait 3");
+            // The running event's opening dialogue (the list's first visit) holds its curtain up until it is tapped through.
+            for (int tap = 0; tap < 10 && UnityEngine.Object.FindObjectOfType<Dialogue.mDialogueManager>() != null; tap++) { Run("tap 640,360"); Run("wait 1"); }
             Run("tap SubStory/ScenarioWindow/BackButton");   // the opened character's scenarios, back to the carousel, whose back button leads Home
             Run("wait 2");
             Run("tap SubStory/CharacterView/BackButton");

@@ -375,6 +375,31 @@ namespace Game.Tests
             Assert.Equal(480, SceneDataManager.Instance.PlayerData.CurEvi);
         }
 
+        /// <summary>The running event's opening dialogue plays over the character list's curtain on the first visit only (characterAPI's
+        /// event_group_character_in), and taps play it through; back at Home and in again, it doesn't play.</summary>
+        [Fact]
+        public void CharacterList_EventDialoguePlaysOnTheFirstVisitOnly()
+        {
+            PlayerPrefs.SetInt("istutorial", 5);
+            OpenScenarios(1);
+            var curtain = Program.Find("SubStory/CharacterView/EventDialogue/curtain").GetComponent<Image>();
+            Assert.True(Logged("ダイアログを開始します: event_1_in"));
+            Assert.True(curtain.enabled);
+            for (int tap = 0; tap < 10 && UnityEngine.Object.FindObjectOfType<Dialogue.mDialogueManager>() != null; tap++) { Program.Run("tap 640,360"); Program.Run("wait 1"); }
+            Assert.Null(UnityEngine.Object.FindObjectOfType<Dialogue.mDialogueManager>());
+            Assert.False(curtain.enabled);
+            Program.Run("tap SubStory/ScenarioWindow/BackButton");
+            Program.Run("wait 2");
+            Program.Run("tap SubStory/CharacterView/BackButton");
+            Program.Run("wait 5");
+            Program.Run("tap Home/StoryButton");
+            Program.Run("wait 6");
+            Assert.Equal("ScenarioSelect", SceneManager.GetActiveScene().name);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<Dialogue.mDialogueManager>());
+            lock (log) Assert.Equal(2, log.Count(l => l.Contains("game/characterAPI</color>")));
+            lock (log) Assert.Single(log, l => l.Contains("ダイアログを開始します: event_1_in"));
+        }
+
         /// <summary>Stage 101 started from map 1 by a player past the tutorial, after what the title's login leaves.</summary>
         void StartStage101()
         {
