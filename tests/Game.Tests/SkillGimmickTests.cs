@@ -466,6 +466,18 @@ namespace Game.Tests
             Assert.Equal(314, PieceManager.PieceMap[at + 1].id);
         }
 
+        /// <summary>Issue 34: the fashion monster's attack (stage 708, its animation's event 8003) turns plain pieces into fashion pieces,
+        /// the catalogue's entries 303-308 by colour.</summary>
+        [Fact]
+        public void FashionMonster_TurnsPiecesIntoTheCataloguesFashionPieces()
+        {
+            Puzzle(708);
+            PieceManager.PieceMap.First(p => p && p.theOne is FashionMonster).theOne.AnimCallFunc(8003);
+            Piece[] turned = PieceManager.PieceMap.Where(p => p && p.State == PieceManager.PieceState.fashion_piece).ToArray();
+            Assert.NotEmpty(turned);
+            Assert.All(turned, p => Assert.Equal(303 + (int)p.Type, p.id));
+        }
+
         /// <summary>Job 13: an evi piece (stage 802), when it goes, adds its acquisition to the stage's evi and its counter.</summary>
         [Fact]
         public void EviPiece_AddsItsAcquisitionToTheEvi()
