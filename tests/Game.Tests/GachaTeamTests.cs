@@ -250,25 +250,10 @@ namespace Game.Tests
             Assert.Equal(0, Find("PartySelect").GetComponent<TeamSelect.TeamListAPIManager>().CheckFavoriteCard(4));
         }
 
-        /// <summary>A pick in the sort window closes it; a second pick while it closes changes nothing (SelectWindow turns the buttons' raycasts off).</summary>
+        /// <summary>A tap on the sort window's curtain (outside the window) closes it with no pick made; a pick closes it too, and a second
+        /// pick while it closes changes nothing (SelectWindow turns the buttons' raycasts off).</summary>
         [Fact]
-        public void SortWindow_TakesOnePick()
-        {
-            ToHome();
-            Run("tap Home/PartyButton");
-            Run("wait 5");
-            Run("tap PartySelect/Team/Panel0/hero2_n1");
-            Run("wait 2");
-            Run("tap PartySelect/Member/SortSwitch");
-            Run("wait 2");
-            Run("tap PartySelect/Member/SortWin/win/Btn2");
-            Run("tap PartySelect/Member/SortWin/win/Btn1");
-            Assert.Equal(2, PlayerPrefs.GetInt("sort"));
-        }
-
-        /// <summary>A tap on the sort window's curtain (outside the window) closes it with no pick made.</summary>
-        [Fact]
-        public void SortWindow_ClosesByItsCurtain()
+        public void SortWindow_ClosesByItsCurtain_AndTakesOnePick()
         {
             ToHome();
             Run("tap Home/PartyButton");
@@ -281,6 +266,11 @@ namespace Game.Tests
             Run("wait 1");
             Assert.False(Find("PartySelect/Member/SortWin/win").activeSelf);
             Assert.Equal(0, PlayerPrefs.GetInt("sort"));
+            Run("tap PartySelect/Member/SortSwitch");
+            Run("wait 2");
+            Run("tap PartySelect/Member/SortWin/win/Btn2");
+            Run("tap PartySelect/Member/SortWin/win/Btn1");
+            Assert.Equal(2, PlayerPrefs.GetInt("sort"));
         }
 
         /// <summary>Job 27: a drag across the team screen turns to the team on the left; a card held 0.5 s opens its detail, whose voice
