@@ -105,9 +105,10 @@ namespace Game.Tests
             Run("tap GachaResult/kizunaStoryWin/Go");
             Assert.True(Find("GachaResult/storyDownloadWin").activeSelf);
             Assert.Equal(kizuna.CharaID, PlayerPrefs.GetInt("substoryCharacterID"));
-            Run("tap GachaResult/storyDownloadWin/Cancel");
+            Run("tap GachaResult/storyDownloadWin/downloadWin/Cancel");
             Run("wait 1");
             Assert.False(Find("GachaResult/storyDownloadWin/downloadWin").activeSelf);
+            Assert.False(UnityEngine.EventSystems.PointerDriver.Reachable(Find("GachaResult/storyDownloadWin/downloadWin/OK")));
             for (int i = 0; i < 12 && kizuna.gameObject.activeSelf; i++) { Run("tap GachaResult/kizunaStoryWin/Close"); Run("wait 1"); }
             Assert.False(kizuna.gameObject.activeSelf);
 
@@ -290,6 +291,23 @@ namespace Game.Tests
             Assert.Equal(Catalog(held).Name, Text("PartySelect/Detail/charaName"));
             Run("tap PartySelect/Detail/Voice");
             Assert.Equal(held + "_skill", Find("PartySelect/Detail").GetComponent<AudioSource>().clip.name);
+        }
+
+        /// <summary>Job 27: the skills window (SkillBtn) shows the team's skills while open, and its close button hides them with it.</summary>
+        [Fact]
+        public void Job27_TeamSelect_SkillsWindowShowsItsTextsOnlyWhileOpen()
+        {
+            ToHome();
+            Run("tap Home/PartyButton");
+            Run("wait 5");
+            Run("tap PartySelect/Team/SkillBtn");
+            Run("wait 2");
+            var skill = Find("PartySelect/Team/disWin/win/leader/sk0");
+            Assert.True(skill.activeInHierarchy);
+            Assert.Equal("縦一列消し", skill.GetComponent<Text>().text);
+            Run("tap PartySelect/Team/disWin/win/closeBtn");
+            Run("wait 2");
+            Assert.False(skill.activeInHierarchy);
         }
 
         static Server.CardDef Catalog(string systemName) { return Server.Catalog.CardBySystemName(systemName); }
