@@ -176,6 +176,13 @@ namespace Game.Tests
             Program.Run("tap Novel/MainGame/mNew_Menu/BackLogButton");
             Assert.Equal("日向の日常 第1話 1/3\n日向の日常 第1話 2/3", Program.Find("Novel/Backlog").GetComponent<Text>().text);
             Program.Run("tap Novel/Backlog/Back");
+            // The config covers the page; its transparency slider shows in the preview at once (alpha 1 - value).
+            Program.Run("tap Novel/MainGame/ConfigButton");
+            Program.Run("tap Novel/TouchArea");
+            Assert.Equal("日向の日常 第1話 2/3", page.TextData);
+            Program.Find("Novel/Config/sliderMessageWindowTransparency").GetComponent<Slider>().value = 0.25f;
+            Assert.Equal(0.75f, Program.Find("Novel/Config/mPreviewWindow").GetComponent<Image>().color.a);
+            Program.Run("tap Novel/Config/Back");
             Program.Run("tap Novel/TouchArea");
             Assert.Equal("日向の日常 第1話 3/3", page.TextData);
         }
@@ -415,12 +422,17 @@ namespace Game.Tests
         {
             PlayerPrefs.SetInt("istutorial", 5);
             OpenScenarios(1);
-            var curtain = Program.Find("SubStory/CharacterView/EventDialogue/curtain").GetComponent<Image>();
+            var curtain = Program.Find("SubStory/EventDialogue/curtain").GetComponent<Image>();
             Assert.True(Logged("ダイアログを開始します: event_1_in"));
             Assert.True(curtain.enabled);
+            // The scenario window opened under it takes no tap until the dialogue ends.
+            Program.Run("tap SubStory/ScenarioWindow/ScenarioPanel/BondsButton");
+            Assert.False(Logged("WindowCtrl.OnTapBonds()"));
             for (int tap = 0; tap < 10 && UnityEngine.Object.FindObjectOfType<Dialogue.mDialogueManager>() != null; tap++) { Program.Run("tap 640,360"); Program.Run("wait 1"); }
             Assert.Null(UnityEngine.Object.FindObjectOfType<Dialogue.mDialogueManager>());
             Assert.False(curtain.enabled);
+            Program.Run("tap SubStory/ScenarioWindow/ScenarioPanel/BondsButton");
+            Assert.True(Logged("WindowCtrl.OnTapBonds()"));
             Program.Run("tap SubStory/ScenarioWindow/BackButton");
             Program.Run("wait 2");
             Program.Run("tap SubStory/CharacterView/BackButton");
