@@ -405,12 +405,10 @@ namespace Game.Tests
         }
 
         /// <summary>Exceptions and missing catalogue ids logged since mark, but for the direct start's own (no start-up download:
-        /// no kept-files lists for the skill icons, no Live2D model file) and the game's own reads of a cell that a regroup has just
-        /// emptied (FriendKyousuke.checkGomi, FriendMaki.checkMilk on 709, as the game is written), which the board's random refill reaches now and then.</summary>
+        /// no kept-files lists for the skill icons, no Live2D model file).</summary>
         string[] Faults(int mark)
         {
-            lock (log) return log.Skip(mark).Where(l => (l.StartsWith("Exception") || l.Contains("Puzzle Id Fail")) && !l.Contains("FileMoveWatcher") && !l.Contains("modelJsonRead")
-                    && !l.Contains("FriendKyousuke.checkGomi") && !l.Contains("FriendMaki.checkMilk"))
+            lock (log) return log.Skip(mark).Where(l => (l.StartsWith("Exception") || l.Contains("Puzzle Id Fail")) && !l.Contains("FileMoveWatcher") && !l.Contains("modelJsonRead"))
                 .Select(l => string.Join(" ", l.Split('\n').Take(2))).Distinct().ToArray();
         }
 
@@ -453,6 +451,27 @@ namespace Game.Tests
             boss.theOne.EndOfTurn();
             Assert.True(Until(() => boss.situation == PieceManager.PieceSituation.Ready, 2), "the boss stayed in " + boss.situation);
             Assert.Contains(PieceManager.PieceMap, p => p && p.State == PieceManager.PieceState.sle);
+        }
+
+        /// <summary>Issue 37: a friend boss that clears a kind of piece (FriendImaoji2 flame, FriendKyousuke spirit, FriendMaki milk), hit
+        /// beside it and given its own turn's end (Maki drinks after its walk), clears it while another cell of the board is empty
+        /// (mid-cascade), without an exception.</summary>
+        [Fact]
+        public void FriendBosses_ClearTheirPiece_WithAnEmptyCellOnTheBoard()
+        {
+            Puzzle();
+            foreach (var (boss, kind) in new[] { (typeof(FriendImaoji2), PieceManager.PieceState.flame),
+                (typeof(FriendKyousuke), PieceManager.PieceState.spirit), (typeof(FriendMaki), PieceManager.PieceState.milk) })
+            {
+                Piece friend = Place(40, Catalogue(e => e.Path == boss.FullName));
+                Assert.Equal(kind, Place(76, Catalogue(e => e.State == (int)kind)).state);
+                PieceManager.PieceMap[4].Delete(true);
+                int mark = log.Count;
+                Call(() => { GridManager.GridObjDamage(3, 4); friend.theOne.EndOfTurn(); }, log);
+                EngineLoop.RunSeconds(3);
+                Assert.Empty(Thrown(mark));
+                Assert.DoesNotContain(PieceManager.PieceMap, p => p && p.state == kind);
+            }
         }
 
         /// <summary>Issue 31: a hit measure (stage 711) lays a segment, the catalogue's entry 314, on the cell beyond it.</summary>

@@ -85,9 +85,7 @@ namespace GameScene.Object
             for (int i = 0; i < 81; i++)
             {
                 milk = PieceManager.PieceMap[i];
-                // Every cell is read without a null check, so this assumes all 81 map entries hold
-                // a piece.
-                if (milk.state == PieceManager.PieceState.flame)
+                if (milk && milk.state == PieceManager.PieceState.flame)
                 {
                     milkCases[cnt] = i;
                     cnt++;
@@ -113,7 +111,7 @@ namespace GameScene.Object
             for (int i = 0; i < 81; i++)
             {
                 milk = PieceManager.PieceMap[i];
-                if (milk.state == PieceManager.PieceState.flame)
+                if (milk && milk.state == PieceManager.PieceState.flame)
                 {
                     checkmilk = true;
                     return true;

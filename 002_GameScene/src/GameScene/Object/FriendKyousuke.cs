@@ -88,8 +88,7 @@ namespace GameScene.Object
             for (int i = 0; i < 81; i++)
             {
                 milk = PieceManager.PieceMap[i];
-                // There is no null check here, so all 81 cells must hold a piece.
-                if (milk.state == PieceManager.PieceState.spirit)
+                if (milk && milk.state == PieceManager.PieceState.spirit)
                 {
                     milkCases[cnt] = i;
                     cnt++;
@@ -113,7 +112,7 @@ namespace GameScene.Object
             for (int i = 0; i < 81; i++)
             {
                 milk = PieceManager.PieceMap[i];
-                if (milk.state == PieceManager.PieceState.spirit)
+                if (milk && milk.state == PieceManager.PieceState.spirit)
                 {
                     checkmilk = true;
                     return true;

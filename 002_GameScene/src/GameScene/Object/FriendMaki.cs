@@ -108,12 +108,12 @@ namespace GameScene.Object
             else
             {
                 // Only when no bottle exists does it fall back to plain milk pieces, which are
-                // deleted. This loop reads cells without a null check.
+                // deleted.
                 Piece milk1 = PieceManager.PieceMap[0];
                 for (int i = 0; i < 81; i++)
                 {
                     milk1 = PieceManager.PieceMap[i];
-                    if (milk1.state == PieceManager.PieceState.milk)
+                    if (milk1 && milk1.state == PieceManager.PieceState.milk)
                     {
                         milkCases[cnt] = i;
                         cnt++;
@@ -150,7 +150,7 @@ namespace GameScene.Object
                     return true;
                 }
                 milk1 = PieceManager.PieceMap[i];
-                if (milk1.state == PieceManager.PieceState.milk)
+                if (milk1 && milk1.state == PieceManager.PieceState.milk)
                 {
                     checkmilk = true;
                     return true;
