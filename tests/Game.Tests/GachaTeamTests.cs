@@ -275,7 +275,7 @@ namespace Game.Tests
         }
 
         /// <summary>Job 27: a drag across the team screen turns to the team on the left; a card held 0.5 s opens its detail, whose voice
-        /// button plays the card's skill voice.</summary>
+        /// button plays the card's skill voice, whose level shows on its own texts, and whose card zooms over the detail's curtain and back.</summary>
         [Fact]
         public void Job27_TeamSelect_SwipeTeamsAndHoldACardForItsDetail()
         {
@@ -291,6 +291,16 @@ namespace Game.Tests
             Assert.Equal(Catalog(held).Name, Text("PartySelect/Detail/charaName"));
             Run("tap PartySelect/Detail/Voice");
             Assert.Equal(held + "_skill", Find("PartySelect/Detail").GetComponent<AudioSource>().clip.name);
+            const string Level = "PartySelect/Detail/levelDatail/";
+            Assert.Equal(("1", (20 + 10 * Catalog(held).Rarity).ToString(), "0/100"), (Text(Level + "levelCur"), Text(Level + "levelMax"), Text(Level + "gaugeLevel")));
+            var curtain = Find("PartySelect/Detail/curtain");
+            Run("tap PartySelect/Detail/Card");
+            Run("wait 1");
+            Assert.True(curtain.activeSelf);
+            Run("tap PartySelect/Detail/BigCard");
+            Run("wait 1");
+            Assert.False(curtain.activeSelf);
+            Assert.True(Find("PartySelect/TutorialWinObj/Curtain").activeSelf);
         }
 
         /// <summary>Job 27: the skills window (SkillBtn) shows the team's skills while open, and its close button hides them with it.</summary>
