@@ -94,9 +94,14 @@ namespace Game.Tests
             Assert.Equal(3, Children("SubStory/StoryWindow/StoryPanel/mContentsParent").Length);
             Assert.Equal(episode.Cost.ToString(), Program.Find("SubStory/MiniStoryWindow/text_costValue").GetComponent<Text>().text);
             Assert.Equal("日向の日常", Program.Find("SubStory/StoryWindow/mScenarioTitleText").GetComponent<Text>().text);
+            // The mini window shows the episode's title over its own filter; the intro shows its background and name.
+            Assert.Equal("story_title01", Sprite("SubStory/MiniStoryWindow/image_storyTitle"));
+            Assert.True(Program.Find("SubStory/MiniStoryWindow/filter").GetComponent<RawImage>().enabled);
 
             Program.Run("tap SubStory/MiniStoryWindow/button_OK");
-            Program.Run("wait 4");
+            Program.Run("wait 1");
+            Assert.Equal(("story_" + episode.Id, "cover_title_story01"), (Sprite("SubStory/UtageStarter/background"), Sprite("SubStory/UtageStarter/storyName")));
+            Program.Run("wait 3");
             Assert.Contains(episode.Id, server.Player(Uid).StoriesBought);
             Assert.Equal(500 - episode.Cost, server.Player(Uid).Evi);
             Assert.Equal("story_" + episode.Id, SceneDataManager.Instance.NovelData.StartFile);
@@ -247,6 +252,9 @@ namespace Game.Tests
             System.Threading.Thread.Sleep(600);   // ScenarioButton's wall-clock tap guard (see OpenEpisode)
             Program.Run("tap SubStory/ScenarioWindow/ScenarioPanel/mContentsParent/prefab(Clone)");
             Program.Run("wait 2");
+            // All read: the bulk-buy button's image is off, the gallery's new badge on (a read episode has a still).
+            Assert.False(Program.Find("SubStory/StoryWindow/BulkBuyButton").GetComponent<Image>().enabled);
+            Assert.True(Program.Find("SubStory/StoryWindow/StoryPanel/StillGalleryButton/mStillGalleryButtonIsNewImage").GetComponent<Image>().enabled);
             Program.Run("tap SubStory/StoryWindow/StoryPanel/StillGalleryButton");
             Program.Run("wait 1");
             Assert.Equal("isOpen", Trigger("SubStory/GalleryWindow"));
@@ -357,6 +365,11 @@ namespace Game.Tests
             Assert.True(Logged("エビの不足"));
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<ShortageWindow>());
             Assert.Empty(server.Player(Uid).StoriesBought);
+            // The screen's own shop: the heart button opens its window over the shop's curtain.
+            Program.Run("tap SubStory/Shop/heartButton");
+            Program.Run("wait 1");
+            Assert.True(Program.Find("SubStory/Shop/curtain").activeSelf);
+            Assert.NotNull(Program.Find("SubStory/Shop/HeartShopWindow(Clone)"));
         }
 
         [Fact]
@@ -401,6 +414,8 @@ namespace Game.Tests
             Program.Run("wait 1");
             Assert.Equal(500, server.Player(Uid).Evi);
             Program.Run("tap SubStory/StoryWindow/BulkBuyButton");
+            Assert.True(Program.Find("SubStory/BulkBuyWindow/curtain").GetComponent<RawImage>().enabled);
+            Assert.Equal("朝倉の日常\n〜全話〜", Program.Find("SubStory/BulkBuyWindow/scenarioTitle").GetComponent<Text>().text);
             Program.Run("tap SubStory/BulkBuyWindow/OKButton");
             Program.Run("tap SubStory/BulkBuyConfirmWindow/win/BackButton");
             Program.Run("wait 1");
@@ -413,6 +428,27 @@ namespace Game.Tests
             Assert.Equal(new[] { 111, 112, 113 }, server.Player(Uid).StoriesBought.OrderBy(x => x));
             Assert.Equal(480, server.Player(Uid).Evi);
             Assert.Equal(480, SceneDataManager.Instance.PlayerData.CurEvi);
+        }
+
+        /// <summary>The mini window's anyway button on an unread episode starts reading it (storyStartReadingAPI) and opens the finish
+        /// window, not bulk buy's confirm; the finish window's OK reloads the list (storyAPI) and closes the windows.</summary>
+        [Fact]
+        public void AnywayButton_OpensTheFinishWindow_ItsOKReloadsTheList()
+        {
+            OpenScenarios(1);
+            StoryInfo episode = OpenEpisode(0);
+            Program.Run("tap SubStory/MiniStoryWindow/anywayButton");
+            Program.Run("wait 2");
+            Assert.Contains(episode.Id, server.Player(Uid).StoriesBought);
+            Assert.True(Program.Find("SubStory/FinishWindow/win").activeSelf);
+            Assert.False(Program.Find("SubStory/BulkBuyConfirmWindow/win").activeSelf);
+            Program.Run("tap SubStory/FinishWindow/win/OKButton");
+            Program.Run("wait 2");
+            lock (log) Assert.Equal(2, log.Count(l => l.Contains("game/storyAPI</color>")));
+            Assert.False(Program.Find("SubStory/FinishWindow/win").activeSelf);
+            Assert.Equal("isClose", Trigger("SubStory/MiniStoryWindow"));
+            Assert.Equal(3, Children("SubStory/StoryWindow/StoryPanel/mContentsParent").Length);
+            Assert.False(Logged("Exception"));
         }
 
         /// <summary>The running event's opening dialogue plays over the character list's curtain on the first visit only (characterAPI's
