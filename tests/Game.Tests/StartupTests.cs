@@ -252,6 +252,8 @@ namespace Game.Tests
             Assert.Equal("hanako", Text("Home/NickName"));
             Assert.Equal("42", Text("Home/Crystal"));
             Assert.Equal("100001", PlayerPrefs.GetString("uid"));
+            // Issue 40: the start-up download's indicator cycles its own text, not the connecting indicator's.
+            Assert.StartsWith("Connecting", Text("SceneDataManager/downloadWin/NowLoadingText"));
         }
 
         // Issue 14, run 2: the server keeps its players in its folder, so on the next run (the server's and the app's) the saved uid
@@ -575,6 +577,7 @@ namespace Game.Tests
         }
 
         // Issue 26: each shop window closes by its close button (its Close state's CloseWindow event), none left open behind.
+        // Issue 40: the shop's own curtain, not the present box's, is up while a window is open.
         [Fact]
         public void ShopWindowsCloseByTheirCloseButtons()
         {
@@ -584,8 +587,11 @@ namespace Game.Tests
             {
                 Run("tap Home/Shop/" + buttons[i] + "Button");
                 Run("wait 2");
+                Assert.True(Active("Home/Shop/curtain"));
+                Assert.False(Active("Home/Present/Curtain"));
                 Run("tap Home/Shop/" + windows[i] + "ShopWindow(Clone)/closeButton");
                 Run("wait 1");
+                Assert.False(Active("Home/Shop/curtain"));
             }
             Assert.Empty(Find("Home/Shop").GetComponentsInChildren<utage.Window>());
         }
