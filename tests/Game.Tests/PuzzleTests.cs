@@ -47,9 +47,9 @@ namespace Game.Tests
         static GameManager Game { get { return GameManager.action; } }
 
         /// <summary>Boots the debug stage (the table's data, or another stage id set before GameManager starts) and waits until it can be played.</summary>
-        void Play(int stage = 0)
+        void Play(int stage = 0, bool direct = false)
         {
-            Program.Boot(server.BaseUrl, "puzzle_debug");
+            Program.Boot(server.BaseUrl, "puzzle_debug", direct);
             if (stage != 0) SceneDataManager.Instance.StageData.DebugStageNum = SceneDataManager.Instance.StageData.stageID = stage;
             Assert.True(Until(() => GridManager.mapCreate && GameManager.GameStartFlag && GameManager.curState == GameState.Playing, 60), "the stage never became playable");
         }
@@ -150,17 +150,34 @@ namespace Game.Tests
             Assert.Equal(81, PieceManager.PieceMap.Count(p => p && p.situation == PieceManager.PieceSituation.Ready));
         }
 
-        /// <summary>Job 16: swaps until the targets are met; the clear plays the leftover moves and sends puzzleResultAPI (stars, crystals, first clear).</summary>
+        /// <summary>Job 16: swaps until the targets are met; the clear (its triggers on its own Animator) plays the leftover moves and sends
+        /// puzzleResultAPI (stars, crystals, first clear); after the dropped card and the score, the leader's level 5 opens its bond story's
+        /// window with the leader's icon (a direct start, so the icons are downloaded).</summary>
         [Fact]
         public void MeetingTheTargetsClearsTheStageOnTheServer()
         {
-            Play();
+            Play(direct: true);
+            // The leader is 10 exp short of level 5, where its bond story opens.
+            var leader = server.Player("puzzle-player").Card(1);
+            (leader.Level, leader.Exp) = (4, 390);
+            SceneDataManager.Instance.CardData.GetCard(1).CardScenarioLevel = 5;
             for (int i = 0; i < 20 && !Game.ClearFlag; i++) Drag(Swap(true));
             Assert.True(Game.ClearFlag, "targets left: " + Game.TargetScores[0].disappearVal);
             Assert.True(Until(() => server.Player("puzzle-player").Progress(101).Clear == 1, 120), "no puzzleResultAPI");
             Assert.Equal(GameState.Win, GameManager.curState);
             Assert.True(server.Player("puzzle-player").Crystal > 60);
             Assert.True(Until(() => !File.Exists(SavePath), 10), "the save outlived the clear");
+            Assert.Equal("clear", Program.Find("Manager/ClearWindow").GetComponent<Animator>().lastTrigger);
+
+            Assert.True(Until(() => Program.Find("Manager/ClearWindow/DropPanel/Card").activeInHierarchy, 20), "no dropped card");
+            Program.Run("wait 3");
+            Program.Run("tap 375,667");
+            Assert.True(Until(() => Program.Find("Manager/ClearWindow/ResultWindow/TapToNextImg").activeInHierarchy, 20));
+            Program.Run("wait 1");
+            Program.Run("tap 375,667");
+            Assert.True(Until(() => Program.Find("Manager/ClearWindow/KizunaStoryWin").activeSelf, 20), "no bond story window");
+            Assert.Equal("hero1_n1_icons", Program.Find("Manager/ClearWindow/KizunaStoryWin/Icon").GetComponent<UnityEngine.UI.Image>().sprite.name);
+            Assert.NotEqual("hero1_n1_icons", Program.Find("Manager/TargetWindow/Icons1/icon").GetComponent<UnityEngine.UI.Image>().sprite?.name);
         }
 
         /// <summary>Job 17: the last move spent loses; continue buys moves with crystals (puzzleContinueAPI); losing again and quitting goes to the map.</summary>
@@ -220,6 +237,8 @@ namespace Game.Tests
             Assert.Equal(4, p.Crystal);
             Assert.Contains("クリスタルが不足", Program.Find("Manager/Shop/ShortageWindow(Clone)/text").GetComponent<UnityEngine.UI.Text>().text);
             Program.Run("tap Manager/Shop/ShortageWindow(Clone)/cancelButton");
+            Program.Run("tap Manager/Shop/heartButton");
+            Assert.True(Program.Find("Manager/Shop/curtain").activeSelf, "the heart shop raised another curtain");
             Program.Run("tap Manager/GameOver/ContinueWindow/No");
             Program.Run("tap Manager/GameOver/RetryWindow/Quit");
             Assert.True(Until(() => SceneManager.GetActiveScene().name == "Map", 10));
@@ -243,7 +262,7 @@ namespace Game.Tests
             Assert.Equal(moves, Game.MoveCount);
             Assert.Equal(score, Game.PuzzleScore);
         }
-        /// <summary>Job 14: a hint wobbles a possible swap after 5 s idle; W reshuffles; the three hidden scrollbars switch auto-play on.</summary>
+        /// <summary>Job 14: a hint wobbles a possible swap after 5 s idle; W reshuffles under its overlay; the three hidden scrollbars switch auto-play on.</summary>
         [Fact]
         public void IdleHintsReshuffleAndAutoPlay()
         {
@@ -253,8 +272,11 @@ namespace Game.Tests
 
             string before = Board();
             Input.PressKey(KeyCode.W);
-            Assert.True(Until(() => Logged("Shuffle") && GameManager.curState == GameState.Playing, 10));
+            UnityEngine.UI.Image Img(string path) => Program.Find("Manager/" + path).GetComponent<UnityEngine.UI.Image>();
+            Assert.True(Until(() => Logged("Shuffle"), 1) && Img("shuffelImage").enabled && Img("shuffelBackGround").enabled);
+            Assert.True(Until(() => GameManager.curState == GameState.Playing, 10));
             Assert.NotEqual(before, Board());
+            Assert.True(!Img("shuffelImage").enabled && Img("PuzzleBackGround").enabled, "the reshuffle's overlay stayed, or took the board's background");
             Swap(true);
 
             foreach (string bar in new[] { "scroll1", "scroll2", "scroll3" })
