@@ -63,18 +63,34 @@ namespace Game.Tests
         [Fact]
         public void Job10_EventMap_StagesWindowEventWindowsPartySwipedAndRecommended()
         {
+            server.Player(Uid).EventPoint = 600;   // past both achievements
             OpenStage("WorldMap/EventBanner/WorldMapBanner(Clone)");
             var numbers = Program.Find("Map/ScrollView/ScrollDisplay/MapNumParent").GetComponentsInChildren<Text>().Select(t => t.text);
             Assert.Equal(new[] { "1", "2", "3" }, numbers);
             Assert.Equal("1", TextOf(Window + "/StageNumText"));
             Assert.Equal("8", TextOf(Window + "/Target1obj/target1/targetNum/Text"));
+            Assert.False(Program.Find(Window + "/second").activeSelf);   // the window's second panel, hidden at the opening
+
+            // Issue 41: the switch button slides the event buttons out (no tap reaches them meanwhile) and back, switching its sprite;
+            // the map's background keeps its own.
+            const string Events = "Map/EventButtons/";
+            var panel = Program.Find(Events + "MapButtons").GetComponent<RectTransform>();
+            Program.Run("tap " + Events + "SwitchButton");
+            Assert.False(UnityEngine.EventSystems.PointerDriver.Reachable(Program.Find(Events + "MapButtons/rankingButton")));
+            Program.Run("wait 1");
+            Assert.Equal(208f, panel.anchoredPosition.x);
+            Assert.Equal("Sprite1", Program.Find(Events + "SwitchButton").GetComponent<Image>().sprite.name);
+            Program.Run("tap " + Events + "SwitchButton");
+            Program.Run("wait 1");
+            Assert.Equal(0f, panel.anchoredPosition.x);
+            Assert.Null(Program.Find("Map/ScrollView/ScrollDisplay/MapBGImg").GetComponent<Image>().sprite);
 
             const string Ranking = "Map/MapWindowParent/RankingWindowParent(Clone)/win/", Bonus = "Map/MapWindowParent/BonusWindowParent(Clone)/win/";
             // Issue 27: the ranking switches to my rank (one row: the player), and each event window closes by its CloseButton;
             // issue 31: the ranking and the rewards open, page and close again in the same visit.
             for (int visit = 0; visit < 2; visit++)
             {
-                Program.Run("tap Map/EventButtons/rankingButton");
+                Program.Run("tap " + Events + "MapButtons/rankingButton");
                 Program.Run("wait 2");
                 Assert.Equal("ライバルA", TextOf(Ranking + "RankParentTrans/RankBoxObj(Clone)/NameText"));
                 Program.Run("tap " + Ranking + "MyRankButton");
@@ -82,17 +98,21 @@ namespace Game.Tests
                 Assert.Equal(server.Player(Uid).Nick, TextOf(Ranking + "RankParentTrans/RankBoxObj(Clone)/NameText"));
                 Program.Run("tap " + Ranking + "CloseButton");
                 Program.Run("wait 1");
-                Program.Run("tap Map/EventButtons/rankingBonusButton");
+                Program.Run("tap " + Events + "MapButtons/rankingBonusButton");
                 Program.Run("wait 2");
                 Assert.Equal(new[] { "1", "2〜100" }, Program.Find(Bonus + "BoxParentTrans").GetComponentsInChildren<Text>().Where(t => t.name == "RankingNum").Select(t => t.text));
                 Program.Run("tap " + Bonus + "CloseButton");
                 Program.Run("wait 1");
             }
-            Program.Run("tap Map/EventButtons/achieveButton");
+            Program.Run("tap " + Events + "MapButtons/achieveButton");
             Program.Run("wait 2");
             Assert.Equal(new[] { "100", "500" }, Program.Find("Map/MapWindowParent/AchieveWindowParent(Clone)/AchieveBoxTrans").GetComponentsInChildren<Text>().Where(t => t.transform.parent.name == "AchieveBoxObj(Clone)").Select(t => t.text));
+            // Issue 41: the passed rewards' marks pop in when the window opens and hide when it closes.
+            var marks = Program.Find("Map/MapWindowParent/AchieveWindowParent(Clone)/AchieveBoxTrans").GetComponentsInChildren<Image>(true).Where(i => i.name == "GetImg" && i.transform.parent.name == "AchieveBoxObj(Clone)").ToArray();
+            Assert.Equal(2, marks.Count(m => m.gameObject.activeSelf));
             Program.Run("tap Map/MapWindowParent/AchieveWindowParent(Clone)/CloseButton");
             Program.Run("wait 1");
+            Assert.DoesNotContain(marks, m => m.gameObject.activeSelf);
             Assert.DoesNotContain(new[] { Ranking, Bonus, "Map/MapWindowParent/AchieveWindowParent(Clone)/" }, w => Program.Find(w.TrimEnd('/')).activeSelf);
 
             // The parties swiped (screen pixels = canvas units): 80 to the right shows the previous party, 25 springs back.
@@ -108,7 +128,22 @@ namespace Game.Tests
 
             Program.Run("tap " + Window + "/AutoPartyButton");
             Program.Run("wait 1");
-            Program.Run("tap " + Window + "/Recommend/ChangeButton");
+            // Issue 41: re-recommend proposes another party (four of the five cards, at random); skill check shows it; close closes the window.
+            const string Recommend = Window + "/Recommend/", Check = "Map/MapWindowParent/SkillCheck(Clone)/win/";
+            string Icons(string path, int from) { return string.Join(",", Enumerable.Range(from, 4).Select(n => Program.Find(path + n).GetComponent<Image>().sprite.name)); }
+            string first = Icons(Recommend + "Card", 1);
+            for (int i = 0; i < 10 && Icons(Recommend + "Card", 1) == first; i++) { Program.Run("tap " + Recommend + "ReRecommendButton"); Program.Run("wait 1"); }
+            Assert.NotEqual(first, Icons(Recommend + "Card", 1));
+            Program.Run("tap " + Recommend + "SkillCheckButton");
+            Program.Run("wait 2");
+            Assert.Equal(Icons(Recommend + "Card", 1), Icons(Check + "Icon", 0));
+            Program.Run("tap " + Check + "Close");
+            Program.Run("tap " + Recommend + "CloseButton");
+            Program.Run("wait 1");
+            Assert.False(Program.Find(Window + "/Recommend").activeSelf);
+            Program.Run("tap " + Window + "/AutoPartyButton");
+            Program.Run("wait 1");
+            Program.Run("tap " + Recommend + "ChangeButton");
             Program.Run("wait 1");
             int[] party = server.Player(Uid).Parties[0];
             Assert.Equal(4, party.Distinct().Count());
@@ -306,15 +341,38 @@ namespace Game.Tests
             Program.Run("wait 1");
             Assert.False(Program.Find(Window + "/StoryCurtain").activeSelf);
 
+            // Issue 41: the block window's curtain keeps taps from the stage buttons; its check and crystal windows close by their own buttons, with it.
+            const string Block = "Map/MapWindowParent/BlockWindow(Clone)/";
+            var stage = Program.Find("Map/ScrollView/ScrollDisplay/MapButtonParent/stageButton(Clone)");
             Tap<BlockButton>(0);
-            Program.Run("tap Map/MapWindowParent/BlockWindow(Clone)/CheckWin/CrystalButton");
+            Assert.False(UnityEngine.EventSystems.PointerDriver.Reachable(stage));
+            Program.Run("tap " + Block + "CheckWin/CloseButton");
             Program.Run("wait 1");
-            Program.Run("tap Map/MapWindowParent/BlockWindow(Clone)/CrystalWin/OKButton");
+            Assert.True(UnityEngine.EventSystems.PointerDriver.Reachable(stage));
+            Tap<BlockButton>(0);
+            Program.Run("tap " + Block + "CheckWin/CrystalButton");
+            Program.Run("wait 1");
+            Program.Run("tap " + Block + "CrystalWin/CancelButton");
+            Program.Run("wait 1");
+            Assert.True(UnityEngine.EventSystems.PointerDriver.Reachable(stage));
+
+            Tap<BlockButton>(0);
+            Program.Run("tap " + Block + "CheckWin/CrystalButton");
+            Program.Run("wait 1");
+            Program.Run("tap " + Block + "CrystalWin/OKButton");
             Program.Run("wait 2");
             Assert.Equal(50, p.Crystal);
             Assert.Equal(50, SceneDataManager.Instance.PlayerData.CurCrystal);
             Assert.Contains("check1_1：", Read());
-            Program.Run("wait 3");
+            Program.Run("wait 7");   // the touch block is up until the icon has walked on
+            // The opened block's window: its replay plays the dialogue again, and it closes by its own button.
+            Tap<BlockButton>(0);
+            Program.Run("tap " + Block + "CheckedWin/ReplayButton");
+            Program.Run("wait 2");
+            Assert.Contains("check1_1：", Read());
+            Program.Run("tap " + Block + "CheckedWin/CloseButton");
+            Program.Run("wait 1");
+            Assert.True(UnityEngine.EventSystems.PointerDriver.Reachable(stage));
 
             Cleared(106, 1);   // six stars open the last block; its dialogue ends in the credits
             Program.Run("tap Map/WorldMapButton");
