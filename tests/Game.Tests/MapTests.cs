@@ -154,6 +154,12 @@ namespace Game.Tests
             Assert.True(game.ClearFlag, "targets left: " + game.TargetScores[0].disappearVal);
             Assert.True(PuzzleTests.Until(() => { Input.SetPointer(Vector3.zero, true); return UnityEngine.Object.FindObjectOfType<GuerrillaStageWindow>()?.win.gameObject.activeSelf == true; }, 120), "no guerrilla window");
             Input.SetPointer(Vector3.zero, false);
+            // Its entrance once open (its clip's event): GuerillaBG slides in with the first sound, then the mark with the second.
+            var source = UnityEngine.Object.FindObjectOfType<GuerrillaStageWindow>().GetComponent<AudioSource>();
+            Program.Run("wait 1.5");
+            Assert.Equal((0f, "guerilla_se1"), (Program.Find("Manager/ClearWindow/ResultPanel/GuerillaStageParent(Clone)/win/GuerillaBG").GetComponent<RectTransform>().anchoredPosition.x, source.clip?.name));
+            Program.Run("wait 1.5");
+            Assert.Equal("guerilla_se2", source.clip?.name);
             int hearts = p.Heart;
             Program.Run("tap Manager/ClearWindow/ResultPanel/GuerillaStageParent(Clone)/win/Yes");
             Assert.True(PuzzleTests.Until(() => UnityEngine.Object.FindObjectOfType<Dialogue.mDialogueManager>() != null, 60), "no guerrilla dialogue");
