@@ -40,7 +40,7 @@ namespace UnityEngine
         public static string streamingAssetsPath { get { return Folder("streaming"); } }
         public static string dataPath { get { return Folder("app"); } }
         static string Folder(string name) { string p = Path.Combine(Settings.DataFolder, name); Directory.CreateDirectory(p); return p; }
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static string bundleIdentifier { get { return Settings.BundleIdentifier; } }
         public static string identifier { get { return Settings.BundleIdentifier; } }
         public static string version { get { return Settings.AppVersion; } }

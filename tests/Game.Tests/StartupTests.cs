@@ -252,6 +252,18 @@ namespace Game.Tests
             Assert.Equal("hanako", Text("Home/NickName"));
             Assert.Equal("42", Text("Home/Crystal"));
             Assert.Equal("100001", PlayerPrefs.GetString("uid"));
+
+            // The Android back key opens the quit window: Cancel closes it, OK quits the app.
+            Run("key Escape");
+            Run("wait 1");
+            Assert.True(Active("SceneDataManager/QuitWindow/quitWin"));
+            Run("tap SceneDataManager/QuitWindow/quitWin/Cancel");
+            Run("wait 1");
+            Assert.False(Active("SceneDataManager/QuitWindow"));
+            Run("key Escape");
+            Run("wait 1");
+            Run("tap SceneDataManager/QuitWindow/quitWin/OK");
+            Assert.True(EngineLoop.QuitRequested);
         }
 
         // Issue 14, run 2: the server keeps its players in its folder, so on the next run (the server's and the app's) the saved uid
@@ -298,6 +310,12 @@ namespace Game.Tests
             Settings.DataFolder = Settings.DataFolder + "-device2";
             PlayerPrefs.Reload();
             NewInstallToTitle();
+            Run("tap Title/KiyakuButton");   // the terms of use, beside the transfer button
+            Run("wait 1");
+            Assert.True(Active("Title/Kiyaku/win"));
+            Run("tap Title/Kiyaku/win/Close");
+            Run("wait 1");
+            Assert.False(Active("Title/Kiyaku/win"));
             Run("tap Title/TransferButton");
             Run("type Title/TransferWin/ID abcdef");
             Run("type Title/TransferWin/Pswd secret2");
@@ -432,14 +450,25 @@ namespace Game.Tests
 
             Run("tap Home/restartWin/normalWin/No");
             Assert.False(File.Exists(Path.Combine(Application.temporaryCachePath, "test.csda")));
+
+            // A saved stage whose .stg isn't served: the resume opens the load-fail window, whose button goes to the Title.
+            SaveInterruptedPuzzle(999);
+            Restart();
+            SavedPlayerToHome("100001");
+            Run("tap Home/restartWin/normalWin/Yes");
+            Run("wait 2");
+            Assert.True(Active("Home/restartWin/loadFailWin"));
+            Run("tap Home/restartWin/loadFailWin/OK");
+            Run("wait 3");
+            Assert.Equal("Title", Scene);
         }
 
-        /// <summary>What the puzzle leaves behind when it is interrupted (stage 101 of map 1): test.csda with its checksum.</summary>
-        static void SaveInterruptedPuzzle()
+        /// <summary>What the puzzle leaves behind when it is interrupted (a stage of map 1, 101 by default): test.csda with its checksum.</summary>
+        static void SaveInterruptedPuzzle(int stage = 101)
         {
             var pieces = new TorretroSaveDataSchema._piece[81];
             for (int i = 0; i < 81; i++) pieces[i] = new TorretroSaveDataSchema._piece(1, 1, 0, default(GameScene.Manager.PieceManager.PieceState), new int[5], 0);
-            var save = new TorretroSaveDataSchema._torretroSaveData(101, 1, 12, 900, 3, 0, new TorretroSaveDataSchema._target[3], new int[4], pieces, new Vector3[2], new int[81]);
+            var save = new TorretroSaveDataSchema._torretroSaveData(stage, 1, 12, 900, 3, 0, new TorretroSaveDataSchema._target[3], new int[4], pieces, new Vector3[2], new int[81]);
             typeof(TorretroSaveDataSchema).GetMethod("saveStageData", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { save });
         }
 
