@@ -474,6 +474,25 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>Issue 41: ArakidaFes (stage 705) turns its neighbours into candy floss at every fifth turn's end (Skill0) and, hit down to
+        /// Hp 15, reads every cell for goldfish and shooting galleries (Skill1, Skill2), while a neighbour's cell is empty, without an exception.</summary>
+        [Fact]
+        public void ArakidaFes_ActsWithAnEmptyCellBesideIt()
+        {
+            Puzzle();
+            Piece boss = Place(40, Catalogue(e => e.Path == typeof(ArakidaFes).FullName));
+            PieceManager.PieceMap[39].Delete(true);
+            int mark = log.Count;
+            for (int turn = 0; turn < 5; turn++) Call(() => { boss.theOne.BeginOfTurn(); boss.theOne.EndOfTurn(); }, log);
+            EngineLoop.RunSeconds(2);
+            Assert.Equal((int)PieceManager.SummonType.wataame1, PieceManager.PieceMap[41].id);
+            boss.theOne.Hp = 16;
+            Call(() => GridManager.GridObjDamage(3, 4), log);
+            EngineLoop.RunSeconds(2);
+            Assert.Equal(15, boss.theOne.Hp);
+            Assert.Empty(Thrown(mark));
+        }
+
         /// <summary>Issue 31: a hit measure (stage 711) lays a segment, the catalogue's entry 314, on the cell beyond it.</summary>
         [Fact]
         public void Measure_LaysItsSegmentFromTheCatalogue()

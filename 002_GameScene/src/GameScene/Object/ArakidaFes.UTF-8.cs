@@ -147,7 +147,7 @@ namespace GameScene.Object
 							{
 								// The map is indexed column by column, x * Grid.Width + y.
 								Piece piece = PieceManager.PieceMap[(baseX + i) * Grid.Width + baseY + j];
-								piece.ChooseClass(piece.Position, PieceDataManager.GetPieceData((int)PieceManager.SummonType.wataame1), false, false);
+								if (piece) piece.ChooseClass(piece.Position, PieceDataManager.GetPieceData((int)PieceManager.SummonType.wataame1), false, false);
 							}
 						}
 					}
@@ -163,7 +163,7 @@ namespace GameScene.Object
 				for (int j = 0; j < Grid.Width; j++)
 				{
 					Piece piece = PieceManager.PieceMap[j * Grid.Width + i];
-					if (piece.state == PieceManager.PieceState.kingyo)
+					if (piece && piece.state == PieceManager.PieceState.kingyo)
 					{
 						piece.GimmickDamage(this.Container);
 						PieceManager.action.InstantiateParticle(new Vector2((float)j, (float)i), 9, -5f, null);
@@ -180,7 +180,7 @@ namespace GameScene.Object
 				for (int j = 0; j < Grid.Width; j++)
 				{
 					Piece piece = PieceManager.PieceMap[j * Grid.Width + i];
-					if (piece.state == PieceManager.PieceState.shatekiGun)
+					if (piece && piece.state == PieceManager.PieceState.shatekiGun)
 					{
 						piece.SkillDelete();
 						PieceManager.action.InstantiateParticle(new Vector2((float)j, (float)i), 9, -5f, null);
