@@ -134,21 +134,28 @@ namespace DG.Tweening
         /// <summary>Moves to time `to` (after the delay, over all loops), firing OnStart/OnPlay, OnUpdate and OnComplete.</summary>
         internal void Goto(float to)
         {
-            if (!started) { started = true; Startup(); onStart?.Invoke(); onPlay?.Invoke(); if (!active) return; }
+            if (!started) { started = true; Startup(); Call(onStart); Call(onPlay); if (!active) return; }
             float full = FullDuration;
             elapsed = Math.Max(0f, Math.Min(to, full));
             bool done = elapsed >= full;
             int loop = done ? loops - 1 : duration > 0f ? (int)(elapsed / duration) : 0;
             float pos = done ? duration : elapsed - loop * duration;
             Apply(pos, loop);
-            onUpdate?.Invoke();
+            Call(onUpdate);
             if (!done) { complete = false; return; }
             if (complete) return;
             complete = true;
-            if (parent != null) { onComplete?.Invoke(); return; }
+            if (parent != null) { Call(onComplete); return; }
             playing = false;
-            onComplete?.Invoke();
+            Call(onComplete);
             if (autoKill) Kill(false);
+        }
+
+        /// <summary>Runs a callback as DOTween's safe mode does: an exception thrown in it is logged as a warning and play goes on.</summary>
+        static void Call(TweenCallback callback)
+        {
+            try { callback?.Invoke(); }
+            catch (Exception e) { Debug.LogWarning("DOTWEEN ► An error inside a tween callback was taken care of: " + e); }
         }
 
         internal void Complete() { if (active && loops >= 0) { delayElapsed = delay; Goto(FullDuration); } }

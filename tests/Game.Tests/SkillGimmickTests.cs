@@ -493,6 +493,23 @@ namespace Game.Tests
             Assert.Empty(Thrown(mark));
         }
 
+        /// <summary>Issue 41: a ghost (stage 703) deleted during its fade still ends the fade, whose callback (Piece.AlphaChange) calls back
+        /// the pooled piece's theOne, now null: as DOTween's safe mode, that is a warning, and another piece's fade ends in the same frame.</summary>
+        [Fact]
+        public void GhostDeletedMidFade_OtherFadesStillEnd()
+        {
+            Puzzle();
+            Piece ghost = Place(40, Catalogue(e => e.Path == typeof(Ghost).FullName)), other = PieceManager.PieceMap[0];
+            ghost.AlphaChange(1);
+            float end = other.render.material.color.a - 1f;
+            other.AlphaChange(1, true);
+            ghost.Delete(true);
+            int mark = log.Count;
+            Assert.True(Until(() => { lock (log) return log.Skip(mark).Any(l => l.Contains("NullReferenceException")); }, 2), "the ghost's fade never ended");
+            Assert.Equal(end, other.render.color.a);
+            Assert.Empty(Thrown(mark));
+        }
+
         /// <summary>Issue 31: a hit measure (stage 711) lays a segment, the catalogue's entry 314, on the cell beyond it.</summary>
         [Fact]
         public void Measure_LaysItsSegmentFromTheCatalogue()
