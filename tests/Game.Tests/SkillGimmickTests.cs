@@ -474,6 +474,42 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>Issue 41: ArakidaFes (stage 705) turns its neighbours into candy floss at every fifth turn's end (Skill0) and, hit down to
+        /// Hp 15, reads every cell for goldfish and shooting galleries (Skill1, Skill2), while a neighbour's cell is empty, without an exception.</summary>
+        [Fact]
+        public void ArakidaFes_ActsWithAnEmptyCellBesideIt()
+        {
+            Puzzle();
+            Piece boss = Place(40, Catalogue(e => e.Path == typeof(ArakidaFes).FullName));
+            PieceManager.PieceMap[39].Delete(true);
+            int mark = log.Count;
+            for (int turn = 0; turn < 5; turn++) Call(() => { boss.theOne.BeginOfTurn(); boss.theOne.EndOfTurn(); }, log);
+            EngineLoop.RunSeconds(2);
+            Assert.Equal((int)PieceManager.SummonType.wataame1, PieceManager.PieceMap[41].id);
+            boss.theOne.Hp = 16;
+            Call(() => GridManager.GridObjDamage(3, 4), log);
+            EngineLoop.RunSeconds(2);
+            Assert.Equal(15, boss.theOne.Hp);
+            Assert.Empty(Thrown(mark));
+        }
+
+        /// <summary>Issue 41: a ghost (stage 703) deleted during its fade still ends the fade, whose callback (Piece.AlphaChange) calls back
+        /// the pooled piece's theOne, now null: as DOTween's safe mode, that is a warning, and another piece's fade ends in the same frame.</summary>
+        [Fact]
+        public void GhostDeletedMidFade_OtherFadesStillEnd()
+        {
+            Puzzle();
+            Piece ghost = Place(40, Catalogue(e => e.Path == typeof(Ghost).FullName)), other = PieceManager.PieceMap[0];
+            ghost.AlphaChange(1);
+            float end = other.render.material.color.a - 1f;
+            other.AlphaChange(1, true);
+            ghost.Delete(true);
+            int mark = log.Count;
+            Assert.True(Until(() => { lock (log) return log.Skip(mark).Any(l => l.Contains("NullReferenceException")); }, 2), "the ghost's fade never ended");
+            Assert.Equal(end, other.render.color.a);
+            Assert.Empty(Thrown(mark));
+        }
+
         /// <summary>Issue 31: a hit measure (stage 711) lays a segment, the catalogue's entry 314, on the cell beyond it.</summary>
         [Fact]
         public void Measure_LaysItsSegmentFromTheCatalogue()
