@@ -191,6 +191,7 @@ namespace Player
             if (!t.gameObject.activeSelf) text.Append(" (inactive)");
             string kinds = string.Join(",", t.GetComponents<Component>().Skip(1).Select(c => c.GetType().Name));
             if (kinds.Length > 0) text.Append(" [").Append(kinds).Append(']');
+            if (t.GetComponent<Graphic>() is Graphic graphic && !graphic.enabled) text.Append(" (off)");
             Image picture = t.GetComponent<Image>();
             if (picture != null && picture.sprite != null) text.Append(" <").Append(picture.sprite.name).Append('>');
             Text label = t.GetComponent<Text>();

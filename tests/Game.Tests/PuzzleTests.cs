@@ -170,6 +170,7 @@ namespace Game.Tests
             Assert.Equal("clear", Program.Find("Manager/ClearWindow").GetComponent<Animator>().lastTrigger);
 
             Assert.True(Until(() => Program.Find("Manager/ClearWindow/DropPanel/Card").activeInHierarchy, 20), "no dropped card");
+            Assert.True(Program.Find("Manager/ClearWindow/DropPanel/dropcard_par(Clone)").activeInHierarchy);
             Program.Run("wait 3");
             Program.Run("tap 375,667");
             Assert.True(Until(() => Program.Find("Manager/ClearWindow/ResultWindow/TapToNextImg").activeInHierarchy, 20));
@@ -262,7 +263,7 @@ namespace Game.Tests
             Assert.Equal(moves, Game.MoveCount);
             Assert.Equal(score, Game.PuzzleScore);
         }
-        /// <summary>Job 14: a hint wobbles a possible swap after 5 s idle; W reshuffles under its overlay; the three hidden scrollbars switch auto-play on.</summary>
+        /// <summary>Job 14: a hint wobbles a possible swap after 5 s idle; W reshuffles under its overlay; the three hidden scrollbars switch auto-play on, and its button off again.</summary>
         [Fact]
         public void IdleHintsReshuffleAndAutoPlay()
         {
@@ -271,20 +272,26 @@ namespace Game.Tests
             Assert.True(UnityEngine.Object.FindObjectsOfType<Piece>().Count(p => p.transform.rotation.eulerAngles.z != 0) >= 3, "no hint");
 
             string before = Board();
-            Input.PressKey(KeyCode.W);
             UnityEngine.UI.Image Img(string path) => Program.Find("Manager/" + path).GetComponent<UnityEngine.UI.Image>();
+            Assert.False(Img("shuffelImage").enabled || Img("shuffelBackGround").enabled);
+            Input.PressKey(KeyCode.W);
             Assert.True(Until(() => Logged("Shuffle"), 1) && Img("shuffelImage").enabled && Img("shuffelBackGround").enabled);
             Assert.True(Until(() => GameManager.curState == GameState.Playing, 10));
             Assert.NotEqual(before, Board());
             Assert.True(!Img("shuffelImage").enabled && Img("PuzzleBackGround").enabled, "the reshuffle's overlay stayed, or took the board's background");
             Swap(true);
 
+            // The auto-play button does nothing before the gesture, and switches auto-play off and on after it.
+            Program.Run("tap Manager/Auto/ResetButton");
+            Assert.False(StageDataManager.isAutomaticPlay);
             foreach (string bar in new[] { "scroll1", "scroll2", "scroll3" })
             {
                 Vector3 at = Camera.main.WorldToScreenPoint(Program.Find("Manager/Auto/" + bar).transform.position);
                 Program.Run(FormattableString.Invariant($"drag Manager/Auto/{bar} {at.x + 80},{at.y}"));
             }
             Assert.True(StageDataManager.isAutomaticPlay);
+            Program.Run("tap Manager/Auto/ResetButton");
+            Assert.False(StageDataManager.isAutomaticPlay);
         }
 
         /// <summary>Job 15 (and the time limit of job 13): stage 105 is a time stage with no target (an evi stage) and sunny weather:

@@ -110,6 +110,18 @@ namespace Game.Tests
             Assert.True(DLManager.FileTableContaints("home_bg_1"));
         }
 
+        // Job 2: a manifest that can't be fetched (the server stopped) shows the update window, whose OK quits the app.
+        [Fact]
+        public void Job2_AFailedDownloadShowsTheUpdateWindowWhoseOKQuits()
+        {
+            server.Stop();
+            Boot(server.BaseUrl, "Splash");
+            Run("wait 10");
+            Assert.True(Active("SceneDataManager/checkUpadateWin/checkWin"));
+            Run("tap SceneDataManager/checkUpadateWin/checkWin/OK");
+            Assert.True(EngineLoop.QuitRequested);
+        }
+
         // Job 2: cache delete from Home's options empties the cache folder and resets the cache folder choice.
         [Fact]
         public void Job2_CacheDeleteFromHomeOptionsEmptiesTheCacheFolder()

@@ -154,6 +154,12 @@ namespace Game.Tests
             Program.Run("wait 2");
             Program.Run("tap Novel/ReadNext/Continue");
             Assert.Equal("10", Program.Find("Novel/ReadByEvi/text_costValue").GetComponent<Text>().text);
+            // Back returns to read-next and pays nothing.
+            Program.Run("tap Novel/ReadByEvi/Back");
+            Program.Run("wait 1");
+            Assert.Equal(("isClose", "isOpen"), (Program.Find("Novel/ReadByEvi").GetComponent<Animator>().lastTrigger, Program.Find("Novel/ReadNext").GetComponent<Animator>().lastTrigger));
+            Assert.Equal(500, server.Player(Uid).Evi);
+            Program.Run("tap Novel/ReadNext/Continue");
             Program.Run("tap Novel/ReadByEvi/Read");
             Program.Run("wait 4");
             Assert.Contains(episode.Id + 1, server.Player(Uid).StoriesBought);
@@ -416,6 +422,14 @@ namespace Game.Tests
             Program.Run("tap SubStory/StoryWindow/BulkBuyButton");
             Assert.True(Program.Find("SubStory/BulkBuyWindow/curtain").GetComponent<RawImage>().enabled);
             Assert.Equal("朝倉の日常\n〜全話〜", Program.Find("SubStory/BulkBuyWindow/scenarioTitle").GetComponent<Text>().text);
+            // Its curtain covers the story window's buttons until its back button closes it.
+            var storyBack = Program.Find("SubStory/StoryWindow/BackButton");
+            Assert.False(UnityEngine.EventSystems.PointerDriver.Reachable(storyBack));
+            Program.Run("tap SubStory/BulkBuyWindow/BackButton");
+            Program.Run("wait 1");
+            Assert.Equal("isClose", Trigger("SubStory/BulkBuyWindow"));
+            Assert.True(UnityEngine.EventSystems.PointerDriver.Reachable(storyBack));
+            Program.Run("tap SubStory/StoryWindow/BulkBuyButton");
             Program.Run("tap SubStory/BulkBuyWindow/OKButton");
             Program.Run("tap SubStory/BulkBuyConfirmWindow/win/BackButton");
             Program.Run("wait 1");
