@@ -129,12 +129,15 @@ namespace UnityEngine
         internal readonly IEnumerator root;
         internal string methodName;
         internal bool done;
+        /// <summary>Stopped by StopCoroutine or StopAllCoroutines: as in Unity, a coroutine waiting on it is never resumed.</summary>
+        internal bool stopped;
         object waiting;
         float waitUntil;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; root = routine; stack.Push(routine); }
 
         internal void Stop() { done = true; owner.coroutines.Remove(this); }
+        internal void Halt() { stopped = true; Stop(); }
 
         internal bool Ready(bool endOfFrame)
         {
@@ -145,7 +148,7 @@ namespace UnityEngine
                 case null: return true;
                 case WaitForSeconds w: return Time.time >= waitUntil;
                 case WaitForSecondsRealtime w: return Time.realtimeSinceStartup >= waitUntil;
-                case Coroutine c: return c.done;
+                case Coroutine c: return c.done && !c.stopped;
                 case CustomYieldInstruction c: return !c.keepWaiting;
                 case AsyncOperation a: return a.isDone;
                 default: return true;

@@ -371,7 +371,7 @@ namespace UnityEngine
         }
         internal void Deaden()
         {
-            if (this is MonoBehaviour mb) mb.StopAllCoroutines();
+            if (this is MonoBehaviour mb) foreach (Coroutine c in mb.coroutines.ToArray()) c.Stop();
             if (onEnabled) { onEnabled = false; EngineLoop.Call(this, "OnDisable"); }
         }
         internal void Dispose() { if (awoken) EngineLoop.Call(this, "OnDestroy"); }
@@ -425,10 +425,10 @@ namespace UnityEngine
             co.methodName = methodName;
             return co;
         }
-        public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in coroutines.ToArray()) if (c.root == routine) c.Stop(); }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
-        public void StopCoroutine(string methodName) { foreach (Coroutine c in coroutines.ToArray()) if (c.methodName == methodName) c.Stop(); }
-        public void StopAllCoroutines() { foreach (Coroutine c in coroutines.ToArray()) c.Stop(); }
+        public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in coroutines.ToArray()) if (c.root == routine) c.Halt(); }
+        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Halt(); }
+        public void StopCoroutine(string methodName) { foreach (Coroutine c in coroutines.ToArray()) if (c.methodName == methodName) c.Halt(); }
+        public void StopAllCoroutines() { foreach (Coroutine c in coroutines.ToArray()) c.Halt(); }
 
         public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, -1f); }
         public void InvokeRepeating(string methodName, float time, float repeatRate)

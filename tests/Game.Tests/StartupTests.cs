@@ -110,13 +110,19 @@ namespace Game.Tests
             Assert.True(DLManager.FileTableContaints("home_bg_1"));
         }
 
-        // Job 2: a manifest that can't be fetched (the server stopped) shows the update window, whose OK quits the app.
+        // Job 2: a manifest that can't be fetched (the server stopped) shows the update window, whose OK quits the app; the download
+        // stopped with it (StopAllCoroutines) leaves DLSplash waiting, as in Unity, so no Prologue and no exception follow.
         [Fact]
         public void Job2_AFailedDownloadShowsTheUpdateWindowWhoseOKQuits()
         {
+            var kinds = new System.Collections.Generic.List<LogType>();
+            var sink = Debug.Sink;
+            Debug.Sink = (type, text) => { lock (kinds) kinds.Add(type); sink(type, text); };
             server.Stop();
-            Boot(server.BaseUrl, "Splash");
-            Run("wait 10");
+            try { Boot(server.BaseUrl, "Splash"); Run("wait 20"); }
+            finally { Debug.Sink = sink; }
+            lock (kinds) Assert.DoesNotContain(LogType.Exception, kinds);
+            Assert.Equal("DLSplash", Scene);
             Assert.True(Active("SceneDataManager/checkUpadateWin/checkWin"));
             Run("tap SceneDataManager/checkUpadateWin/checkWin/OK");
             Assert.True(EngineLoop.QuitRequested);
