@@ -33,6 +33,7 @@ namespace Game.Tests
         static string Scene { get { return SceneManager.GetActiveScene().name; } }
         static bool Active(string path) { return Find(path).activeInHierarchy; }
         static string Text(string path) { return Find(path).GetComponent<Text>().text; }
+        static bool Reachable(string path) { return UnityEngine.EventSystems.PointerDriver.Reachable(Find(path)); }
 
         /// <summary>A new install up to the Title: Splash, DLSplash, Prologue, then the two opening dialogues (one tap each).</summary>
         void NewInstallToTitle()
@@ -219,6 +220,9 @@ namespace Game.Tests
         {
             Run("tap Title/TapToStartButton");
             Run("wait 1");
+            // Issue 47: the curtain covers the title's buttons (a second tap would start a second login) while the windows' own act.
+            foreach (string b in new[] { "TapToStartButton", "KiyakuButton", "TransferButton" }) { Assert.False(Reachable("Title/" + b)); Run("tap Title/" + b); }
+            Assert.True(Reachable("Title/FirstLogin/NameSetWin/OK"));
             Run("type Title/FirstLogin/NameSetWin/LastName Yamada");
             Run("type Title/FirstLogin/NameSetWin/FirstName Taro");
             Run("type Title/FirstLogin/NameSetWin/NickName " + nick);
@@ -240,7 +244,10 @@ namespace Game.Tests
         public void Job4_FirstLoginCreatesAUserAndSavesItsUid()
         {
             NewInstallToTitle();
+            var requests = new System.Collections.Generic.List<string>();
+            server.Requested += r => { lock (requests) requests.Add(r); };
             FirstLogin("taro");
+            lock (requests) Assert.Single(requests, r => r.EndsWith("loginAPI"));
 
             string uid = PlayerPrefs.GetString("uid");
             Assert.False(string.IsNullOrEmpty(uid));
@@ -403,6 +410,8 @@ namespace Game.Tests
             var p = server.Player("100001");
             Run("tap Home/Present/PresentButton");
             Run("wait 2");
+            // Issue 47: while the box is open its curtain covers the screen's buttons.
+            foreach (string b in new[] { "GachaButton", "eventInfo", "MapButton", "OptionButton", "Present/PresentButton" }) Assert.False(Reachable("Home/" + b));
             int unclaimed = Unclaimed(p);   // the start's five and a card of each kind the player lacks
             Assert.Equal(5 + Server.Catalog.Cards.Length - 6, unclaimed);
             Assert.Equal(unclaimed, Find("Home/Present/winAnim/PresentWin/ContentTransform").transform.childCount - 1);
@@ -423,6 +432,7 @@ namespace Game.Tests
             Assert.True(PuzzleTests.Until(() => !Active("Home/Present/NoticeButton"), 30));   // the claim-all has finished
             Run("tap Home/Present/ReceivedWindow/OK");
             Run("wait 1");
+            Assert.True(Reachable("Home/MapButton"));   // the box closed with it and took its curtain
             Run("tap Home/Present/PresentButton");
             Run("wait 2");
             Run("tap Home/Present/winAnim/PresentWin/ContentTransform/PresentElementObj(Clone)/Button");
@@ -615,6 +625,11 @@ namespace Game.Tests
             Assert.Equal((0, 20, 1100), (p.Crystal, p.Heart, p.Evi));
             Assert.Equal("0", Text("Home/Crystal"));
             Assert.True(Active("Home/Shop/ShortageWindow(Clone)"));
+            // Issue 47: the shortage window's OK opens the crystal shop above it, and the shop's curtain covers the screen.
+            Run("tap Home/Shop/ShortageWindow(Clone)/decitionButton");
+            Run("wait 2");
+            Assert.True(Reachable("Home/Shop/CristalShopWindow(Clone)/closeButton"));
+            Assert.False(Reachable("Home/MapButton"));
         }
 
         // Issue 26: each shop window closes by its close button (its Close state's CloseWindow event), none left open behind.
@@ -629,10 +644,13 @@ namespace Game.Tests
                 Run("tap Home/Shop/" + buttons[i] + "Button");
                 Run("wait 2");
                 Assert.True(Active("Home/Shop/curtain"));
-                Assert.False(Active("Home/Present/Curtain"));
+                Assert.False(Active("Home/Present/winAnim/Curtain"));
+                // Issue 47: the shop's curtain covers the screen's buttons until the window closes.
+                foreach (string b in new[] { "GachaButton", "Present/PresentButton", "OptionButton", "MapButton" }) Assert.False(Reachable("Home/" + b));
                 Run("tap Home/Shop/" + windows[i] + "ShopWindow(Clone)/closeButton");
                 Run("wait 1");
                 Assert.False(Active("Home/Shop/curtain"));
+                Assert.True(Reachable("Home/MapButton"));
             }
             Assert.Empty(Find("Home/Shop").GetComponentsInChildren<utage.Window>());
         }
