@@ -26,6 +26,7 @@ namespace Game.Tests
         public void Dispose() { server.Stop(); }
 
         static string TextOf(string path) { return Program.Find(path).GetComponent<Text>().text; }
+        static bool Reach(string path) { return UnityEngine.EventSystems.PointerDriver.Reachable(Program.Find(path)); }
 
         /// <summary>The world map comes up (its buttons fade in), then a tap on map 1 and its first stage.</summary>
         void OpenStage(string worldMapTap)
@@ -70,6 +71,12 @@ namespace Game.Tests
             Assert.Equal("1", TextOf(Window + "/StageNumText"));
             Assert.Equal("8", TextOf(Window + "/Target1obj/target1/targetNum/Text"));
             Assert.False(Program.Find(Window + "/second").activeSelf);   // the window's second panel, hidden at the opening
+            // Issue 47: the open window's curtain covers the map's buttons; a tap on it closes the window, and they act again.
+            string[] screen = { "Map/ScrollView/ScrollDisplay/MapButtonParent/stageButton(Clone)#2", "Map/WorldMapButton", "Map/EventButtons/SwitchButton", "Map/ShopButtons/heartButton" };
+            Assert.DoesNotContain(screen, Reach);
+            Program.Run("tap " + Window + "/Curtainobj");
+            Program.Run("wait 1");
+            Assert.All(screen, b => Assert.True(Reach(b), b));
 
             // Issue 41: the switch button slides the event buttons out (no tap reaches them meanwhile) and back, switching its sprite;
             // the map's background keeps its own.
@@ -116,6 +123,8 @@ namespace Game.Tests
             Assert.DoesNotContain(new[] { Ranking, Bonus, "Map/MapWindowParent/AchieveWindowParent(Clone)/" }, w => Program.Find(w.TrimEnd('/')).activeSelf);
 
             // The parties swiped (screen pixels = canvas units): 80 to the right shows the previous party, 25 springs back.
+            Program.Run("tap Map/ScrollView/ScrollDisplay/MapButtonParent/stageButton(Clone)");
+            Program.Run("wait 1");
             Program.Run("drag " + Window + "/Party 455,667");
             Program.Run("wait 1");
             Assert.Equal(2, SceneDataManager.Instance.PartyData.SelectedParty);
@@ -291,12 +300,14 @@ namespace Game.Tests
             Program.Run("wait 4");
         }
 
-        /// <summary>Taps the stage button showing the number, or the block button of the index.</summary>
+        /// <summary>Taps the stage button showing the number, or the block button of the index, after closing the stage window
+        /// if it is open (the icon's walk to a new stage opens it; its curtain covers the map).</summary>
         static void Tap<T>(int numberOrIndex) where T : Component
         {
+            if (Reach(Window + "/Curtainobj")) { Program.Run("tap " + Window + "/Curtainobj"); Program.Run("wait 1"); }
             var all = Program.Find("Map/ScrollView/ScrollDisplay/MapButtonParent").GetComponentsInChildren<T>().Where(c => c.gameObject.activeInHierarchy).ToArray();
             T button = typeof(T) == typeof(StageButton) ? all.Single(b => (b as StageButton).StageNumberText.text == numberOrIndex.ToString()) : all[numberOrIndex];
-            UnityEngine.EventSystems.PointerDriver.Tap(button.gameObject);
+            Assert.True(UnityEngine.EventSystems.PointerDriver.Tap(button.gameObject), "not reachable: " + button.name);
             Program.Run("wait 1");
         }
 
@@ -338,14 +349,18 @@ namespace Game.Tests
         {
             var p = Cleared(103, 0);
             OpenMainMap();
-            Tap<StageButton>(3);
+            Assert.Equal("3", TextOf(Window + "/StageNumText"));   // the icon walked on to stage 3 and opened its window
             Program.Run("tap " + Window + "/DialogueButton");
             Program.Run("wait 2");
+            // Issue 47: the dialogue's curtain covers the window's PuzzleButton and the map's WorldMapButton while it plays.
+            Assert.False(Reach(Window + "/PuzzleButton"));
+            Assert.False(Reach("Map/WorldMapButton"));
             string read = Read() + Read();   // part a, then part b
             Assert.Contains("dia1_3a：", read);
             Assert.Contains("dia1_3b：", read);
             Program.Run("wait 1");
             Assert.False(Program.Find(Window + "/StoryCurtain").activeSelf);
+            Assert.True(Reach(Window + "/PuzzleButton"));
 
             // Issue 41: the block window's curtain keeps taps from the stage buttons; its check and crystal windows close by their own buttons, with it.
             const string Block = "Map/MapWindowParent/BlockWindow(Clone)/";
@@ -411,10 +426,20 @@ namespace Game.Tests
             Program.Run("tap Map/MapWindowParent/BlockWindow(Clone)/CheckWin/CrystalButton");
             Program.Run("wait 1");
             Program.Run("tap Map/MapWindowParent/BlockWindow(Clone)/CrystalWin/OKButton");
-            Program.Run("wait 2");
+            Program.Run("wait 0.3");
             Assert.Equal(5, p.Crystal);
             Assert.Empty(p.Blocks);
             Assert.Equal("クリスタルが不足しています\n購入しますか？", TextOf("Map/Shop/ShortageWindow(Clone)/text"));
+            // Issue 47: its OK, over the block window's curtain (fading out), opens the crystal shop, whose curtain covers the map until it closes.
+            Assert.True(Program.Find("Map/MapWindowParent/BlockWindow(Clone)/Curtain").activeSelf);
+            Program.Run("tap Map/Shop/ShortageWindow(Clone)/decitionButton");
+            Program.Run("wait 2");
+            string[] screen = { "Map/ScrollView/ScrollDisplay/MapButtonParent/stageButton(Clone)", "Map/WorldMapButton", "Map/ShopButtons/heartButton" };
+            Assert.True(Reach("Map/Shop/CristalShopWindow(Clone)/closeButton"));
+            Assert.DoesNotContain(screen, Reach);
+            Program.Run("tap Map/Shop/CristalShopWindow(Clone)/closeButton");
+            Program.Run("wait 1");
+            Assert.All(screen, b => Assert.True(Reach(b), b));
 
             Tap<StageButton>(1);
             Program.Run("tap " + Window + "/PuzzleButton");
@@ -423,6 +448,14 @@ namespace Game.Tests
             Assert.Equal(0, p.PlayingStage);
             Assert.Equal("Map", SceneManager.GetActiveScene().name);
             Assert.Equal("ハートが不足しています\n購入しますか？", TextOf("Map/Shop/ShortageWindow(Clone)/text"));
+            // Its OK opens the heart shop above the stage window, whose buttons act again once the shop is closed.
+            Program.Run("tap Map/Shop/ShortageWindow(Clone)/decitionButton");
+            Program.Run("wait 2");
+            Assert.True(Reach("Map/Shop/HeartShopWindow(Clone)/closeButton"));
+            Assert.False(Reach(Window + "/PuzzleButton"));
+            Program.Run("tap Map/Shop/HeartShopWindow(Clone)/closeButton");
+            Program.Run("wait 1");
+            Assert.True(Reach(Window + "/PuzzleButton"));
         }
     }
 }
