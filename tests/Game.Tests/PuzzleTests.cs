@@ -105,6 +105,11 @@ namespace Game.Tests
 
         static string Board() { return Program.Board(); }
 
+        /// <summary>The screen's shop and pause buttons, which a window's curtain covers while it is on.</summary>
+        const string HeartButton = "Manager/ShopButtons/heartButton", PauseButton = "Manager/PauseButton";
+        static bool Reachable(string path) { return UnityEngine.EventSystems.PointerDriver.Reachable(Program.Find(path)); }
+        static bool Made(string path) { try { return Program.Find(path) != null; } catch (ArgumentException) { return false; } }
+
         /// <summary>Job 12: the catalogue comes from the version file and pieceinfow<ver>.ssk (checksum checked), cached and read back at the next start.</summary>
         [Fact]
         public void PieceCatalogueLoadsFromTheServerAndIsCached()
@@ -171,9 +176,11 @@ namespace Game.Tests
 
             Assert.True(Until(() => Program.Find("Manager/ClearWindow/DropPanel/Card").activeInHierarchy, 20), "no dropped card");
             Assert.True(Program.Find("Manager/ClearWindow/DropPanel/dropcard_par(Clone)").activeInHierarchy);
+            Assert.False(Reachable(HeartButton) || Reachable(PauseButton), "the card drop's curtain let a tap through");
             Program.Run("wait 3");
             Program.Run("tap 375,667");
             Assert.True(Until(() => Program.Find("Manager/ClearWindow/ResultWindow/TapToNextImg").activeInHierarchy, 20));
+            Assert.True(Reachable(HeartButton) && Reachable(PauseButton));
             Program.Run("wait 1");
             Program.Run("tap 375,667");
             Assert.True(Until(() => Program.Find("Manager/ClearWindow/KizunaStoryWin").activeSelf, 20), "no bond story window");
@@ -181,7 +188,7 @@ namespace Game.Tests
             Assert.NotEqual("hero1_n1_icons", Program.Find("Manager/TargetWindow/Icons1/icon").GetComponent<UnityEngine.UI.Image>().sprite?.name);
         }
 
-        /// <summary>Job 17: the last move spent loses; continue buys moves with crystals (puzzleContinueAPI); losing again and quitting goes to the map.</summary>
+        /// <summary>Job 17: the last move spent loses (its curtain covers the screen's buttons); continue buys moves with crystals (puzzleContinueAPI); losing again and quitting goes to the map.</summary>
         [Fact]
         public void RunningOutOfMovesLosesThenContinuesOrQuits()
         {
@@ -193,9 +200,12 @@ namespace Game.Tests
             // The player's crystals, the cost and the moves, as the map leaves them and the server applies them.
             Assert.Equal(new[] { "60", "5", "5" }, new[] { "crystal_num", "crystal_num_need", "move_num_need" }
                 .Select(t => Program.Find("Manager/GameOver/ContinueWindow/" + t).GetComponent<UnityEngine.UI.Text>().text));
+            Assert.False(Reachable(HeartButton) || Reachable(PauseButton), "the loss's curtain let a tap through");
 
             Program.Run("tap Manager/GameOver/ContinueWindow/Yes");
             Assert.True(Until(() => GameManager.curState == GameState.Playing, 5));
+            Program.Run("wait 1");
+            Assert.True(Reachable(HeartButton) && Reachable(PauseButton));
             Assert.Equal(5, Game.MoveCount);
             Assert.Equal(55, server.Player("puzzle-player").Crystal);
 
@@ -220,7 +230,7 @@ namespace Game.Tests
         }
 
         /// <summary>Job 17 by play: the guerrilla stage's score target is out of its moves' reach, so it is lost; a continue buys moves,
-        /// the next is refused for want of crystals (the shop's shortage window), and quitting sends puzzleGameOrverAPI and goes to the map.</summary>
+        /// the next is refused for want of crystals (the shop's shortage window, whose OK opens the crystal shop above it), and quitting sends puzzleGameOrverAPI and goes to the map.</summary>
         [Fact]
         public void TheGuerrillaStageIsLostContinuedThenRefusedForCrystalsAndQuit()
         {
@@ -237,9 +247,13 @@ namespace Game.Tests
             }
             Assert.Equal(4, p.Crystal);
             Assert.Contains("クリスタルが不足", Program.Find("Manager/Shop/ShortageWindow(Clone)/text").GetComponent<UnityEngine.UI.Text>().text);
-            Program.Run("tap Manager/Shop/ShortageWindow(Clone)/cancelButton");
-            Program.Run("tap Manager/Shop/heartButton");
-            Assert.True(Program.Find("Manager/Shop/curtain").activeSelf, "the heart shop raised another curtain");
+            // Its OK opens the crystal shop above the continue window, with the shop's own curtain over that window.
+            Program.Run("tap Manager/Shop/ShortageWindow(Clone)/decitionButton");
+            Assert.True(Until(() => Made("Manager/Shop/CristalShopWindow(Clone)"), 5), "no crystal shop");
+            Assert.True(Program.Find("Manager/Shop/curtain").activeSelf, "the crystal shop raised another curtain");
+            Assert.True(Reachable("Manager/Shop/CristalShopWindow(Clone)/closeButton"));
+            Assert.False(Reachable("Manager/GameOver/ContinueWindow/No") || Reachable(HeartButton));
+            Program.Run("tap Manager/Shop/CristalShopWindow(Clone)/closeButton");
             Program.Run("tap Manager/GameOver/ContinueWindow/No");
             Program.Run("tap Manager/GameOver/RetryWindow/Quit");
             Assert.True(Until(() => SceneManager.GetActiveScene().name == "Map", 10));
@@ -321,16 +335,27 @@ namespace Game.Tests
             Assert.False(Logged("Puzzle Id Fail"));
         }
 
-        /// <summary>Job 18: the pause menu stops play and resumes it; retry from it starts the stage again for its hearts (puzzleStartAPI).</summary>
+        /// <summary>Job 18: the pause menu stops play and resumes it (its curtain, like an open shop window's, covers the screen's buttons); retry from it starts the stage again for its hearts (puzzleStartAPI).</summary>
         [Fact]
         public void ThePauseMenuResumesAndRetries()
         {
             Play();
+            Program.Run("wait 3");   // the leader's cut-in
+            // An open shop window's curtain covers the pause button until the window closes.
+            Program.Run("tap " + HeartButton);
+            Assert.True(Until(() => Made("Manager/Shop/HeartShopWindow(Clone)"), 5), "no heart shop");
+            Assert.False(Reachable(PauseButton), "the shop's curtain let a tap through");
+            Program.Run("tap Manager/Shop/HeartShopWindow(Clone)/closeButton");
+            Assert.True(Reachable(PauseButton));
+
             Program.Run("tap Manager/PauseButton");
             Assert.Equal(GameState.Pause, GameManager.curState);
             Assert.True(Program.Find("Manager/Pause/pauseWinAnim").activeInHierarchy);
+            Assert.False(Reachable(HeartButton) || Reachable(PauseButton), "the pause's curtain let a tap through");
             Program.Run("tap Manager/Pause/pauseWinAnim/Resume");
             Assert.Equal(GameState.Playing, GameManager.curState);
+            Program.Run("wait 1");
+            Assert.True(Reachable(HeartButton) && Reachable(PauseButton));
 
             Program.Run("tap Manager/PauseButton");
             Program.Run("tap Manager/Pause/pauseWinAnim/Retry");
@@ -339,6 +364,32 @@ namespace Game.Tests
             Assert.Equal(9, server.Player("puzzle-player").Heart);
             Assert.True(Until(() => GridManager.mapCreate && GameManager.curState == GameState.Playing, 60));
             Assert.Equal(20, Game.MoveCount);
+        }
+
+        /// <summary>Jobs 24 and 21: the first puzzle's tutorial window and a sub skill's cut-in cover the screen's buttons with their
+        /// curtains while they are on.</summary>
+        [Fact]
+        public void TheTutorialAndTheSkillCutInCoverTheScreensButtons()
+        {
+            Program.Boot(server.BaseUrl, "puzzle_debug");
+            SceneDataManager.Instance.PlayerData.isTutorial = 0;
+            Assert.True(Until(() => Program.Find("Manager/puzzleTutorialwin").activeSelf, 60), "no tutorial");
+            Assert.False(Reachable(HeartButton) || Reachable(PauseButton), "the tutorial's curtain let a tap through");
+            for (int tap = 0; tap < 6 && Program.Find("Manager/puzzleTutorialwin").activeSelf; tap++) { Program.Run("wait 1.5"); Program.Run("tap 640,360"); }
+            Assert.True(Until(() => GameManager.curState == GameState.Playing && !Program.Find("Manager/puzzleTutorialwin").activeSelf, 30));
+            // Then the leader's cut-in (its skill's start), whose curtain covers them until it has faded out.
+            GameObject curtain = Program.Find("Manager/subPerform/CurtainObj");
+            Assert.True(curtain.activeSelf && !Reachable(HeartButton), "no leader's cut-in");
+            Assert.True(Until(() => !curtain.activeSelf, 5));
+            Assert.True(Reachable(HeartButton) && Reachable(PauseButton));
+
+            // A member's sub skill: its cut-in's curtain covers them and the other skill buttons.
+            StageManager.SubSkill[1].restTurn = 0;
+            Program.Run("tap Manager/Skill1");
+            Assert.True(Until(() => curtain.activeSelf, 5), "no cut-in");
+            Assert.False(Reachable(HeartButton) || Reachable(PauseButton) || Reachable("Manager/Skill2"), "the cut-in's curtain let a tap through");
+            Assert.True(Until(() => !curtain.activeSelf, 5));
+            Assert.True(Reachable(HeartButton) && Reachable(PauseButton));
         }
 
         /// <summary>Match finding: the lines RuleChecker gathers for a swap reach three only for a swap that lines up three.</summary>
