@@ -27,6 +27,7 @@ namespace Game.Tests
 
         static string Scene { get { return SceneManager.GetActiveScene().name; } }
         static string Text(string path) { return Find(path).GetComponent<Text>().text; }
+        static bool Reachable(string path) { return UnityEngine.EventSystems.PointerDriver.Reachable(Find(path)); }
 
         void ToHome()
         {
@@ -111,6 +112,22 @@ namespace Game.Tests
             Assert.False(UnityEngine.EventSystems.PointerDriver.Reachable(Find("GachaResult/storyDownloadWin/downloadWin/OK")));
             for (int i = 0; i < 12 && kizuna.gameObject.activeSelf; i++) { Run("tap GachaResult/kizunaStoryWin/Close"); Run("wait 1"); }
             Assert.False(kizuna.gameObject.activeSelf);
+
+            // The shop's curtain covers the results while a shop window is open: 12 hearts for 45 crystals is refused (10 held), the
+            // shortage's OK opens the crystal shop above it, whose close gives the results back.
+            Run("tap GachaResult/Shop/heartButton");
+            Run("wait 2");
+            Assert.False(Reachable("GachaResult/Single") || Reachable("GachaResult/Back") || Reachable("GachaResult/list/Party0"));
+            Run("tap GachaResult/Shop/HeartShopWindow(Clone)/content/itemPrefab(Clone)#2");
+            Run("tap GachaResult/Shop/PurchaseCheckWindow(Clone)/decitionButton");
+            Run("wait 2");
+            Run("tap GachaResult/Shop/ShortageWindow(Clone)/decitionButton");
+            Run("wait 2");
+            Assert.True(Reachable("GachaResult/Shop/CristalShopWindow(Clone)/closeButton"));
+            Assert.False(Reachable("GachaResult/Single") || Reachable("GachaResult/Back"));
+            Run("tap GachaResult/Shop/CristalShopWindow(Clone)/closeButton");
+            Run("wait 2");
+            Assert.True(Reachable("GachaResult/Single") && Reachable("GachaResult/Back"));
 
             Run("tap GachaResult/Juren");
             Run("wait 1");
@@ -249,6 +266,10 @@ namespace Game.Tests
             Run("wait 1");
             Assert.True(Find("PartySelect/Member/affilicationWarningWin/curtain").activeSelf);
             Assert.Equal(0, Find("PartySelect").GetComponent<TeamSelect.TeamListAPIManager>().CheckFavoriteCard(4));
+            Assert.False(Reachable("PartySelect/Member/FavouriteBtn") || Reachable("PartySelect/Member/parent/hero1_n1"));
+            Run("tap PartySelect/Member/affilicationWarningWin/OK");
+            Run("wait 1");
+            Assert.True(Reachable("PartySelect/Member/FavouriteBtn"));
         }
 
         /// <summary>A tap on the sort window's curtain (outside the window) closes it with no pick made; a pick closes it too, and a second
@@ -261,11 +282,16 @@ namespace Game.Tests
             Run("wait 5");
             Run("tap PartySelect/Team/Panel0/hero2_n1");
             Run("wait 2");
-            Run("tap PartySelect/Member/SortSwitch");
-            Run("wait 2");
-            Run("tap PartySelect/Member/SortWin/curtain");
-            Run("wait 1");
-            Assert.False(Find("PartySelect/Member/SortWin/win").activeSelf);
+            foreach (string window in new[] { "Sort", "Affiliation" })
+            {
+                Run("tap PartySelect/Member/" + window + "Switch");
+                Run("wait 2");
+                Assert.False(Reachable("PartySelect/Member/ReturnBtn") || Reachable("PartySelect/Member/SkillChange") || Reachable("PartySelect/Member/parent/hero1_r1"));
+                Run("tap PartySelect/Member/" + window + "Win/curtain");
+                Run("wait 1");
+                Assert.False(Find("PartySelect/Member/" + window + "Win/win").activeSelf);
+                Assert.True(Reachable("PartySelect/Member/ReturnBtn"));
+            }
             Assert.Equal(0, PlayerPrefs.GetInt("sort"));
             Run("tap PartySelect/Member/SortSwitch");
             Run("wait 2");
@@ -297,9 +323,12 @@ namespace Game.Tests
             Run("tap PartySelect/Detail/Card");
             Run("wait 1");
             Assert.True(curtain.activeSelf);
+            Assert.False(Reachable("PartySelect/Detail/Return") || Reachable("PartySelect/Detail/Story"));
+            Assert.True(Reachable("PartySelect/Detail/BigCard"));
             Run("tap PartySelect/Detail/BigCard");
             Run("wait 1");
             Assert.False(curtain.activeSelf);
+            Assert.True(Reachable("PartySelect/Detail/Return"));
             Assert.True(Find("PartySelect/TutorialWinObj/Curtain").activeSelf);
         }
 
@@ -315,9 +344,11 @@ namespace Game.Tests
             var skill = Find("PartySelect/Team/disWin/win/leader/sk0");
             Assert.True(skill.activeInHierarchy);
             Assert.Equal("縦一列消し", skill.GetComponent<Text>().text);
+            Assert.False(Reachable("PartySelect/Team/ReturnBtn") || Reachable("PartySelect/Team/TeamBtn1") || Reachable("PartySelect/Team/Panel0/hero2_n1"));
             Run("tap PartySelect/Team/disWin/win/closeBtn");
             Run("wait 2");
             Assert.False(skill.activeInHierarchy);
+            Assert.True(Reachable("PartySelect/Team/ReturnBtn"));
         }
 
         static Server.CardDef Catalog(string systemName) { return Server.Catalog.CardBySystemName(systemName); }
@@ -334,9 +365,11 @@ namespace Game.Tests
             Run("tap PartySelect/Background/parent/image_parent(Clone)/bg_image(Clone)#2");
             Run("wait 2");
             Assert.Contains("「海辺」へ", Text("PartySelect/Background/window/win/text"));
+            Assert.False(Reachable("PartySelect/Background/ReturnBtn") || Reachable("PartySelect/Background/parent/image_parent(Clone)/bg_image(Clone)#1"));
             Run("tap PartySelect/Background/window/win/OK");
             Run("wait 3");
             Assert.Equal((2, 2), (server.Player(Uid).BackgroundId, PlayerPrefs.GetInt("bgId")));
+            Assert.True(Reachable("PartySelect/Background/ReturnBtn"));
         }
 
         /// <summary>A new home character whose texture isn't cached: back at Home it is fetched with LoadManga's gauge counting it; the next
@@ -376,8 +409,10 @@ namespace Game.Tests
             Run("wait 2");
             Run("tap PartySelect/Member/parent/hero1_r1");
             Run("wait 2");
+            Assert.False(Reachable("PartySelect/Member/parent/hero1_n1") || Reachable("PartySelect/Member/ReturnBtn"));
             Run("tap PartySelect/Member/changeCharaWin/win/OK");
             Run("wait 3");
+            Assert.True(Reachable("PartySelect/Team/ReturnBtn"));
             // hero1_r1 (uuid 4) takes hero2_n1's place (uuid 2), which moves to the slot hero1_r1 had.
             Assert.Equal(new[] { 1, 4, 3, 2 }, server.Player(Uid).Parties[0]);
         }
