@@ -44,6 +44,8 @@ namespace Game.Tests
 
         bool Logged(string part) { lock (log) return log.Any(l => l.Contains(part)); }
 
+        static bool Reachable(string path) { return UnityEngine.EventSystems.PointerDriver.Reachable(Program.Find(path)); }
+
         static GameObject[] Children(string path) { return Program.Find(path).transform.Cast<Transform>().Select(t => t.gameObject).ToArray(); }
 
         /// <summary>The opening dialogues (the download step first, then a tap a line) and the sub story on the saved character's scenarios.</summary>
@@ -147,6 +149,9 @@ namespace Game.Tests
         public void ReadNext_PaysForTheNextEpisodeAndReadsIt()
         {
             OpenScenarios(2);
+            // Asked for a review before (Job28 has it): read-next comes straight after the episode. Otherwise the review window would come
+            // first, unless an earlier test answered it: NovelDataManager.neverReview stays set in the Player's shared asset.
+            server.Player(Uid).ReviewAsked = true;
             StoryInfo episode = OpenEpisode(0);
             Program.Run("tap SubStory/MiniStoryWindow/button_OK");
             Program.Run("wait 4");
@@ -371,11 +376,26 @@ namespace Game.Tests
             Assert.True(Logged("エビの不足"));
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<ShortageWindow>());
             Assert.Empty(server.Player(Uid).StoriesBought);
-            // The screen's own shop: the heart button opens its window over the shop's curtain.
-            Program.Run("tap SubStory/Shop/heartButton");
+            // The mini window's filter covers the shop's buttons; the shortage window's OK opens the evi shop above, over the shop's
+            // curtain, which covers the mini window until the shop closes.
+            Assert.False(Reachable("SubStory/ShopButtons/heartButton"));
+            Program.Run("tap SubStory/Shop/ShortageWindow(Clone)/decitionButton");
+            Program.Run("wait 1");
+            Assert.True(Reachable("SubStory/Shop/EvidenceShopWindow(Clone)/closeButton"));
+            Assert.False(Reachable("SubStory/MiniStoryWindow/button_cancel"));
+            Program.Run("tap SubStory/Shop/EvidenceShopWindow(Clone)/closeButton");
+            Program.Run("wait 1");
+            Assert.True(Reachable("SubStory/MiniStoryWindow/button_cancel"));
+            // The screen's own shop: the heart button opens its window over the curtain, which covers the story window's back button.
+            Program.Run("tap SubStory/MiniStoryWindow/button_cancel");
+            Program.Run("wait 1");
+            Program.Run("tap SubStory/ShopButtons/heartButton");
             Program.Run("wait 1");
             Assert.True(Program.Find("SubStory/Shop/curtain").activeSelf);
-            Assert.NotNull(Program.Find("SubStory/Shop/HeartShopWindow(Clone)"));
+            Assert.False(Reachable("SubStory/StoryWindow/BackButton"));
+            Program.Run("tap SubStory/Shop/HeartShopWindow(Clone)/closeButton");
+            Program.Run("wait 1");
+            Assert.True(Reachable("SubStory/StoryWindow/BackButton"));
         }
 
         [Fact]
