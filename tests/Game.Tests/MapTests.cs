@@ -262,6 +262,7 @@ namespace Game.Tests
             OpenMainMap();
             StartStage(1);
             const string Pause = "Manager/Pause/";
+            Program.Run("wait 3");   // the leader's cut-in covers the screen
             Program.Run("tap Manager/PauseButton");
             Program.Run("tap " + Pause + "pauseWinAnim/SkillCheckButton");
             Program.Run("wait 2");

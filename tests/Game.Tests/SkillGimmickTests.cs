@@ -598,6 +598,7 @@ namespace Game.Tests
             Assert.False(slides.activeSelf);
             Assert.True(Until(() => GameManager.curState == GameState.Playing, 30));
 
+            Program.Run("wait 3");   // the leader's cut-in covers the screen
             Program.Run("tap Manager/PauseButton");
             Program.Run("tap Manager/Pause/pauseWinAnim/GimmickTutorial");
             Program.Run("wait 0.5");
