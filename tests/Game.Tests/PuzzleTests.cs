@@ -345,6 +345,9 @@ namespace Game.Tests
             Program.Run("tap " + HeartButton);
             Assert.True(Until(() => Made("Manager/Shop/HeartShopWindow(Clone)"), 5), "no heart shop");
             Assert.False(Reachable(PauseButton), "the shop's curtain let a tap through");
+            int moves = Game.MoveCount;
+            Drag(Swap(true));
+            Assert.Equal(moves, Game.MoveCount);
             Program.Run("tap Manager/Shop/HeartShopWindow(Clone)/closeButton");
             Assert.True(Reachable(PauseButton));
 

@@ -22,10 +22,10 @@ namespace UnityEngine
 
     public static class Physics2D
     {
-        /// <summary>The first active, enabled collider containing the point.</summary>
+        /// <summary>The active, enabled collider containing the point; of several, as in Unity, the one with the lowest Z.</summary>
         public static Collider2D OverlapPoint(Vector2 point)
         {
-            return Object.FindObjectsOfType<Collider2D>().FirstOrDefault(c => c.enabled && c.Contains(point));
+            return Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled && c.Contains(point)).OrderBy(c => c.transform.position.z).FirstOrDefault();
         }
     }
 
