@@ -27,7 +27,6 @@ namespace Game.Tests
 
         static string Scene { get { return SceneManager.GetActiveScene().name; } }
         static string Text(string path) { return Find(path).GetComponent<Text>().text; }
-        static bool Reachable(string path) { return UnityEngine.EventSystems.PointerDriver.Reachable(Find(path)); }
 
         void ToHome()
         {

@@ -26,7 +26,6 @@ namespace Game.Tests
         public void Dispose() { server.Stop(); }
 
         static string TextOf(string path) { return Program.Find(path).GetComponent<Text>().text; }
-        static bool Reach(string path) { return UnityEngine.EventSystems.PointerDriver.Reachable(Program.Find(path)); }
 
         /// <summary>The world map comes up (its buttons fade in), then a tap on map 1 and its first stage.</summary>
         void OpenStage(string worldMapTap)
@@ -73,10 +72,10 @@ namespace Game.Tests
             Assert.False(Program.Find(Window + "/second").activeSelf);   // the window's second panel, hidden at the opening
             // Issue 47: the open window's curtain covers the map's buttons; a tap on it closes the window, and they act again.
             string[] screen = { "Map/ScrollView/ScrollDisplay/MapButtonParent/stageButton(Clone)#2", "Map/WorldMapButton", "Map/EventButtons/SwitchButton", "Map/ShopButtons/heartButton" };
-            Assert.DoesNotContain(screen, Reach);
+            Assert.DoesNotContain(screen, Reachable);
             Program.Run("tap " + Window + "/Curtainobj");
             Program.Run("wait 1");
-            Assert.All(screen, b => Assert.True(Reach(b), b));
+            Assert.All(screen, b => Assert.True(Reachable(b), b));
 
             // Issue 41: the switch button slides the event buttons out (no tap reaches them meanwhile) and back, switching its sprite;
             // the map's background keeps its own.
@@ -305,7 +304,7 @@ namespace Game.Tests
         /// if it is open (the icon's walk to a new stage opens it; its curtain covers the map).</summary>
         static void Tap<T>(int numberOrIndex) where T : Component
         {
-            if (Reach(Window + "/Curtainobj")) { Program.Run("tap " + Window + "/Curtainobj"); Program.Run("wait 1"); }
+            if (Reachable(Window + "/Curtainobj")) { Program.Run("tap " + Window + "/Curtainobj"); Program.Run("wait 1"); }
             var all = Program.Find("Map/ScrollView/ScrollDisplay/MapButtonParent").GetComponentsInChildren<T>().Where(c => c.gameObject.activeInHierarchy).ToArray();
             T button = typeof(T) == typeof(StageButton) ? all.Single(b => (b as StageButton).StageNumberText.text == numberOrIndex.ToString()) : all[numberOrIndex];
             Assert.True(UnityEngine.EventSystems.PointerDriver.Tap(button.gameObject), "not reachable: " + button.name);
@@ -354,14 +353,14 @@ namespace Game.Tests
             Program.Run("tap " + Window + "/DialogueButton");
             Program.Run("wait 2");
             // Issue 47: the dialogue's curtain covers the window's PuzzleButton and the map's WorldMapButton while it plays.
-            Assert.False(Reach(Window + "/PuzzleButton"));
-            Assert.False(Reach("Map/WorldMapButton"));
+            Assert.False(Reachable(Window + "/PuzzleButton"));
+            Assert.False(Reachable("Map/WorldMapButton"));
             string read = Read() + Read();   // part a, then part b
             Assert.Contains("dia1_3a：", read);
             Assert.Contains("dia1_3b：", read);
             Program.Run("wait 1");
             Assert.False(Program.Find(Window + "/StoryCurtain").activeSelf);
-            Assert.True(Reach(Window + "/PuzzleButton"));
+            Assert.True(Reachable(Window + "/PuzzleButton"));
 
             // Issue 41: the block window's curtain keeps taps from the stage buttons; its check and crystal windows close by their own buttons, with it.
             const string Block = "Map/MapWindowParent/BlockWindow(Clone)/";
@@ -436,11 +435,11 @@ namespace Game.Tests
             Program.Run("tap Map/Shop/ShortageWindow(Clone)/decitionButton");
             Program.Run("wait 2");
             string[] screen = { "Map/ScrollView/ScrollDisplay/MapButtonParent/stageButton(Clone)", "Map/WorldMapButton", "Map/ShopButtons/heartButton" };
-            Assert.True(Reach("Map/Shop/CristalShopWindow(Clone)/closeButton"));
-            Assert.DoesNotContain(screen, Reach);
+            Assert.True(Reachable("Map/Shop/CristalShopWindow(Clone)/closeButton"));
+            Assert.DoesNotContain(screen, Reachable);
             Program.Run("tap Map/Shop/CristalShopWindow(Clone)/closeButton");
             Program.Run("wait 1");
-            Assert.All(screen, b => Assert.True(Reach(b), b));
+            Assert.All(screen, b => Assert.True(Reachable(b), b));
 
             Tap<StageButton>(1);
             Program.Run("tap " + Window + "/PuzzleButton");
@@ -452,11 +451,11 @@ namespace Game.Tests
             // Its OK opens the heart shop above the stage window, whose buttons act again once the shop is closed.
             Program.Run("tap Map/Shop/ShortageWindow(Clone)/decitionButton");
             Program.Run("wait 2");
-            Assert.True(Reach("Map/Shop/HeartShopWindow(Clone)/closeButton"));
-            Assert.False(Reach(Window + "/PuzzleButton"));
+            Assert.True(Reachable("Map/Shop/HeartShopWindow(Clone)/closeButton"));
+            Assert.False(Reachable(Window + "/PuzzleButton"));
             Program.Run("tap Map/Shop/HeartShopWindow(Clone)/closeButton");
             Program.Run("wait 1");
-            Assert.True(Reach(Window + "/PuzzleButton"));
+            Assert.True(Reachable(Window + "/PuzzleButton"));
         }
     }
 }

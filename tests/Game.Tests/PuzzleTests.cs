@@ -107,7 +107,6 @@ namespace Game.Tests
 
         /// <summary>The screen's shop and pause buttons, which a window's curtain covers while it is on.</summary>
         const string HeartButton = "Manager/ShopButtons/heartButton", PauseButton = "Manager/PauseButton";
-        static bool Reachable(string path) { return UnityEngine.EventSystems.PointerDriver.Reachable(Program.Find(path)); }
         static bool Made(string path) { try { return Program.Find(path) != null; } catch (ArgumentException) { return false; } }
 
         /// <summary>Job 12: the catalogue comes from the version file and pieceinfow<ver>.ssk (checksum checked), cached and read back at the next start.</summary>

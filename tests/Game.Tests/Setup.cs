@@ -28,6 +28,9 @@ namespace Game.Tests
 
         static IEnumerator Steps(params IEnumerator[] steps) { foreach (var step in steps) yield return step; }
 
+        /// <summary>Whether the Player's pointer can reach the object at the path (no curtain over it, see PointerDriver.Reachable).</summary>
+        protected static bool Reachable(string path) { return UnityEngine.EventSystems.PointerDriver.Reachable(Player.Program.Find(path)); }
+
         /// <summary>The app started again: an empty world, fresh statics and data folder.</summary>
         protected void FreshRun()
         {

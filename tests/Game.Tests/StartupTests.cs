@@ -33,7 +33,17 @@ namespace Game.Tests
         static string Scene { get { return SceneManager.GetActiveScene().name; } }
         static bool Active(string path) { return Find(path).activeInHierarchy; }
         static string Text(string path) { return Find(path).GetComponent<Text>().text; }
-        static bool Reachable(string path) { return UnityEngine.EventSystems.PointerDriver.Reachable(Find(path)); }
+
+        /// <summary>The kinds of the log lines written while the action runs.</summary>
+        static System.Collections.Generic.List<LogType> LogKinds(Action run)
+        {
+            var kinds = new System.Collections.Generic.List<LogType>();
+            var sink = Debug.Sink;
+            Debug.Sink = (type, text) => { lock (kinds) kinds.Add(type); sink(type, text); };
+            try { run(); }
+            finally { Debug.Sink = sink; }
+            lock (kinds) return kinds.ToList();
+        }
 
         /// <summary>A new install up to the Title: Splash, DLSplash, Prologue, then the two opening dialogues (one tap each).</summary>
         void NewInstallToTitle()
@@ -116,13 +126,8 @@ namespace Game.Tests
         [Fact]
         public void Job2_AFailedDownloadShowsTheUpdateWindowWhoseOKQuits()
         {
-            var kinds = new System.Collections.Generic.List<LogType>();
-            var sink = Debug.Sink;
-            Debug.Sink = (type, text) => { lock (kinds) kinds.Add(type); sink(type, text); };
             server.Stop();
-            try { Boot(server.BaseUrl, "Splash"); Run("wait 20"); }
-            finally { Debug.Sink = sink; }
-            lock (kinds) Assert.DoesNotContain(LogType.Exception, kinds);
+            Assert.DoesNotContain(LogType.Exception, LogKinds(() => { Boot(server.BaseUrl, "Splash"); Run("wait 20"); }));
             Assert.Equal("DLSplash", Scene);
             Assert.True(Active("SceneDataManager/checkUpadateWin/checkWin"));
             Run("tap SceneDataManager/checkUpadateWin/checkWin/OK");
@@ -666,17 +671,12 @@ namespace Game.Tests
         [Fact]
         public void DirectStartOfTheDebugPuzzleLogsNoException()
         {
-            var kinds = new System.Collections.Generic.List<LogType>();
-            var sink = Debug.Sink;
-            Debug.Sink = (type, text) => { lock (kinds) kinds.Add(type); sink(type, text); };
-            try
+            Assert.DoesNotContain(LogType.Exception, LogKinds(() =>
             {
                 Boot(server.BaseUrl, "puzzle_debug", true);
                 Assert.True(PuzzleTests.Until(() => GameScene.Manager.GameManager.curState == GameScene.Manager.GameState.Playing, 60));
                 PuzzleTests.Drag(PuzzleTests.Swap(true));
-            }
-            finally { Debug.Sink = sink; }
-            lock (kinds) Assert.DoesNotContain(LogType.Exception, kinds);
+            }));
         }
 
         // A prologue past the tutorial (a direct start: play reaches it only as a new player) plays its dialogues from the DialogueSet prefab, then Home.

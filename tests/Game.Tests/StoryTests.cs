@@ -44,8 +44,6 @@ namespace Game.Tests
 
         bool Logged(string part) { lock (log) return log.Any(l => l.Contains(part)); }
 
-        static bool Reachable(string path) { return UnityEngine.EventSystems.PointerDriver.Reachable(Program.Find(path)); }
-
         static GameObject[] Children(string path) { return Program.Find(path).transform.Cast<Transform>().Select(t => t.gameObject).ToArray(); }
 
         /// <summary>The opening dialogues (the download step first, then a tap a line) and the sub story on the saved character's scenarios.</summary>
@@ -149,8 +147,7 @@ namespace Game.Tests
         public void ReadNext_PaysForTheNextEpisodeAndReadsIt()
         {
             OpenScenarios(2);
-            // Asked for a review before (Job28 has it): read-next comes straight after the episode. Otherwise the review window would come
-            // first, unless an earlier test answered it: NovelDataManager.neverReview stays set in the Player's shared asset.
+            // Asked for a review before (Job28 has it): read-next comes straight after the episode, not the review window.
             server.Player(Uid).ReviewAsked = true;
             StoryInfo episode = OpenEpisode(0);
             Program.Run("tap SubStory/MiniStoryWindow/button_OK");
