@@ -359,6 +359,8 @@ namespace Game.Tests
             ToHome();
             Run("tap Home/PartyButton");
             Run("wait 5");
+            // Issue 50: the member list, detail and background screens, hidden under Team, take no tap.
+            Assert.False(Reachable("PartySelect/Member/FavouriteBtn") || Reachable("PartySelect/Detail/Return") || Reachable("PartySelect/Background/ChoiceBg"));
             Run("tap PartySelect/Team/BgBtn");
             Run("wait 3");
             Run("tap PartySelect/Background/parent/image_parent(Clone)/bg_image(Clone)#2");

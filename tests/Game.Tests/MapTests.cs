@@ -92,6 +92,7 @@ namespace Game.Tests
             Assert.Null(Program.Find("Map/ScrollView/ScrollDisplay/MapBGImg").GetComponent<Image>().sprite);
 
             const string Ranking = "Map/MapWindowParent/RankingWindowParent(Clone)/win/", Bonus = "Map/MapWindowParent/BonusWindowParent(Clone)/win/";
+            // Issue 50: each event window covers the map's buttons (screen[0], a stage button) until it closes.
             // Issue 27: the ranking switches to my rank (one row: the player), and each event window closes by its CloseButton;
             // issue 31: the ranking and the rewards open, page and close again in the same visit.
             for (int visit = 0; visit < 2; visit++)
@@ -99,6 +100,7 @@ namespace Game.Tests
                 Program.Run("tap " + Events + "MapButtons/rankingButton");
                 Program.Run("wait 2");
                 Assert.Equal("ライバルA", TextOf(Ranking + "RankParentTrans/RankBoxObj(Clone)/NameText"));
+                Assert.False(Reachable(screen[0]));
                 Program.Run("tap " + Ranking + "MyRankButton");
                 Program.Run("wait 1");
                 Assert.Equal(server.Player(Uid).Nick, TextOf(Ranking + "RankParentTrans/RankBoxObj(Clone)/NameText"));
@@ -107,6 +109,7 @@ namespace Game.Tests
                 Program.Run("tap " + Events + "MapButtons/rankingBonusButton");
                 Program.Run("wait 2");
                 Assert.Equal(new[] { "1", "2〜100" }, Program.Find(Bonus + "BoxParentTrans").GetComponentsInChildren<Text>().Where(t => t.name == "RankingNum").Select(t => t.text));
+                Assert.False(Reachable(screen[0]));
                 Program.Run("tap " + Bonus + "CloseButton");
                 Program.Run("wait 1");
             }
@@ -116,10 +119,12 @@ namespace Game.Tests
             // Issue 41: the passed rewards' marks pop in when the window opens and hide when it closes.
             var marks = Program.Find("Map/MapWindowParent/AchieveWindowParent(Clone)/AchieveBoxTrans").GetComponentsInChildren<Image>(true).Where(i => i.name == "GetImg" && i.transform.parent.name == "AchieveBoxObj(Clone)").ToArray();
             Assert.Equal(2, marks.Count(m => m.gameObject.activeSelf));
+            Assert.False(Reachable(screen[0]));
             Program.Run("tap Map/MapWindowParent/AchieveWindowParent(Clone)/CloseButton");
             Program.Run("wait 1");
             Assert.DoesNotContain(marks, m => m.gameObject.activeSelf);
             Assert.DoesNotContain(new[] { Ranking, Bonus, "Map/MapWindowParent/AchieveWindowParent(Clone)/" }, w => Program.Find(w.TrimEnd('/')).activeSelf);
+            Assert.True(Reachable(screen[0]));
 
             // The parties swiped (screen pixels = canvas units): 80 to the right shows the previous party, 25 springs back.
             Program.Run("tap Map/ScrollView/ScrollDisplay/MapButtonParent/stageButton(Clone)");
@@ -145,7 +150,9 @@ namespace Game.Tests
             Program.Run("tap " + Recommend + "SkillCheckButton");
             Program.Run("wait 2");
             Assert.Equal(Icons(Recommend + "Card", 1), Icons(Check + "Icon", 0));
+            Assert.False(Reachable(Recommend + "CloseButton"));   // issue 50: the skill check covers the recommendation until it closes
             Program.Run("tap " + Check + "Close");
+            Program.Run("wait 1");
             Program.Run("tap " + Recommend + "CloseButton");
             Program.Run("wait 1");
             Assert.False(Program.Find(Window + "/Recommend").activeSelf);
@@ -163,9 +170,11 @@ namespace Game.Tests
             var cards = SceneDataManager.Instance.CardData;
             Assert.Equal(cards.GetCard(party[0]).LeaderSkill.Name, TextOf("Map/MapWindowParent/SkillCheck(Clone)/win/Frame/LeaderSkill/Name"));
             Assert.Equal(cards.GetCard(party[3]).SubSkill.Name, TextOf("Map/MapWindowParent/SkillCheck(Clone)/win/Sub3/Name"));
+            Assert.False(Reachable(Window + "/PuzzleButton") || Reachable(Window + "/AutoPartyButton"));
             Program.Run("tap Map/MapWindowParent/SkillCheck(Clone)/win/Close");
             Program.Run("wait 1");
             Assert.False(Program.Find("Map/MapWindowParent/SkillCheck(Clone)/win").activeSelf);
+            Assert.True(Reachable(Window + "/PuzzleButton"));
         }
 
         [Fact]
@@ -324,8 +333,10 @@ namespace Game.Tests
             Program.Run("tap " + Window + "/GimmickButton");
             Program.Run("wait 1");
             Assert.Equal("gimmick_tutorial_cloud", Program.Find("Map/MapWindowParent/TutorialParent(Clone)/SlideRoot/SlideImage").GetComponent<Image>().sprite.name);
+            Assert.False(Reachable(Window + "/PuzzleButton"));   // issue 50: the slides cover the screen and the stage window
             Program.Run("tap 375,667");
             Assert.False(Program.Find("Map/MapWindowParent/TutorialParent(Clone)/SlideRoot").activeSelf);
+            Assert.True(Reachable(Window + "/PuzzleButton"));
         }
 
         /// <summary>Reads the dialogue on screen to its end, one tap a line; gives the lines shown.</summary>

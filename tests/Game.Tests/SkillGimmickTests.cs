@@ -594,16 +594,19 @@ namespace Game.Tests
             Assert.True(Until(() => slides.activeSelf, 60), "no slides before play");
             Assert.Equal(new[] { "gimmick_tutorial_cloud" }, StageManager.gimTutorial);
             Program.Run("wait 0.5");
+            Assert.False(Reachable("Manager/ShopButtons/heartButton") || Reachable("Manager/PauseButton"));   // issue 50: the slides cover the screen
             Program.Run("tap 640,360");
             Assert.False(slides.activeSelf);
             Assert.True(Until(() => GameManager.curState == GameState.Playing, 30));
 
             Program.Run("wait 3");   // the leader's cut-in covers the screen
+            Assert.True(Reachable("Manager/ShopButtons/heartButton"));
             Program.Run("tap Manager/PauseButton");
             Program.Run("tap Manager/Pause/pauseWinAnim/GimmickTutorial");
             Program.Run("wait 0.5");
             Assert.True(slides.activeSelf);
             Assert.Equal(GameState.Tutorial, GameManager.curState);
+            Assert.False(Reachable("Manager/Pause/pauseWinAnim/Resume"));
             Program.Run("tap 640,360");
             Assert.False(slides.activeSelf);
             Program.Run("tap Manager/Pause/pauseWinAnim/Resume");
