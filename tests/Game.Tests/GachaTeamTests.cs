@@ -140,6 +140,7 @@ namespace Game.Tests
             Run("wait 40");
             Assert.Equal("GachaResult", Scene);
             Assert.Equal((1, 5), (Gacha2Manager.resultNum, server.Player(Uid).Crystal));
+            Assert.Equal("5", Text("GachaResult/Shop/Numbers/crystal_num_text"));   // issue 52: the result's counters
             Assert.False(Find("GachaResult/parties/Party1").activeInHierarchy);
             Run("tap GachaResult/Single");
             Run("wait 1");
@@ -314,6 +315,8 @@ namespace Game.Tests
             Run("hold PartySelect/Team/Panel2/" + held + " 0.6");
             Run("wait 2");
             Assert.Equal(Catalog(held).Name, Text("PartySelect/Detail/charaName"));
+            // Issue 52: the emblem of the card's affiliation.
+            Assert.Equal(new[] { "matori", "police", "revel" }[Catalog(held).Affiliation - 1], Find("PartySelect/Detail/affilicationImg").GetComponent<Image>().sprite.name);
             Run("tap PartySelect/Detail/Voice");
             Assert.Equal(held + "_skill", Find("PartySelect/Detail").GetComponent<AudioSource>().clip.name);
             const string Level = "PartySelect/Detail/levelDatail/";
@@ -414,6 +417,26 @@ namespace Game.Tests
             Assert.True(Reachable("PartySelect/Team/ReturnBtn"));
             // hero1_r1 (uuid 4) takes hero2_n1's place (uuid 2), which moves to the slot hero1_r1 had.
             Assert.Equal(new[] { 1, 4, 3, 2 }, server.Player(Uid).Parties[0]);
+        }
+
+        /// <summary>Issue 52: a member change that the stopped server can't answer shows the network error (ErrorProcess), whose button leads to Title.</summary>
+        [Fact]
+        public void Job27_TeamSelect_AFailedRequestShowsTheNetworkError()
+        {
+            ToHome();
+            Run("tap Home/PartyButton");
+            Run("wait 5");
+            Run("tap PartySelect/Team/Panel0/hero2_n1");
+            Run("wait 2");
+            Run("tap PartySelect/Member/parent/hero1_r1");
+            Run("wait 2");
+            server.Stop();
+            Run("tap PartySelect/Member/changeCharaWin/win/OK");
+            Run("wait 3");
+            Assert.StartsWith("通信エラーが発生しました", Text("SceneDataManager/ErrorWindow/message"));
+            Run("tap SceneDataManager/ErrorWindow/button");
+            Run("wait 3");
+            Assert.Equal("Title", Scene);
         }
     }
 }

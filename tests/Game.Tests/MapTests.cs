@@ -64,7 +64,9 @@ namespace Game.Tests
         public void Job10_EventMap_StagesWindowEventWindowsPartySwipedAndRecommended()
         {
             server.Player(Uid).EventPoint = 600;   // past both achievements
+            server.Player(Uid).CostEventPoint = 120;
             OpenStage("WorldMap/EventBanner/WorldMapBanner(Clone)");
+            Assert.Equal("480", TextOf("Map/EventButtons/eventPointPanel/EventPoint"));   // issue 52: the points panel, earned less spent
             var numbers = Program.Find("Map/ScrollView/ScrollDisplay/MapNumParent").GetComponentsInChildren<Text>().Select(t => t.text);
             Assert.Equal(new[] { "1", "2", "3" }, numbers);
             Assert.Equal("1", TextOf(Window + "/StageNumText"));
@@ -180,6 +182,7 @@ namespace Game.Tests
             Assert.Equal(9, server.Player(Uid).Heart);
             Assert.Equal(9, SceneDataManager.Instance.PlayerData.CurHeart);
             Assert.Equal("Puzzle", SceneManager.GetActiveScene().name);
+            Assert.Equal("9", TextOf("Manager/ShopButtons/Numbers/heart_num_text"));   // issue 52: the puzzle's counters
         }
 
         /// <summary>The guerrilla stage: stage 102 started from map 1 and cleared offers it after the result; Yes fetches its stage, spends its heart and starts it after its dialogue.</summary>
@@ -384,6 +387,7 @@ namespace Game.Tests
             Program.Run("wait 2");
             Assert.Equal(50, p.Crystal);
             Assert.Equal(50, SceneDataManager.Instance.PlayerData.CurCrystal);
+            Assert.Equal("50", TextOf("Map/ShopButtons/Numbers/crystal_num_text"));   // issue 52: the map's counters follow
             Assert.Contains("check1_1：", Read());
             Program.Run("wait 7");   // the touch block is up until the icon has walked on
             // The opened block's window: its replay plays the dialogue again, and it closes by its own button.

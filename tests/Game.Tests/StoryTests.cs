@@ -459,6 +459,7 @@ namespace Game.Tests
             Assert.Equal(new[] { 111, 112, 113 }, server.Player(Uid).StoriesBought.OrderBy(x => x));
             Assert.Equal(480, server.Player(Uid).Evi);
             Assert.Equal(480, SceneDataManager.Instance.PlayerData.CurEvi);
+            Assert.Equal("480", Program.Find("SubStory/ShopButtons/Numbers/evi_num_text").GetComponent<Text>().text);   // issue 52: the counters follow
         }
 
         /// <summary>The mini window's anyway button on an unread episode starts reading it (storyStartReadingAPI) and opens the finish
