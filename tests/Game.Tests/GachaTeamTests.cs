@@ -120,6 +120,7 @@ namespace Game.Tests
             Run("tap GachaResult/Shop/HeartShopWindow(Clone)/content/itemPrefab(Clone)#2");
             Run("tap GachaResult/Shop/PurchaseCheckWindow(Clone)/decitionButton");
             Run("wait 2");
+            Assert.False(Reachable("GachaResult/Back"));   // issue 50: the shortage window covers the results
             Run("tap GachaResult/Shop/ShortageWindow(Clone)/decitionButton");
             Run("wait 2");
             Assert.True(Reachable("GachaResult/Shop/CristalShopWindow(Clone)/closeButton"));

@@ -448,6 +448,7 @@ namespace Game.Tests
             Assert.Equal(0, p.PlayingStage);
             Assert.Equal("Map", SceneManager.GetActiveScene().name);
             Assert.Equal("ハートが不足しています\n購入しますか？", TextOf("Map/Shop/ShortageWindow(Clone)/text"));
+            Assert.False(Reachable(Window + "/PuzzleButton"));   // issue 50: the shortage window covers the stage window
             // Its OK opens the heart shop above the stage window, whose buttons act again once the shop is closed.
             Program.Run("tap Map/Shop/ShortageWindow(Clone)/decitionButton");
             Program.Run("wait 2");

@@ -33,6 +33,8 @@ namespace Game.Tests
         static string Scene { get { return SceneManager.GetActiveScene().name; } }
         static bool Active(string path) { return Find(path).activeInHierarchy; }
         static string Text(string path) { return Find(path).GetComponent<Text>().text; }
+        /// <summary>Whether one of Home's screen buttons can be reached (issue 50: a window over Home covers them).</summary>
+        static bool HomeButtons() { return new[] { "MapButton", "PartyButton", "Present/PresentButton" }.Any(b => Reachable("Home/" + b)); }
 
         /// <summary>The kinds of the log lines written while the action runs.</summary>
         static System.Collections.Generic.List<LogType> LogKinds(Action run)
@@ -143,6 +145,7 @@ namespace Game.Tests
             File.WriteAllText(bundle, "cached");
             Run("tap Home/OptionButton");
             Run("tap Home/Option/OptionWin/CacheButton");
+            Assert.False(Reachable("Home/Option/OptionWin/Close"));   // issue 50: the cache window covers the options
             Run("tap Home/Option/Cache/CacheWin/Game");
             Run("wait 1");
             Run("tap Home/Option/Cache/Confirm/ConfirmWin/OK");
@@ -333,6 +336,7 @@ namespace Game.Tests
             Run("wait 1");
             Assert.Equal(("abcdef", "secret1"), (server.Player("100001").TransferId, server.Player("100001").TransferPassword));
             Assert.True(Active("Home/Option/BackUpResult/SccessWin"));
+            Assert.False(Reachable("Home/Option/BackUp/BackUpOKButton"));   // issue 50: the result covers the transfer window
             Run("tap Home/Option/BackUpResult/SccessWin/OK");   // issue 27: the result window's OK goes back to the options
             Assert.False(Active("Home/Option/BackUpResult") || Active("Home/Option/BackUp"));
 
@@ -373,11 +377,14 @@ namespace Game.Tests
         {
             SavedPlayerToHome("100001");
             Run("tap Home/OptionButton");
+            Assert.False(HomeButtons());   // issue 50: the options window and each of its own windows cover what is under them
             Run("tap Home/Option/OptionWin/NameButton");
+            Assert.False(Reachable("Home/Option/OptionWin/Close"));
             Run("type Home/Option/Name/LastName Sato");
             Run("type Home/Option/Name/FirstName Hanako");
             Run("type Home/Option/Name/NickName hanako");
             Run("tap Home/Option/Name/OK");
+            Assert.False(Reachable("Home/Option/Name/OK"));
             Run("tap Home/Option/NameConfirm/OK");
             Run("wait 1");
             Assert.Equal(("Hanako", "Sato", "hanako"), (server.Player("100001").FirstName, server.Player("100001").LastName, server.Player("100001").Nick));
@@ -391,6 +398,7 @@ namespace Game.Tests
 
             // The BGM slider (0.3 at first, 100 wide) dragged 5 to the left: 0.25.
             Run("tap Home/Option/OptionWin/VolumeButton");
+            Assert.False(Reachable("Home/Option/OptionWin/Close"));
             Vector2 at = Camera.main.WorldToScreenPoint(Find("Home/Option/Volume/BGMVol").transform.position);
             Run("drag Home/Option/Volume/BGMVol " + (at.x - 5).ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + at.y.ToString(System.Globalization.CultureInfo.InvariantCulture));
             Run("tap Home/Option/Volume/OK");
@@ -398,6 +406,7 @@ namespace Game.Tests
 
             int before = PlayerPrefs.GetInt("ispuzzlereplay", SceneDataManager.Instance.PlayerData.isPuzzleReplay);
             Run("tap Home/Option/OptionWin/ReplayButton");
+            Assert.False(Reachable("Home/Option/OptionWin/Close"));
             Run("tap Home/Option/Replay/Switch");
             Run("tap Home/Option/Replay/OK");
             Assert.Equal(1 - before, PlayerPrefs.GetInt("ispuzzlereplay"));
@@ -408,9 +417,11 @@ namespace Game.Tests
             Assert.Equal("サーバーのお知らせ", Text("Home/infowin/ContentTransform/ElementObj(Clone)/Title"));
             // Issue 27: the notices are their own window, closed by their own Close (the present box stays shut).
             Assert.False(Active("Home/Present/winAnim"));
+            Assert.False(HomeButtons());
             Run("tap Home/infowin/Close");
             Run("wait 1");
             Assert.False(Active("Home/infowin"));
+            Assert.True(Reachable("Home/MapButton"));
         }
 
         // Job 7: the present box lists, claims one and claims all; hearts come back; an interrupted puzzle is offered.
@@ -481,6 +492,7 @@ namespace Game.Tests
             Restart();
             SavedPlayerToHome("100001");
             Assert.True(Active("Home/restartWin/normalWin"));
+            Assert.False(HomeButtons());   // issue 50: the resume window covers Home
             Assert.Equal(101, TorretroSaveDataSchema.instance.saveData.stageId);
 
             Run("tap Home/restartWin/normalWin/No");
@@ -493,6 +505,7 @@ namespace Game.Tests
             Run("tap Home/restartWin/normalWin/Yes");
             Run("wait 2");
             Assert.True(Active("Home/restartWin/loadFailWin"));
+            Assert.False(HomeButtons());
             Run("tap Home/restartWin/loadFailWin/OK");
             Run("wait 3");
             Assert.Equal("Title", Scene);
@@ -568,6 +581,7 @@ namespace Game.Tests
             Run("wait 1");
             Assert.True(Active("Home/eventInfo/TutorialSet/SlideRoot"));
             Assert.StartsWith("event_info_1", Find("Home/eventInfo/TutorialSet/SlideRoot/SlideImage").GetComponent<Image>().sprite.name);
+            Assert.False(Reachable("Home/MapButton"));   // issue 50: the slides cover the screen's buttons, the gacha list all Home's but the shop's
             Run("tap 640,360");
             Assert.False(Active("Home/eventInfo/TutorialSet/SlideRoot"));
 
@@ -576,7 +590,9 @@ namespace Game.Tests
             Run("tap Home/eventBanner");
             Run("wait 2");
             Assert.True(Active("Home/gachaWindow"));
+            Assert.True(!HomeButtons() && Reachable("Home/Shop/heartButton"));
             Run("tap Home/gachaWindow/Close");
+            Run("wait 1");   // the list covers the banner until its close ends
             Run("drag Home/eventBanner 100,360");   // then character 2's story
             Run("wait 2");
             Run("tap Home/eventBanner");
@@ -597,10 +613,12 @@ namespace Game.Tests
             server.Today = new DateTime(2025, 8, 8);
             SavedPlayerToHome("100001");
             Assert.True(Active("Home/birthWin/win"));
+            Assert.False(HomeButtons());   // issue 50: the birthday window covers Home until its tap
             Assert.StartsWith("2_birth", Find("Home/birthWin/win/charaImg").GetComponent<Image>().sprite.name);
             Run("tap Home/birthWin/win/charaImg");
             Run("wait 1");
             Assert.Throws<ArgumentException>(() => Find("Home/birthWin"));
+            Assert.True(Reachable("Home/MapButton"));
         }
 
         // Jobs 7 and 30: Home shows the home character's Live2D model in its home state and sends the analytics event.
@@ -631,11 +649,13 @@ namespace Game.Tests
                 Run("wait 1");
                 Run("tap Home/Shop/PurchaseCheckWindow(Clone)/decitionButton");
                 Run("wait 2");
+                if (i == 0) Assert.False(Reachable("Home/MapButton"));   // issue 50: the purchase-complete window covers the screen
                 if (i < 3) Run("tap Home/Shop/PurchaseCompleteWindow(Clone)/decitionButton");
             }
             Assert.Equal((0, 20, 1100), (p.Crystal, p.Heart, p.Evi));
             Assert.Equal("0", Text("Home/Crystal"));
             Assert.True(Active("Home/Shop/ShortageWindow(Clone)"));
+            Assert.False(Reachable("Home/MapButton"));   // issue 50: so does the shortage window
             // Issue 47: the shortage window's OK opens the crystal shop above it, and the shop's curtain covers the screen.
             Run("tap Home/Shop/ShortageWindow(Clone)/decitionButton");
             Run("wait 2");
