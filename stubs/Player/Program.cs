@@ -89,13 +89,15 @@ namespace Player
                     case "hold":
                         {
                             // A tap presses the screen (Input) and reaches the object under it (EventSystems); a hold keeps it pressed for its seconds.
+                            // What the press reaches is decided as it lands, before the frame's scripts see it (a slide that a press closes still covers).
                             GameObject target = words[1].Contains(",") && !words[1].Contains("/") ? null : Find(words[1]);
                             Vector3 at = target == null ? (Vector3)Point(words[1]) : Camera.main != null ? Camera.main.WorldToScreenPoint(target.transform.position) : target.transform.position;
                             float hold = words[0] == "hold" ? float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture) : 0f;
+                            bool reachable = target != null && PointerDriver.Reachable(target);
                             Input.SetPointer(at, true);
                             EngineLoop.Frame();
                             if (target == null) EngineLoop.RunSeconds(hold);
-                            else if (!PointerDriver.Tap(target, hold)) Console.WriteLine("not reachable: " + words[1]);
+                            else if (!reachable || !PointerDriver.Tap(target, hold)) Console.WriteLine("not reachable: " + words[1]);
                             Input.SetPointer(at, false);
                             EngineLoop.Frame();
                             break;

@@ -579,11 +579,11 @@ namespace Game.Tests
             SavedPlayerToHome("100001");
             Run("tap Home/eventInfo");
             Run("wait 1");
-            Assert.True(Active("Home/eventInfo/TutorialSet/SlideRoot"));
-            Assert.StartsWith("event_info_1", Find("Home/eventInfo/TutorialSet/SlideRoot/SlideImage").GetComponent<Image>().sprite.name);
-            Assert.False(Reachable("Home/MapButton"));   // issue 50: the slides cover the screen's buttons, the gacha list all Home's but the shop's
+            Assert.True(Active("Home/eventSlides"));
+            Assert.StartsWith("event_info_1", Find("Home/eventSlides/SlideImage").GetComponent<Image>().sprite.name);
+            Assert.False(HomeButtons());   // issue 50: the slides cover the screen's buttons, the gacha list all Home's but the shop's
             Run("tap 640,360");
-            Assert.False(Active("Home/eventInfo/TutorialSet/SlideRoot"));
+            Assert.False(Active("Home/eventSlides"));
 
             Run("drag Home/eventBanner 100,360");   // a swipe left shows the next banner: gacha 1
             Run("wait 2");
