@@ -48,7 +48,7 @@ namespace Player
             Console.WriteLine("[player] server " + serverUrl + ", data " + Settings.DataFolder);
             foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "scenes"), "*.txt").OrderBy(f => f)) SceneTable.Load(file);
             SceneManager.BuildScenes = SceneTable.Scenes.ToList();
-            SceneTable.BuildResident();
+            SceneTable.BuildResident(firstScene);
             if (direct) TitleSetUp();
             SceneManager.Load(firstScene);
             EngineLoop.Frame();
@@ -111,7 +111,16 @@ namespace Player
                         }
                     case "type":
                         {
-                            if (!Find(words[1]).GetComponent<InputField>().Type(words.Length > 2 ? words[2] : "")) Console.WriteLine("read-only: " + words[1]);
+                            string text = words.Length > 2 ? words[2] : "";
+                            GameObject field = Find(words[1]);
+                            // On a Dropdown, picks the option of that text.
+                            if (field.GetComponent<Dropdown>() is Dropdown drop)
+                            {
+                                int pick = drop.options.FindIndex(o => o.text == text);
+                                if (pick < 0 || !drop.IsActive() || !drop.IsInteractable()) Console.WriteLine("no option " + text + ": " + words[1]);
+                                else drop.value = pick;
+                            }
+                            else if (!field.GetComponent<InputField>().Type(text)) Console.WriteLine("read-only: " + words[1]);
                             EngineLoop.Frame();
                             break;
                         }

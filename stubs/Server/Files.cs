@@ -182,6 +182,9 @@ namespace Server
                             .Select(x => new[] { c.SystemName + x, c.Id >= 10 && x != "_cutin" ? "1" : "0" }))))
                         sb.Append(g[0] + ",gacha/" + g[0] + "_1,1,gacha," + g[1] + "\n");
                     foreach (var c in Catalog.Cards) sb.Append(c.SystemName + "_skill,voice/" + c.SystemName + "_skill_1,1,voice,0\n");
+                    // Each character's puzzle voices 1-3 (<chara>_puzzle<n>, which the debug menu's gacha preview plays).
+                    foreach (var v in Catalog.Characters.SelectMany(ch => new[] { 1, 2, 3 }.Select(n => ch.SystemName + "_puzzle" + n)))
+                        sb.Append(v + ",voice/" + v + "_1,1,voice,0\n");
                     // The gimmick tutorial slides of the maps' stages (TutorialManager reads them from the cache).
                     foreach (var slide in Catalog.Maps.SelectMany(m => m.Stages).SelectMany(Catalog.Slides).Distinct())
                         sb.Append(slide + ",puzzle_tutorial/" + slide + "_1,1,puzzle_tutorial,0\n");

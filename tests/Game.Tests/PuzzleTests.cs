@@ -464,5 +464,60 @@ namespace Game.Tests
             Assert.False(TorretroSaveDataSchema.instance.aru);
             Assert.False(File.Exists(SavePath));
         }
+
+        static string Text(string path) { return Program.Find(path).GetComponent<UnityEngine.UI.Text>().text; }
+
+        /// <summary>Job 32: the debug menu's puzzle form (--scene pre_puzzle_debug) refuses letters for a stage and stays usable; then
+        /// stage 701 in puzzle_debug with the leader skill picked (AttributeScoreUp at 50: two 朝倉 members, the score rate doubled).</summary>
+        [Fact]
+        public void TheDebugMenusPuzzleFormRefusesLettersThenPlaysTheStageWithThePickedLeaderSkill()
+        {
+            Program.Boot(server.BaseUrl, "pre_puzzle_debug", true);
+            Program.Run("type Menu/Puzzle/StageID abc");
+            Program.Run("tap Menu/Puzzle/Start");
+            Program.Run("wait 1");
+            Assert.EndsWith("stageIDは数値を入力してください。\n", Text("Menu/Puzzle/Error"));
+            foreach (string field in new[] { "StageID 701", "LeaderSkill AttributeScoreUp", "LeaderSkillValue 50", "Character hero1", "Rarity n" })
+                Program.Run("type Menu/Puzzle/" + field);
+            Program.Run("tap Menu/Puzzle/Start");
+            Program.Run("wait 0.5");
+            Assert.True(Program.Find("Menu/Puzzle/GoPuzzleText").activeSelf);
+            Assert.True(Until(() => GameManager.GameStartFlag && GameManager.curState == GameState.Playing, 60), "the stage never became playable");
+            Assert.Equal(701, SceneDataManager.Instance.StageData.DebugStageNum);
+            Assert.Equal(2f, Game.puzScoRate);
+        }
+
+        /// <summary>Jobs 32 and 18 in puzzle_debug: the pause menu's skill check shows the party's skills (SceneDataManager.PartyData); the
+        /// sub-skill trial refuses a skill SkillList lacks, plays DesignationDeleteRow at 1 on the row drawn along, which is cleared, and
+        /// three seconds after a win loads the debug menu again.</summary>
+        [Fact]
+        public void TheSubSkillTrialClearsTheRowDrawnAndAfterAWinReturnsToTheMenu()
+        {
+            Play();
+            Program.Run("wait 3");   // the leader's cut-in
+            Program.Run("tap " + PauseButton);
+            Program.Run("tap Manager/Pause/pauseWinAnim/SkillCheckButton");
+            Assert.Equal("スコアアップ", Text("Manager/Pause/skillcheck/win/Frame/LeaderSkill/Name"));
+            Program.Run("tap Manager/Pause/skillcheck/win/Close");
+            Program.Run("tap Manager/Pause/pauseWinAnim/Resume");
+            Program.Run("wait 1");
+
+            Program.Run("tap Manager/SkillDebugButton");
+            Program.Run("type Manager/SkillDebug/SubSkill SkillForTest");
+            Program.Run("tap Manager/SkillDebug/Start");
+            Assert.Equal("サブスキルリストに登録されていませんでした：　SkillForTest", Text("Manager/SkillDebug/Error"));
+            Program.Run("type Manager/SkillDebug/SubSkill DesignationDeleteRow");
+            Program.Run("type Manager/SkillDebug/Value 1");
+            Program.Run("tap Manager/SkillDebug/Start");
+            Assert.True(Until(() => GameManager.curState == GameState.WaitingInputInSkill, 5), "no input asked");
+            int[] above = Enumerable.Range(0, 9).Select(x => PieceManager.PieceMap[x * 9 + 5].id).ToArray();
+            Program.Run("drag " + Screen(0, 4) + " " + Screen(8, 4));
+            Assert.True(Until(() => GameManager.curState == GameState.Playing && PieceManager.PieceMap.All(p => p && p.situation == PieceManager.PieceSituation.Ready), 5));
+            // The row is cleared and the pieces above it fall into it.
+            Assert.Equal(above, Enumerable.Range(0, 9).Select(x => PieceManager.PieceMap[x * 9 + 4].id));
+
+            for (int i = 0; i < 20 && !Game.ClearFlag; i++) Drag(Swap(true));
+            Assert.True(Until(() => SceneManager.GetActiveScene().name == "pre_puzzle_debug", 10), "no return to the menu");
+        }
     }
 }

@@ -780,5 +780,48 @@ namespace Game.Tests
             Assert.Equal(2, p.Crystal);
             Assert.Equal("2", Text("Home/Crystal"));
         }
+
+        // Job 33: the debug menu's gacha preview names each field left empty; with a character, a rarity and a voice ID, it takes the
+        // character's puzzle voice and its card's cut-in, name and lines pictures from the cache.
+        [Fact]
+        public void TheDebugMenusGachaPreviewNamesEmptyFieldsThenShowsTheCardsVoiceAndPictures()
+        {
+            Boot(server.BaseUrl, "pre_puzzle_debug", true);
+            Run("tap Menu/Gacha/Start");
+            Assert.Equal("SubVoiceIDが入力されていません。\nキャラクターが選択されていません\nレア度が選択されていません\n", Text("Menu/Gacha/Error"));
+            foreach (string field in new[] { "Character hero1", "Rarity n", "SubVoiceID 2" }) Run("type Menu/Gacha/" + field);
+            Run("tap Menu/Gacha/Start");
+            Run("wait 1");
+            Assert.Equal("hero1_puzzle2", Find("Menu/Gacha/Voice").GetComponent<AudioSource>().clip.name);
+            Assert.Equal(new[] { "hero1_n1_cutin", "hero1_n1_name", "hero1_n1_lines" }, new[] { "CutIn", "Name", "Lines" }.Select(i => Find("Menu/Gacha/" + i).GetComponent<Image>().sprite.name));
+        }
+
+        // Job 34: the debug menu's background preview asks for an ID; with one picked from backgroundTable's, it sets the ID's six
+        // pictures, each file the file table doesn't list named on its picture.
+        [Fact]
+        public void TheDebugMenusBackgroundPreviewSetsThePicturesOfTheIDPicked()
+        {
+            Boot(server.BaseUrl, "pre_puzzle_debug", true);
+            Run("wait 1");   // backgroundTable's IDs into the Dropdown
+            Run("tap Menu/Background/Start");
+            Assert.Equal("IDが選択されていません。\n", Text("Menu/Background/Error"));
+            Run("type Menu/Background/ID 2");
+            Run("tap Menu/Background/Start");
+            Run("wait 1");
+            Assert.Equal("home_bg_2_m", Find("Menu/Background/Morning").GetComponent<Image>().sprite.name);
+            Assert.Equal("FileTableに存在しない : home_bg_2_e", Text("Menu/Background/Evening/Text"));
+        }
+
+        // Job 32: the debug menu's Home button clears both debug flags (as a debug puzzle leaves them) and loads Home.
+        [Fact]
+        public void TheDebugMenusHomeButtonLoadsHomeWithTheDebugFlagsOff()
+        {
+            Boot(server.BaseUrl, "pre_puzzle_debug", true);
+            StageDataManager stage = SceneDataManager.Instance.StageData;
+            stage.isDebug = stage.isLeaderSkillDebug = true;
+            Run("tap Menu/Home");
+            Assert.True(PuzzleTests.Until(() => Scene == "Home" && HomeSceneManager.isFinish, 60), "no Home");
+            Assert.False(stage.isDebug || stage.isLeaderSkillDebug);
+        }
     }
 }

@@ -125,8 +125,23 @@ namespace UnityEngine.UI
         {
             public string text;
             public Sprite image;
+            public OptionData(string text) { this.text = text; }
             public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
         }
         public List<OptionData> options = new List<OptionData>();
+        public Text captionText;
+        int current;
+
+        /// <summary>The picked option's index; picking another shows its text in captionText.</summary>
+        public int value
+        {
+            get { return current; }
+            set
+            {
+                if (value == current || options.Count == 0) return;
+                current = Mathf.Clamp(value, 0, options.Count - 1);
+                if (captionText) captionText.text = options[current].text;
+            }
+        }
     }
 }
