@@ -193,7 +193,8 @@ namespace Player
             if (kinds.Length > 0) text.Append(" [").Append(kinds).Append(']');
             if (t.GetComponent<Graphic>() is Graphic graphic && !graphic.enabled) text.Append(" (off)");
             Image picture = t.GetComponent<Image>();
-            if (picture != null && picture.sprite != null) text.Append(" <").Append(picture.sprite.name).Append('>');
+            Sprite sprite = picture != null ? picture.sprite : t.GetComponent<SpriteRenderer>()?.sprite;
+            if (sprite != null) text.Append(" <").Append(sprite.name).Append('>');
             Text label = t.GetComponent<Text>();
             if (label != null && !string.IsNullOrEmpty(label.text)) text.Append(" \"").Append(label.text.Replace("\n", "\\n")).Append('"');
             foreach (Animator anim in t.GetComponents<Animator>().Where(a => a.state != "")) text.Append(" state ").Append(anim.state).Append(anim.Hidden ? " (hidden)" : "");

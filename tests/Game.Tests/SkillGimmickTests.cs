@@ -613,5 +613,46 @@ namespace Game.Tests
             Puzzle(101);
             Assert.True(Program.Find("Manager/Pause/pauseWinAnim/GimmickTutorial").GetComponent<ButtonAnimation>().realDisable);
         }
+
+        /// <summary>Issue 52 item 1: Kujyo (stage 711), hit to hp 25, sends at its turn's end five donuts (PieceManager.Black, BlackDonutsMove)
+        /// to the move count, each taking a move; hit to hp 20 at 3 moves, they take the last and lose the stage. No donut stays on the board.</summary>
+        [Fact]
+        public void Kujyo_DonutsTakeMoves_AndLoseTheStageAtZero()
+        {
+            Puzzle(711);
+            Piece boss = PieceManager.PieceMap.First(p => p && p.theOne is Kujyo);
+            int moves = GameManager.action.MoveCount;
+            boss.theOne.Damage(0, 0);
+            boss.theOne.EndOfTurn();
+            EngineLoop.RunSeconds(4);
+            Assert.Equal(moves - 5, GameManager.action.MoveCount);
+            boss.theOne.BeginOfTurn();
+            boss.theOne.Hp = 21;
+            boss.theOne.Damage(0, 0);
+            GameManager.action.MoveCount = 3 - GameManager.action.MoveCount;
+            boss.theOne.EndOfTurn();
+            EngineLoop.RunSeconds(4);
+            Assert.Equal(GameState.Lose, GameManager.curState);
+            Assert.DoesNotContain(GridManager.create.GetPieceParent.Cast<Transform>(), t => t.name.StartsWith("Black"));
+        }
+
+        /// <summary>Issue 52 item 2: the bowl's and the cacao tree's counters (stage 706: particles 239 and 217, HotelNumRender) show the
+        /// items each needs (sprite n, then 6 + n); a flour that reaches the bowl (its clip's event, AnimCallFunc(99)) lowers the bowl's.</summary>
+        [Fact]
+        public void Collectors_ShowTheItemsTheyNeed_OnTheirCounters()
+        {
+            Puzzle(706);
+            string Shown<T>() where T : Gimmick
+            {
+                Transform n = PieceManager.PieceMap.First(p => p && p.theOne is T).GetComponentInChildren<HotelNumRender>().transform;
+                return n.Find("num1").GetComponent<SpriteRenderer>().sprite.name + " " + n.Find("num2").GetComponent<SpriteRenderer>().sprite.name;
+            }
+            Assert.Equal("Sprite3 Sprite9", Shown<CacaoTree>());
+            Assert.Equal("Sprite5 Sprite11", Shown<Bowl>());
+            Piece flour = Place(46, Catalogue(e => e.Path == typeof(Flour).FullName));
+            flour.theOne.Damage(0, 0);
+            flour.theOne.AnimCallFunc(99);
+            Assert.Equal("Sprite3 Sprite10", Shown<Bowl>());
+        }
     }
 }
