@@ -15,7 +15,8 @@ namespace Server
         /// <summary>
         /// 701 on: the moving gimmicks, the lowest catalogue id of each class, twelve a stage in columns 0, 2, 4 and 6 of rows 1, 4
         /// and 7 (a gimmick that lays parts puts them beside it). 801: the fixed cells, a key above the key hole, and the limousine
-        /// (its cars take the three cells to its left); 802: the piece states; 803: freezing wind over water, snow and frozen pieces.
+        /// (its cars take the three cells to its left); 802: the piece states; 803: freezing wind over water, snow and frozen pieces;
+        /// 805: the collectors and their items.
         /// </summary>
         public static readonly List<StageDef> DebugStages = BuildDebugStages();
 
@@ -44,6 +45,11 @@ namespace Server
                 new[] { 81, 242, 233, 257 });
             weather.Weather = 2;
             stages.Add(weather);
+            // 805, collectors: a bowl, a cacao tree, a Christmas tree and a hotel in column 1, each with its item two columns right
+            // (flour, cacao, a ball, stuff), which a hit sends flying to it.
+            int[][] collectors = { new[] { 421, 460 }, new[] { 423, 422 }, new[] { 571, 569 }, new[] { 485, 550 } };
+            stages.Add(DebugStage(805, collectors.SelectMany((c, k) => new[] { new[] { 10 + 2 * k, -1, c[0], -2 }, new[] { 28 + 2 * k, -1, c[1], -2 } }),
+                new int[0]));
             // 804, no move: the six kinds in diagonals, so no swap lines up three (the game's own check reshuffles it at the start).
             stages.Add(DebugStage(804, Enumerable.Range(0, 81).Select(i => new[] { i, (i / 9 + i % 9) % 6 + 1, -1, -2 }), new int[0]));
             return stages;

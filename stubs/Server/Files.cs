@@ -46,9 +46,9 @@ namespace Server
                 return stage == null ? null : StageFile(stage);
             }
             // "kind#app version#file version" (PieceFactroy.SetVer reads a cached one back): the piece catalogue, the super-piece scripts and
-            // the hot-fix assembly (stubs/HotFix), each newer than the app's built-in "1". The catalogue is at 7 since its Kujyo has the hp
-            // to take moves (26), so a cached earlier one is fetched again.
-            if (name == "puzVer.txt") return Text(string.Concat(new[] { "inf#7", "spi#3", "dll#3" }.Select(k => k.Replace("#", "#" + appVersion + "#") + "\n")));
+            // the hot-fix assembly (stubs/HotFix), each newer than the app's built-in "1". The catalogue is at 8 since its cacao and
+            // Christmas trees have their own states (192, 141), which their items look for, so a cached earlier one is fetched again.
+            if (name == "puzVer.txt") return Text(string.Concat(new[] { "inf#8", "spi#3", "dll#3" }.Select(k => k.Replace("#", "#" + appVersion + "#") + "\n")));
             if (Regex.IsMatch(name, @"^DLLProject.*\.dll$")) { type = "application/octet-stream"; return Resource("Server.DLLProject.dll"); }
             if (Regex.IsMatch(name, @"^pieceinfow.*\.ssk$")) { type = "application/octet-stream"; return PieceCatalog.Ssk(); }
             if (name == "SPInfo.json" || Regex.IsMatch(name, @"^SPIinfo.*\.json$")) return Resource("SPInfo.json");

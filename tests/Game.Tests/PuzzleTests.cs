@@ -118,7 +118,7 @@ namespace Game.Tests
             Assert.Equal("arrow_h_red", PieceDataManager.GetPieceData(7).SystemName);
             Assert.Equal((int)PieceManager.PieceState.arrowHorizontal, PieceDataManager.GetPieceData(7).State);
             Assert.True(File.Exists(Application.temporaryCachePath + "/pieceinfow.ssk"));
-            Assert.Contains("inf#1.1.0#7", File.ReadAllText(Application.temporaryCachePath + "/puzVer.txt"));
+            Assert.Contains("inf#1.1.0#8", File.ReadAllText(Application.temporaryCachePath + "/puzVer.txt"));
 
             // The next start on the same data folder takes the catalogue, the super pieces and the hot-fix assembly from the cache.
             string folder = Settings.DataFolder;

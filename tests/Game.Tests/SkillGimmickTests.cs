@@ -640,7 +640,7 @@ namespace Game.Tests
         }
 
         /// <summary>Issue 52 item 2: the bowl's and the cacao tree's counters (stage 706: particles 239 and 217, HotelNumRender) show the
-        /// items each needs (sprite n, then 6 + n); a flour that reaches the bowl (its clip's event, AnimCallFunc(99)) lowers the bowl's.</summary>
+        /// items each needs (sprite n, then 6 + n); a flour that reaches the bowl (the flight's end, AnimCallFunc(99)) lowers the bowl's.</summary>
         [Fact]
         public void Collectors_ShowTheItemsTheyNeed_OnTheirCounters()
         {
@@ -654,7 +654,7 @@ namespace Game.Tests
             Assert.Equal("Sprite5 Sprite11", Shown<Bowl>());
             Piece flour = Place(46, Catalogue(e => e.Path == typeof(Flour).FullName));
             flour.theOne.Damage(0, 0);
-            flour.theOne.AnimCallFunc(99);
+            EngineLoop.RunSeconds(1.5f);   // its flight to the bowl
             Assert.Equal("Sprite3 Sprite10", Shown<Bowl>());
         }
     }

@@ -32,9 +32,13 @@ namespace GameScene.Utility
 			obj.transform.DOLocalMove(new Vector3(pos.x, pos.y, z), time).SetEase(Ease.Linear);
 		}
 
+		/// <summary>
+		/// A piece's flight ends as its animation's event 99 does: the piece is told it has arrived
+		/// (AnimCallFunc(99)), which is when a flying item credits its receiver.
+		/// </summary>
 		public static void MoveTo(this Piece piece, Vector3 pos, float time, float z = 0f)
 		{
-			MoveTo(piece.gameObject, pos, time, z);
+			piece.transform.DOLocalMove(new Vector3(pos.x, pos.y, z), time).SetEase(Ease.Linear).OnComplete(() => Arrive(piece));
 		}
 
 		/// <summary>
@@ -50,7 +54,12 @@ namespace GameScene.Utility
 		//加減速つきで移動
 		public static void MoveToEase(Piece piece, Vector3 pos, float time, float z = 0f)
 		{
-			piece.transform.DOLocalMove(new Vector3(pos.x, pos.y, z), time).SetEase(Ease.InOutCubic);
+			piece.transform.DOLocalMove(new Vector3(pos.x, pos.y, z), time).SetEase(Ease.InOutCubic).OnComplete(() => Arrive(piece));
+		}
+
+		static void Arrive(Piece piece)
+		{
+			if (piece && piece.theOne != null) piece.theOne.AnimCallFunc(99);
 		}
 	}
 }
