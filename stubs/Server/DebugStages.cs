@@ -46,10 +46,11 @@ namespace Server
             weather.Weather = 2;
             stages.Add(weather);
             // 805, collectors: a bowl, a cacao tree, a Christmas tree and a hotel in column 1, each with its item two columns right
-            // (flour, cacao, a ball, stuff), which a hit sends flying to it.
+            // (flour, cacao, a ball, stuff), which a hit sends flying to it; the hotel (which starts at nothing needed, and whose first
+            // stuff raises a floor that needs three) has a second stuff in column 5 of row 5.
             int[][] collectors = { new[] { 421, 460 }, new[] { 423, 422 }, new[] { 571, 569 }, new[] { 485, 550 } };
-            stages.Add(DebugStage(805, collectors.SelectMany((c, k) => new[] { new[] { 10 + 2 * k, -1, c[0], -2 }, new[] { 28 + 2 * k, -1, c[1], -2 } }),
-                new int[0]));
+            stages.Add(DebugStage(805, collectors.SelectMany((c, k) => new[] { new[] { 10 + 2 * k, -1, c[0], -2 }, new[] { 28 + 2 * k, -1, c[1], -2 } })
+                .Append(new[] { 50, -1, 550, -2 }), new int[0]));
             // 804, no move: the six kinds in diagonals, so no swap lines up three (the game's own check reshuffles it at the start).
             stages.Add(DebugStage(804, Enumerable.Range(0, 81).Select(i => new[] { i, (i / 9 + i % 9) % 6 + 1, -1, -2 }), new int[0]));
             return stages;
