@@ -125,7 +125,6 @@ namespace UnityEngine.UI
         {
             public string text;
             public Sprite image;
-            public OptionData(string text) { this.text = text; }
             public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
         }
         public List<OptionData> options = new List<OptionData>();
