@@ -66,6 +66,8 @@ namespace UnityEngine
         static readonly string[] textExtensions = { ".txt", ".json", ".csv", ".bytes", ".xml", ".tsv", ".asset" };
         /// <summary>Builds the prefab for a path (the Player's table); the default makes one named after the path.</summary>
         public static Func<string, GameObject> PrefabBuilder;
+        /// <summary>Folders whose prefabs the Player's table holds every one of: a path there that it doesn't hold has no asset (null), as in Unity.</summary>
+        public static readonly HashSet<string> TableFolders = new HashSet<string>();
 
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
         public static Object Load(string path) { return Load(path, typeof(Object)); }
@@ -107,7 +109,7 @@ namespace UnityEngine
         static GameObject LoadPrefab(string path)
         {
             GameObject prefab = PrefabBuilder?.Invoke(path);
-            if (prefab != null) return prefab;
+            if (prefab != null || TableFolders.Contains(Path.GetDirectoryName(path).Replace('\\', '/'))) return prefab;
             string leaf = Path.GetFileName(path);
             var go = new GameObject(leaf, true);
             Type own = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic)

@@ -487,6 +487,20 @@ namespace Game.Tests
             Assert.Equal(2f, Game.puzScoRate);
         }
 
+        /// <summary>Job 32, issue 55: the form with no leader skill picked (its caption) and a value plays stage 701 at the base score rate
+        /// (no skill prefab loads for the caption's name).</summary>
+        [Fact]
+        public void TheDebugMenusPuzzleFormWithNoLeaderSkillPlaysTheStageAtTheBaseRate()
+        {
+            Program.Boot(server.BaseUrl, "pre_puzzle_debug", true);
+            foreach (string field in new[] { "StageID 701", "LeaderSkillValue 50", "Character hero1", "Rarity n" })
+                Program.Run("type Menu/Puzzle/" + field);
+            Program.Run("tap Menu/Puzzle/Start");
+            Assert.True(Until(() => GameManager.GameStartFlag && GameManager.curState == GameState.Playing, 60), "the stage never became playable");
+            Assert.Equal((30, 1f), (Game.MoveCount, Game.puzScoRate));
+            Assert.False(Logged("Exception"));
+        }
+
         /// <summary>Jobs 32 and 18 in puzzle_debug: the pause menu's skill check shows the party's skills (SceneDataManager.PartyData); the
         /// sub-skill trial refuses a skill SkillList lacks, plays DesignationDeleteRow at 1 on the row drawn along, which is cleared, and
         /// three seconds after a win loads the debug menu again.</summary>

@@ -292,9 +292,11 @@ namespace Game.Tests
             Run("key Escape");
             Run("wait 1");
             Assert.True(Active("SceneDataManager/QuitWindow/quitWin"));
+            Assert.False(Reachable("Home/MapButton"));   // issue 55: the resident quit window covers the scene
             Run("tap SceneDataManager/QuitWindow/quitWin/Cancel");
             Run("wait 1");
             Assert.False(Active("SceneDataManager/QuitWindow"));
+            Assert.True(Reachable("Home/MapButton"));
             Run("key Escape");
             Run("wait 1");
             Run("tap SceneDataManager/QuitWindow/quitWin/OK");

@@ -126,8 +126,9 @@ namespace UnityEngine.EventSystems
         }
 
         /// <summary>Whether a full-screen blocker is drawn above the object: under the same root and later in depth-first order (not one of
-        /// the object's own children, whose taps reach it), a raycast-target Graphic, enabled and raycastable, whose RectTransform is stretched
-        /// over its parent (anchors 0,0 to 1,1; the tables' roots are the screen). Canvases sorted above are not stood in.</summary>
+        /// the object's own children, whose taps reach it), or under a resident (DontDestroyOnLoad) root, whose canvas is drawn above every
+        /// scene's, a raycast-target Graphic, enabled and raycastable, whose RectTransform is stretched over its parent (anchors 0,0 to 1,1;
+        /// the tables' roots are the screen). Other canvases sorted above are not stood in.</summary>
         static bool Covered(GameObject target)
         {
             bool after = false;
@@ -140,7 +141,8 @@ namespace UnityEngine.EventSystems
                 foreach (Transform c in t) if (Walk(c)) return true;
                 return false;
             }
-            return Walk(target.transform.root);
+            GameObject root = target.transform.root.gameObject;
+            return Walk(root.transform) || !root.dontDestroy && EngineLoop.RootObjects().Where(r => r.dontDestroy).Any(r => Walk(r.transform));
         }
 
         /// <summary>Pointer down on the object, held for that many seconds of frames, then up and click (a Button's onClick, a Toggle's
