@@ -148,10 +148,17 @@ namespace Game.Tests
             Assert.False(Reachable("Home/Option/OptionWin/Close"));   // issue 50: the cache window covers the options
             Run("tap Home/Option/Cache/CacheWin/Game");
             Run("wait 1");
+            string[] cacheButtons = { "Game", "Scenario", "Close" };
+            Assert.DoesNotContain(cacheButtons, b => Reachable("Home/Option/Cache/CacheWin/" + b));   // issue 55: the confirm covers the cache window
             Run("tap Home/Option/Cache/Confirm/ConfirmWin/OK");
+            Assert.False(Reachable("Home/Option/Cache/Confirm/ConfirmWin/Cancel"));   // issue 55: the delete's progress covers the confirm
             Run("wait 3");
             Assert.False(File.Exists(bundle));
             Assert.True(Active("Home/Option/Cache/Confirm/FinishWin"));
+            Assert.False(Reachable("Home/Option/Cache/Confirm/ConfirmWin/Cancel"));   // issue 55: so does the finish window, until its OK
+            Run("tap Home/Option/Cache/Confirm/FinishWin/OK");
+            Run("wait 1");
+            Assert.All(cacheButtons, b => Assert.True(Reachable("Home/Option/Cache/CacheWin/" + b)));
             Assert.Equal("Non", PlayerPrefs.GetString("Android_cachePath"));
         }
 
@@ -349,9 +356,14 @@ namespace Game.Tests
             Run("tap Title/KiyakuButton");   // the terms of use, beside the transfer button
             Run("wait 1");
             Assert.True(Active("Title/Kiyaku/win"));
+            Assert.False(Reachable("Title/TransferButton") || Reachable("Title/TapToStartButton"));   // issue 55: the terms cover the title's buttons
             Run("tap Title/Kiyaku/win/Close");
             Run("wait 1");
             Assert.False(Active("Title/Kiyaku/win"));
+            Run("tap Title/TransferButton");
+            Assert.False(Reachable("Title/KiyakuButton") || Reachable("Title/TapToStartButton"));   // issue 55: so does the transfer window
+            Run("tap Title/TransferWin/Close");
+            Run("wait 1");
             Run("tap Title/TransferButton");
             Run("type Title/TransferWin/ID abcdef");
             Run("type Title/TransferWin/Pswd secret2");
@@ -443,6 +455,12 @@ namespace Game.Tests
             Run("tap Home/Present/winAnim/DetailReceiveButton");
             Run("wait 2");
             Assert.Equal(unclaimed - 1, Unclaimed(p));
+            // Issue 55: the received window covers the box's rows, claim-all and Close until its OK.
+            string[] box = { "PresentWin/ContentTransform/PresentElementObj(Clone)/Button", "ReceiveButton", "Close" };
+            Assert.DoesNotContain(box, b => Reachable("Home/Present/winAnim/" + b));
+            Run("tap Home/Present/ReceivedWindow/OK");
+            Run("wait 1");
+            Assert.All(box, b => Assert.True(Reachable("Home/Present/winAnim/" + b)));
 
             Run("tap Home/Present/winAnim/ReceiveButton");
             Run("wait 3");
