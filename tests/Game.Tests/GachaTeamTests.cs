@@ -102,7 +102,10 @@ namespace Game.Tests
             var kizuna = Find("GachaResult/kizunaStoryWin").GetComponent<Gacha2KizunaStoryOpenWin>();
             Assert.True(kizuna.gameObject.activeSelf);
             Assert.StartsWith("kizuna_", kizuna.StoryName.text);
+            string[] results = { "GachaResult/Back", "GachaResult/Single", "GachaResult/Juren" };
+            Assert.DoesNotContain(results, Reachable);   // issue 55: the kizuna window, the download and the confirm cover the results
             Run("tap GachaResult/kizunaStoryWin/Go");
+            Assert.False(Reachable("GachaResult/kizunaStoryWin/Close"));   // the download, over the kizuna window
             Assert.True(Find("GachaResult/storyDownloadWin").activeSelf);
             Assert.Equal(kizuna.CharaID, PlayerPrefs.GetInt("substoryCharacterID"));
             Run("tap GachaResult/storyDownloadWin/downloadWin/Cancel");
@@ -111,6 +114,7 @@ namespace Game.Tests
             Assert.False(UnityEngine.EventSystems.PointerDriver.Reachable(Find("GachaResult/storyDownloadWin/downloadWin/OK")));
             for (int i = 0; i < 12 && kizuna.gameObject.activeSelf; i++) { Run("tap GachaResult/kizunaStoryWin/Close"); Run("wait 1"); }
             Assert.False(kizuna.gameObject.activeSelf);
+            Assert.All(results, b => Assert.True(Reachable(b), b));
 
             // The shop's curtain covers the results while a shop window is open: 12 hearts for 45 crystals is refused (10 held), the
             // shortage's OK opens the crystal shop above it, whose close gives the results back.
@@ -133,8 +137,10 @@ namespace Game.Tests
             Run("wait 1");
             Assert.True(Find("GachaResult/confirm/shortage").activeSelf);
             Assert.False(Find("GachaResult/confirm/okButton").GetComponent<Button>().interactable);
+            Assert.DoesNotContain(results, Reachable);
             Run("tap GachaResult/confirm/Cancel");
             Run("wait 1");
+            Assert.All(results, b => Assert.True(Reachable(b), b));
             Run("tap GachaResult/Single");
             Run("wait 1");
             Run("tap GachaResult/confirm/okButton");

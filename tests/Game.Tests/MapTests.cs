@@ -143,6 +143,8 @@ namespace Game.Tests
 
             Program.Run("tap " + Window + "/AutoPartyButton");
             Program.Run("wait 1");
+            // Issue 55: the recommendation covers the stage window (its buttons and, drawn after them, SkillCheckButton) until it closes.
+            Assert.False(Reachable(Window + "/PuzzleButton") || Reachable(Window + "/AutoPartyButton") || Reachable(Window + "/SkillCheckButton"));
             // Issue 41: re-recommend proposes another party (four of the five cards, at random); skill check shows it; close closes the window.
             const string Recommend = Window + "/Recommend/", Check = "Map/MapWindowParent/SkillCheck(Clone)/win/";
             string Icons(string path, int from) { return string.Join(",", Enumerable.Range(from, 4).Select(n => Program.Find(path + n).GetComponent<Image>().sprite.name)); }
@@ -158,6 +160,7 @@ namespace Game.Tests
             Program.Run("tap " + Recommend + "CloseButton");
             Program.Run("wait 1");
             Assert.False(Program.Find(Window + "/Recommend").activeSelf);
+            Assert.True(Reachable(Window + "/PuzzleButton") && Reachable(Window + "/AutoPartyButton"));
             Program.Run("tap " + Window + "/AutoPartyButton");
             Program.Run("wait 1");
             Program.Run("tap " + Recommend + "ChangeButton");
@@ -192,6 +195,24 @@ namespace Game.Tests
             Assert.Equal(9, SceneDataManager.Instance.PlayerData.CurHeart);
             Assert.Equal("Puzzle", SceneManager.GetActiveScene().name);
             Assert.Equal("9", TextOf("Manager/ShopButtons/Numbers/heart_num_text"));   // issue 52: the puzzle's counters
+        }
+
+        /// <summary>Issue 55: a leader whose sub skill copes with none of the stage's gimmicks (an SR's, gimmick 60, on stage 101) makes
+        /// PuzzleButton open the warning, which covers the stage window until its Cancel closes it.</summary>
+        [Fact]
+        public void StageWindow_TheSkillWarningCoversItUntilCancelled()
+        {
+            var p = server.Player(Uid);
+            p.Parties[0][0] = p.AddCard(6).Uuid;
+            OpenStage(Buttons + "WorldMapButton_1");
+            Program.Run("tap " + Window + "/PuzzleButton");
+            Program.Run("wait 1");
+            Assert.True(Program.Find(Window + "/WarningWin").activeSelf);
+            Assert.False(Reachable(Window + "/PuzzleButton") || Reachable(Window + "/AutoPartyButton"));   // issue 55
+            Program.Run("tap " + Window + "/WarningWin/Cancel");
+            Program.Run("wait 1");
+            Assert.False(Program.Find(Window + "/WarningWin").activeSelf);
+            Assert.True(Reachable(Window + "/PuzzleButton") && Reachable(Window + "/AutoPartyButton"));
         }
 
         /// <summary>The guerrilla stage: stage 102 started from map 1 and cleared offers it after the result; Yes fetches its stage, spends its heart and starts it after its dialogue.</summary>
