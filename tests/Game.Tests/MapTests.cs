@@ -216,7 +216,17 @@ namespace Game.Tests
             Program.Run("wait 1.5");
             Assert.Equal("guerilla_se2", source.clip?.name);
             int hearts = p.Heart;
-            Program.Run("tap Manager/ClearWindow/ResultPanel/GuerillaStageParent(Clone)/win/Yes");
+            // Issue 55: the window, and its load-fail window over it (a stage that isn't served), cover the bond window's OK and Retry;
+            // the load-fail window's Retry fetches again.
+            const string Guerrilla = "Manager/ClearWindow/ResultPanel/GuerillaStageParent(Clone)/", OK = "Manager/ClearWindow/KizunaWindow/OKButton";
+            Assert.False(Reachable(OK) || Reachable("Manager/ClearWindow/KizunaWindow/RetryButton"));
+            var stageId = typeof(GuerrillaStageWindow).GetField("StageID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            stageId.SetValue(source.GetComponent<GuerrillaStageWindow>(), 999);
+            Program.Run("tap " + Guerrilla + "win/Yes");
+            Program.Run("wait 2");
+            Assert.False(Reachable(Guerrilla + "win/Yes") || Reachable(OK));
+            stageId.SetValue(source.GetComponent<GuerrillaStageWindow>(), 901);
+            Program.Run("tap " + Guerrilla + "loadFailWin/Retry");
             Assert.True(PuzzleTests.Until(() => UnityEngine.Object.FindObjectOfType<Dialogue.mDialogueManager>() != null, 60), "no guerrilla dialogue");
             Assert.Contains("guerrilla_901a：", Read());
             Assert.True(PuzzleTests.Until(() => GameScene.Manager.GameManager.action != game && GameScene.Manager.GridManager.mapCreate && GameScene.Manager.GameManager.curState == GameScene.Manager.GameState.Playing, 60), "the guerrilla stage didn't start");

@@ -107,6 +107,8 @@ namespace Game.Tests
 
         /// <summary>The screen's shop and pause buttons, which a window's curtain covers while it is on.</summary>
         const string HeartButton = "Manager/ShopButtons/heartButton", PauseButton = "Manager/PauseButton";
+        /// <summary>The clear's bond window's buttons, which the clear's own windows cover while open.</summary>
+        const string OKButton = "Manager/ClearWindow/KizunaWindow/OKButton", RetryButton = "Manager/ClearWindow/KizunaWindow/RetryButton";
         static bool Made(string path) { try { return Program.Find(path) != null; } catch (ArgumentException) { return false; } }
 
         /// <summary>Job 12: the catalogue comes from the version file and pieceinfow<ver>.ssk (checksum checked), cached and read back at the next start.</summary>
@@ -185,6 +187,40 @@ namespace Game.Tests
             Assert.True(Until(() => Program.Find("Manager/ClearWindow/KizunaStoryWin").activeSelf, 20), "no bond story window");
             Assert.Equal("hero1_n1_icons", Program.Find("Manager/ClearWindow/KizunaStoryWin/Icon").GetComponent<UnityEngine.UI.Image>().sprite.name);
             Assert.NotEqual("hero1_n1_icons", Program.Find("Manager/TargetWindow/Icons1/icon").GetComponent<UnityEngine.UI.Image>().sprite?.name);
+            // Issue 55: the bond story's window, its download window (Go, the stories not downloaded) and the retry confirm cover the
+            // bond window's OK and Retry until they close.
+            Assert.False(Reachable(OKButton) || Reachable(RetryButton));
+            Program.Run("tap Manager/ClearWindow/KizunaStoryWin/Go");
+            Program.Run("wait 1");
+            Assert.False(Reachable("Manager/ClearWindow/KizunaStoryWin/Close") || Reachable(OKButton) || Reachable(RetryButton));
+            Program.Run("tap Manager/ClearWindow/KizunaStoryWin/storyDownloadWin/downloadWin/Cancel");
+            Program.Run("wait 1");
+            Program.Run("tap Manager/ClearWindow/KizunaStoryWin/Close");
+            Program.Run("wait 1");
+            Assert.True(Reachable(OKButton) && Reachable(RetryButton));
+            Program.Run("tap " + RetryButton);
+            Program.Run("wait 1");
+            Assert.False(Reachable(OKButton) || Reachable(RetryButton));
+            Program.Run("tap Manager/ClearWindow/RetryConfirm/Cancel");
+            Program.Run("wait 1");
+            Assert.True(Reachable(OKButton) && Reachable(RetryButton));
+        }
+
+        /// <summary>Issue 55: a clear of an event map's stage that crosses an achievement (100 points) opens its window under the result,
+        /// which covers the bond window's OK and Retry until its own OK.</summary>
+        [Fact]
+        public void AnEventAchievementsWindowCoversTheResultUntilItsOK()
+        {
+            Play(201);
+            server.Player("puzzle-player").EventPoint = 99;
+            for (int i = 0; i < 20 && !Game.ClearFlag; i++) Drag(Swap(true));
+            const string Bonus = "Manager/ClearWindow/ResultPanel/EventBonusParent(Clone)";
+            Assert.True(Until(() => { Input.SetPointer(Vector3.zero, true); return Made(Bonus + "/OKButton") && Reachable(Bonus + "/OKButton"); }, 120), "no achievements window");
+            Input.SetPointer(Vector3.zero, false);
+            Assert.False(Reachable(OKButton) || Reachable(RetryButton));
+            Program.Run("tap " + Bonus + "/OKButton");
+            Program.Run("wait 1");
+            Assert.True(Reachable(OKButton) && Reachable(RetryButton));
         }
 
         /// <summary>Job 17: the last move spent loses (its curtain covers the screen's buttons); continue buys moves with crystals (puzzleContinueAPI); losing again and quitting goes to the map.</summary>
