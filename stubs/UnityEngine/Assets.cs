@@ -66,8 +66,9 @@ namespace UnityEngine
         static readonly string[] textExtensions = { ".txt", ".json", ".csv", ".bytes", ".xml", ".tsv", ".asset" };
         /// <summary>Builds the prefab for a path (the Player's table); the default makes one named after the path.</summary>
         public static Func<string, GameObject> PrefabBuilder;
-        /// <summary>Folders whose prefabs the Player's table holds every one of: a path there that it doesn't hold has no asset (null), as in Unity.</summary>
-        public static readonly HashSet<string> TableFolders = new HashSet<string>();
+        /// <summary>Folders whose prefabs are each named after the project's class they carry (the skills): a path there that neither the
+        /// Player's table nor a concrete class holds has no asset (null), as in Unity.</summary>
+        public static readonly HashSet<string> ClassFolders = new HashSet<string>();
 
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
         public static Object Load(string path) { return Load(path, typeof(Object)); }
@@ -109,12 +110,13 @@ namespace UnityEngine
         static GameObject LoadPrefab(string path)
         {
             GameObject prefab = PrefabBuilder?.Invoke(path);
-            if (prefab != null || TableFolders.Contains(Path.GetDirectoryName(path).Replace('\\', '/'))) return prefab;
+            if (prefab != null) return prefab;
             string leaf = Path.GetFileName(path);
-            var go = new GameObject(leaf, true);
             Type own = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic)
                 .SelectMany(a => { try { return a.GetTypes(); } catch { return new Type[0]; } })
                 .FirstOrDefault(t => t.Name == leaf && typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract);
+            if (own == null && ClassFolders.Contains(Path.GetDirectoryName(path).Replace('\\', '/'))) return null;
+            var go = new GameObject(leaf, true);
             if (own != null) go.AddComponent(own);
             return go;
         }

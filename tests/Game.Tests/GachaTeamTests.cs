@@ -443,7 +443,7 @@ namespace Game.Tests
             Run("tap PartySelect/Member/changeCharaWin/win/OK");
             Run("wait 3");
             Assert.StartsWith("通信エラーが発生しました", Text("SceneDataManager/ErrorWindow/message"));
-            Assert.False(Reachable("PartySelect/Team/ReturnBtn"));   // issue 55: the resident error window covers the scene
+            Assert.False(Reachable("PartySelect/Member/changeCharaWin/win/OK"));   // issue 55: the resident error window covers the scene
             Run("tap SceneDataManager/ErrorWindow/button");
             Run("wait 3");
             Assert.Equal("Title", Scene);
