@@ -176,8 +176,9 @@ namespace Server
                     foreach (var f in new[] { "charaposlist", "dialogueaudiolist" }) sb.Append(f + ",dialogue_list/" + f + "_1,1,dialogue_list,0\n");
                     // The draw scene's files (Gacha2Manager.LoadAll: balloons, balls, each card's cut-in, name, result icon and its name,
                     // lines and voice) and each card's skill voice (DetailScreen.getVoice): blank art and audio. A skill card's (10 on), but
-                    // its cut-in, are fetched when first shown (DeleteFlag 1).
-                    foreach (var g in Enumerable.Range(1, 6).Select(i => "gacha_kikyu_" + i).Concat(Catalog.Cards.Select(c => "gacha_tama_" + c.Rarity).Distinct()).Select(f => new[] { f, "0" })
+                    // its cut-in, are fetched when first shown (DeleteFlag 1). The sub-skill trial's card (PuzzleSubSkillDebug) has a cut-in only.
+                    foreach (var g in Enumerable.Range(1, 6).Select(i => "gacha_kikyu_" + i).Concat(Catalog.Cards.Select(c => "gacha_tama_" + c.Rarity).Distinct())
+                            .Concat(new[] { "aoyama_ssr1_cutin" }).Select(f => new[] { f, "0" })
                         .Concat(Catalog.Cards.SelectMany(c => new[] { "_cutin", "_name", "_iconl", "_iconl_name", "_lines", "_gacha_voice" }
                             .Select(x => new[] { c.SystemName + x, c.Id >= 10 && x != "_cutin" ? "1" : "0" }))))
                         sb.Append(g[0] + ",gacha/" + g[0] + "_1,1,gacha," + g[1] + "\n");

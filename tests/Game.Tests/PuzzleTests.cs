@@ -538,12 +538,12 @@ namespace Game.Tests
         }
 
         /// <summary>Jobs 32 and 18 in puzzle_debug: the pause menu's skill check shows the party's skills (SceneDataManager.PartyData); the
-        /// sub-skill trial refuses a skill SkillList lacks, plays DesignationDeleteRow at 1 on the row drawn along, which is cleared, and
+        /// sub-skill trial refuses a skill SkillList lacks, plays DesignationDeleteRow at 1 (its card's cut-in) on the row drawn along, which is cleared, and
         /// three seconds after a win loads the debug menu again.</summary>
         [Fact]
         public void TheSubSkillTrialClearsTheRowDrawnAndAfterAWinReturnsToTheMenu()
         {
-            Play();
+            Play(0, true);   // after the start-up download, which caches the trial card's cut-in
             Program.Run("wait 3");   // the leader's cut-in
             Program.Run("tap " + PauseButton);
             Program.Run("tap Manager/Pause/pauseWinAnim/SkillCheckButton");
@@ -560,6 +560,7 @@ namespace Game.Tests
             Program.Run("type Manager/SkillDebug/Value 1");
             Program.Run("tap Manager/SkillDebug/Start");
             Assert.True(Until(() => GameManager.curState == GameState.WaitingInputInSkill, 5), "no input asked");
+            Assert.Equal("aoyama_ssr1_cutin", Program.Find("Manager/subPerform/CutinObj/CutInChara").GetComponent<UnityEngine.UI.Image>().sprite.name);
             int[] above = Enumerable.Range(0, 9).Select(x => PieceManager.PieceMap[x * 9 + 5].id).ToArray();
             Program.Run("drag " + Screen(0, 4) + " " + Screen(8, 4));
             Assert.True(Until(() => GameManager.curState == GameState.Playing && PieceManager.PieceMap.All(p => p && p.situation == PieceManager.PieceSituation.Ready), 5));
