@@ -74,9 +74,9 @@ public class AchieveWindow : MonoBehaviour {
 
 			//達成報酬ボックス
 			int achieveFrom = achieve.achieve_from; 
-			// PreAchieveFrom starts at 0, so a first entry with threshold 0 finds no box and
-			// PreObj stays null on the next lines.
-			if (achieveFrom != PreAchieveFrom) {
+			// A box opens for the first entry whatever its threshold, and again whenever the
+			// threshold changes.
+			if (PreObj == null || achieveFrom != PreAchieveFrom) {
 				GameObject achieveBox = Instantiate (AchieveBoxObj);
 				achieveBox.SetActive (true);
 				achieveBox.transform.SetParent (AchieveBoxTrans, false);
