@@ -211,9 +211,17 @@ public static class AssetBundleRx
                     Debug.LogError("Fail to Load : " + fileName);
                     return;
                 }
-                // getFormat returns null for any type other than JSON, CSV or TXT, which makes
-                // string.Format throw; a missing asset makes ToString throw.
-                resource = bundle.LoadAsset<TextAsset>(string.Format(format, fileName));
+                // getFormat returns null for any type other than JSON, CSV or TXT; that case and a
+                // missing asset both unload the bundle and report failure.
+                resource = format == null ? null : bundle.LoadAsset<TextAsset>(string.Format(format, fileName));
+                if (resource == null)
+                {
+                    bundle.Unload(false);
+                    if (failure != null)
+                        failure();
+                    Debug.LogError("Fail to Load : " + fileName);
+                    return;
+                }
                 if (callback != null)
                     callback(resource.ToString());
                 bundle.Unload(false);
