@@ -340,7 +340,7 @@ namespace Dialogue
 				this.preOrder = order;
 				while(true)
 				{
-					if(Input.GetMouseButton(0))
+					if(Input.GetMouseButtonDown(0))
 					{
 						break;
 					}
