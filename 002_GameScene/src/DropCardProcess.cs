@@ -62,9 +62,9 @@ public class DropCardProcess : MonoBehaviour {
 
     DestroyImmediate(openAnimObj);
     DestroyImmediate(obj);
-    // The looping tween on GetImg is killed before it is destroyed, and GetImg cannot be used
-    // again after this, so each instance runs this only once.
-    DOTween.Kill(GetImg);
+    // The looping tween on GetImg's transform is killed before the image is destroyed, and GetImg
+    // cannot be used again after this, so each instance runs this only once.
+    DOTween.Kill(GetImg.gameObject.transform);
     DestroyImmediate(GetImg);
     // The end callback hides the curtain after the 1 second fade-out, and the trailing wait keeps
     // callers waiting for that fade.
@@ -75,7 +75,7 @@ public class DropCardProcess : MonoBehaviour {
   private IEnumerator CardOpen(string fileName)
   {
     yield return StartCoroutine(setCardSprite(fileName, Card.GetComponent<Image>()));
-    DOTween.Kill(GetImg);
+    DOTween.Kill(GetImg.gameObject.transform);
     // The scale starts at 3 and springs down to 1 over 2 seconds with an elastic ease, then
     // boyoyon starts a pulse that never ends.
     GetImg.gameObject.transform.localScale = new Vector2(3, 3);
