@@ -14,9 +14,9 @@ public class EventInfo
     public EventInfo(JSONNode data)
     {
         ID = data["id"].AsInt;
-        // ToString keeps the JSON quotes around a string, unlike the implicit casts used in the
+        // Value gives the string without the JSON quotes, like the implicit casts used in the
         // other records.
-        FileName = data["fileName"].ToString();
+        FileName = data["fileName"].Value;
         Type = data["type"].AsInt;
         TransitionId = data["transitionId"].AsInt;
     }
