@@ -12,7 +12,9 @@ public class G_BackgroundChange : MonoBehaviour {
 	void Start () {
 		// Reads the background name from the novel data for the current scene.
 		G_BackgroundName = SceneDataManager.Instance.NovelData.G_Background;
-		AssetBundleFile.GetSprite("G_BackgroundName");
+		NewBackground = AssetBundleFile.GetSprite(G_BackgroundName);
+		if (NewBackground != null)
+			G_BackgroundImage.sprite = NewBackground;
 	}
 	
 	// Update is called once per frame
