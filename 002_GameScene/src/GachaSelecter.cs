@@ -360,6 +360,10 @@ public class GachaSelecter : MonoBehaviour
     /// </summary>
     public void changeGacha(int id)
     {
+        if (!this.canSwipe)
+        {
+            return;
+        }
         if (id == this.Gacha[gachaSelected].tab)
         {
             return;
