@@ -32,7 +32,7 @@ public class GachaWebViewWin : MonoBehaviour
         WebViewObject.LoadURL(url);
 
         // The top margin of 160 leaves room for the detail header above the web view.
-        WebViewObject.SetMargins(0, 0, 160, 0);
+        WebViewObject.SetMargins(0, 160, 0, 0);
         gachaDetailUI.SetActive(true);
         WebViewObject.SetVisibility(true);
     }
