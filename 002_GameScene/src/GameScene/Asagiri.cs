@@ -60,8 +60,13 @@ namespace GameScene
             /// </summary>
             public override void SkillDamage(int num)
             {
+                int before = Hp;
                 Hp = Hp - num + 1;
                 Damage();
+                if (sozai[4] <= 0 && ((before > 15 && Hp < 15) || (before > 10 && Hp < 10) || (before > 5 && Hp < 5)))
+                {
+                    asaDamage = true;
+                }
             }
             public override void Damage(int matchX, int matchY)
             {
