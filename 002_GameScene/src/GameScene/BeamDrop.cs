@@ -29,7 +29,7 @@ namespace GameScene
                 int type = 0;
                 if (gim)
                 {
-                    if (beamPos.y != gim.Position.y)
+                    if (beamPos.y == gim.Position.y)
                     {
                         if (beamPos.x > gim.Position.x) type = 3;//右
                         else if (beamPos.x < gim.Position.x) type = 2;//左
