@@ -478,6 +478,12 @@ namespace GameScene.Manager
                 SceneDataManager.Instance.StageData.MapId = saveSys.saveData.MapId;
                 SceneDataManager.Instance.StageData.stageID = saveSys.saveData.StageId;
                 yield return StartCoroutine(getStageData(stageData.stageID));
+                // If the download fails and no stage bytes are held, Start ends here, as on the
+                // debug path.
+                if (stageData.stageDataBytes == null)
+                {
+                    yield break;
+                }
             }
             else if (isDebug)
             {
@@ -1287,7 +1293,7 @@ namespace GameScene.Manager
             int width = GameScene.Object.Grid.Width;
             bool powerCheck = false;
             int count = 0;
-            while (CheckPowerPiece() || PieceManager.action.pieceDropRunning || PieceManager.action.owariCheck)
+            while (!ForceFinish && (CheckPowerPiece() || PieceManager.action.pieceDropRunning || PieceManager.action.owariCheck))
             {
                 Debug.Log("Cleaning PowerPiece");
                 powerCheck = false;
@@ -1333,6 +1339,8 @@ namespace GameScene.Manager
                     if (count >= 45)
                     {
                         Debug.LogError("FORCE GAME CLEAR");
+                        ForceFinish = true;
+                        powerCheck = true;
                     }
                 }
 
