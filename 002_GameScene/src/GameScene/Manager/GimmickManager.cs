@@ -49,6 +49,10 @@ namespace GameScene.Manager
             {
                 ao = Instantiate(Resources.Load("Prefabs/Gimmicks/glass_plate")) as GameObject;
             }
+            else
+            {
+                ao = Instantiate(Resources.Load("Prefabs/newPuzzle/Gimmicks/fixPrefab")) as GameObject;
+            }
             // If the prefab fails to load, the shared FixCell object is reused instead.
             if (!ao)
             {
