@@ -864,14 +864,14 @@ namespace GameScene.Manager
 		}
 
 		/// <summary>
-		/// Unlike the overload above, this one does not check the wall state. It only checks Type.
+		/// Like the overload above, this one only counts Type when the cell is in the wall state.
 		/// </summary>
 		public bool WallCheck (Vector3 p, Vector3 s)
 		{
 			FixGimmick po = GimmickManager.fixGimmicks [(int)p.x * Grid.width + (int)p.y];
 			FixGimmick se = GimmickManager.fixGimmicks [(int)s.x * Grid.width + (int)s.y];
-			int poc = po.Type;
-			int sec = se.Type;
+			int poc = po.state == GimmickManager.FixGimmickState.wall ? po.Type : 0;
+			int sec = se.state == GimmickManager.FixGimmickState.wall ? se.Type : 0;
 			int a = (int)p.x;
 			int b = (int)p.y;
 			int c = (int)s.x;
