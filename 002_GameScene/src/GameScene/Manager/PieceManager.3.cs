@@ -269,11 +269,13 @@ namespace GameScene.Manager
 			{
 				if (firstPiece.situation != PieceSituation.Ready && firstPiece.situation != PieceSituation.Moving)
 				{
+					firstPiece.swapping = false;
 					return;
 				}
 
 				if (secondPiece.situation != PieceSituation.Ready && secondPiece.situation != PieceSituation.Moving)
 				{
+					firstPiece.swapping = false;
 					return;
 				}
 			}
