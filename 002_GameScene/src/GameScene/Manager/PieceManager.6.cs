@@ -373,8 +373,8 @@ namespace GameScene.Manager
             {
                 for (int x = 0; x < Grid.width; ++x)
                 {
-                    // Every cell must be non-null, because the state is read without a null check.
-                    if (pieceMap[x * width + y].state == state)
+                    // Empty cells are skipped before the state is read.
+                    if (pieceMap[x * width + y] != null && pieceMap[x * width + y].state == state)
                     {
                         count++;
                     }
@@ -401,7 +401,7 @@ namespace GameScene.Manager
                 {
                     // Each unlabeled matching cell starts a new region number, so the return value
                     // is the count of regions with the given state.
-                    if (pieceMap[j * width + i].state == state && array[i, j] == -1)
+                    if (pieceMap[j * width + i] != null && pieceMap[j * width + i].state == state && array[i, j] == -1)
                     {
                         array[i, j] = color_num;
                         check_oil(state, i, j, color_num);
@@ -414,24 +414,24 @@ namespace GameScene.Manager
 
         public static void check_oil(PieceState state, int i, int j, int number)
         {
-            // The else-if chain follows only the first matching neighbour at each step. The
-            // labeling relies on revisits from the outer loop rather than a full flood fill.
-            if (i < Grid.height - 1 && pieceMap[j * width + (i + 1)].state == state && array[i + 1, j] == -1)
+            // Every matching unlabeled neighbour is followed in turn, so the whole connected
+            // region receives the same number.
+            if (i < Grid.height - 1 && pieceMap[j * width + (i + 1)] != null && pieceMap[j * width + (i + 1)].state == state && array[i + 1, j] == -1)
             {
                 array[i + 1, j] = number;
                 check_oil(state, i + 1, j, number);
             }
-            else if (i > 0 && pieceMap[j * width + (i - 1)].state == state && array[i - 1, j] == -1)
+            if (i > 0 && pieceMap[j * width + (i - 1)] != null && pieceMap[j * width + (i - 1)].state == state && array[i - 1, j] == -1)
             {
                 array[i - 1, j] = number;
                 check_oil(state, i - 1, j, number);
             }
-            else if (j < Grid.width - 1 && pieceMap[(j + 1) * width + i].state == state && array[i, j + 1] == -1)
+            if (j < Grid.width - 1 && pieceMap[(j + 1) * width + i] != null && pieceMap[(j + 1) * width + i].state == state && array[i, j + 1] == -1)
             {
                 array[i, j + 1] = number;
                 check_oil(state, i, j + 1, number);
             }
-            else if (j > 0 && pieceMap[(j - 1) * width + i].state == state && array[i, j - 1] == -1)
+            if (j > 0 && pieceMap[(j - 1) * width + i] != null && pieceMap[(j - 1) * width + i].state == state && array[i, j - 1] == -1)
             {
                 array[i, j - 1] = number;
                 check_oil(state, i, j - 1, number);
