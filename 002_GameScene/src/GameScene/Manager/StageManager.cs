@@ -405,7 +405,7 @@ namespace GameScene.Manager
 				
 				subskills[i].subSkillName = partyData[i]["subSkill"]["name"];
 				subskills[i].systemName = partyData[i]["subSkill"]["effect"];
-				subskills[i].efValue = partyData[i]["subSkill"]["effect"].AsInt;
+				subskills[i].efValue = partyData[i]["subSkill"]["value"].AsInt;
 				subskills[i].aff = (StageManager.Aff)partyData[i]["affiliation"].AsInt;
 				
 				if ( subskills[i].isLeader && partyData[i]["leaderSkill"]["name"] != null )
