@@ -52,10 +52,10 @@ namespace GameScene.Object
             first = true;
             if (num <= 0) num = 0;
             CheckNum(num);
-            render1.sprite = mySprites[num % 10];
+            render2.sprite = mySprites[num % 10];
             // The tens digit is updated only above 9. num / 10 must stay inside mySprites, so with
             // ten sprites the limit is 99.
-            if (num > 9)  render2.sprite = mySprites[(num / 10)];
+            if (num > 9)  render1.sprite = mySprites[(num / 10)];
             // This avoids dividing by zero when the first value was 0 or less.
             if (startHp <= 0) startHp = 1;
             bar.fillAmount = (float)(num * 1) / (float)startHp;
@@ -76,7 +76,7 @@ namespace GameScene.Object
             }
             else
             {
-                if (lenghtCheck) num2.transform.localScale = Vector3.zero;
+                if (lenghtCheck) num1.transform.localScale = Vector3.zero;
                 lenghtCheck = false;
             }
         }
