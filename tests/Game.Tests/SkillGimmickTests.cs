@@ -655,7 +655,7 @@ namespace Game.Tests
             Piece flour = Place(46, Catalogue(e => e.Path == typeof(Flour).FullName));
             flour.theOne.Damage(0, 0);
             EngineLoop.RunSeconds(1.5f);   // its flight to the bowl
-            Assert.Equal("Sprite3 Sprite10", Shown<Bowl>());
+            Assert.Equal("Sprite4 Sprite11", Shown<Bowl>());
         }
     }
 }

@@ -41,7 +41,7 @@ public class Bowl : Gimmick {
 
 	public override void GimmickDamage(Piece gim = null){
 		// Only milk and flour pieces count; any other piece hitting the bowl is ignored.
-		if (gim.State != PieceManager.PieceState.milk && gim.State != PieceManager.PieceState.flour) {
+		if (!gim || gim.State != PieceManager.PieceState.milk && gim.State != PieceManager.PieceState.flour) {
 			//ゴミです
 			return;
 		}
@@ -84,9 +84,9 @@ public class Bowl : Gimmick {
 
 	private void HotelUp(){
 		if (hotelNum) {
-			// The display shows one less than sozai here, so the shown number and the stored count
-			// differ by one after the first hit.
-			hotelNum.RenderSpriteNum (sozai [0] - 1, sozai [1] - 1);
+			// The display shows the current sozai values, so the shown number and the stored count
+			// stay the same after each hit.
+			hotelNum.RenderSpriteNum (sozai [0], sozai [1]);
 			if (sozai [0] <= 0) {
 				hotelNum.Fade (0);
 			}
