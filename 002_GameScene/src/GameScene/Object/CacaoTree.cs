@@ -43,6 +43,7 @@ public class CacaoTree : Gimmick {
 			// y=3 on a width of 9 gives 22.
 			Piece floor = PieceManager.PieceMap [(int)(LastPos.x * Grid.Width + LastPos.y + 1)];
 			floor.ChooseClass (floor.Position, PieceDataManager.GetPieceData (176), true, true);
+			floorRender = floor.render;
 			if (sozai [2] == 1) {
 				floor.render.sprite = mySprites [2];
 				State = PieceManager.PieceState.cacao_tree1;
@@ -58,7 +59,7 @@ public class CacaoTree : Gimmick {
 	}
 
 	public override void GimmickDamage(Piece gim = null){
-		if (gim.State != PieceManager.PieceState.cacao_sozai) {
+		if (!gim || gim.State != PieceManager.PieceState.cacao_sozai) {
 			//ゴミです
 			return;
 		}
