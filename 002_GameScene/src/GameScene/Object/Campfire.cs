@@ -82,8 +82,10 @@ public class Campfire : Gimmick {
 		sozai [1] = 4;
 		Render.sprite = mySprites [4];
 		for (int i = 0; i < vally.Length; i++) {
-			vally [i].render.sprite = mySprites [i + 1 + sozai[1]];
-			vally [i].GimmickDamage (Container);
+			if (vally [i] != null) {
+				vally [i].render.sprite = mySprites [i + 1 + sozai[1]];
+				vally [i].GimmickDamage (Container);
+			}
 			//SEを流す
 			PlaySound(0,0);
 			PieceManager.action.InstantiateParticle (Position,Pa[0],-5,null);
