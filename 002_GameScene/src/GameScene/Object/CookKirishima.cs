@@ -102,21 +102,20 @@ namespace GameScene.Object
 				this.dead = true;
 				this.bossChild.SetHp(this.Hp, 5f, 0.1f, false);
 				base.GimDelete(this.Id, true, 56);
+				return;
 			}
-			// The hit sound plays even on the killing blow, because the code above does not return
-			// after GimDelete.
 			AudioManager.PlaySoundEffect(AudioManager.GameSe.boss_hit, 1f);
 			if (this.sozai[4] > 0)
 			{
 				return;
 			}
 			this.DamageIdleReturn();
-			// The attack flag is only set false, so this guard never stops the attack.
+			// The attack flag stays set until the attack animation ends, so hits meanwhile do not restart it.
 			if (this.attack)
 			{
 				return;
 			}
-			this.attack = false;
+			this.attack = true;
 			int index = Random.Range(0, 3);
 			this.PlaySound(0, index);
 			this.BossAnimation();
