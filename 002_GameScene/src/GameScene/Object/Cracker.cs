@@ -10,10 +10,13 @@ namespace GameScene.Object
     /// </summary>
     public class Cracker : Gimmick
     {
+        private bool isBroken;
+
         // ギミック生成時の処理
         public override void InitProcessInside(Vector2 pos, PieceDataManager.PieceDataStruct data)
         {
             this.Animator.runtimeAnimatorController = PieceManager.action.GetAnimator(AnimatorType.CRACKER);
+            this.isBroken = false;
         }
 
         // セーブデータ復帰
@@ -21,6 +24,7 @@ namespace GameScene.Object
         {
             if (this.Hp <= 0)
             {
+                this.isBroken = true;
                 this.Animator.SetTrigger("Scale");
             }
         }
@@ -87,7 +91,11 @@ namespace GameScene.Object
 
             if (this.Hp <= 0)
             {
-                this.Container.runCortian(this.rmUpThreePieces);
+                if (!this.isBroken)
+                {
+                    this.isBroken = true;
+                    this.Container.runCortian(this.rmUpThreePieces);
+                }
             }
             else
             {
