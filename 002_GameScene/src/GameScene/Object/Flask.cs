@@ -31,7 +31,7 @@ namespace GameScene.Object
 		public override void GimmickDamage (Piece gim = null)
 		{
 			// Only the piece state stored in Tg[0] affects the flask.
-			if ((int)gim.State != Tg [0]) {
+			if (!gim || (int)gim.State != Tg [0]) {
 				return;
 			}
 			count++;
@@ -39,7 +39,9 @@ namespace GameScene.Object
 			// that window bomb, and a single hit levels the flask up. With a different acquisition
 			// value, it bombs at once.
 			if (this.Acquisition == gim.acquisition) {
-				Container.runCortian (WaitAndCheck);
+				if (count == 1) {
+					Container.runCortian (WaitAndCheck);
+				}
 			} else {
 				BombEffect ();
 			}
