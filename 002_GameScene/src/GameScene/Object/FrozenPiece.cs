@@ -129,8 +129,8 @@ namespace GameScene.Object
 			
 			Piece piece = PieceManager.PieceMap[0];
 			
-			// The right neighbour is checked only while ty + 1 is below 7, not 9.
-			if (ty+1 < 7){
+			// The right neighbour is checked only while ty + 1 is below 9.
+			if (ty+1 < 9){
 				num++;
 				piece = PieceManager.PieceMap[num];
 				
