@@ -26,7 +26,7 @@ namespace GameScene.Object
 		/// <summary>
 		/// Loses num HP in total, but Damage only updates the gauge and never lowers Hp itself.
 		/// </summary>
-		public override void SkillDamage ( int num ) { Hp = Hp-num+1; Damage();} // みき
+		public override void SkillDamage ( int num ) { Hp = Hp-num; Damage();} // みき
 		public override void Damage (int matchX, int matchY) { Damage(); } // 通常ピース
 		
 		private void Damage(){
