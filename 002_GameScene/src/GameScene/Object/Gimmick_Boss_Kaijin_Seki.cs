@@ -277,6 +277,7 @@ namespace GameScene.Object
                 dead = true;
                 bossChild.SetHp(Hp);
                 GimDelete(Id, true, 56);
+                return;
             }
             AudioManager.PlaySoundEffect(AudioManager.GameSe.boss_hit, 1f);
             // While waiting, hits still cost Hp but no idle or attack animation plays.
@@ -497,6 +498,7 @@ namespace GameScene.Object
         {
             Animator.runtimeAnimatorController = PieceManager.action.GetAnimator(3);
             PieceManager.action.LoadParticle(73);
+            beamPos = PieceManager.nilVector3;
         }
 
         public override void GimmickDamage(Piece gim = null)
@@ -504,10 +506,8 @@ namespace GameScene.Object
             var _powerType = 0;
             if (gim)
             {
-                // The direction code depends on whether the attacker shares this piece's y: a
-                // different y gives 2 or 3 by x, an equal y gives 0 or 1 only if y differs, which
-                // cannot happen, so a same-row attacker falls back to 0.
-                if (beamPos.y != gim.Position.y)
+                // A same-row attacker gives 2 or 3 by x; any other gives 0 or 1 by y.
+                if (beamPos.y == gim.Position.y)
                 {
                     if (beamPos.x > gim.Position.x)
                         _powerType = 3;
@@ -583,6 +583,7 @@ namespace GameScene.Object
         {
             endoft = false;
             ikkai = false;
+            beamPos = PieceManager.nilVector3;
         }
 
         public override void EndOfTurn()
@@ -754,6 +755,7 @@ namespace GameScene.Object
                 dead = true;
                 bossChild.SetHp(Hp);
                 GimDelete(Id, true, 56);
+                return;
             }
 
             // While waiting, hits lower Hp but do not mark the boss as damaged or arm the final
@@ -914,8 +916,8 @@ namespace GameScene.Object
 
         public override void GimmickDamage(Piece gim = null)
         {
-            // gim is dereferenced without a check, so this override needs a non-null attacker.
-            if (gim.State == PieceManager.PieceState.kara_door)
+            // With no attacker given, the hit is treated as ordinary damage.
+            if (gim && gim.State == PieceManager.PieceState.kara_door)
             {
                 // A kara_door hit switches to TERE, where Damage is ignored.
                 if (NOW_STATE != SEKI_STATE.TERE)
@@ -925,7 +927,7 @@ namespace GameScene.Object
                     bossChild.SetHp(Hp);
                 }
             }
-            else if (gim.State == PieceManager.PieceState.kara_tenin)
+            else if (gim && gim.State == PieceManager.PieceState.kara_tenin)
             {
                 if (NOW_STATE == SEKI_STATE.TERE)
                 {
