@@ -28,7 +28,7 @@ namespace GameScene.Object
 		/// <summary>
 		/// Loses num HP in total, but Damage itself never lowers Hp.
 		/// </summary>
-		public override void SkillDamage ( int num ) { Hp = Hp-num+1; Damage();} // みき
+		public override void SkillDamage ( int num ) { Hp = Hp-num; Damage();} // みき
 		public override void Damage (int matchX, int matchY) { Damage(); } // 消え物
 
 		public override void BeginOfTurn()
