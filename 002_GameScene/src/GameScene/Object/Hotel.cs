@@ -67,6 +67,7 @@ namespace GameScene.Object
                 // is y + 2.
                 Piece upP = PieceManager.PieceMap[(int)(LastPos.x * Grid.Width + LastPos.y + 1)];
                 upP.ChooseClass(upP.Position, PieceDataManager.GetPieceData(176), true, true);
+                floorRender = upP.render;
 
                 if (sozai[2] == 1)
                 {
@@ -77,10 +78,10 @@ namespace GameScene.Object
                 {
                     
                     Piece downP = PieceManager.PieceMap[(int)(LastPos.x * Grid.Width + LastPos.y + 2)];
-                    // Uses upP.Position, not downP.Position, to place the second floor when
-                    // restoring.
-                    downP.ChooseClass(upP.Position, PieceDataManager.GetPieceData(176), true, true);
+                    // Uses downP.Position to place the second floor when restoring.
+                    downP.ChooseClass(downP.Position, PieceDataManager.GetPieceData(176), true, true);
                     downP.render.sprite = mySprites[4];
+                    floorRender = downP.render;
                    
                 }
 
@@ -102,9 +103,9 @@ namespace GameScene.Object
         /// </summary>
         public override void GimmickDamage(Piece gim = null)
         {
-            // Only stuff and stuff2 items feed the hotel, and a finished hotel ignores them. gim
-            // is read directly, so a null gim is not handled.
-            if (gim.State != PieceManager.PieceState.stuff && gim.State != PieceManager.PieceState.stuff2 || State == PieceManager.PieceState.hotel_finish)
+            // Only stuff and stuff2 items feed the hotel, and a finished hotel ignores them; a null
+            // gim feeds nothing.
+            if (!gim || gim.State != PieceManager.PieceState.stuff && gim.State != PieceManager.PieceState.stuff2 || State == PieceManager.PieceState.hotel_finish)
             {
                 return;
             }
@@ -145,10 +146,10 @@ namespace GameScene.Object
             {
 
                 Render.sprite = mySprites[1];
-                Piece upP = PieceManager.PieceMap[(int)(LastPos.x * Grid.Width + LastPos.y + 1)];
-                // Evaluated as (upP && upP.isBoss) || upP.isFriend. When the build is blocked, the
+                Piece upP = LastPos.y + 1 < Grid.Width ? PieceManager.PieceMap[(int)(LastPos.x * Grid.Width + LastPos.y + 1)] : null;
+                // Blocked when the cell is missing or holds a boss or a friend. When the build is blocked, the
                 // counts stay at zero, so every later item retries the build.
-                if (upP && upP.isBoss||upP.isFriend)
+                if (!upP || upP.isBoss || upP.isFriend)
                 {
                     return;
                 }
@@ -172,8 +173,8 @@ namespace GameScene.Object
                
                 PlaySound(0, 0);
                 floorRender.sprite = mySprites[3];
-                Piece downP = PieceManager.PieceMap[(int)(LastPos.x * Grid.Width + LastPos.y + 2)];
-                if (downP && downP.isBoss || downP.isFriend)
+                Piece downP = LastPos.y + 2 < Grid.Width ? PieceManager.PieceMap[(int)(LastPos.x * Grid.Width + LastPos.y + 2)] : null;
+                if (!downP || downP.isBoss || downP.isFriend)
                 {
                     return;
                 }
