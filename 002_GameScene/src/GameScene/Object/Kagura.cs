@@ -84,14 +84,15 @@ namespace GameScene.Object{
 				dead = true;
 				bossChild.SetHp (Hp,5,0.1f,false);
 				GimDelete (Id, true, 56);
+				return;
 			}
-			// Runs after a death as well, so a dying boss can still return to idle and animate.
 			if(sozai[4] > 0){
 				return ;
 			}
 			DamageIdleReturn ();
 			// Extra attack at Hp 3 and every multiple of 5, for example 10, 5 and 0.
 			if(Hp % 5 == 0 || Hp == 3){
+				muddy = 1;
 				Container.runCortian (BossAnimation);
 			}
 		}
@@ -170,11 +171,12 @@ namespace GameScene.Object{
 
 		public override void AnimCallFunc (int param) {
 			if (param == 8003) {
-				// muddy is 0 or 1, so a damage-triggered animation outside a mud turn places
-				// nothing.
+				// muddy is 0 or 1 and is cleared once used, so each triggered animation places
+				// at most one piece.
 				for (int i = 0; i < muddy; i++) {
 					RandomMuddyWater (1);
 				}
+				muddy = 0;
 				PlaySound (0, 0);
 				if (Situation == PieceManager.PieceSituation.Action) {
 					Situation = PieceManager.PieceSituation.Ready;
