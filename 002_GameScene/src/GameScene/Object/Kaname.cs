@@ -76,14 +76,15 @@ namespace GameScene.Object{
 				dead = true;
 				bossChild.SetHp (Hp,5,0.1f,false);
 				GimDelete (Id, true, 56);
+				return;
 			}
 			if(sozai[4] > 0){
 				return ;
 			}
 			DamageIdleReturn ();
 			if (Hp == 10 || Hp == 5) {
-				// oil accumulates within a turn and is reset in BeginOfTurn; each unit places one
-				// oil piece when the animation fires.
+				// oil accumulates until the animation places it and is also reset in BeginOfTurn;
+				// each unit places one oil piece when the animation fires.
 				oil += 2;
 			}
 			randomX = UnityEngine.Random.Range (0,100);
@@ -163,6 +164,7 @@ namespace GameScene.Object{
 				for (int i = 0; i < oil; i++) {
 					RandomOil (1);
 				}
+				oil = 0;
 				PlaySound (0, 0);
 				if (Situation == PieceManager.PieceSituation.Action) {
 					Situation = PieceManager.PieceSituation.Ready;
