@@ -61,7 +61,7 @@ namespace GameScene.Object{
 					}
 				}
 			}
-			if(target <= 0){
+			if(target != -1 && target <= 0){
 				PlaySound (2, 2);
 				PieceManager.action.InstantiateParticle (Position,Pa[3], -5f);
 				Container.CheckTargetDie(true,0,1);
