@@ -117,6 +117,7 @@ namespace GameScene.Object
                 dead = true;
                 bossChild.SetHp(Hp);
                 GimDelete(Id, true, 56);
+                return;
             }
             AudioManager.PlaySoundEffect(AudioManager.GameSe.boss_hit, 1f);
 
@@ -198,7 +199,7 @@ namespace GameScene.Object
                 var p = PieceManager.PieceMap[random[i]];
                 if (p && p.pieceClass == PieceManager.PieceClass.UsualPiece &&p.situation == PieceManager.PieceSituation.Ready)
                 {
-                    p.ChooseClass(Position, PieceDataManager.GetPieceData((int)PieceSpecial.magma));
+                    p.ChooseClass(p.Position, PieceDataManager.GetPieceData((int)PieceSpecial.magma));
                     PieceManager.action.InstantiateParticle(p.Position, 9, -5f); // AirBomb
                     break;
                 }
