@@ -25,24 +25,24 @@ namespace GameScene.Object
             int ran = 0;
             if (gim)
             {
-                // Codes 0 to 3 mean up, down, left, right for BeamParticle(int); nextPos is set
-                // only by CannonActive, so before any match it keeps its default value.
-                if (nextPos.y != gim.Position.y)
+                // Codes 0 to 3 mean up, down, left, right for BeamParticle(int); the beam fires
+                // away from the attacker, along x when it shares this piece's y, else along y.
+                if (LastPos.y == gim.Position.y)
                 {
-                    if (nextPos.x > gim.Position.x)
+                    if (LastPos.x > gim.Position.x)
                     {
                         ran = 3;
                     }
-                    else if (nextPos.x < gim.Position.x)
+                    else if (LastPos.x < gim.Position.x)
                     {
                         ran = 2;
                     }
                 }
-                else if (nextPos.y > gim.Position.y)
+                else if (LastPos.y > gim.Position.y)
                 {
                     ran = 0;
                 }
-                else if (nextPos.y < gim.Position.y)
+                else if (LastPos.y < gim.Position.y)
                 {
                     ran = 1;
                 }
