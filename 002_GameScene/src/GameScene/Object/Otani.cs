@@ -97,6 +97,7 @@ namespace GameScene.Object
 				
 				bossChild.SetHp(Hp,5,0.1f, false);
 				GimDelete(Id, true, 56);
+				return;
 			}
 			
 			
@@ -134,7 +135,7 @@ namespace GameScene.Object
 				    gim.pieceClass == PieceManager.PieceClass.UsualPiece)
 				{
 					PieceManager.action.InstantiateParticle(gim.Position,Pa[0]);
-					gim.ChooseClass(Position, PieceDataManager.GetPieceData(67));
+					gim.ChooseClass(gim.Position, PieceDataManager.GetPieceData(67));
 					return;
 				}
 			}
