@@ -34,9 +34,9 @@ namespace GameScene.Object
 
 		// 自身が受けたダメージ
 		public override void GimmickDamage(Piece gim = null){
+			if (!gim) return;
 			Debug.LogError ("Santa damage + " + gim.state+LastPos);
-			// Only tonakai damage adds a charge. This reads gim, so it expects a non-null
-			// attacker.
+			// Only tonakai damage adds a charge; with no attacker nothing happens.
 			if (gim.State == PieceManager.PieceState.tonakai) {
 				tonakai++;
 				damageAction ();
@@ -93,6 +93,7 @@ namespace GameScene.Object
 			// 動けるとこなかった時早期リターン
 			if (minCost == NOT_FOUND_GOAL)
 			{
+				moving = false;
 				Situation = PieceManager.PieceSituation.Ready;
 				yield break;
 			}
@@ -162,6 +163,7 @@ namespace GameScene.Object
 			}
 			else
 			{
+				moving = false;
 				Situation = PieceManager.PieceSituation.Ready;
 			}
 		}
