@@ -73,7 +73,7 @@ namespace GameScene.Object{
 			// num is 21, and the first step reads cell 22.
 			stuffPos++;
 			int num = (int)tree.LastPos.x * Witdh + (int)tree.LastPos.y;
-			Piece gim = num + stuffPos < PieceManager.PieceMap.Length ? PieceManager.PieceMap [num+stuffPos] : null;
+			Piece gim = num + stuffPos < PieceManager.PieceMap.Length && (int)tree.LastPos.y + stuffPos < Witdh ? PieceManager.PieceMap [num+stuffPos] : null;
 			Vector3 posi = new Vector3 (tree.LastPos.x, tree.LastPos.y + stuffPos);
 			// The stuff keeps stepping while the next cell is floor. Otherwise it damages the tree
 			// and is destroyed.
