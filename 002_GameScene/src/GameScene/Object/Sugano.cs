@@ -89,6 +89,7 @@ namespace GameScene.Object{
 				dead = true;
 				bossChild.SetHp(Hp);
 				GimDelete (Id,true, 56);
+				return;
 			}
 			AudioManager.PlaySoundEffect(AudioManager.GameSe.boss_hit, 1f);
 			if (sozai [4] > 0) {
