@@ -149,7 +149,7 @@ namespace GameScene.Object
                 Container.RemoveFromList();
                 PieceManager.action.DropPiece(0.1f);
                 bool arrow = false;
-                if (PowerType == PieceManager.PowerType.arrowHorizontal || PowerType == PieceManager.PowerType.arrowHorizontal)
+                if (PowerType == PieceManager.PowerType.arrowHorizontal || PowerType == PieceManager.PowerType.arrowVertical)
                 {
                     arrow = true;
                     Container.CheckTarget(false, (int)Type + 1, true, false);
