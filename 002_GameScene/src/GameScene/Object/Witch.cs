@@ -86,7 +86,7 @@ namespace GameScene.Object {
 			Debug.Log("Imame Hp" + Hp);
 			if (Hp <= 0) {
 				// This guards against a second death when more hits land after Hp reaches zero.
-				// The code still falls through to the hit sound and the threshold checks.
+				// After the death, the hit sound and the threshold checks are skipped.
 				if (dead) {
 					return;
 				}
@@ -94,6 +94,7 @@ namespace GameScene.Object {
 				bossChild.SetHp(Hp);
 				PlaySound(0, 2);
 				GimDelete(Id, true, 56);
+				return;
 			}
 			PlaySound(0, 0);
 			if (sozai[4] > 0) {
