@@ -10,6 +10,7 @@ namespace GameScene.Skill
 	/// </summary>
 	public class AttributeTimeRecover :SubSkill
 	{
+		[SerializeField]
 		private StageManager.Aff attribute;
 		public AttributeTimeRecover()
 		{
