@@ -79,6 +79,7 @@ namespace GameScene.Skill
 			{
 				if (DeadPiece[i])
 				{
+					DeadPiece[i] = false;
 					DestroyPiece(i);
 				}
 			}
