@@ -44,8 +44,8 @@ namespace GameScene.Skill
                 }
             }
 
-            // Unlike MapChange, there is no cap at the candidate count, so num must not exceed it
-            // or the reroll loop never ends.
+            // As in MapChange, num is capped at the candidate count so the reroll loop always ends.
+            num = Math.Min(num, numberoftype);
             var shooted = new int[num];
             for (var i = 0; i < num; i++)
             {
