@@ -48,6 +48,7 @@ namespace GameScene.Skill
 			// still runs.
 			if (num4 == 0 || num == 0)
 			{
+				l = num * 3;
 				FinishSkill();
 				return;
 			}
