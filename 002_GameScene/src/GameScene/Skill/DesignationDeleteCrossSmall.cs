@@ -51,11 +51,11 @@ namespace GameScene.Skill
 			for (int i = 0; i < this.n; i++)
 			{
 				base.DestroyPiece(this.xs[i]);
-				if (this.xs[i] + 1 < 80)
+				if (this.xs[i] + 1 < 80 && this.xs[i] % 9 != 8)
 				{
 					base.DestroyPiece(this.xs[i] + 1);
 				}
-				if (this.xs[i] - 1 >= 0)
+				if (this.xs[i] - 1 >= 0 && this.xs[i] % 9 != 0)
 				{
 					base.DestroyPiece(this.xs[i] - 1);
 				}
