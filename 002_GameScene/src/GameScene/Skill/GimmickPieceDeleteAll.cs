@@ -40,8 +40,9 @@ namespace GameScene.Skill
         {
             for (int i = 0; i < DeletePiece.Length; i++)
             {
-                // Has no null check, so it assumes every chosen cell still holds a tile when the
+                // Skips any chosen cell that no longer holds a tile when the
                 // particles end.
+                if (PieceManager.PieceMap[DeletePiece[i]] == null) continue;
                 PieceManager.PieceMap[DeletePiece[i]].SkillDelete();
             }
 
