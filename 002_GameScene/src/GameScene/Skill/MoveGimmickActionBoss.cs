@@ -129,6 +129,7 @@ namespace GameScene.Skill
                 {
                     for (int i = 0; i < n; i++)
                     {
+                        if(PieceManager.PieceMap[xs[0][j]])
                         PieceManager.PieceMap[xs[0][j]].SkillDamage();
                     }
                 }
