@@ -49,9 +49,9 @@ namespace GameScene.Skill
 			if (i != -1)
 			{
 				SkillAnimationmanager.GetComponent<ScreenMaskManager>().MoveGimmickUp(i);
-				// Unlike MoveGimmickWaitNum, i is used as a position in xs here, while
-				// MoveGimmickUp above gets i as it is.
-				Object.Piece targetL = GameScene.Manager.PieceManager.PieceMap[xs[i]];
+				// As in MoveGimmickWaitNum, i is a board index here, just as for
+				// MoveGimmickUp above.
+				Object.Piece targetL = GameScene.Manager.PieceManager.PieceMap[i];
 				// Slots that are empty by this time are skipped.
 				if (targetL)
 				{
