@@ -65,7 +65,9 @@ namespace GameScene.Skill
             // そもそも効果値が0の場合は不発にさせる
             if(SelectPiecePower == 0)
             {
+                DeletePiece = new int[0];
                 this.SkillInterruption();
+                return;
             }
 
             if(PowerType == TargetType.Origin)
