@@ -57,7 +57,9 @@ namespace GameScene.Skill
             // そもそも効果値が0の場合は不発にさせる
             if (SelectPiece == 0)
             {
+                DeletePiece = new int[0];
                 this.SkillInterruption();
+                return;
             }
 
             if(PowerType == TargetType.Origin)
