@@ -136,8 +136,8 @@ namespace GameScene.Skill
                 targets.Add(sp);
                 Type.Add(p);
             }
-            // Calling this while a sequence is running restarts the countdown and sets
-            // intervalcount back to 0, so batches already played run again.
+            // Calling this while a sequence is running restarts the countdown and keeps
+            // intervalcount, so batches already played do not run again.
             PiecesHitStart();
         }
         /// <summary>
@@ -238,8 +238,11 @@ namespace GameScene.Skill
             {
                 AudioManager.PlaySoundEffect(AudioManager.GameSe.piece_select);
                 // 2*interval+1 = 11 frames before the first batch plays.
+                if (count == 0)
+                {
+                    intervalcount = 0;
+                }
                 count = interval*2+1;
-                intervalcount = 0;
             }
             else
             {
