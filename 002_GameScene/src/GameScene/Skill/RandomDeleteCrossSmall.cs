@@ -35,11 +35,11 @@ namespace GameScene.Skill{
 				DestroyPiece(xs[i]);
 				
 				//上
-				if(xs[i]+1 < 80){
+				if(xs[i]+1 < 80 && xs[i] % 9 != 8){
 					DestroyPiece(xs[i]+1);
 				}
 				//下
-				if(xs[i]-1 >= 0 ){
+				if(xs[i]-1 >= 0 && xs[i] % 9 != 0){
 					DestroyPiece(xs[i]-1);
 				}
 				//右
