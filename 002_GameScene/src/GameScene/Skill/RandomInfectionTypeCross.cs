@@ -37,13 +37,13 @@ namespace GameScene.Skill{
 					PieceManager.PieceMap[xs[i]].ChangeState(Type, 1);
 				}
 				//上
-				if(xs[i]+1 < (Grid.height*Grid.width) ){
+				if(xs[i]+1 < (Grid.height*Grid.width) && xs[i] % 9 != 8){
 					if(PieceCheck(xs[i]+1)){
 						PieceManager.PieceMap[xs[i]+1].ChangeState(Type, 1);
 					}
 				}
 				//下
-				if(xs[i]-1 >= 0){
+				if(xs[i]-1 >= 0 && xs[i] % 9 != 0){
 					if(PieceCheck(xs[i]-1)){
 						PieceManager.PieceMap[xs[i]-1].ChangeState(Type, 1);
 					}
