@@ -34,6 +34,7 @@ namespace GameScene.Skill
         public override void Action(int num)
         {
             k = 0;
+            statenumber = 0;
             SkillAnimationmanager.GetComponent<ScreenMaskManager>().FadeIn(this);
             AudioManager.PlaySoundEffect(AudioManager.GameSe.shuffle);
         }
