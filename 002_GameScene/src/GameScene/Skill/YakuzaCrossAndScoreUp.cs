@@ -38,8 +38,8 @@ namespace GameScene.Skill
                     {
                         break;
                     }
-                    // Marks are only set and never cleared, so marks from an earlier use of the
-                    // same instance remain.
+                    // Marks are set here and cleared once the marked pieces are destroyed after
+                    // the animation.
                     DeadPiece[checkpos] = IsDeletePiece(checkpos);
                 }
 
@@ -94,6 +94,7 @@ namespace GameScene.Skill
                 if (DeadPiece[m])
                 {
                     DestroyPiece(m);
+                    DeadPiece[m] = false;
                 }
             }
 
