@@ -71,7 +71,7 @@ public class Heart_time : MonoBehaviour {
 		timeCountProperty.Subscribe(x => ChangeDisplay(x));
 
 		//APIを定期的に叩く
-		updateObservable.Where(_ => isDoneCureAPI).Where(_ => !connect_now && !time_stop).ThrottleFirst(System.TimeSpan.FromSeconds(5.0f)).Subscribe(_ =>
+		updateObservable.Where(_ => isDoneCureAPI && playerData != null).Where(_ => !connect_now && !time_stop).ThrottleFirst(System.TimeSpan.FromSeconds(5.0f)).Subscribe(_ =>
 		{
 		    ExecuteAPI();
 		});
