@@ -123,6 +123,12 @@ public class HomeEventBanner : MonoBehaviour
 		}
 
 		AllBannerNum = effectiveEvents.Count;
+		if (AllBannerNum == 0)
+		{
+			Debug.Log("HomeEventBanner: event is none");
+			isEnabled = false;
+			return;
+		}
 		// Side slots sit exactly one banner width off centre, so a drag of x moves the neighbour
 		// to x minus or plus objWidth.
 		leftPos = new Vector2(-objWidth, 0);
