@@ -23,6 +23,7 @@ public class HomeOptionVolume : MonoBehaviour
 
 	public void OptWinVolumeOnDisplay()
 	{
+		isInit = false;
 		BGMVol.value = SceneDataManager.Instance.PlayerData.BGMVolume;
 		SEVol.value = SceneDataManager.Instance.PlayerData.SEVolume;
 		VoiceVol.value = SceneDataManager.Instance.PlayerData.VoiceVolume;
