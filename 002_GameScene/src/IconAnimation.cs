@@ -155,7 +155,7 @@ public class IconAnimation : MonoBehaviour
 		{
 			// Looks for the stage after the stored one, with an id one higher, that is already
 			// cleared.
-			if(stageData.stageID + 1 == stages[i].id && stages[i].isClear == 1)
+			if(i > 0 && stageData.stageID + 1 == stages[i].id && stages[i].isClear == 1)
 			{
 				//クリアしていたら現在地を移動
 				int phase = mapCreator.Map.GetMapPhase(stages[i-1].no);
