@@ -138,6 +138,9 @@ namespace LoadAsset
 					throw new Exception("WWW download:" + www.error);
 				}
 				AssetBundle assetBundle = www.assetBundle;
+				AssetBundleRef abRef = new AssetBundleRef();
+				abRef.assetBundle = assetBundle;
+				dictAssetBundleRefs[keyName] = abRef;
 			}
     	}
     	
@@ -147,11 +150,11 @@ namespace LoadAsset
         /// </summary>
         public static void AllUnload()
 		{
-			// Unload removes entries from the dictionary, so changing it during this foreach
-			// throws once an entry exists.
-			foreach(var item in dictAssetBundleRefs)
+			// Unload removes entries from the dictionary, so this foreach walks a copy of
+			// the keys.
+			foreach(var key in new List<string>(dictAssetBundleRefs.Keys))
 			{
-				Unload(item.Key, false);
+				Unload(key, false);
 			}
 		}
         
