@@ -43,7 +43,8 @@ namespace LoadAsset
 						BundleFileManager.Instance.TimeOutFileCount++;
 						BundleFileManager.TimeOutBundleFile.Add(this);
 						this.loadResult = true;
-						break;
+						this.isLoadSucess = false;
+						yield break;
 					}
 				}
 				if (string.IsNullOrEmpty(www.error) && www.isDone)
