@@ -361,8 +361,8 @@ namespace LoadAsset
 			int i = 0;
 			while (i < max)
 			{
-				// Waits for success only; a file that finally fails leaves this loop waiting.
-				while (!this.bundleFiles[i].isLoadSucess)
+				// Waits for success, or until no download is still running.
+				while (!this.bundleFiles[i].isLoadSucess && this.curFileNum > 0)
 				{
 					yield return null;
 				}
