@@ -60,6 +60,7 @@ namespace LoadAsset
 				yield return StartCoroutine (cacheDelete (Application.persistentDataPath, files));
 			}	
 			window.WindowCloseAnimation();
+			cacheDel.DeleteComp = true;
 		}
 
 		/// <summary>
@@ -88,6 +89,7 @@ namespace LoadAsset
 				yield return StartCoroutine(cacheDelete(Application.temporaryCachePath + "/cache", files));
 			}
 			window.WindowCloseAnimation();
+			cacheDel.DeleteComp = true;
 		}
 
 		/// <summary>
@@ -141,7 +143,6 @@ namespace LoadAsset
 			loadprogress.text = "100%";
 			yield return null;
 			Debug.Log("close");
-			cacheDel.DeleteComp = true;
 		}
 
 		private IEnumerator scenarioDelete(string dir, string[] files)
@@ -171,9 +172,9 @@ namespace LoadAsset
 			switch (type) {
 			case Type.Cache:
 				if (is_temp) {
-					string[] temp_files = Directory.GetFiles(Application.temporaryCachePath + "/cache", "*", SearchOption.AllDirectories);
+					string[] temp_files = Directory.Exists(Application.temporaryCachePath + "/cache") ? Directory.GetFiles(Application.temporaryCachePath + "/cache", "*", SearchOption.AllDirectories) : new string[0];
 					// ダウンロードバージョン情報をみる
-					string[] temp2_files = Directory.GetFiles(Application.temporaryCachePath + "/cachever", "*", SearchOption.AllDirectories);
+					string[] temp2_files = Directory.Exists(Application.temporaryCachePath + "/cachever") ? Directory.GetFiles(Application.temporaryCachePath + "/cachever", "*", SearchOption.AllDirectories) : new string[0];
 					if (temp_files.Length <= savedFileNames.Length && temp2_files.Length <= savedFileNames.Length) {
 						return true;
 					} else {
