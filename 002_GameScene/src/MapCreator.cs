@@ -573,7 +573,7 @@ public class MapCreator : MonoBehaviour
         // マップデータの取得を待ってから生成する
         this.UpdateAsObservable()
             .Where(_ => !string.IsNullOrEmpty(mapDLString))
-            .Timeout(TimeSpan.FromSeconds(5))
+            .Timeout(TimeSpan.FromSeconds(15))
             .Take(1)
             .Subscribe(_ =>
             {
@@ -864,12 +864,11 @@ public class MapCreator : MonoBehaviour
         var BGNum = mapBGs.Length;
         if (data.isAtlas == 0)
         {
-            Image eventBG;
             for (int mapBGCount = 0; mapBGCount < mapBGs.Length; ++mapBGCount)
             {
                 string filename = mapBGs[mapBGCount];
 
-                eventBG = Instantiate<Image>(MapBGImg);
+                Image eventBG = Instantiate<Image>(MapBGImg);
                 eventBG.transform.SetParent(MapBGParent, false);
                 eventBG.gameObject.SetActive(true);
 
