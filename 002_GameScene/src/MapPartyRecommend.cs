@@ -342,12 +342,26 @@ public class MapPartyRecommend : MonoBehaviour {
 				break;
 		}
 
+		// When matching and gimmick-0 cards run short, the rest come from the remaining sorted
+		// cards, then from all the other owned cards.
+		List<DataManager.Card> restCards = new List<DataManager.Card>(mainSkillCard);
+		restCards.AddRange(pickUpCard);
+		restCards.AddRange(zeroCard);
+		List<DataManager.Card> otherCards = card.GetCardAll();
+		otherCards.Sort(cardSort);
+		restCards.AddRange(otherCards);
+		for (int q = 0; q < restCards.Count && selectedCard.Count < selectNum; q++)
+		{
+			if (!selectedCard.Contains(restCards[q]))
+				selectedCard.Add(restCards[q]);
+		}
+
 		if (sortNum % 4 != 0) {
 			Debug.Log ("<color=\"blue\">Sorted</color>");
 			selectedCard.Sort (cardSort);
 		}
 
-		for(int m = 0; m<selectNum; m++)
+		for(int m = 0; m<Math.Min(selectNum, selectedCard.Count); m++)
 		{
 			// The first member becomes leader, flag 1; the rest get 0.
 			memberList.Add(new MemberInfo (selectedCard[m].Id, m == 0 ? (byte)1 : (byte)0));
