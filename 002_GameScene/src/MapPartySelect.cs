@@ -178,9 +178,9 @@ public class MapPartySelect : MonoBehaviour
 				DataManager.SubSkill subskill = cardmngr.GetCard (partyinfo [i].member [frame_Num].uuid).SubSkill;
 				bool isAvailable = false;
 
-				// Cards without gimmick data keep their previous warning state and frame_Num is
-				// not advanced.
+				// Cards without gimmick data keep their previous warning state.
 				if (subskill.gimmickID == null) {
+					frame_Num++;
 					continue;
 				}
 				//0のカードは特殊
