@@ -170,6 +170,7 @@ public class OsaraiScroll : MonoBehaviour
                 }
                 else if (ScrollRect.horizontalNormalizedPosition <= i * 0.25f + ScrollWidth && ScrollRect.horizontalNormalizedPosition >= i * 0.25f - ScrollWidth)
                 {
+                    horizontalPosition = i * 0.25f;
                     ScrollRect.horizontalNormalizedPosition = horizontalPosition;
                 }
                 // Reached only when no band matched this i, which leaves the next iteration free
