@@ -10,12 +10,16 @@ namespace PartySelectScene
 	{
 		public void ToNormalSprite()
 		{
-			base.transform.FindChild("LeaderSkill").gameObject.SetActive(true);
+			Transform transform = base.transform.FindChild("LeaderSkill");
+			transform.gameObject.SetActive(true);
+			transform.FindChild("Explanation").gameObject.SetActive(true);
+			transform.FindChild("LevelImage").gameObject.SetActive(true);
+			transform.FindChild("Image").gameObject.SetActive(true);
 		}
 
 		/// <summary>
 		/// Shows the no-leader-skill label and hides the explanation, level and image children.
-		/// ToNormalSprite only re-activates the frame and does not restore these.
+		/// ToNormalSprite re-activates the frame and these children.
 		/// </summary>
 		public void ToNoneSprite()
 		{
