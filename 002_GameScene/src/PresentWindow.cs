@@ -78,7 +78,9 @@ public class PresentWindow : MonoBehaviour
     public void SetWindow_InActive()
     {
         deleteAllElement();
-		_nowInfo = null;
+		if (!isTap) {
+			_nowInfo = null;
+		}
         winAnim.WindowCloseAnimation();
     }
 		
@@ -265,8 +267,8 @@ public class PresentWindow : MonoBehaviour
 		manageGet = false;
 		presentGet = false;
         ReceivedWindow.closeFinish.AddListener(SetWindow_InActive);
-        // Each claim-all step waits on the flag set by its callback, so after an API error that
-        // leaves the flag false the loop keeps waiting.
+        // Each claim-all step waits on the flag set by its callback; an API error stops the
+        // sequence and releases the tap lock.
         yield return StartCoroutine(NetworkManager.Post(messageReceiveAPI, HomeUtil.ManageGetAllForm, "manageGetAPI", 0));
 		yield return new WaitForSeconds (1.0f);
 		while (!manageGet) {
@@ -284,9 +286,17 @@ public class PresentWindow : MonoBehaviour
 		isTap = false;
     }
 
+    void abortReceiveAll()
+    {
+        StopAllCoroutines();
+        ReceivedWindow.closeFinish.RemoveAllListeners();
+        winAnim.GetComponent<CanvasGroup>().interactable = true;
+        isTap = false;
+    }
+
     void messageReceiveAPI(SimpleJSON.JSONNode data)
     {
-        if (!SceneDataManager.Instance.checkError.APIErrorCheck(data, SceneState.Home, "", "")) { return; }
+        if (!SceneDataManager.Instance.checkError.APIErrorCheck(data, SceneState.Home, "", "")) { abortReceiveAll(); return; }
 
         Debug.Log("Home : MessageAPI: Receive:" + data.ToString());
         SceneDataManager.Instance.PlayerData.CurCrystal = data["player"]["crystal"].AsInt;
@@ -296,7 +306,7 @@ public class PresentWindow : MonoBehaviour
 
     void presentReceiveAPI(SimpleJSON.JSONNode data)
     {
-        if (!SceneDataManager.Instance.checkError.APIErrorCheck(data, SceneState.Home, "", "")) { return; }
+        if (!SceneDataManager.Instance.checkError.APIErrorCheck(data, SceneState.Home, "", "")) { abortReceiveAll(); return; }
 
         Debug.Log("Home : PresentAPI: Receive:" + data.ToString());
         SceneDataManager.Instance.PlayerData.CurCrystal = data["player"]["crystal"].AsInt;
@@ -320,6 +330,10 @@ public class PresentWindow : MonoBehaviour
             individualInfo.Add(_nowInfo.info);
 
             StartCoroutine(setPresentReceiveBox(individualInfo));
+        }
+        else
+        {
+            _nowInfo.info.isPresent = 1;
         }
         SceneDataManager.Instance.PlayerData.CurCrystal = data["player"]["crystal"].AsInt;
 		SceneDataManager.Instance.PlayerData.CurEvi = data["player"]["evi"].AsInt;
@@ -405,6 +419,7 @@ public class PresentWindow : MonoBehaviour
         Debug.Log(count); 
         if (count == 0)
         {
+            ReceivedWindow.closeFinish.Invoke();
             yield break;
         }
         
