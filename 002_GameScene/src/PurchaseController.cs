@@ -206,10 +206,11 @@ public class PurchaseController : MonoBehaviour {
 	//API成功処理
 	public void OnFinish(JSONNode data)
 	{
-		// On error only the click lock is cleared; buttons stay non-interactable and the curtain
-		// stays up.
+		// On error the click lock is cleared, the buttons are re-enabled and the curtain is hidden.
 		if (!SceneDataManager.Instance.checkError.APIErrorCheck (data, SceneState.None, string.Empty, "shopAPI")) {
 			lock_click = false;
+			curtain.SetActive (false);
+			setInteractable (true);
 			return;
 		}
 		Debug.Log("shopのデータ" + data + "おわり");
