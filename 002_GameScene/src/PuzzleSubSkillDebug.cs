@@ -118,7 +118,7 @@ public class PuzzleSubSkillDebug : MonoBehaviour
 	private void subSkillListConstructer()
 	{
 		subskillList = new Dictionary<string, int>();
-		string [] targets = SkillList.text.Split('\n');
+		string [] targets = SkillList.text.Replace("\r", string.Empty).Split('\n');
 
 		for (var i = 0; i < targets.Length; i++)
 		{
