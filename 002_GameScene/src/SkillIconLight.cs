@@ -23,7 +23,13 @@ public class SkillIconLight : MonoBehaviour {
 	void OnEnable ()
 	{
 		if (child && child2 && img) {
-			// Each enable starts new endless tweens, and nothing here kills the old ones.
+			// Each enable kills the old tweens, resets the lights, then starts new endless ones.
+			child.transform.DOKill();
+			child2.transform.DOKill();
+			img.DOKill();
+			child.transform.localRotation = Quaternion.identity;
+			child2.transform.localRotation = Quaternion.identity;
+			img.color = new Color(img.color.r, img.color.g, img.color.b, 1f);
 			child.transform.DORotate( new Vector3(0f, 0f, 360f), 5.0f, RotateMode.FastBeyond360 ).SetEase(Ease.Linear).SetLoops( -1 );
 			child2.transform.DORotate( new Vector3(0f, 0f, -360f), 5.0f, RotateMode.FastBeyond360 ).SetEase(Ease.Linear).SetLoops( -1 );
 			img.DOFade( 0.4f, 2f).SetLoops(-1, LoopType.Yoyo);
