@@ -185,13 +185,17 @@ public class StageWindow : MonoBehaviour
         if (this.TutorialFileList != null)
         {
             // Each CSV line is id,file1,...,fileN, plus one last field that is dropped. "5,a,b,"
-            // gives key 5 with {a,b}. A blank line, a trailing newline or a non-numeric id makes
+            // gives key 5 with {a,b}. Blank lines are skipped. A non-numeric id makes
             // int.Parse throw, and a repeated id makes Add throw, which stops the rest of the
             // table from loading.
             foreach (string tutorialFile in TutorialFileList.text.Split('\n'))
             {
                 string[] filename = tutorialFile.Split(',');
-                // A line with only one field gives a length of -1 here and throws.
+                // A line with only one field, such as a blank line, is skipped.
+                if (filename.Length < 2)
+                {
+                    continue;
+                }
                 string[] addFile = new string[filename.Length - 2];
                 for (int j = 1; j < filename.Length - 1; j++)
                 {
