@@ -81,8 +81,8 @@ public class StartMapTutorial : MonoBehaviour
     /// </summary>
     public void StartGimmickTutorial()
     {
-        // The buttons are locked before the coroutine runs. If the coroutine leaves early, the
-        // buttons stay locked and isTap stays true.
+        // The buttons are locked before the coroutine runs. It unlocks them when it ends or finds
+        // no tutorial; they stay locked only if the tutorial manager cannot be created.
         this.changeFlag(false);
         StartCoroutine(ExecuteTargetTutorial());
     }
@@ -105,8 +105,8 @@ public class StartMapTutorial : MonoBehaviour
         string[] stageGimicID = this.stagewindow.m_stageInfo.stage_gimic_id.Split(',');
         if (stageGimicID.Length == 0)
         {
-            // Early exits after this point leave isTap true, which blocks later tutorials and
-            // dialogues from this component.
+            // This exit and the one when the tutorial manager cannot be created leave isTap true,
+            // which blocks later tutorials and dialogues from this component.
             yield break;
         }
 
@@ -131,10 +131,14 @@ public class StartMapTutorial : MonoBehaviour
         catch
         {
             Debug.Log("StartMapTutorial: Fail to Parse tutorialList");
+            this.changeFlag(true);
+            this.isTap = false;
             yield break;
         }
         if (fileList.Count == 0)
         {
+            this.changeFlag(true);
+            this.isTap = false;
             yield break;
         }
         // The manager is created once and reused, and then placed under MapWindowParent.
@@ -263,6 +267,10 @@ public class StartMapTutorial : MonoBehaviour
     {
         // The whole window's CanvasGroup and each button are toggled together, so nothing in the
         // window takes taps while a tutorial or dialogue runs.
+        if (this.stagewindow == null)
+        {
+            this.stagewindow = GetComponent<StageWindow>();
+        }
         GetComponent<StageWindow>().win.GetComponent<CanvasGroup>().interactable = flag;
         this.stagewindow.DialogueButton.GetComponent<ButtonAnimation>().enabled = flag;
         this.stagewindow.GimmickButton.GetComponent<ButtonAnimation>().enabled = flag;
