@@ -16,10 +16,11 @@ namespace SubStorySelectScene
         /// The target x is scaled by the aspect ratio against a 1.78 baseline, so it keeps the same
         /// relative place on wider or narrower screens.
         /// </summary>
-        private Vector3 selectedPosition = new Vector3(-340f * Screen.width / Screen.height / 1.78f, -360f, 0f);
+        private Vector3 selectedPosition;
 
         void Start()
         {
+            selectedPosition = new Vector3(-340f * Screen.width / Screen.height / 1.78f, -360f, 0f);
             gameObject.GetComponent<Button>().onClick.AddListener(OnTap);
             character = gameObject.GetComponent<Character>();
 
