@@ -66,16 +66,19 @@ namespace SubStorySelectScene {
                 return;
             }
             Debug.Log(data);
-            // The timer fires on a thread-pool thread and only resets the static flag. It is never
-            // stopped or disposed.
+            // The timer fires once on a thread-pool thread, resets the static flag and is then
+            // disposed.
             System.Timers.Timer mtimer = new System.Timers.Timer();
+            mtimer.AutoReset = false;
             mtimer.Elapsed += new System.Timers.ElapsedEventHandler(OnElapsedTimersTimer);
             mtimer.Interval = 500;
             mtimer.Start();
 
             StoryWindowCtrl storyWindowCtrl = WindowsManager.Instance.CtrlDic[2] as StoryWindowCtrl;
-            // If the story window is still animating, the response is dropped and nothing opens.
+            // If the story window is still animating, the response is dropped, nothing opens and
+            // the scenario window becomes interactive again.
             if (storyWindowCtrl.mAnimator.IsInTransition(0)) {
+                (WindowsManager.Instance.CtrlDic[1] as ScenarioWindowCtrl).setInteractive(true);
                 return;
             }
 
@@ -87,6 +90,7 @@ namespace SubStorySelectScene {
 
         private static void OnElapsedTimersTimer(object sender, System.Timers.ElapsedEventArgs e) {
             mIsRunning = false;
+            ((System.Timers.Timer)sender).Dispose();
         }
     }
 
