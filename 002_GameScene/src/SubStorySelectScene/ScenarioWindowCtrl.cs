@@ -625,9 +625,9 @@ namespace SubStorySelectScene
                 return;
             }
 
-            // The non-bond branch orders by ascending Popular, with ties by ascending Id.
+            // The non-bond branch orders by descending Popular, with ties by ascending Id.
             scenarioList.Sort((a, b) =>
-                    a.Popular.CompareTo(b.Popular) != 0 ? a.Popular - b.Popular : a.Id - b.Id
+                    a.Popular.CompareTo(b.Popular) != 0 ? b.Popular - a.Popular : a.Id - b.Id
             );
         }
 
