@@ -85,8 +85,11 @@ namespace SubStorySelectScene
             playerEventPoint = data["player"]["eventPoint"].AsInt;
 
             Debug.Log("playerEvi = " + playerEvi);
-            // This throws when the story array is empty, after all the fields have been set.
-            Debug.Log("StList[0].isRead = " + StList[0].IsRead);
+            // This is logged only when the story array is not empty, after all the fields have been set.
+            if (StList.Count > 0)
+            {
+                Debug.Log("StList[0].isRead = " + StList[0].IsRead);
+            }
         }
 
         private IEnumerator setStill(string file)
