@@ -186,7 +186,7 @@ namespace TeamSelect
         {
             for (int i = 0; i < card.Count; i++)
             {
-                Destroy(card[i]);
+                Destroy(card[i].gameObject);
             }
             card.Clear();
         }
@@ -526,7 +526,7 @@ namespace TeamSelect
                 else
                 {
                     card[cardIndex].gameObject.SetActive(true);
-                    card[cardIndex].InitMemberCard(favo_cards[cardIndex], true);
+                    card[cardIndex].InitMemberCard(favo_cards[i], true);
                     cardIndex++;
                 }
             }
