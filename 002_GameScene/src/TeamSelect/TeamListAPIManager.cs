@@ -184,6 +184,7 @@ namespace TeamSelect {
 			// kept as it was in that case.
 			curFavoriteCards.Clear();
 			if (favoirteParam != null) {
+				preFavoriteMember = new List<int>(favoriteCards);
 				favoriteCards.Clear();
 				for (int i = 0; i < favoirteParam.favorite.Length; i++) {
 					favoriteCards.Add(favoirteParam.favorite[i]);
