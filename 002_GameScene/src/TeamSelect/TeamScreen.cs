@@ -162,7 +162,15 @@ namespace TeamSelect {
             }
         }
         bool locked = false;
+        /// <summary>
+        /// A team tab tapped while a slide runs; FinishMoving selects it when the slide ends, -1 for none.
+        /// </summary>
+        int pendingTeam = -1;
         public void TeamSelect(int type) {
+            if (locked || !canSwipe) {
+                pendingTeam = type;
+                return;
+            }
             if (type != selectParty) {
                 locked = true;
             }
@@ -186,10 +194,16 @@ namespace TeamSelect {
             }
         }
         public void SwipeStart() {
+            if (locked || !canSwipe) return;
             Vector3 tapPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             tapPoint = tapPos.x;
         }
         public void SwipeFinish() {
+            if (locked || !canSwipe) {
+                tapPoint = -50000;
+                differ = 0;
+                return;
+            }
             canSwipe = false;
             // A drag past a quarter of the panel width (200 of 800) changes team; a shorter one
             // springs back.
@@ -220,7 +234,7 @@ namespace TeamSelect {
         //ドラッグしている時
         public static bool onSwipe = false;
         public void OnDrug() {
-            if (tapPoint == -50000) return;
+            if (tapPoint == -50000 || locked || !canSwipe) return;
             Vector3 tapPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             float tapNowPoint = tapPos.x;
             float dif = tapNowPoint - tapPoint;
@@ -262,6 +276,11 @@ namespace TeamSelect {
             canSwipe = true;
             onSwipe = false;
             locked = false;
+            if (pendingTeam >= 0) {
+                int type = pendingTeam;
+                pendingTeam = -1;
+                TeamSelect(type);
+            }
         }
         int get_rightPartyNum(int num) {
             // Team indices wrap within 0–2: right of 2 is 0 and left of 0 is 2.
