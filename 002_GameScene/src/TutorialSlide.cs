@@ -172,6 +172,7 @@ public class TutorialSlide : MonoBehaviour {
 					}
 					break;
 				}else if(ScrollRect.horizontalNormalizedPosition <= (float)i*0.5f + ScrollWidth && ScrollRect.horizontalNormalizedPosition >= (float)i*0.5f - ScrollWidth){
+					horizontalPosition = (float)i*0.5f;
 					ScrollRect.horizontalNormalizedPosition = horizontalPosition;
 				}
 				// This runs on every pass that does not break, so the flag is cleared again before
