@@ -73,6 +73,7 @@ namespace UtagePlus
                 if (bundle != null)
                 {
                     image_storyTitle.sprite = bundle.LoadAsset<Sprite>(string.Format("{0}.png", file));
+                    image_storyTitle.SetNativeSize();
                     bundle.Unload(false);
                 }
                 else
@@ -131,8 +132,8 @@ namespace UtagePlus
                     Debug.LogError("Not correct Type", this);
                     break;
             }
-            // The sprite loads asynchronously, so this sizes to the sprite already set, not the
-            // new one.
+            // The sprite loads asynchronously, so this sizes to the sprite already set; setStoryTitle
+            // resizes again once the new one is assigned.
             image_storyTitle.SetNativeSize();
 
             text_costType.text = "消費" + CostFileNameJpn + "：";
