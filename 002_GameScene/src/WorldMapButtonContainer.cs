@@ -108,6 +108,7 @@ public class WorldMapButtonContainer : MonoBehaviour
         // Taps stay blocked until moveFinish runs. Only the slide has a callback, and it uses the
         // same duration as the fade.
         isTapOk = false;
+        isAnimation = true;
         canvas.DOFade(0f, ContainerFadeOutSpeed);
         rect.DOAnchorPosX(posX, ContainerFadeOutSpeed).OnComplete(moveFinish);
     }
