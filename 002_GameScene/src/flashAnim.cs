@@ -25,6 +25,7 @@ public class flashAnim : MonoBehaviour
 
             if (image != null)
             {
+                image.DOKill();
                 image.color = new Vector4(1, 1, 1, endValue);
                 // Starts from endValue alpha and tweens to 1, then Yoyo with -1 loops fades back
                 // and forth forever using InOutCubic easing.
