@@ -164,8 +164,8 @@ public class mDialogueBalloonCtrl : mDialogueObjCtrl
 
 	private int BalloonPosIdx(string pos)
 	{
-		// The two side markers give 0 and any other value gives 1, and BalloonIdx treats 1 as
+		// The right-side marker gives 1 and any other value gives 0, and BalloonIdx treats 1 as
 		// right.
-		return (pos.Equals(BALLOONPOS_LEFT) || pos.Equals(BALLOONPOS_RIGHT)) ? 0 : 1;
+		return pos.Equals(BALLOONPOS_RIGHT) ? 1 : 0;
 	}
 }
