@@ -261,10 +261,10 @@ namespace multi
                 '\n','\r',
             };
 
-            // Splitting on both '\n' and '\r' turns each CRLF into an empty entry between the two
-            // characters, so a CRLF manifest yields twice as many entries as lines; any entry
-            // beyond manifestType.Count throws in the loop below.
-            var checker = file.Split(kugiri);
+            // Splitting on both '\n' and '\r' with empty entries removed drops the gap inside each
+            // CRLF and after a trailing newline; any entry beyond manifestType.Count throws in the
+            // loop below.
+            var checker = file.Split(kugiri, StringSplitOptions.RemoveEmptyEntries);
 
             // No bound against manifestType.Count: a manifest with more entries than handlers
             // throws, and one with fewer leaves the later fields at their defaults.
@@ -602,8 +602,8 @@ namespace multi
                 dlCount++;
             }
 
-            // Finished only once every slot reports None; a slot left in Sucess or TimeOut keeps
-            // this loop waiting.
+            // Finished once every slot is None, or in TimeOut with no re-queued entry left to hand
+            // out; a slot in TimeOut is handed any entry re-queued after the dispatch loop ended.
             while (!isDLFinish)
             {
                 yield return 0;
@@ -612,7 +612,14 @@ namespace multi
 
                 for (int i = 0; i < dlObjCount; i++)
                 {
-                    if (dlFiles[i].State != DLState.None)
+                    if (dlFiles[i].State == DLState.TimeOut && dlCount < dlInfo.Count)
+                    {
+                        ActiveCount++;
+                        StartCoroutine(dlFiles[i].StartDownLoad(dlInfo[dlCount].name, FileServerPath, dlInfo[dlCount].filePath));
+                        dlCount++;
+                    }
+
+                    if (dlFiles[i].State != DLState.None && dlFiles[i].State != DLState.TimeOut)
                     {
                         IsActive = false;
                     }
@@ -634,7 +641,7 @@ namespace multi
         {
             Debug.Log("TimeOut");
             // Re-queues the file for a later pass. If it is added after StartDownLoad has left its
-            // dispatch loop, it stays in dlInfo until the Clear below.
+            // dispatch loop, the wait loop hands it to the timed-out slot.
             dlInfo.Add(new DLFileInfo(name, path, FileType.AssetBundle));
         }
         #endregion
@@ -819,6 +826,9 @@ namespace multi
                 if(!string.IsNullOrEmpty(www.error))
                 {
                     Debug.LogError("Error : " + www.error);
+
+                    SceneDataManager.Instance.checkUpadateWin.gameObject.SetActive(true);
+                    StopAllCoroutines();
                 }
 
                 else
