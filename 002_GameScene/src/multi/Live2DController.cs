@@ -691,9 +691,8 @@ namespace multi
             motion = Live2DMotion.loadMotion(file.bytes);
             motionManager.startMotion(motion, false);
 
-            // Only a non-empty dictionary is checked, not the key itself, so every motion key
-            // needs a sound entry once any sound was loaded, or the indexer throws.
-            if (soundFiles.Count != 0)
+            // A motion key without a sound entry plays no voice.
+            if (soundFiles.ContainsKey(fileName))
             {
                 Debug.Log("sound : " + soundFiles[fileName]);
                 audioSource.clip = soundFiles[fileName];
@@ -707,9 +706,9 @@ namespace multi
                 live2DMotionDuration = audioSource.clip.length;
             }
 
-            // As with sounds, the scripts are looked up by key after only checking that some
-            // exist; in the game scene a line is shown only for the "result" motion.
-            if (scriptFiles.Count != 0)
+            // As with sounds, a script line is shown only when one exists for the key; in the game
+            // scene a line is shown only for the "result" motion.
+            if (scriptFiles.ContainsKey(fileName))
             {
                 if (SceneLoadManager.Instance.CurScene == SceneState.Home)
                 {
