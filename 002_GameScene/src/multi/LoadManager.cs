@@ -189,8 +189,13 @@ namespace multi
             }
             else
             {
-                // On release builds the first manifest entry is the game API base URL; this
-                // indexes past an empty list if the manifest fetch failed.
+                // On release builds the first manifest entry is the game API base URL; an empty
+                // list means the manifest fetch failed, so the coroutine ends with false.
+                if (filePath_send.Count == 0)
+                {
+                    yield return false;
+                    yield break;
+                }
                 SceneDataManager.Instance.GameData.APIURL = filePath_send[0];
             }
             Debug.Log("APIURL : <color=\"red\">" + SceneDataManager.Instance.GameData.APIURL + "</color>");
