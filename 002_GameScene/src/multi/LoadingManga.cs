@@ -163,6 +163,7 @@ namespace multi
                 // Home downloads drive a gauge of one file and count success only once the bundle
                 // has loaded and been written.
                 isFinish = false;
+                sucessCount = 0;
                 loadBg.SetActive(true);
                 StartCoroutine(dlChechker(1));
             }
@@ -200,6 +201,10 @@ namespace multi
                     }
                 }
             }
+            if (isHome)
+            {
+                isFinish = true;
+            }
             yield return tex;
         }
         public IEnumerator WWWResourceLoad(string fileName, int dlCount)
@@ -219,6 +224,10 @@ namespace multi
                     Debug.Log("成功 : " + fileName);
                     File.WriteAllBytes(DLManager.CachePath + fileName, www.bytes);
                     sucessCount += 1;
+                }
+                else
+                {
+                    Debug.LogError("失敗 : " + fileName + " : " + www.error);
                 }
             }
             yield break;
