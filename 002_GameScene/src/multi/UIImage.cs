@@ -13,8 +13,8 @@ namespace multi
 	public class UIImage : MonoBehaviour
 	{
 		/// <summary>
-		/// Pairs a cached sprite with the bundle it came from. Delete unloads with true, which also
-		/// destroys the sprite.
+		/// Pairs a cached sprite with the bundle it came from. Delete unloads with true, or destroys
+		/// the sprite and its texture when the bundle is already unloaded.
 		/// </summary>
 		struct SpriteInfo
 		{
@@ -29,9 +29,15 @@ namespace multi
 
 			public void Delete()
 			{
-				sprite = null;
 				if (bundle)
 					bundle.Unload(true);
+				else if (sprite)
+				{
+					if (sprite.texture)
+						Object.Destroy(sprite.texture);
+					Object.Destroy(sprite);
+				}
+				sprite = null;
 			}
 		}
 
