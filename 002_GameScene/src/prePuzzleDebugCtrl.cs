@@ -284,7 +284,10 @@ public class prePuzzleDebugCtrl : MonoBehaviour
         SceneDataManager.Instance.StageData.leaderskill = leaderSkillName;
        	// リーダースキル入力されていない場合はデフォルト値
       	if(string.IsNullOrEmpty(LeaderSkillValue.text))
-    		SceneDataManager.Instance.StageData.leaderskillnumber = int.Parse(leaderSkillList[leaderSkillName].ToString());
+      	{
+    		if(leaderSkillList.ContainsKey(leaderSkillName))
+    			SceneDataManager.Instance.StageData.leaderskillnumber = int.Parse(leaderSkillList[leaderSkillName].ToString());
+      	}
        	else
     		SceneDataManager.Instance.StageData.leaderskillnumber = int.Parse(LeaderSkillValue.text);
 
