@@ -141,10 +141,10 @@ public class MapSceneManager : MonoBehaviour
         }
         StartCoroutine(generateMap(mapID));
 
-        // Watches the creator's finish flag once per frame; if it does not turn true within 5
+        // Watches the creator's finish flag once per frame; if it does not turn true within 15
         // seconds, the error branch shows the error window instead of the map.
         mapCreator.ObserveEveryValueChanged(c => c.GenerateMapFinish)
-                  .Timeout(TimeSpan.FromSeconds(5))
+                  .Timeout(TimeSpan.FromSeconds(15))
                   .Where(c => c == true)
                   .Take(1)
                   .Subscribe(_ =>
