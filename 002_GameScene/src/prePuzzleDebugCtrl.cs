@@ -210,8 +210,8 @@ public class prePuzzleDebugCtrl : MonoBehaviour
 	{
 		leaderSkillList = new Dictionary<string, int>();
 		// One skill name per line, each with the default value 10. Duplicate lines are ignored,
-		// and a line with a trailing '\r' or an empty line becomes its own key.
-		string [] targets = SkillList.text.Split('\n');
+		// and an empty line becomes its own key.
+		string [] targets = SkillList.text.Replace("\r", string.Empty).Split('\n');
 		for (var i = 0; i < targets.Length; i++)
 		{
 			if (!leaderSkillList.ContainsKey(targets[i]))			
