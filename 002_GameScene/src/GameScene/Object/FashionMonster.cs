@@ -112,6 +112,7 @@ namespace GameScene.Object
                 this.dead = true;
                 this.bossChild.SetHp(this.Hp, 5, 0.1f);
                 this.GimDelete(this.Id, true, 56);
+                return;
             }
             AudioManager.PlaySoundEffect(AudioManager.GameSe.boss_hit);
 
