@@ -104,6 +104,7 @@ namespace GameScene.Object
                 dead = true;
                 bossChild.SetHp(Hp, 5, 0.1f, false);
                 GimDelete(Id, true, 56);
+                return;
             }
 
             AudioManager.PlaySoundEffect(AudioManager.GameSe.boss_hit, 1f);
