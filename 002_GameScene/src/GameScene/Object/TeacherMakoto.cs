@@ -100,9 +100,9 @@ namespace GameScene.Object
 
                 PlaySound(2, 4);
                 GimDelete(Id, true);
+                return;
             }
 
-            // The hit sound still plays after death, since the Hp check above does not return.
             int seN = Random.Range(0, 3);
             PlaySound(0, seN);
 
