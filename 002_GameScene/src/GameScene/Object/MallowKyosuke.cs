@@ -96,6 +96,7 @@ namespace GameScene.Object
                 this.bossChild.SetHp (this.Hp, 5f, 0.1f, false);
                 this.PlaySound (1, 4);
                 this.GimDelete (this.Id, false, 56);
+                return;
             }
             // A locked boss skips the idle return and the hit sound, but the Hp loss above still
             // applies.
