@@ -157,7 +157,7 @@ namespace GameScene.Object
                     // The particle is placed at (randomX, randomY), not at p's cell; randomX is a
                     // roll from 0 to 99 made in MakiMove.
                     PieceManager.action.InstantiateParticle(new Vector2(randomX, randomY), Pa[0], -5.0f, null);
-                    p.ChooseClass(Position, PieceDataManager.GetPieceData(56));
+                    p.ChooseClass(p.Position, PieceDataManager.GetPieceData(56));
 
                     return;
                 }
