@@ -173,7 +173,7 @@ namespace GameScene.Object
                     }
 
                     PieceManager.action.InstantiateParticle(p.Position, Pa[0], -5.0f, null);
-                    p.ChooseClass(Position, PieceDataManager.GetPieceData((int)sumCloud));
+                    p.ChooseClass(p.Position, PieceDataManager.GetPieceData((int)sumCloud));
                     return;
                 }
             }
