@@ -52,7 +52,7 @@ namespace GameScene.Object
 		/// </summary>
 		public override void GimmickDamage (Piece gim = null)
 		{
-			if (gim.State != PieceManager.PieceState.bossfire) {
+			if (!gim || gim.State != PieceManager.PieceState.bossfire) {
 				return;
 			}
 			kyuuu = true;

@@ -12,7 +12,7 @@ namespace GameScene.Object
 
 		public override void GimmickDamage (Piece gim = null)
 		{
-			if ((int)gim.State == Tg [0]) {
+			if (gim && (int)gim.State == Tg [0]) {
 				Damage ();
 			}
 		}

@@ -37,7 +37,7 @@ namespace  GameScene.Object
         public override void GimmickDamage(Piece gim = null)
         {
             // Only a santa piece hurts the house; matches play a sound but remove nothing.
-            if (gim.State == PieceManager.PieceState.santa)
+            if (gim && gim.State == PieceManager.PieceState.santa)
             {
                 UnityEngine.Debug.LogError("House die");
                 DamageProcess();

@@ -20,8 +20,8 @@ namespace GameScene.Object
 		public override void GimmickDamage(Piece gim = null)
 		{
 			// Only collected pieces of the target state Tg[0] count, and none count after
-			// completion. gim is used without a null check, so a caller must pass it.
-			if(gim.State != (PieceManager.PieceState)Tg[0] || kansei) return;
+			// completion; a null gim counts as none.
+			if(!gim || gim.State != (PieceManager.PieceState)Tg[0] || kansei) return;
 			PieceManager.action.InstantiateParticle(Position,Pa[0]);
 					
 			// acquisition chooses which ingredient slot goes up; values outside the array are

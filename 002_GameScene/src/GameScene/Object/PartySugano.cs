@@ -21,8 +21,8 @@ namespace GameScene.Object
 
 		public override void GimmickDamage(Piece gim = null)
 		{
-			// Only party_sozai pieces feed this piece; gim must not be null.
-			if(gim.State != PieceManager.PieceState.party_sozai || kansei) return;
+			// Only party_sozai pieces feed this piece; a null gim feeds nothing.
+			if(!gim || gim.State != PieceManager.PieceState.party_sozai || kansei) return;
 			PieceManager.action.InstantiateParticle(Position,Pa[0]);
 					
 			if (gim.acquisition < sozai.Length)

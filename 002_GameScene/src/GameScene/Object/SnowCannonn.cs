@@ -26,7 +26,7 @@ namespace GameScene.Object{
 		public override void GimmickDamage (Piece gim = null)
 		{
 			// Fed snow adds a shot instead of damaging the cannon.
-			if (gim.State == PieceManager.PieceState.snow) {
+			if (gim && gim.State == PieceManager.PieceState.snow) {
 				snowball++;
 			} else {
 				DamageProcess ();

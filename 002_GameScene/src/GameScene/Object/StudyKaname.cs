@@ -16,9 +16,8 @@ namespace GameScene.Object{
 		}
 		public override void GimmickDamage (Piece gim = null)
 		{
-			// Only gimmicks whose state equals Tg[0] deal damage, and gim is read here, so it
-			// can't be null.
-			if ((int)gim.State == Tg [0]) {
+			// Only gimmicks whose state equals Tg[0] deal damage; a null gim deals none.
+			if (gim && (int)gim.State == Tg [0]) {
 				Damage ();
 			}
 		}

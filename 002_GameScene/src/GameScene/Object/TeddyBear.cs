@@ -57,9 +57,9 @@ namespace GameScene.Object
         }
         public override void GimmickDamage(Piece gim = null)
         {
-            // Only button and ribbon pieces count, and never after completion; gim must not be
-            // null because State is read first.
-            if ((gim.State != PieceManager.PieceState.bear_button && gim.State != PieceManager.PieceState.ribbon) || kansei)
+            // Only button and ribbon pieces count, and never after completion; a null gim counts
+            // as neither.
+            if (!gim || (gim.State != PieceManager.PieceState.bear_button && gim.State != PieceManager.PieceState.ribbon) || kansei)
             {
                 return;
             }
