@@ -597,6 +597,8 @@ namespace GameScene.Object
         private IEnumerator AnimationEnd()
         {
             yield return new WaitForSeconds(ssspeed);
+            // The swap has ended, so the gimmick may be swapped again.
+            Container.swapping = false;
             // Only a piece still Moving is set back to Ready, so a state set meanwhile (such as
             // Dead) is kept.
             if (Situation == PieceSituation.Moving)
