@@ -537,6 +537,20 @@ namespace Game.Tests
             Assert.False(Logged("Exception"));
         }
 
+        /// <summary>Job 32: the form with no leader skill picked and no value typed still loads stage 701 in puzzle_debug
+        /// (the caption has no default value to look up).</summary>
+        [Fact]
+        public void TheDebugMenusPuzzleFormWithNoLeaderSkillNorValueLoadsTheStage()
+        {
+            Program.Boot(server.BaseUrl, "pre_puzzle_debug", true);
+            foreach (string field in new[] { "StageID 701", "Character hero1", "Rarity n" })
+                Program.Run("type Menu/Puzzle/" + field);
+            Program.Run("tap Menu/Puzzle/Start");
+            Assert.True(Until(() => GameManager.GameStartFlag && GameManager.curState == GameState.Playing, 60), "the stage never became playable");
+            Assert.Equal(701, SceneDataManager.Instance.StageData.DebugStageNum);
+            Assert.False(Logged("Exception"));
+        }
+
         /// <summary>Jobs 32 and 18 in puzzle_debug: the pause menu's skill check shows the party's skills (SceneDataManager.PartyData); the
         /// sub-skill trial refuses a skill SkillList lacks, plays DesignationDeleteRow at 1 (its card's cut-in) on the row drawn along, which is cleared, and
         /// three seconds after a win loads the debug menu again.</summary>

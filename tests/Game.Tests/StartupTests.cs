@@ -863,5 +863,51 @@ namespace Game.Tests
             Assert.True(PuzzleTests.Until(() => Scene == "Home" && HomeSceneManager.isFinish, 60), "no Home");
             Assert.False(stage.isDebug || stage.isLeaderSkillDebug);
         }
+
+        // Job 6: the volume window reopened after a cancel shows the saved SE volume, not the cancelled drag's.
+        [Fact]
+        public void Job6_TheVolumeWindowReopenedAfterACancelShowsTheSavedVolume()
+        {
+            SavedPlayerToHome("100001");
+            PlayerDataManager player = SceneDataManager.Instance.PlayerData;
+            float se = player.SEVolume;
+            Run("tap Home/OptionButton");
+            Run("tap Home/Option/OptionWin/VolumeButton");
+            foreach (string slider in new[] { "BGMVol", "SEVol" })
+            {
+                Vector2 at = Camera.main.WorldToScreenPoint(Find("Home/Option/Volume/" + slider).transform.position);
+                Run(FormattableString.Invariant($"drag Home/Option/Volume/{slider} {at.x - 5},{at.y}"));
+            }
+            Assert.NotEqual(se, player.SEVolume);
+            Run("tap Home/Option/Volume/Cancel");
+            Run("tap Home/Option/OptionWin/VolumeButton");
+            Assert.Equal((se, se), (player.SEVolume, Find("Home/Option/Volume/SEVol").GetComponent<Slider>().value));
+        }
+
+        // Job 7: with only text notices, claiming one lowers the badge; claiming the rest closes the box (no received window to
+        // close it) and frees Home's buttons.
+        [Fact]
+        public void Job7_PresentBoxWithOnlyTextNoticesClaimsOneThenAll()
+        {
+            SavedPlayerToHome("100001");
+            var p = server.Player("100001");
+            p.Presents.Clear();
+            p.Messages.RemoveAll(m => m.Type != 0);
+            p.Messages.Add(new Server.Present { Uuid = p.NextPresent++, Type = 0, Title = "メンテナンス", Desc = "お知らせです。", Time = DateTime.Now });
+            Run("tap Home/Present/PresentButton");
+            Run("wait 2");
+            Assert.Equal("2", Text("Home/Present/NoticeButton/NoticeNumText"));
+            Run("tap Home/Present/winAnim/PresentWin/ContentTransform/PresentElementObj(Clone)/Button");
+            Run("tap Home/Present/winAnim/DetailReceiveButton");
+            Run("wait 2");
+            Assert.Equal("1", Text("Home/Present/NoticeButton/NoticeNumText"));
+
+            Run("tap Home/Present/winAnim/ReceiveButton");
+            Assert.True(PuzzleTests.Until(() => !Active("Home/Present/NoticeButton"), 30));   // the claim-all has finished
+            Run("wait 1");
+            Assert.Equal(0, Unclaimed(p));
+            Assert.False(Active("Home/Present/winAnim"));
+            Assert.True(Reachable("Home/MapButton"));
+        }
     }
 }

@@ -565,5 +565,26 @@ namespace Game.Tests
             Assert.Equal("stage101", events.Single(e => e.Key == "Puzzle Clear").Value["stageNumber"]);
             Assert.Equal(adjust, com.adjust.sdk.Adjust.Tracked.Count);   // stage 101 is no milestone (50, 100, 150)
         }
+
+        /// <summary>Job 29: one tap held for several frames advances the dialogue by one line only; the right-side balloon row
+        /// (dialogue_sample's row 5, loud) gets the right-hand loud sprite (BalloonImgs[6]).</summary>
+        [Fact]
+        public void Job29_DialogueScript_AHeldTapAdvancesOneLine_ARightBalloonGetsTheRightSprite()
+        {
+            FileMoveWatcher.SetStockProcess();   // as the title screen does before any dialogue (TitleManager)
+            Program.Boot(server.BaseUrl, "DialogueDebug");
+            Assert.True(Until(() => Program.Find("DialogueSet(Clone)/BalloonCtrl").transform.childCount > 1, 30), "the dialogue never started");
+            Program.Run("wait 1");
+            Program.Run("tap 640,360");   // order 1: background, BGM, character
+            Program.Run("wait 2");
+            Program.Run("hold 640,360 0.5");
+            Program.Run("wait 2");
+            Dialogue.mDialogueManager manager = UnityEngine.Object.FindObjectOfType<Dialogue.mDialogueManager>();
+            var texts = manager.GetComponentsInChildren<Text>().Select(t => t.text).Where(t => t != "").ToArray();
+            Assert.Equal(new[] { "アオイ", "おはよう、玲（名前）さん。" }, texts);
+            for (int tap = 0; tap < 3; tap++) { Program.Run("tap 640,360"); Program.Run("wait 2"); }
+            Image balloon = manager.GetComponentsInChildren<mDialogueBalloonObj>().Single(b => b.GetComponentsInChildren<Text>().Any(t => t.text == "……！")).GetComponent<Image>();
+            Assert.Equal("Sprite6", balloon.sprite.name);
+        }
     }
 }
