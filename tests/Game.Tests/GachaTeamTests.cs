@@ -448,5 +448,44 @@ namespace Game.Tests
             Run("wait 3");
             Assert.Equal("Title", Scene);
         }
+
+        /// <summary>Job 27: a second team tab tapped while the first one's slide runs is taken when it ends: its team in the centre,
+        /// the others in their own slots, and only its tab marked.</summary>
+        [Fact]
+        public void Job27_TeamSelect_ATabTappedDuringASlideIsTakenWhenItEnds()
+        {
+            ToHome();
+            Run("tap Home/PartyButton");
+            Run("wait 5");
+            Run("tap PartySelect/Team/TeamBtn1");
+            Run("frames 3");
+            Run("tap PartySelect/Team/TeamBtn2");
+            Run("wait 2");
+            Assert.Equal(new[] { 800f, -800f, 0f }, Enumerable.Range(0, 3).Select(i => Find("PartySelect/Team/Panel" + i).GetComponent<RectTransform>().anchoredPosition.x));
+            Assert.Equal(new[] { "Sprite0", "Sprite0", "Sprite1" }, Enumerable.Range(0, 3).Select(i => Find("PartySelect/Team/TeamBtn" + i).GetComponent<Image>().sprite.name));
+        }
+
+        /// <summary>After the opening story has downloaded its character, each return Home from the story fetches the home character's
+        /// texture (lost from the cache) with LoadManga's gauge counting it alone: 1/1 each time.</summary>
+        [Fact]
+        public void HomeCharactersTextureGaugeAfterAStoryCharacterDownload()
+        {
+            ToHome();
+            string cache = multi.DLManager.CachePath;
+            System.IO.File.Delete(cache + "aoi_normal");
+            for (int trip = 0; trip < 2; trip++)
+            {
+                System.IO.File.Delete(cache + "tex_hero1_n1");
+                Run("tap Home/StoryButton");
+                for (int i = 0; i < 30 && (Scene != "ScenarioSelect" || UnityEngine.Object.FindObjectOfType<Dialogue.mDialogueManager>() != null); i++) { Run("tap 640,360"); Run("wait 1"); }
+                Run("wait 3");
+                Run("tap SubStory/ScenarioWindow/BackButton");
+                Run("wait 2");
+                Run("tap SubStory/CharacterView/BackButton");
+                Run("wait 5");
+                Assert.True(System.IO.File.Exists(cache + "tex_hero1_n1"));
+                Assert.Equal("1/1", Text("SceneDataManager/LoadManga/loadBg/loadText"));
+            }
+        }
     }
 }

@@ -504,5 +504,22 @@ namespace Game.Tests
             Program.Run("wait 1");
             Assert.True(Reachable(Window + "/PuzzleButton"));
         }
+
+        /// <summary>Job 10: with only three gimmick-0 cards and two whose gimmick (60) stage 1 lacks, the recommended party still opens
+        /// with four members, the fourth from the other owned cards.</summary>
+        [Fact]
+        public void Job10_RecommendedPartyOfFourFromCardsThatDontMatchTheStage()
+        {
+            var cards = server.Player(Uid).Cards;
+            cards[3].CardId = 6;   // rarity 3: sub skill gimmick 60
+            cards[4].CardId = 8;
+            OpenStage("WorldMap/EventBanner/WorldMapBanner(Clone)");
+            Program.Run("tap " + Window + "/AutoPartyButton");
+            Program.Run("wait 1");
+            Assert.True(Program.Find(Window + "/Recommend").activeSelf);
+            var icons = Enumerable.Range(1, 4).Select(n => Program.Find(Window + "/Recommend/Card" + n).GetComponent<Image>().sprite.name).ToArray();
+            Assert.Contains(icons[0], new[] { "hero3_sr1_icons", "hero2_sr1_icons" });   // sorted by rarity
+            Assert.Equal(new[] { "hero1_n1_icons", "hero2_n1_icons", "hero3_n1_icons" }, icons.Skip(1).OrderBy(n => n));
+        }
     }
 }
