@@ -639,6 +639,82 @@ namespace Game.Tests
             Assert.DoesNotContain(GridManager.create.GetPieceParent.Cast<Transform>(), t => t.name.StartsWith("Black"));
         }
 
+        /// <summary>Job 22: Santa steps toward the house at each tonakai that reaches it (Tonakai.MoveToLocation), the second too: its swap's
+        /// end (EndSwapAnimation) and its step's end free it for the next.</summary>
+        [Fact]
+        public void Santa_StepsTowardTheHouse_AtEachTonakai()
+        {
+            Puzzle();
+            Piece santa = Place(36, Catalogue(e => e.Path == typeof(Santa).FullName));
+            Place(44, Catalogue(e => e.Path == typeof(House).FullName));
+            foreach (int step in new[] { 37, 38 })
+            {
+                Place(10, Catalogue(e => e.Path == typeof(Tonakai).FullName));
+                GridManager.GridObjDamage(1, 2);
+                EngineLoop.RunSeconds(3);
+                Assert.Same(santa, PieceManager.PieceMap[step]);
+            }
+        }
+
+        /// <summary>Job 22: Kaname, hit from Hp 11 to 10, spills two oil pieces at its animation's event (8003); a second hit in the same
+        /// turn spills no more.</summary>
+        [Fact]
+        public void Kaname_SpillsItsOilOnce_AtHp10()
+        {
+            Puzzle();
+            Piece boss = Place(40, Catalogue(e => e.Path == typeof(Kaname).FullName));
+            boss.theOne.Hp = 11;
+            for (int hit = 0; hit < 2; hit++) { GridManager.GridObjDamage(3, 4); EngineLoop.RunSeconds(2); }
+            Assert.Equal(9, boss.theOne.Hp);
+            Assert.Equal(2, PieceManager.PieceMap.Count(p => p && p.theOne is Oil));
+        }
+
+        /// <summary>Job 22: a frozen tile (catalogue 233) in column 7 melts into a normal piece at the turn's end beside a flame in column 8.</summary>
+        [Fact]
+        public void FrozenTile_MeltsBesideAFlameInTheLastColumn()
+        {
+            Puzzle();
+            Place(7, 233);
+            Place(8, 161);
+            PieceManager.callEndOfTurn();
+            EngineLoop.RunSeconds(1);
+            Assert.Equal(PieceManager.PieceState.normal, PieceManager.PieceMap[7].state);
+        }
+
+        /// <summary>Job 22: pieces bosses turn at their animation's event (Miyase's magma at its fifth turn's end, Maki's dynamite at Hp 30, id 56,
+        /// which the catalogue lacks: 44 stands in; Otani's heart bombs, Makoto's clouds) keep their own cell's Position, not the boss's.</summary>
+        [Fact]
+        public void Bosses_PiecesTheyTurn_KeepTheirOwnCell()
+        {
+            Puzzle();
+            foreach (Type t in new[] { typeof(Miyase), typeof(Maki), typeof(Otani), typeof(Makoto) })
+            {
+                Piece boss = Place(40, Catalogue(e => e.Path == t.FullName));
+                boss.theOne.Hp = 31;
+                for (int turn = 0; turn < 5; turn++)
+                {
+                    PieceManager.callBeginOfTurn();
+                    if (turn == 0) GridManager.GridObjDamage(3, 4);
+                    PieceManager.callEndOfTurn();
+                    EngineLoop.RunSeconds(2);
+                }
+                Until(() => PieceManager.PieceMap.All(p => !p || p.situation == PieceManager.PieceSituation.Ready), 3);
+                foreach (int i in Enumerable.Range(0, 81).Where(i => PieceManager.PieceMap[i]))
+                    Assert.True(PieceManager.PieceMap[i].Position == new Vector3(i / 9, i % 9), t.Name + ": cell " + i + " at " + PieceManager.PieceMap[i].Position);
+                Place(Array.IndexOf(PieceManager.PieceMap, boss), 1);
+            }
+        }
+
+        /// <summary>Job 22: the cherry boss's bar (stage 706, BigBossRender) shows its one-digit Hp, 1, on the ones digit, the tens hidden.</summary>
+        [Fact]
+        public void BossCherry_ShowsAOneDigitHpOnTheOnesDigit()
+        {
+            Puzzle(706);
+            Transform bar = PieceManager.PieceMap.First(p => p && p.theOne is BossCherry).GetComponentInChildren<BigBossRender>().transform;
+            Assert.Equal("Sprite1", bar.Find("num2").GetComponent<UnityEngine.UI.Image>().sprite.name);
+            Assert.Equal(Vector3.zero, bar.Find("num1").localScale);
+        }
+
         /// <summary>Issue 52 item 2: the bowl's and the cacao tree's counters (stage 706: particles 239 and 217, HotelNumRender) show the
         /// items each needs (sprite n, then 6 + n); a flour that reaches the bowl (the flight's end, AnimCallFunc(99)) lowers the bowl's.</summary>
         [Fact]
