@@ -364,6 +364,83 @@ namespace Game.Tests
             Assert.Empty(Thrown(0).Where(l => l.Contains("GameScene.Skill")));
         }
 
+        /// <summary>Job 21: the small cross skills stop at the board's top edge. On a board asleep but for cell 8 (and 9), fired at 8 (tapped,
+        /// or the random pick's only candidate) they leave cell 9, the next column's bottom, untouched; spreading colours, they leave 8 too.</summary>
+        [Fact]
+        public void Job21_CrossSkills_StopAtTheTopEdge()
+        {
+            foreach (Type skill in new[] { typeof(DesignationDeleteCrossSmall), typeof(RandomDeleteCrossSmall), typeof(RandomInfectionTypeCross) })
+            {
+                FreshRun();
+                Puzzle();
+                SceneDataManager.Instance.StageData.isLeaderSkillDebug = true;
+                SceneDataManager.Instance.StageData.leaderskill = nameof(AntiDynamite);
+                bool infection = skill == typeof(RandomInfectionTypeCross);
+                int sleep = Catalogue(e => e.Class == 0 && e.State == (int)PieceManager.PieceState.sle);   // the red one; the next five are the other colours, laid so no two alike meet
+                for (int cell = 0; cell < 81; cell++) Place(cell, cell == 8 ? 2 : cell == 9 && infection ? 3 : sleep + (cell / 9 + cell % 9 * 2) % 6);
+                string Cell(int i) { Piece p = PieceManager.PieceMap[i]; return p.state + "/" + p.type + "/" + p.situation; }
+                string eight = Cell(8), nine = Cell(9);
+                var subs = StageManager.SubSkill;
+                subs[1].systemName = skill.Name;
+                subs[1].efValue = 2;
+                subs[1].restTurn = 0;
+                Call(() => GameManager.action.SkillStart(), log);
+                Until(() => GameManager.curState == GameState.Playing, 2);
+                SkillButton(1).skillact();
+                if (Until(() => GameManager.curState == GameState.WaitingInputInSkill || GameManager.curState == GameState.Playing, 4) && GameManager.curState == GameState.WaitingInputInSkill)
+                {
+                    Input.SetPointer(At(8), true); EngineLoop.Frame(); EngineLoop.Frame();
+                    Input.SetPointer(At(8), false);
+                }
+                Assert.True(Until(() => GameManager.curState == GameState.Playing, 4), skill.Name + " never ended");
+                Assert.Equal(nine, Cell(9));
+                if (infection) Assert.Equal(eight, Cell(8));
+            }
+        }
+
+        /// <summary>Job 21: a multiplied deletion with effect value 0 fizzles, on its first use, without an exception and clears nothing.</summary>
+        [Fact]
+        public void Job21_MultiplyDeletes_WithValue0_ClearNothing()
+        {
+            Puzzle();
+            SceneDataManager.Instance.StageData.isLeaderSkillDebug = true;
+            SceneDataManager.Instance.StageData.leaderskill = nameof(AntiDynamite);
+            foreach (Type skill in new[] { typeof(MultiplyRandomDelete), typeof(MultiplyPieceColorDelete) })
+            {
+                string board = Program.Board();
+                var (_, fired, thrown, done) = Fire(skill, 0);
+                Assert.True(thrown.Length == 0 && fired && done, skill.Name + " " + string.Join(" | ", thrown.Take(1)).Split('\n').Take(2).Last().Trim());
+                Assert.Equal(board, Program.Board());
+            }
+        }
+
+        /// <summary>Job 21: BeamYakuzaCrossDelete, loaded once for the stage and used twice, hits on its second use only the lines of the beam
+        /// then on the board (cell 8's: cell 7 goes), not the first beam's (cell 40's: cell 76 on its row stays).</summary>
+        [Fact]
+        public void Job21_BeamCross_SecondUse_HitsOnlyItsOwnLines()
+        {
+            Puzzle();
+            GameManager.action.TargetScores[0].disappearVal = 100000;   // the stage must not clear between the uses
+            SceneDataManager.Instance.StageData.isLeaderSkillDebug = true;
+            SceneDataManager.Instance.StageData.leaderskill = nameof(AntiDynamite);
+            var subs = StageManager.SubSkill;
+            subs[1].systemName = nameof(BeamYakuzaCrossDelete);
+            subs[1].efValue = 1;
+            subs[1].restTurn = 0;
+            Call(() => GameManager.action.SkillStart(), log);
+            Until(() => GameManager.curState == GameState.Playing, 2);
+            int beam = Catalogue(e => e.Path == typeof(BeamDrop).FullName);
+            Place(40, beam);
+            SkillButton(1).skillact();
+            Assert.True(Until(() => GameManager.curState == GameState.Playing && PieceManager.PieceMap.All(p => p && p.situation == PieceManager.PieceSituation.Ready), 15), "the first use never settled");
+            Place(40, 1);
+            Place(8, beam);
+            subs[1].restTurn = 0;
+            SkillButton(1).skillact();
+            Assert.True(Until(() => GameManager.curState == GameState.Playing, 4), "the second use never ended");
+            Assert.Equal(new[] { PieceManager.PieceSituation.Dead, PieceManager.PieceSituation.Ready }, new[] { PieceManager.PieceMap[7].situation, PieceManager.PieceMap[76].situation });
+        }
+
         /// <summary>Job 23: every fixed cell kind (FixCore) made by GimmickManager.InstanceFixGimmick from a catalogue entry of class 2 (or none
         /// for a plain cell), and every piece state (UsualPiece) made by Piece.ChooseClass from a catalogue entry of class 0, through turns.</summary>
         [Fact]
