@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's assets and Resources: text files under 002_GameScene/Resources give TextAssets, art and audio give blank placeholders.
+// Stand-in for UnityEngine's assets and Resources: text files under Resources/ give TextAssets, art and audio give blank placeholders.
 using System;
 using System.Collections.Generic;
 using System.IO;

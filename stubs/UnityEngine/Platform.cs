@@ -21,15 +21,15 @@ namespace UnityEngine
         public static int Seed = int.Parse(Env("GAME_SEED", "0"), CultureInfo.InvariantCulture);
         /// <summary>Base URL of the stand-in server that every named host is sent to (the Player sets it).</summary>
         public static string ServerUrl = Env("GAME_SERVER_URL", "");
-        /// <summary>The folder that Resources.Load reads (002_GameScene/Resources).</summary>
+        /// <summary>The folder that Resources.Load reads (Resources/ beside Game.csproj).</summary>
         public static string ResourcesFolder = Env("GAME_RESOURCES_DIR", FindResources());
 
         static string FindResources()
         {
             foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
                 for (string dir = start; dir != null; dir = Path.GetDirectoryName(dir))
-                    if (Directory.Exists(Path.Combine(dir, "002_GameScene"))) return Path.Combine(dir, "002_GameScene", "Resources");
-            return Path.GetFullPath("002_GameScene/Resources");
+                    if (File.Exists(Path.Combine(dir, "Game.csproj"))) return Path.Combine(dir, "Resources");
+            return Path.GetFullPath("Resources");
         }
     }
 

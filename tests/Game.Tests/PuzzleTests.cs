@@ -25,7 +25,7 @@ namespace Game.Tests
 
         public PuzzleTests()
         {
-            Settings.ResourcesFolder = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(Here()), "../../002_GameScene/Resources"));
+            Settings.ResourcesFolder = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(Here()), "../../Resources"));
             // The game keeps the catalogue versions across scenes, as one app run; a test is a fresh app run (no cached catalogue).
             foreach (string f in new[] { "infoVer", "spiVer", "dllVer" })
                 typeof(PieceFactroy).GetField(f, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, "1");

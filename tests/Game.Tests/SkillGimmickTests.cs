@@ -27,7 +27,7 @@ namespace Game.Tests
         public SkillGimmickTests(ITestOutputHelper output)
         {
             this.output = output;
-            Settings.ResourcesFolder = System.IO.Path.GetFullPath(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Here()), "../../002_GameScene/Resources"));
+            Settings.ResourcesFolder = System.IO.Path.GetFullPath(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Here()), "../../Resources"));
             server.Start();
             Debug.Sink = (type, text) => { lock (log) log.Add(type + ": " + text); };
         }

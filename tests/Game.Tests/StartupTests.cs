@@ -19,7 +19,7 @@ namespace Game.Tests
         {
             server.Start();
             // Built outside the repo (--artifacts-path), the engine can't find the game's Resources folder from its own place.
-            if (!Directory.Exists(Settings.ResourcesFolder)) Settings.ResourcesFolder = Path.Combine(Repo(), "002_GameScene", "Resources");
+            if (!Directory.Exists(Settings.ResourcesFolder)) Settings.ResourcesFolder = Path.Combine(Repo(), "Resources");
             // The game keeps this across scenes, as one app run; a test is a fresh app run.
             Title.TitleManager.NotUsuallogin = false;
             // The dialogue debug tool (another test's scene) leaves the dialogue loader reading local debug scripts.

@@ -26,7 +26,7 @@ namespace Game.Tests
         public StoryTests()
         {
             // The game's Resources folder, found from this source file (the test runs from its build folder).
-            Settings.ResourcesFolder = System.IO.Path.GetFullPath(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Here()), "../../002_GameScene/Resources"));
+            Settings.ResourcesFolder = System.IO.Path.GetFullPath(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Here()), "../../Resources"));
             server.Start();
             Debug.Sink = (type, text) => { lock (log) log.Add(type + ": " + text); };
             PlayerPrefs.SetString("uid", Uid);
