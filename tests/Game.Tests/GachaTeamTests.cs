@@ -103,7 +103,7 @@ namespace Game.Tests
             Assert.True(kizuna.gameObject.activeSelf);
             Assert.StartsWith("kizuna_", kizuna.StoryName.text);
             string[] results = { "GachaResult/Back", "GachaResult/Single", "GachaResult/Juren" };
-            Assert.DoesNotContain(results, Reachable);   // issue 55: the kizuna window, the download and the confirm cover the results
+            Assert.DoesNotContain(results, Reachable);   // the kizuna window, the download and the confirm cover the results
             Run("tap GachaResult/kizunaStoryWin/Go");
             Assert.False(Reachable("GachaResult/kizunaStoryWin/Close"));   // the download, over the kizuna window
             Assert.True(Find("GachaResult/storyDownloadWin").activeSelf);
@@ -124,7 +124,7 @@ namespace Game.Tests
             Run("tap GachaResult/Shop/HeartShopWindow(Clone)/content/itemPrefab(Clone)#2");
             Run("tap GachaResult/Shop/PurchaseCheckWindow(Clone)/decitionButton");
             Run("wait 2");
-            Assert.False(Reachable("GachaResult/Back"));   // issue 50: the shortage window covers the results
+            Assert.False(Reachable("GachaResult/Back"));   // the shortage window covers the results
             Run("tap GachaResult/Shop/ShortageWindow(Clone)/decitionButton");
             Run("wait 2");
             Assert.True(Reachable("GachaResult/Shop/CristalShopWindow(Clone)/closeButton"));
@@ -147,7 +147,7 @@ namespace Game.Tests
             Run("wait 40");
             Assert.Equal("GachaResult", Scene);
             Assert.Equal((1, 5), (Gacha2Manager.resultNum, server.Player(Uid).Crystal));
-            Assert.Equal("5", Text("GachaResult/Shop/Numbers/crystal_num_text"));   // issue 52: the result's counters
+            Assert.Equal("5", Text("GachaResult/Shop/Numbers/crystal_num_text"));   // the result's counters
             Assert.False(Find("GachaResult/parties/Party1").activeInHierarchy);
             Run("tap GachaResult/Single");
             Run("wait 1");
@@ -322,7 +322,7 @@ namespace Game.Tests
             Run("hold PartySelect/Team/Panel2/" + held + " 0.6");
             Run("wait 2");
             Assert.Equal(Catalog(held).Name, Text("PartySelect/Detail/charaName"));
-            // Issue 52: the emblem of the card's affiliation.
+            // The emblem of the card's affiliation.
             Assert.Equal(new[] { "matori", "police", "revel" }[Catalog(held).Affiliation - 1], Find("PartySelect/Detail/affilicationImg").GetComponent<Image>().sprite.name);
             Run("tap PartySelect/Detail/Voice");
             Assert.Equal(held + "_skill", Find("PartySelect/Detail").GetComponent<AudioSource>().clip.name);
@@ -369,7 +369,7 @@ namespace Game.Tests
             ToHome();
             Run("tap Home/PartyButton");
             Run("wait 5");
-            // Issue 50: the member list, detail and background screens, hidden under Team, take no tap.
+            // The member list, detail and background screens, hidden under Team, take no tap.
             Assert.False(Reachable("PartySelect/Member/FavouriteBtn") || Reachable("PartySelect/Detail/Return") || Reachable("PartySelect/Background/ChoiceBg"));
             Run("tap PartySelect/Team/BgBtn");
             Run("wait 3");
@@ -428,7 +428,7 @@ namespace Game.Tests
             Assert.Equal(new[] { 1, 4, 3, 2 }, server.Player(Uid).Parties[0]);
         }
 
-        /// <summary>Issue 52: a member change that the stopped server can't answer shows the network error (ErrorProcess), whose button leads to Title.</summary>
+        /// <summary>A member change that the stopped server can't answer shows the network error (ErrorProcess), whose button leads to Title.</summary>
         [Fact]
         public void Job27_TeamSelect_AFailedRequestShowsTheNetworkError()
         {
@@ -443,7 +443,7 @@ namespace Game.Tests
             Run("tap PartySelect/Member/changeCharaWin/win/OK");
             Run("wait 3");
             Assert.StartsWith("通信エラーが発生しました", Text("SceneDataManager/ErrorWindow/message"));
-            Assert.False(Reachable("PartySelect/Member/changeCharaWin/win/OK"));   // issue 55: the resident error window covers the scene
+            Assert.False(Reachable("PartySelect/Member/changeCharaWin/win/OK"));   // the resident error window covers the scene
             Run("tap SceneDataManager/ErrorWindow/button");
             Run("wait 3");
             Assert.Equal("Title", Scene);

@@ -66,20 +66,20 @@ namespace Game.Tests
             server.Player(Uid).EventPoint = 600;   // past both achievements
             server.Player(Uid).CostEventPoint = 120;
             OpenStage("WorldMap/EventBanner/WorldMapBanner(Clone)");
-            Assert.Equal("480", TextOf("Map/EventButtons/eventPointPanel/EventPoint"));   // issue 52: the points panel, earned less spent
+            Assert.Equal("480", TextOf("Map/EventButtons/eventPointPanel/EventPoint"));   // the points panel, earned less spent
             var numbers = Program.Find("Map/ScrollView/ScrollDisplay/MapNumParent").GetComponentsInChildren<Text>().Select(t => t.text);
             Assert.Equal(new[] { "1", "2", "3" }, numbers);
             Assert.Equal("1", TextOf(Window + "/StageNumText"));
             Assert.Equal("8", TextOf(Window + "/Target1obj/target1/targetNum/Text"));
             Assert.False(Program.Find(Window + "/second").activeSelf);   // the window's second panel, hidden at the opening
-            // Issue 47: the open window's curtain covers the map's buttons; a tap on it closes the window, and they act again.
+            // The open window's curtain covers the map's buttons; a tap on it closes the window, and they act again.
             string[] screen = { "Map/ScrollView/ScrollDisplay/MapButtonParent/stageButton(Clone)#2", "Map/WorldMapButton", "Map/EventButtons/SwitchButton", "Map/ShopButtons/heartButton" };
             Assert.DoesNotContain(screen, Reachable);
             Program.Run("tap " + Window + "/Curtainobj");
             Program.Run("wait 1");
             Assert.All(screen, b => Assert.True(Reachable(b), b));
 
-            // Issue 41: the switch button slides the event buttons out (no tap reaches them meanwhile) and back, switching its sprite;
+            // The switch button slides the event buttons out (no tap reaches them meanwhile) and back, switching its sprite;
             // the map's background keeps its own.
             const string Events = "Map/EventButtons/";
             var panel = Program.Find(Events + "MapButtons").GetComponent<RectTransform>();
@@ -94,9 +94,9 @@ namespace Game.Tests
             Assert.Null(Program.Find("Map/ScrollView/ScrollDisplay/MapBGImg").GetComponent<Image>().sprite);
 
             const string Ranking = "Map/MapWindowParent/RankingWindowParent(Clone)/win/", Bonus = "Map/MapWindowParent/BonusWindowParent(Clone)/win/";
-            // Issue 50: each event window covers the map's buttons (screen[0], a stage button) until it closes.
-            // Issue 27: the ranking switches to my rank (one row: the player), and each event window closes by its CloseButton;
-            // issue 31: the ranking and the rewards open, page and close again in the same visit.
+            // Each event window covers the map's buttons (screen[0], a stage button) until it closes.
+            // The ranking switches to my rank (one row: the player), and each event window closes by its CloseButton;
+            // the ranking and the rewards open, page and close again in the same visit.
             for (int visit = 0; visit < 2; visit++)
             {
                 Program.Run("tap " + Events + "MapButtons/rankingButton");
@@ -118,7 +118,7 @@ namespace Game.Tests
             Program.Run("tap " + Events + "MapButtons/achieveButton");
             Program.Run("wait 2");
             Assert.Equal(new[] { "100", "500" }, Program.Find("Map/MapWindowParent/AchieveWindowParent(Clone)/AchieveBoxTrans").GetComponentsInChildren<Text>().Where(t => t.transform.parent.name == "AchieveBoxObj(Clone)").Select(t => t.text));
-            // Issue 41: the passed rewards' marks pop in when the window opens and hide when it closes.
+            // The passed rewards' marks pop in when the window opens and hide when it closes.
             var marks = Program.Find("Map/MapWindowParent/AchieveWindowParent(Clone)/AchieveBoxTrans").GetComponentsInChildren<Image>(true).Where(i => i.name == "GetImg" && i.transform.parent.name == "AchieveBoxObj(Clone)").ToArray();
             Assert.Equal(2, marks.Count(m => m.gameObject.activeSelf));
             Assert.False(Reachable(screen[0]));
@@ -143,9 +143,9 @@ namespace Game.Tests
 
             Program.Run("tap " + Window + "/AutoPartyButton");
             Program.Run("wait 1");
-            // Issue 55: the recommendation covers the stage window (its buttons and, drawn after them, SkillCheckButton) until it closes.
+            // The recommendation covers the stage window (its buttons and, drawn after them, SkillCheckButton) until it closes.
             Assert.False(Reachable(Window + "/PuzzleButton") || Reachable(Window + "/AutoPartyButton") || Reachable(Window + "/SkillCheckButton"));
-            // Issue 41: re-recommend proposes another party (four of the five cards, at random); skill check shows it; close closes the window.
+            // Re-recommend proposes another party (four of the five cards, at random); skill check shows it; close closes the window.
             const string Recommend = Window + "/Recommend/", Check = "Map/MapWindowParent/SkillCheck(Clone)/win/";
             string Icons(string path, int from) { return string.Join(",", Enumerable.Range(from, 4).Select(n => Program.Find(path + n).GetComponent<Image>().sprite.name)); }
             string first = Icons(Recommend + "Card", 1);
@@ -154,7 +154,7 @@ namespace Game.Tests
             Program.Run("tap " + Recommend + "SkillCheckButton");
             Program.Run("wait 2");
             Assert.Equal(Icons(Recommend + "Card", 1), Icons(Check + "Icon", 0));
-            Assert.False(Reachable(Recommend + "CloseButton"));   // issue 50: the skill check covers the recommendation until it closes
+            Assert.False(Reachable(Recommend + "CloseButton"));   // the skill check covers the recommendation until it closes
             Program.Run("tap " + Check + "Close");
             Program.Run("wait 1");
             Program.Run("tap " + Recommend + "CloseButton");
@@ -194,10 +194,10 @@ namespace Game.Tests
             Assert.Equal(9, server.Player(Uid).Heart);
             Assert.Equal(9, SceneDataManager.Instance.PlayerData.CurHeart);
             Assert.Equal("Puzzle", SceneManager.GetActiveScene().name);
-            Assert.Equal("9", TextOf("Manager/ShopButtons/Numbers/heart_num_text"));   // issue 52: the puzzle's counters
+            Assert.Equal("9", TextOf("Manager/ShopButtons/Numbers/heart_num_text"));   // the puzzle's counters
         }
 
-        /// <summary>Issue 55: a leader whose sub skill copes with none of the stage's gimmicks (an SR's, gimmick 60, on stage 101) makes
+        /// <summary>A leader whose sub skill copes with none of the stage's gimmicks (an SR's, gimmick 60, on stage 101) makes
         /// PuzzleButton open the warning, which covers the stage window until its Cancel closes it.</summary>
         [Fact]
         public void StageWindow_TheSkillWarningCoversItUntilCancelled()
@@ -208,7 +208,7 @@ namespace Game.Tests
             Program.Run("tap " + Window + "/PuzzleButton");
             Program.Run("wait 1");
             Assert.True(Program.Find(Window + "/WarningWin").activeSelf);
-            Assert.False(Reachable(Window + "/PuzzleButton") || Reachable(Window + "/AutoPartyButton"));   // issue 55
+            Assert.False(Reachable(Window + "/PuzzleButton") || Reachable(Window + "/AutoPartyButton"));
             Program.Run("tap " + Window + "/WarningWin/Cancel");
             Program.Run("wait 1");
             Assert.False(Program.Find(Window + "/WarningWin").activeSelf);
@@ -237,7 +237,7 @@ namespace Game.Tests
             Program.Run("wait 1.5");
             Assert.Equal("guerilla_se2", source.clip?.name);
             int hearts = p.Heart;
-            // Issue 55: the window, and its load-fail window over it (a stage that isn't served), cover the bond window's OK and Retry;
+            // The window, and its load-fail window over it (a stage that isn't served), cover the bond window's OK and Retry;
             // the load-fail window's Retry fetches again.
             const string Guerrilla = "Manager/ClearWindow/ResultPanel/GuerillaStageParent(Clone)/", OK = "Manager/ClearWindow/KizunaWindow/OKButton";
             Assert.False(Reachable(OK) || Reachable("Manager/ClearWindow/KizunaWindow/RetryButton"));
@@ -367,7 +367,7 @@ namespace Game.Tests
             Program.Run("tap " + Window + "/GimmickButton");
             Program.Run("wait 1");
             Assert.Equal("gimmick_tutorial_cloud", Program.Find("Map/MapWindowParent/TutorialParent(Clone)/SlideRoot/SlideImage").GetComponent<Image>().sprite.name);
-            Assert.False(Reachable(Window + "/PuzzleButton"));   // issue 50: the slides cover the screen and the stage window
+            Assert.False(Reachable(Window + "/PuzzleButton"));   // the slides cover the screen and the stage window
             Program.Run("tap 375,667");
             Assert.False(Program.Find("Map/MapWindowParent/TutorialParent(Clone)/SlideRoot").activeSelf);
             Assert.True(Reachable(Window + "/PuzzleButton"));
@@ -397,7 +397,7 @@ namespace Game.Tests
             Assert.Equal("3", TextOf(Window + "/StageNumText"));   // the icon walked on to stage 3 and opened its window
             Program.Run("tap " + Window + "/DialogueButton");
             Program.Run("wait 2");
-            // Issue 47: the dialogue's curtain covers the window's PuzzleButton and the map's WorldMapButton while it plays.
+            // The dialogue's curtain covers the window's PuzzleButton and the map's WorldMapButton while it plays.
             Assert.False(Reachable(Window + "/PuzzleButton"));
             Assert.False(Reachable("Map/WorldMapButton"));
             string read = Read() + Read();   // part a, then part b
@@ -407,7 +407,7 @@ namespace Game.Tests
             Assert.False(Program.Find(Window + "/StoryCurtain").activeSelf);
             Assert.True(Reachable(Window + "/PuzzleButton"));
 
-            // Issue 41: the block window's curtain keeps taps from the stage buttons; its check and crystal windows close by their own buttons, with it.
+            // The block window's curtain keeps taps from the stage buttons; its check and crystal windows close by their own buttons, with it.
             const string Block = "Map/MapWindowParent/BlockWindow(Clone)/";
             var stage = Program.Find("Map/ScrollView/ScrollDisplay/MapButtonParent/stageButton(Clone)");
             Tap<BlockButton>(0);
@@ -429,7 +429,7 @@ namespace Game.Tests
             Program.Run("wait 2");
             Assert.Equal(50, p.Crystal);
             Assert.Equal(50, SceneDataManager.Instance.PlayerData.CurCrystal);
-            Assert.Equal("50", TextOf("Map/ShopButtons/Numbers/crystal_num_text"));   // issue 52: the map's counters follow
+            Assert.Equal("50", TextOf("Map/ShopButtons/Numbers/crystal_num_text"));   // the map's counters follow
             Assert.Contains("check1_1：", Read());
             Program.Run("wait 7");   // the touch block is up until the icon has walked on
             // The opened block's window: its replay plays the dialogue again, and it closes by its own button.
@@ -476,7 +476,7 @@ namespace Game.Tests
             Assert.Equal(5, p.Crystal);
             Assert.Empty(p.Blocks);
             Assert.Equal("クリスタルが不足しています\n購入しますか？", TextOf("Map/Shop/ShortageWindow(Clone)/text"));
-            // Issue 47: its OK, over the block window's curtain (fading out), opens the crystal shop, whose curtain covers the map until it closes.
+            // Its OK, over the block window's curtain (fading out), opens the crystal shop, whose curtain covers the map until it closes.
             Assert.True(Program.Find("Map/MapWindowParent/BlockWindow(Clone)/Curtain").activeSelf);
             Program.Run("tap Map/Shop/ShortageWindow(Clone)/decitionButton");
             Program.Run("wait 2");
@@ -494,7 +494,7 @@ namespace Game.Tests
             Assert.Equal(0, p.PlayingStage);
             Assert.Equal("Map", SceneManager.GetActiveScene().name);
             Assert.Equal("ハートが不足しています\n購入しますか？", TextOf("Map/Shop/ShortageWindow(Clone)/text"));
-            Assert.False(Reachable(Window + "/PuzzleButton"));   // issue 50: the shortage window covers the stage window
+            Assert.False(Reachable(Window + "/PuzzleButton"));   // the shortage window covers the stage window
             // Its OK opens the heart shop above the stage window, whose buttons act again once the shop is closed.
             Program.Run("tap Map/Shop/ShortageWindow(Clone)/decitionButton");
             Program.Run("wait 2");

@@ -187,7 +187,7 @@ namespace Game.Tests
             Assert.True(Until(() => Program.Find("Manager/ClearWindow/KizunaStoryWin").activeSelf, 20), "no bond story window");
             Assert.Equal("hero1_n1_icons", Program.Find("Manager/ClearWindow/KizunaStoryWin/Icon").GetComponent<UnityEngine.UI.Image>().sprite.name);
             Assert.NotEqual("hero1_n1_icons", Program.Find("Manager/TargetWindow/Icons1/icon").GetComponent<UnityEngine.UI.Image>().sprite?.name);
-            // Issue 55: the bond story's window, its download window (Go, the stories not downloaded) and the retry confirm cover the
+            // The bond story's window, its download window (Go, the stories not downloaded) and the retry confirm cover the
             // bond window's OK and Retry until they close.
             Assert.False(Reachable(OKButton) || Reachable(RetryButton));
             Program.Run("tap Manager/ClearWindow/KizunaStoryWin/Go");
@@ -206,7 +206,7 @@ namespace Game.Tests
             Assert.True(Reachable(OKButton) && Reachable(RetryButton));
         }
 
-        /// <summary>Issue 55: a clear of an event map's stage that crosses an achievement (100 points) opens its window under the result,
+        /// <summary>A clear of an event map's stage that crosses an achievement (100 points) opens its window under the result,
         /// which covers the bond window's OK and Retry until its own OK.</summary>
         [Fact]
         public void AnEventAchievementsWindowCoversTheResultUntilItsOK()
@@ -523,7 +523,7 @@ namespace Game.Tests
             Assert.Equal(2f, Game.puzScoRate);
         }
 
-        /// <summary>Job 32, issue 55: the form with no leader skill picked (its caption) and a value plays stage 701 at the base score rate
+        /// <summary>Job 32: the form with no leader skill picked (its caption) and a value plays stage 701 at the base score rate
         /// (no skill prefab loads for the caption's name).</summary>
         [Fact]
         public void TheDebugMenusPuzzleFormWithNoLeaderSkillPlaysTheStageAtTheBaseRate()

@@ -295,7 +295,7 @@ namespace Game.Tests
             Assert.Empty(Thrown(0).Where(l => l.Contains("SuperPiece") || l.Contains("ReadPieceAction")));
         }
 
-        /// <summary>Issue 26: a sloth's yawn (SlothAkubi on sloth_controller) ends with the clip's event that puts a piece to sleep
+        /// <summary>A sloth's yawn (SlothAkubi on sloth_controller) ends with the clip's event that puts a piece to sleep
         /// (AnimCallFunc(1) through the piece animator's receiver), which sets the sloth Ready again.</summary>
         [Fact]
         public void Sloth_YawnEvent_PutsAPieceToSleep()
@@ -518,7 +518,7 @@ namespace Game.Tests
             Assert.True(faults.Count == 0, string.Join("\n", faults));
         }
 
-        /// <summary>Issue 26: a boss's action ends by its clip's event (boss_controller's EndAnim, AnimCallFunc(8003)): TeacherMakoto
+        /// <summary>A boss's action ends by its clip's event (boss_controller's EndAnim, AnimCallFunc(8003)): TeacherMakoto
         /// (stage 714), at the end of a turn, puts pieces to sleep and is Ready again, well before the turn's 30 s watchdog.</summary>
         [Fact]
         public void BossAction_EndsByItsAnimationEvent()
@@ -530,7 +530,7 @@ namespace Game.Tests
             Assert.Contains(PieceManager.PieceMap, p => p && p.State == PieceManager.PieceState.sle);
         }
 
-        /// <summary>Issue 37: a friend boss that clears a kind of piece (FriendImaoji2 flame, FriendKyousuke spirit, FriendMaki milk), hit
+        /// <summary>A friend boss that clears a kind of piece (FriendImaoji2 flame, FriendKyousuke spirit, FriendMaki milk), hit
         /// beside it and given its own turn's end (Maki drinks after its walk), clears it while another cell of the board is empty
         /// (mid-cascade), without an exception.</summary>
         [Fact]
@@ -551,7 +551,7 @@ namespace Game.Tests
             }
         }
 
-        /// <summary>Issue 41: ArakidaFes (stage 705) turns its neighbours into candy floss at every fifth turn's end (Skill0) and, hit down to
+        /// <summary>ArakidaFes (stage 705) turns its neighbours into candy floss at every fifth turn's end (Skill0) and, hit down to
         /// Hp 15, reads every cell for goldfish and shooting galleries (Skill1, Skill2), while a neighbour's cell is empty, without an exception.</summary>
         [Fact]
         public void ArakidaFes_ActsWithAnEmptyCellBesideIt()
@@ -570,7 +570,7 @@ namespace Game.Tests
             Assert.Empty(Thrown(mark));
         }
 
-        /// <summary>Issue 41: a ghost (stage 703) deleted during its fade still ends the fade, whose callback (Piece.AlphaChange) calls back
+        /// <summary>A ghost (stage 703) deleted during its fade still ends the fade, whose callback (Piece.AlphaChange) calls back
         /// the pooled piece's theOne, now null: as DOTween's safe mode, that is a warning, and another piece's fade ends in the same frame.</summary>
         [Fact]
         public void GhostDeletedMidFade_OtherFadesStillEnd()
@@ -587,7 +587,7 @@ namespace Game.Tests
             Assert.Empty(Thrown(mark));
         }
 
-        /// <summary>Issue 31: a hit measure (stage 711) lays a segment, the catalogue's entry 314, on the cell beyond it.</summary>
+        /// <summary>A hit measure (stage 711) lays a segment, the catalogue's entry 314, on the cell beyond it.</summary>
         [Fact]
         public void Measure_LaysItsSegmentFromTheCatalogue()
         {
@@ -598,7 +598,7 @@ namespace Game.Tests
             Assert.Equal(314, PieceManager.PieceMap[at + 1].id);
         }
 
-        /// <summary>Issue 34: the fashion monster's attack (stage 708, its animation's event 8003) turns plain pieces into fashion pieces,
+        /// <summary>The fashion monster's attack (stage 708, its animation's event 8003) turns plain pieces into fashion pieces,
         /// the catalogue's entries 303-308 by colour.</summary>
         [Fact]
         public void FashionMonster_TurnsPiecesIntoTheCataloguesFashionPieces()
@@ -671,7 +671,7 @@ namespace Game.Tests
             Assert.True(Until(() => slides.activeSelf, 60), "no slides before play");
             Assert.Equal(new[] { "gimmick_tutorial_cloud" }, StageManager.gimTutorial);
             Program.Run("wait 0.5");
-            Assert.False(Reachable("Manager/ShopButtons/heartButton") || Reachable("Manager/PauseButton"));   // issue 50: the slides cover the screen
+            Assert.False(Reachable("Manager/ShopButtons/heartButton") || Reachable("Manager/PauseButton"));   // the slides cover the screen
             Program.Run("tap 640,360");
             Assert.False(slides.activeSelf);
             Assert.True(Until(() => GameManager.curState == GameState.Playing, 30));
@@ -694,7 +694,7 @@ namespace Game.Tests
             Assert.True(Program.Find("Manager/Pause/pauseWinAnim/GimmickTutorial").GetComponent<ButtonAnimation>().realDisable);
         }
 
-        /// <summary>Issue 52 item 1: Kujyo (stage 711), hit to hp 25, sends at its turn's end five donuts (PieceManager.Black, BlackDonutsMove)
+        /// <summary>Kujyo (stage 711), hit to hp 25, sends at its turn's end five donuts (PieceManager.Black, BlackDonutsMove)
         /// to the move count, each taking a move; hit to hp 20 at 3 moves, they take the last and lose the stage. No donut stays on the board.</summary>
         [Fact]
         public void Kujyo_DonutsTakeMoves_AndLoseTheStageAtZero()
@@ -792,7 +792,7 @@ namespace Game.Tests
             Assert.Equal(Vector3.zero, bar.Find("num1").localScale);
         }
 
-        /// <summary>Issue 52 item 2: the bowl's and the cacao tree's counters (stage 706: particles 239 and 217, HotelNumRender) show the
+        /// <summary>The bowl's and the cacao tree's counters (stage 706: particles 239 and 217, HotelNumRender) show the
         /// items each needs (sprite n, then 6 + n); a flour that reaches the bowl (the flight's end, AnimCallFunc(99)) lowers the bowl's.</summary>
         [Fact]
         public void Collectors_ShowTheItemsTheyNeed_OnTheirCounters()

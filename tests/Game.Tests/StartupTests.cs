@@ -33,7 +33,7 @@ namespace Game.Tests
         static string Scene { get { return SceneManager.GetActiveScene().name; } }
         static bool Active(string path) { return Find(path).activeInHierarchy; }
         static string Text(string path) { return Find(path).GetComponent<Text>().text; }
-        /// <summary>Whether one of Home's screen buttons can be reached (issue 50: a window over Home covers them).</summary>
+        /// <summary>Whether one of Home's screen buttons can be reached (a window over Home covers them).</summary>
         static bool HomeButtons() { return new[] { "MapButton", "PartyButton", "Present/PresentButton" }.Any(b => Reachable("Home/" + b)); }
 
         /// <summary>The kinds of the log lines written while the action runs.</summary>
@@ -145,17 +145,17 @@ namespace Game.Tests
             File.WriteAllText(bundle, "cached");
             Run("tap Home/OptionButton");
             Run("tap Home/Option/OptionWin/CacheButton");
-            Assert.False(Reachable("Home/Option/OptionWin/Close"));   // issue 50: the cache window covers the options
+            Assert.False(Reachable("Home/Option/OptionWin/Close"));   // the cache window covers the options
             Run("tap Home/Option/Cache/CacheWin/Game");
             Run("wait 1");
             string[] cacheButtons = { "Game", "Scenario", "Close" };
-            Assert.DoesNotContain(cacheButtons, b => Reachable("Home/Option/Cache/CacheWin/" + b));   // issue 55: the confirm covers the cache window
+            Assert.DoesNotContain(cacheButtons, b => Reachable("Home/Option/Cache/CacheWin/" + b));   // the confirm covers the cache window
             Run("tap Home/Option/Cache/Confirm/ConfirmWin/OK");
-            Assert.False(Reachable("Home/Option/Cache/Confirm/ConfirmWin/Cancel"));   // issue 55: the delete's progress covers the confirm
+            Assert.False(Reachable("Home/Option/Cache/Confirm/ConfirmWin/Cancel"));   // the delete's progress covers the confirm
             Run("wait 3");
             Assert.False(File.Exists(bundle));
             Assert.True(Active("Home/Option/Cache/Confirm/FinishWin"));
-            Assert.False(Reachable("Home/Option/Cache/Confirm/ConfirmWin/Cancel"));   // issue 55: so does the finish window, until its OK
+            Assert.False(Reachable("Home/Option/Cache/Confirm/ConfirmWin/Cancel"));   // so does the finish window, until its OK
             Run("tap Home/Option/Cache/Confirm/FinishWin/OK");
             Run("wait 1");
             Assert.All(cacheButtons, b => Assert.True(Reachable("Home/Option/Cache/CacheWin/" + b)));
@@ -189,7 +189,7 @@ namespace Game.Tests
             Assert.Equal("Puzzle", Scene);
         }
 
-        // Issue 14, run 1: a new player plays the tutorial puzzle (stage 0), then from Home the gacha and team-select tutorials, to istutorial 5.
+        // Run 1: a new player plays the tutorial puzzle (stage 0), then from Home the gacha and team-select tutorials, to istutorial 5.
         [Fact]
         public void NewPlayerPlaysTheTutorialThroughToFive()
         {
@@ -241,7 +241,7 @@ namespace Game.Tests
         {
             Run("tap Title/TapToStartButton");
             Run("wait 1");
-            // Issue 47: the curtain covers the title's buttons (a second tap would start a second login) while the windows' own act.
+            // The curtain covers the title's buttons (a second tap would start a second login) while the windows' own act.
             foreach (string b in new[] { "TapToStartButton", "KiyakuButton", "TransferButton" }) { Assert.False(Reachable("Title/" + b)); Run("tap Title/" + b); }
             Assert.True(Reachable("Title/FirstLogin/NameSetWin/OK"));
             Run("type Title/FirstLogin/NameSetWin/LastName Yamada");
@@ -299,7 +299,7 @@ namespace Game.Tests
             Run("key Escape");
             Run("wait 1");
             Assert.True(Active("SceneDataManager/QuitWindow/quitWin"));
-            Assert.False(Reachable("Home/MapButton"));   // issue 55: the resident quit window covers the scene
+            Assert.False(Reachable("Home/MapButton"));   // the resident quit window covers the scene
             Run("tap SceneDataManager/QuitWindow/quitWin/Cancel");
             Run("wait 1");
             Assert.False(Active("SceneDataManager/QuitWindow"));
@@ -310,7 +310,7 @@ namespace Game.Tests
             Assert.True(EngineLoop.QuitRequested);
         }
 
-        // Issue 14, run 2: the server keeps its players in its folder, so on the next run (the server's and the app's) the saved uid
+        // Run 2: the server keeps its players in its folder, so on the next run (the server's and the app's) the saved uid
         // logs in, after the manifest as DLSplash loads it, and Home shows that player.
         [Fact]
         public void ReturningPlayerIsTheSamePlayerOnTheNextRun()
@@ -331,7 +331,7 @@ namespace Game.Tests
         }
 
         // Job 5: set an ID and password from Home, then take the account over on a new device.
-        // (Issue 14, run 3: a new data folder on the server's folder, one wrong password refused.)
+        // (Run 3: a new data folder on the server's folder, one wrong password refused.)
         [Fact]
         public void Job5_TransferSetFromHomeThenTakenOverOnANewDevice()
         {
@@ -345,8 +345,8 @@ namespace Game.Tests
             Run("wait 1");
             Assert.Equal(("abcdef", "secret1"), (server.Player("100001").TransferId, server.Player("100001").TransferPassword));
             Assert.True(Active("Home/Option/BackUpResult/SccessWin"));
-            Assert.False(Reachable("Home/Option/BackUp/BackUpOKButton"));   // issue 50: the result covers the transfer window
-            Run("tap Home/Option/BackUpResult/SccessWin/OK");   // issue 27: the result window's OK goes back to the options
+            Assert.False(Reachable("Home/Option/BackUp/BackUpOKButton"));   // the result covers the transfer window
+            Run("tap Home/Option/BackUpResult/SccessWin/OK");   // the result window's OK goes back to the options
             Assert.False(Active("Home/Option/BackUpResult") || Active("Home/Option/BackUp"));
 
             // A new device: fresh data folder, the same server folder.
@@ -358,12 +358,12 @@ namespace Game.Tests
             Run("tap Title/KiyakuButton");   // the terms of use, beside the transfer button
             Run("wait 1");
             Assert.True(Active("Title/Kiyaku/win"));
-            Assert.False(Reachable("Title/TransferButton") || Reachable("Title/TapToStartButton"));   // issue 55: the terms cover the title's buttons
+            Assert.False(Reachable("Title/TransferButton") || Reachable("Title/TapToStartButton"));   // the terms cover the title's buttons
             Run("tap Title/Kiyaku/win/Close");
             Run("wait 1");
             Assert.False(Active("Title/Kiyaku/win"));
             Run("tap Title/TransferButton");
-            Assert.False(Reachable("Title/KiyakuButton") || Reachable("Title/TapToStartButton"));   // issue 55: so does the transfer window
+            Assert.False(Reachable("Title/KiyakuButton") || Reachable("Title/TapToStartButton"));   // so does the transfer window
             Run("tap Title/TransferWin/Close");
             Run("wait 1");
             Run("tap Title/TransferButton");
@@ -391,7 +391,7 @@ namespace Game.Tests
         {
             SavedPlayerToHome("100001");
             Run("tap Home/OptionButton");
-            Assert.False(HomeButtons());   // issue 50: the options window and each of its own windows cover what is under them
+            Assert.False(HomeButtons());   // the options window and each of its own windows cover what is under them
             Run("tap Home/Option/OptionWin/NameButton");
             Assert.False(Reachable("Home/Option/OptionWin/Close"));
             Run("type Home/Option/Name/LastName Sato");
@@ -403,7 +403,7 @@ namespace Game.Tests
             Run("wait 1");
             Assert.Equal(("Hanako", "Sato", "hanako"), (server.Player("100001").FirstName, server.Player("100001").LastName, server.Player("100001").Nick));
             Assert.Equal(("Hanako", "Sato", "hanako"), (PlayerPrefs.GetString("first"), PlayerPrefs.GetString("last"), PlayerPrefs.GetString("nick")));
-            // Issue 31: the confirm's Cancel closes it (back to the options) and puts the saved name back in the fields.
+            // The confirm's Cancel closes it (back to the options) and puts the saved name back in the fields.
             Run("tap Home/Option/OptionWin/NameButton");
             Run("type Home/Option/Name/LastName Suzuki");
             Run("tap Home/Option/Name/OK");
@@ -429,7 +429,7 @@ namespace Game.Tests
             Run("wait 1");
             Assert.True(Active("Home/infowin"));
             Assert.Equal("サーバーのお知らせ", Text("Home/infowin/ContentTransform/ElementObj(Clone)/Title"));
-            // Issue 27: the notices are their own window, closed by their own Close (the present box stays shut).
+            // The notices are their own window, closed by their own Close (the present box stays shut).
             Assert.False(Active("Home/Present/winAnim"));
             Assert.False(HomeButtons());
             Run("tap Home/infowin/Close");
@@ -446,7 +446,7 @@ namespace Game.Tests
             var p = server.Player("100001");
             Run("tap Home/Present/PresentButton");
             Run("wait 2");
-            // Issue 47: while the box is open its curtain covers the screen's buttons.
+            // While the box is open its curtain covers the screen's buttons.
             foreach (string b in new[] { "GachaButton", "eventInfo", "MapButton", "OptionButton", "Present/PresentButton" }) Assert.False(Reachable("Home/" + b));
             int unclaimed = Unclaimed(p);   // the start's five and a card of each kind the player lacks
             Assert.Equal(5 + Server.Catalog.Cards.Length - 6, unclaimed);
@@ -457,7 +457,7 @@ namespace Game.Tests
             Run("tap Home/Present/winAnim/DetailReceiveButton");
             Run("wait 2");
             Assert.Equal(unclaimed - 1, Unclaimed(p));
-            // Issue 55: the received window covers the box's rows, claim-all and Close until its OK.
+            // The received window covers the box's rows, claim-all and Close until its OK.
             string[] box = { "PresentWin/ContentTransform/PresentElementObj(Clone)/Button", "ReceiveButton", "Close" };
             Assert.DoesNotContain(box, b => Reachable("Home/Present/winAnim/" + b));
             Run("tap Home/Present/ReceivedWindow/OK");
@@ -470,7 +470,7 @@ namespace Game.Tests
             Assert.Equal((70, 800, 13), (p.Crystal, p.Evi, p.Heart));
             Assert.Equal("70", Text("Home/Crystal"));
 
-            // Issue 27: reopened after the claim-all, the box takes a tap on a (claimed) message; its greyed receive buttons post nothing.
+            // Reopened after the claim-all, the box takes a tap on a (claimed) message; its greyed receive buttons post nothing.
             Assert.True(PuzzleTests.Until(() => !Active("Home/Present/NoticeButton"), 30));   // the claim-all has finished
             Run("tap Home/Present/ReceivedWindow/OK");
             Run("wait 1");
@@ -512,7 +512,7 @@ namespace Game.Tests
             Restart();
             SavedPlayerToHome("100001");
             Assert.True(Active("Home/restartWin/normalWin"));
-            Assert.False(HomeButtons());   // issue 50: the resume window covers Home
+            Assert.False(HomeButtons());   // the resume window covers Home
             Assert.Equal(101, TorretroSaveDataSchema.instance.saveData.stageId);
 
             Run("tap Home/restartWin/normalWin/No");
@@ -540,7 +540,7 @@ namespace Game.Tests
             typeof(TorretroSaveDataSchema).GetMethod("saveStageData", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { save });
         }
 
-        // Issue 14: Yes on the resume window starts the saved stage (its party's cards from the login's party list) and spends no heart.
+        // Yes on the resume window starts the saved stage (its party's cards from the login's party list) and spends no heart.
         [Fact]
         public void Job7_ResumingAnInterruptedPuzzleSpendsNoHeart()
         {
@@ -601,7 +601,7 @@ namespace Game.Tests
             Run("wait 1");
             Assert.True(Active("Home/eventSlides"));
             Assert.StartsWith("event_info_1", Find("Home/eventSlides/SlideImage").GetComponent<Image>().sprite.name);
-            Assert.False(HomeButtons());   // issue 50: the slides cover the screen's buttons, the gacha list all Home's but the shop's
+            Assert.False(HomeButtons());   // the slides cover the screen's buttons, the gacha list all Home's but the shop's
             Run("tap 640,360");
             Assert.False(Active("Home/eventSlides"));
 
@@ -633,7 +633,7 @@ namespace Game.Tests
             server.Today = new DateTime(2025, 8, 8);
             SavedPlayerToHome("100001");
             Assert.True(Active("Home/birthWin/win"));
-            Assert.False(HomeButtons());   // issue 50: the birthday window covers Home until its tap
+            Assert.False(HomeButtons());   // the birthday window covers Home until its tap
             Assert.StartsWith("2_birth", Find("Home/birthWin/win/charaImg").GetComponent<Image>().sprite.name);
             Run("tap Home/birthWin/win/charaImg");
             Run("wait 1");
@@ -669,22 +669,22 @@ namespace Game.Tests
                 Run("wait 1");
                 Run("tap Home/Shop/PurchaseCheckWindow(Clone)/decitionButton");
                 Run("wait 2");
-                if (i == 0) Assert.False(Reachable("Home/MapButton"));   // issue 50: the purchase-complete window covers the screen
+                if (i == 0) Assert.False(Reachable("Home/MapButton"));   // the purchase-complete window covers the screen
                 if (i < 3) Run("tap Home/Shop/PurchaseCompleteWindow(Clone)/decitionButton");
             }
             Assert.Equal((0, 20, 1100), (p.Crystal, p.Heart, p.Evi));
             Assert.Equal("0", Text("Home/Crystal"));
             Assert.True(Active("Home/Shop/ShortageWindow(Clone)"));
-            Assert.False(Reachable("Home/MapButton"));   // issue 50: so does the shortage window
-            // Issue 47: the shortage window's OK opens the crystal shop above it, and the shop's curtain covers the screen.
+            Assert.False(Reachable("Home/MapButton"));   // so does the shortage window
+            // The shortage window's OK opens the crystal shop above it, and the shop's curtain covers the screen.
             Run("tap Home/Shop/ShortageWindow(Clone)/decitionButton");
             Run("wait 2");
             Assert.True(Reachable("Home/Shop/CristalShopWindow(Clone)/closeButton"));
             Assert.False(Reachable("Home/MapButton"));
         }
 
-        // Issue 26: each shop window closes by its close button (its Close state's CloseWindow event), none left open behind.
-        // Issue 40: the shop's own curtain, not the present box's, is up while a window is open.
+        // Each shop window closes by its close button (its Close state's CloseWindow event), none left open behind.
+        // The shop's own curtain, not the present box's, is up while a window is open.
         [Fact]
         public void ShopWindowsCloseByTheirCloseButtons()
         {
@@ -696,7 +696,7 @@ namespace Game.Tests
                 Run("wait 2");
                 Assert.True(Active("Home/Shop/curtain"));
                 Assert.False(Active("Home/Present/winAnim/Curtain"));
-                // Issue 47: the shop's curtain covers the screen's buttons until the window closes.
+                // The shop's curtain covers the screen's buttons until the window closes.
                 foreach (string b in new[] { "GachaButton", "Present/PresentButton", "OptionButton", "MapButton" }) Assert.False(Reachable("Home/" + b));
                 Run("tap Home/Shop/" + windows[i] + "ShopWindow(Clone)/closeButton");
                 Run("wait 1");
@@ -706,7 +706,7 @@ namespace Game.Tests
             Assert.Empty(Find("Home/Shop").GetComponentsInChildren<utage.Window>());
         }
 
-        // Issue 14: a direct start (--scene puzzle_debug) first gets what the Title leaves (file tables, kept-files lists), so the stage
+        // A direct start (--scene puzzle_debug) first gets what the Title leaves (file tables, kept-files lists), so the stage
         // plays with no exception.
         [Fact]
         public void DirectStartOfTheDebugPuzzleLogsNoException()

@@ -270,7 +270,7 @@ namespace Game.Tests
             Program.Run("tap SubStory/GalleryWindow/BoxOfPrefab/still(Clone)");
             Assert.Equal("isOpen", Trigger("SubStory/FrontImageWindow"));
             Assert.Equal("still_213", Sprite("SubStory/FrontImageWindow/mFrontImage"));
-            // Issue 31: a tap on the still slides its menu up, a second one down again.
+            // A tap on the still slides its menu up, a second one down again.
             var menu = Program.Find("SubStory/FrontImageWindow/mMenuAnimation").GetComponent<Animator>();
             Program.Run("tap SubStory/FrontImageWindow/mFrontImage");
             Program.Run("wait 1");
@@ -459,7 +459,7 @@ namespace Game.Tests
             Assert.Equal(new[] { 111, 112, 113 }, server.Player(Uid).StoriesBought.OrderBy(x => x));
             Assert.Equal(480, server.Player(Uid).Evi);
             Assert.Equal(480, SceneDataManager.Instance.PlayerData.CurEvi);
-            Assert.Equal("480", Program.Find("SubStory/ShopButtons/Numbers/evi_num_text").GetComponent<Text>().text);   // issue 52: the counters follow
+            Assert.Equal("480", Program.Find("SubStory/ShopButtons/Numbers/evi_num_text").GetComponent<Text>().text);   // the counters follow
         }
 
         /// <summary>The mini window's anyway button on an unread episode starts reading it (storyStartReadingAPI) and opens the finish
