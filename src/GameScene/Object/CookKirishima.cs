@@ -110,7 +110,8 @@ namespace GameScene.Object
 				return;
 			}
 			this.DamageIdleReturn();
-			// The attack flag stays set until the attack animation ends, so hits meanwhile do not restart it.
+			// The attack flag stays set until the attack animation ends, so hits meanwhile do not
+			// restart it.
 			if (this.attack)
 			{
 				return;

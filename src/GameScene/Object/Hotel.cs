@@ -147,8 +147,8 @@ namespace GameScene.Object
 
                 Render.sprite = mySprites[1];
                 Piece upP = LastPos.y + 1 < Grid.Width ? PieceManager.PieceMap[(int)(LastPos.x * Grid.Width + LastPos.y + 1)] : null;
-                // Blocked when the cell is missing or holds a boss or a friend. When the build is blocked, the
-                // counts stay at zero, so every later item retries the build.
+                // Blocked when the cell is off the board, empty, or holds a boss or a friend. When the
+                // build is blocked, the counts stay at zero, so every later item retries the build.
                 if (!upP || upP.isBoss || upP.isFriend)
                 {
                     return;

@@ -40,8 +40,7 @@ namespace GameScene.Skill
         {
             for (int i = 0; i < DeletePiece.Length; i++)
             {
-                // Skips any chosen cell that no longer holds a tile when the
-                // particles end.
+                // Skips any chosen cell that no longer holds a tile when the particles end.
                 if (PieceManager.PieceMap[DeletePiece[i]] == null) continue;
                 PieceManager.PieceMap[DeletePiece[i]].SkillDelete();
             }
