@@ -186,8 +186,8 @@ int param1 = 0, int param2 = 0, Piece gim = null)
 			object[] nowParam = now.param;
 
 			// For sPCheck 1 or 3 and action ids 1, 2, 7 or 13, the literal strings "param1" and
-			// "param2" in the step's parameters become the caller's ints. nowParam is the same
-			// array as now.param, so the stored step data itself is overwritten.
+			// "param2" in the step's parameters become the caller's ints. They are written into a
+			// copy, so the stored step data keeps its placeholders for the next run.
 			if (Container && Container.theOne.sPCheck > 0)
 			{
 				int spB = Container.theOne.sPCheck;
@@ -195,12 +195,13 @@ int param1 = 0, int param2 = 0, Piece gim = null)
 				{
 					if (ActionId == 1 || ActionId == 2 || ActionId == 7 || ActionId == 13)
 					{
+						now.param = nowParam = (object[])nowParam.Clone();
 						for (int i = 0; i < nowParam.Length; i++)
 						{
 							if (nowParam[i] == null) continue;
-							if ((string)nowParam[i] == "param1")
+							if (nowParam[i] as string == "param1")
 								nowParam[i] = param1;
-							else if ((string)nowParam[i] == "param2")
+							else if (nowParam[i] as string == "param2")
 								nowParam[i] = param2;
 						}
 					}
