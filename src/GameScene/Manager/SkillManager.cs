@@ -650,7 +650,7 @@ namespace GameScene.Manager {
                 var type = UnityEngine.Random.Range(0, 6);
                 for (int i = 0; i < width; i++) {
                     for (int j = 0; j < width; j++) {
-                        if ((int)PieceManager.PieceMap[i * width + j].Type == type) {
+                        if (PieceManager.PieceMap[i * width + j] != null && (int)PieceManager.PieceMap[i * width + j].Type == type) {
                             deletepiece(PieceManager.PieceMap[i * width + j]);
                         }
                     }
@@ -714,12 +714,12 @@ namespace GameScene.Manager {
 
 
         /// <summary>
-        /// In the Random state this waits for a tap through Shoot. Otherwise it deletes a random
-        /// non-null cell, redrawing until it finds one.
+        /// In the Random state this deletes a random non-null cell, redrawing until it finds one.
+        /// Otherwise it waits for a tap through Shoot.
         /// </summary>
         public void Shooting(SkillState skillstate, int num) {
             while (num-- > 0) {
-                if (skillstate == SkillState.Random) {
+                if (skillstate != SkillState.Random) {
                     StartCoroutine("Shoot");
                 } else {
                     int x;
@@ -1118,8 +1118,8 @@ namespace GameScene.Manager {
         }
         /// <summary>
         /// Starts with i = width - 1 and counts down, so deletion runs from the two far ends of the
-        /// column in toward y. The loop stops early while both ends are still off the board. Random
-        /// use passes y = 0.
+        /// column in toward y. Offsets where both ends are still off the board are skipped without a
+        /// wait. Random use passes y = 0.
         /// </summary>
         IEnumerator deleteColum(int colum, int y, int num, int power) {
             for (int i = width - 1; i > -1; i--) {
@@ -1127,7 +1127,7 @@ namespace GameScene.Manager {
                     deletepiece(PieceManager.PieceMap[colum * width + (y - i)]);
                 if (y + i < height)
                     deletepiece(PieceManager.PieceMap[colum * width + (y + i)]);
-                if (y - i < 0 && y + i >= height) break;
+                if (y - i < 0 && y + i >= height) continue;
                 yield return new WaitForSeconds(0.06f);
             }
             skillendchecker[num] = true;
@@ -1499,11 +1499,11 @@ namespace GameScene.Manager {
                 piece[i] = PieceManager.PieceMap[UnityEngine.Random.Range(0, width) * width + UnityEngine.Random.Range(0, height)];
                 if (piece[i] == null) {
                     i--;
-                    break;
+                    continue;
                 }
                 if (piece[i].powerType != PieceManager.PowerType.none) {
                     i--;
-                    break;
+                    continue;
                 }
                 piece[i].powerType = PieceManager.PowerType.initiatingBomb;
                 piece[i].ChangeState(PieceManager.PieceState.bomb, piece[i].Type, 1);
