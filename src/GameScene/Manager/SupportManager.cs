@@ -1055,7 +1055,7 @@ namespace GameScene.Manager {
       {
         myPieceMap[i / 9, i % 9] = -1;
         if (PieceManager.PieceMap[i] == null) continue;
-        if((int)PieceManager.PieceMap[i].State > 7 && PieceManager.PieceMap[i].State != PieceManager.PieceState.drunk_Piece){
+        if(((int)PieceManager.PieceMap[i].State > 7 && PieceManager.PieceMap[i].State != PieceManager.PieceState.drunk_Piece) || PieceManager.PieceMap[i].State == PieceManager.PieceState.rainbow){
           continue;
         }
 
@@ -1189,6 +1189,7 @@ namespace GameScene.Manager {
     /// normal rule check.
     /// </summary>
     void AutomaticMove(){
+      if (myCheckedPieces.pieces.Count == 0) return;
       Piece piece = PieceManager.PieceMap[myCheckedPieces.pieces[0]];
       // パワーピースだったら入れ替わりは自動判定じゃなくて直接パワーの効果発動
       if(piece.powerType == PieceManager.PowerType.rainbow){
