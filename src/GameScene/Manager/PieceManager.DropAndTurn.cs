@@ -740,7 +740,7 @@ namespace GameScene.Manager
 			if (pieces != null)
 			{
 				// Tries the near pieces in random order and converts the first Ready piece whose
-				// state is none, evi or dyna.
+				// state is normal, evi or dyna.
 				int[] ransu = RandomManager.GetRandom(pieces.Count);
 				for (int i = 0; i < pieces.Count; i++)
 				{
@@ -748,7 +748,7 @@ namespace GameScene.Manager
 					if (pieces[j] != null && 	
 						pieces[j].situation == PieceSituation.Ready )
 					{
-						if (pieces[j].State == PieceState.none || 
+						if (pieces[j].State == PieceState.normal || 
 							pieces[j].State == PieceState.eviPiece ||
 							pieces[j].State == PieceState.dynaPiece)
 						{

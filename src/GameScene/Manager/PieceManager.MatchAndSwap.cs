@@ -863,7 +863,7 @@ namespace GameScene.Manager
 				foreach (var piece in pieceList) {
 
 
-					if (piece.state == PieceState.none && !isPow) {
+					if (piece.state == PieceState.normal && !isPow) {
 						instPos = new Vector2 (piece.LastPos.x, piece.LastPos.y);
 						inputPowerPiece = piece;
 						isPow = true;

@@ -217,7 +217,7 @@ namespace GameScene.Object
                     continue;
                 }
                 Piece p = PieceManager.PieceMap[random[i]];
-                if (p && p.State == PieceManager.PieceState.none)
+                if (p && p.State == PieceManager.PieceState.normal)
                 {
                     PieceManager.action.InstantiateParticle(p.Position, 9, -5f); // AirBomb
                     p.ChangeState(PieceManager.PieceState.sle, p.type, 1);

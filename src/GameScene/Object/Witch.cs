@@ -127,7 +127,7 @@ namespace GameScene.Object {
 				// The index is split as x = i / 9 and y = i % 9. This assumes a 9-row board. For
 				// example, 40 gives (4, 4).
 				Vector3 nextPos = new Vector3(map[i] / 9, map[i] % 9);
-				if (piece && piece.State == PieceManager.PieceState.none) {
+				if (piece && piece.State == PieceManager.PieceState.normal) {
 					PieceManager.gimSwapTime = 0.1f;
 					yield return new WaitForSeconds(PieceManager.gimSwapTime);
 					// The piece is checked again after the wait, because it may have been

@@ -28,7 +28,7 @@ namespace GameScene.Skill
             PieceManager.PieceState state = PieceManager.PieceMap[num].State;
 
             //入れ替え対象とするピース。ステージギミックのピース以外を対象にする場合は、これらの値を追加すればよい。
-            if (state == PieceManager.PieceState.none || state == PieceManager.PieceState.arrowHorizontal || state == PieceManager.PieceState.arrowVertical
+            if (state == PieceManager.PieceState.normal || state == PieceManager.PieceState.arrowHorizontal || state == PieceManager.PieceState.arrowVertical
                 || state == PieceManager.PieceState.bomb || state == PieceManager.PieceState.rainbow || state == PieceManager.PieceState.eviPiece || state == PieceManager.PieceState.dyna)
             {
                 
@@ -56,7 +56,7 @@ namespace GameScene.Skill
 
                 PieceManager.PieceState state = PieceManager.PieceMap[i].State;
 
-                if (state == PieceManager.PieceState.none || state == PieceManager.PieceState.arrowHorizontal || state == PieceManager.PieceState.arrowVertical
+                if (state == PieceManager.PieceState.normal || state == PieceManager.PieceState.arrowHorizontal || state == PieceManager.PieceState.arrowVertical
                 || state == PieceManager.PieceState.bomb || state == PieceManager.PieceState.rainbow || state == PieceManager.PieceState.eviPiece || state == PieceManager.PieceState.dyna)
                 {
                     maxNumber++;

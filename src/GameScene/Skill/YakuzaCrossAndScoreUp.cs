@@ -128,7 +128,7 @@ namespace GameScene.Skill
         bool IsDeletePiece(int pos)
         {
             Piece piece = PieceManager.PieceMap[pos];
-            return piece != null && (piece.State == PieceManager.PieceState.none || piece.State == PieceManager.PieceState.arrowHorizontal || piece.State == PieceManager.PieceState.arrowVertical
+            return piece != null && (piece.State == PieceManager.PieceState.normal || piece.State == PieceManager.PieceState.arrowHorizontal || piece.State == PieceManager.PieceState.arrowVertical
                 || piece.State == PieceManager.PieceState.bomb || piece.State == PieceManager.PieceState.rainbow || piece.State == PieceManager.PieceState.eviPiece || piece.State == PieceManager.PieceState.dyna);
         }
     }

@@ -21,7 +21,7 @@ namespace GameScene.Skill
                 return false;
             }
 
-            return (PieceManager.PieceMap[i] != null && (PieceManager.PieceMap[i].State == PieceManager.PieceState.none || PieceManager.PieceMap[i].State == PieceManager.PieceState.eviPiece)
+            return (PieceManager.PieceMap[i] != null && (PieceManager.PieceMap[i].State == PieceManager.PieceState.normal || PieceManager.PieceMap[i].State == PieceManager.PieceState.eviPiece)
 
 
                 && GimmickManager.fixGimmicks[i].state == GimmickManager.FixGimmickState.none);
