@@ -81,8 +81,8 @@ public class TutorialLittleCharacter : MonoBehaviour
 			this.TapToNext.SetActive(true);
 		}
 		this.text.text = this.texts[this.state];
-		// Each slide starts its own tap wait; the first call from tutorialStart plus the later one
-		// there can leave two waits running.
+		// Each slide starts its own tap wait, which takes no tap until tutorialStart has shown the
+		// bubble.
 		base.StartCoroutine(this.WaitTap());
 	}
 
@@ -117,7 +117,7 @@ public class TutorialLittleCharacter : MonoBehaviour
 		}
 		this.Fukidashi.GetComponent<Image>().enabled = true;
 		this.text.gameObject.SetActive(true);
-		base.StartCoroutine(this.WaitTap());
+		this.TapWaiting = true;
 		yield break;
 	}
 
@@ -155,7 +155,7 @@ public class TutorialLittleCharacter : MonoBehaviour
 
 	private int count;
 
-	private bool TapWaiting = true;
+	private bool TapWaiting;
 
 	public bool OnOff = true;
 
