@@ -11,10 +11,10 @@ namespace GameScene.Object
     public class MiyaseFish : Gimmick
     {
         /// <summary>
-        /// Replaced in InitProcessInside when the particle object exists; if it does not,
-        /// MiyaseChangeImage uses this placeholder.
+        /// Set in InitProcessInside when the particle object exists; if it does not,
+        /// MiyaseChangeImage draws nothing.
         /// </summary>
-        private SpriteRenderer sozaiRender = new SpriteRenderer();
+        private SpriteRenderer sozaiRender;
 
         public override void InitProcessInside(Vector2 pos, PieceDataManager.PieceDataStruct data)
         {
@@ -138,7 +138,7 @@ namespace GameScene.Object
         private void MiyaseChangeImage()
         {
             // sozai[0] is used as the sprite index, so mySprites needs entries 0 and 1.
-            sozaiRender.sprite = mySprites[sozai[0]];
+            if (sozaiRender) sozaiRender.sprite = mySprites[sozai[0]];
         }
 
         public override void BeginOfTurn()
