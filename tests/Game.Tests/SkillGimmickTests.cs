@@ -551,6 +551,16 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>FriendMaki hit in a turn with no milk on the board ends its turn's walk Ready, so the drop does not wait on it.</summary>
+        [Fact]
+        public void FriendMaki_HitWithNoMilkOnTheBoard_IsReadyAfterItsWalk()
+        {
+            Puzzle();
+            Piece maki = Place(40, Catalogue(e => e.Path == typeof(FriendMaki).FullName));
+            Call(() => { GridManager.GridObjDamage(3, 4); maki.theOne.EndOfTurn(); }, log);
+            Assert.True(Until(() => maki.situation == PieceManager.PieceSituation.Ready, 2), "Maki stayed in " + maki.situation);
+        }
+
         /// <summary>ArakidaFes (stage 705) turns its neighbours into candy floss at every fifth turn's end (Skill0) and, hit down to
         /// Hp 15, reads every cell for goldfish and shooting galleries (Skill1, Skill2), while a neighbour's cell is empty, without an exception.</summary>
         [Fact]

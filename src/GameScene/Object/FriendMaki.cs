@@ -208,11 +208,16 @@ namespace GameScene.Object
         {
             Situation = PieceManager.PieceSituation.Action;
             yield return new WaitForSeconds(0.15f);
-            // If no milk exists, no animation is triggered and no effect follows.
+            // If no milk exists, no animation is triggered and no effect follows, so the piece
+            // is Ready again at once.
             if (checkMilk())
             {
                 PlaySound(0, 1);
                 bossChild.ChildTrigger();
+            }
+            else if (Situation == PieceManager.PieceSituation.Action)
+            {
+                Situation = PieceManager.PieceSituation.Ready;
             }
            
         }
