@@ -252,7 +252,7 @@ namespace GameScene
 						}
 						else
 						{
-							instance.StartCoroutine(getPieceInfo(ver));
+							yield return instance.StartCoroutine(getPieceInfo(ver));
 						}
 						yield break;
 					}
@@ -297,7 +297,7 @@ namespace GameScene
 						}
 						else
 						{
-							instance.StartCoroutine(getPieceDLL(ver));
+							yield return instance.StartCoroutine(getPieceDLL(ver));
 						}
 						yield break;
 					}
@@ -337,7 +337,7 @@ namespace GameScene
 						}
 						else
 						{
-							instance.StartCoroutine(getSPInfo(ver));
+							yield return instance.StartCoroutine(getSPInfo(ver));
 						}
 						yield break;
 					}
@@ -374,7 +374,7 @@ namespace GameScene
 				GameObject pref = gimPiece.LoadAsset<GameObject>(name);
 				Debug.Log("<color=\"green\">"+name+": SE Load Succeed</color>");
 				gimPiece.Unload(false);
-				GameObject.Instantiate(pref);
+				pref = GameObject.Instantiate(pref);
 		
 				if(pref)
 				{
