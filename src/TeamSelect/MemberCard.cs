@@ -70,8 +70,8 @@ namespace TeamSelect
 		}
 
 		/// <summary>
-		/// A flag of 1 shows the name image and the cached sub-skill text. Any other value hides
-		/// both.
+		/// A flag of 1 makes the name image transparent and shows the cached sub-skill text in its
+		/// place. Any other value shows the name image and clears the text.
 		/// </summary>
 		public override void SkillNameDisp(int flag)
 		{
@@ -160,7 +160,7 @@ namespace TeamSelect
 			}
 			if (isIconl_name && nowName != card.systemName + "_iconl_name")
 			{
-				// Retry is requested only when the skill name display is on.
+				// With the skill display on, the loaded name image stays transparent.
 				bool isRetry = this.isSlkillFlag == 1;
 				UIImage nameImage = this.uiImage[0].Init();
 				string name = card.systemName + "_iconl_name";
