@@ -459,6 +459,26 @@ namespace Game.Tests
             Assert.Equal(PieceManager.PowerType.initiatingBomb, Of((0, 0), (1, 0), (2, 0), (0, 1), (0, 2)));
         }
 
+        /// <summary>Power-piece placement: a swap that lines up four with a power piece of their colour among them (a red vertical
+        /// arrow) makes the new power piece on the first plain piece of the line, not on the swapped cell.</summary>
+        [Fact]
+        public void AMatchHoldingAPowerPiecePutsTheNewOneOnAPlainPieceOfTheLine()
+        {
+            Play();
+            // Blue, green and yellow laid so no three alike meet; row 4 starts red arrow (13), red, gap, red, with a red above the gap.
+            for (int x = 0; x < 9; x++)
+                for (int y = 0; y < 9; y++)
+                {
+                    int id = (x, y) == (0, 4) ? 13 : (x, y) == (1, 4) || (x, y) == (3, 4) || (x, y) == (2, 5) ? 1 : 2 + (x + y) % 3;
+                    Piece p = PieceManager.PieceMap[x * 9 + y];
+                    p.ChooseClass(p.Position, PieceDataManager.GetPieceData(id));
+                }
+            // The match is resolved as the drag ends, before any refill: the first plain piece of the line is (1, 4); the swapped cell is (2, 4).
+            Program.Run("drag " + Screen(2, 5) + " " + Screen(2, 4));
+            Assert.Equal((PieceManager.PowerType.arrowVertical, PieceManager.PowerType.none),
+                (PieceManager.PieceMap[1 * 9 + 4].powerType, PieceManager.PieceMap[2 * 9 + 4].powerType));
+        }
+
         /// <summary>Refill weights: the drop table's weights set how often each piece falls in; a weight of 0 never does.</summary>
         [Fact]
         public void RefillsFollowTheDropTableWeights()
