@@ -441,6 +441,28 @@ namespace Game.Tests
             Assert.Equal(new[] { PieceManager.PieceSituation.Dead, PieceManager.PieceSituation.Ready }, new[] { PieceManager.PieceMap[7].situation, PieceManager.PieceMap[76].situation });
         }
 
+        /// <summary>Job 21: the sub skills that pick plain pieces (TurnDecreaseAndPieceDelete deletes them, coffeeMake turns them into the
+        /// catalogue's 204, SwapPieces rotates the tapped ones) find them on the stage's plain board: each, fired from the skill button,
+        /// changes the board without an exception.</summary>
+        [Fact]
+        public void Job21_SkillsThatPickPlainPieces_FindThemOnAPlainBoard()
+        {
+            Puzzle();
+            GameManager.action.TargetScores[0].disappearVal = 100000;   // the stage must not clear between the skills
+            SceneDataManager.Instance.StageData.isLeaderSkillDebug = true;
+            SceneDataManager.Instance.StageData.leaderskill = nameof(AntiDynamite);
+            string Cells() { return string.Join(" ", PieceManager.PieceMap.Select(p => p ? p.id + "/" + p.state + "/" + p.type : ".")); }
+            foreach (Type skill in new[] { typeof(TurnDecreaseAndPieceDelete), typeof(coffeeMake), typeof(SwapPieces) })
+            {
+                string board = Cells();
+                int coffee = PieceManager.PieceMap.Count(p => p && p.id == 204);
+                var (_, fired, thrown, _) = Fire(skill, 3);
+                Assert.True(fired && thrown.Length == 0, skill.Name + " " + string.Join(" | ", thrown.Take(1)).Split('\n').Take(2).Last().Trim());
+                if (skill == typeof(coffeeMake)) Assert.Equal(coffee + 3, PieceManager.PieceMap.Count(p => p && p.id == 204));
+                Assert.True(board != Cells(), skill.Name + " left the board as it was");
+            }
+        }
+
         /// <summary>Job 23: every fixed cell kind (FixCore) made by GimmickManager.InstanceFixGimmick from a catalogue entry of class 2 (or none
         /// for a plain cell), and every piece state (UsualPiece) made by Piece.ChooseClass from a catalogue entry of class 0, through turns.</summary>
         [Fact]
@@ -790,6 +812,25 @@ namespace Game.Tests
                     Assert.True(PieceManager.PieceMap[i].Position == new Vector3(i / 9, i % 9), t.Name + ": cell " + i + " at " + PieceManager.PieceMap[i].Position);
                 Place(Array.IndexOf(PieceManager.PieceMap, boss), 1);
             }
+        }
+
+        /// <summary>Job 22: bosses that act on a plain piece find one on the stage's plain board: the witch, at every second turn's end
+        /// (ImameMove), hops onto one; Miyase, hit from Hp 11 to 10, puts plain pieces to sleep at its animation's event (RandomSleepPiece).</summary>
+        [Fact]
+        public void Bosses_ActOnPlainPieces()
+        {
+            Puzzle();
+            Piece witch = Place(40, Catalogue(e => e.Path == typeof(Witch).FullName));
+            for (int turn = 0; turn < 2; turn++) { PieceManager.callBeginOfTurn(); PieceManager.callEndOfTurn(); EngineLoop.RunSeconds(2); }
+            Assert.NotEqual(40, Array.IndexOf(PieceManager.PieceMap, witch));
+            Place(Array.IndexOf(PieceManager.PieceMap, witch), 1);
+
+            Piece miyase = Place(40, Catalogue(e => e.Path == typeof(Miyase).FullName));
+            int asleep = PieceManager.PieceMap.Count(p => p && p.state == PieceManager.PieceState.sle);
+            miyase.theOne.Hp = 11;
+            GridManager.GridObjDamage(3, 4);
+            EngineLoop.RunSeconds(2);
+            Assert.True(PieceManager.PieceMap.Count(p => p && p.state == PieceManager.PieceState.sle) > asleep, "no piece went to sleep");
         }
 
         /// <summary>Job 22: the cherry boss's bar (stage 706, BigBossRender) shows its one-digit Hp, 1, on the ones digit, the tens hidden.</summary>
